@@ -23,6 +23,9 @@ namespace UnityEngine
 
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 
+		/// <summary>t is clamped to 0..1.</summary>
+		public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return a + (b - a) * Mathf.Clamp01(t); }
+
 		public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
 		public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -55,7 +58,7 @@ namespace UnityEngine
 		/// <summary>t is clamped to 0..1.</summary>
 		public static Color Lerp(Color a, Color b, float t)
 		{
-			t = Math.Clamp(t, 0f, 1f);
+			t = Mathf.Clamp01(t);
 			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
 		}
 
@@ -81,6 +84,11 @@ namespace UnityEngine
 	public static class Mathf
 	{
 		public static int Abs(int value) { return Math.Abs(value); }
+
+		public static float Clamp01(float value) { return Math.Clamp(value, 0f, 1f); }
+
+		/// <summary>t is clamped to 0..1.</summary>
+		public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 	}
 
 	/// <summary>Thread-safe (System.Random.Shared).</summary>

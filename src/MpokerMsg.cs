@@ -10,6 +10,12 @@ using UnityEngine.Networking;
 /// </summary>
 public class MpokerMsg
 {
+	// Names the NetworkMessageIDs numbers of server replies handled through MpEventManager.
+	public enum ServerMessageType
+	{
+		SERVER_SENDS_REQUEST_PLAYER_PASS_CHANGE = NetworkMessageIDs.ServerSendsPassChanged,
+		SERVER_SENDS_TABLE_OPTIONS = NetworkMessageIDs.ServerSendsPrivateTableOptions
+	}
 
 // server messages	
 	public class ServerRequestClientForAuthInfo : MessageBase

@@ -137,6 +137,100 @@ public class NetworkMessageIDs  {
 	public const short LocalMsgRemoveBot = 2003;
 	public const short LocalMsgRemovePlayer = 2004;
 
+	//Room and engine names for the server messages above (NetGameRoom.SendMessage)
+	public const short SERVERMSG_SENDBLINDINFO = ServerSendOppData;
+	public const short SERVERMSG_PLAYERPOS = ServerSendPerRoundData;
+	public const short SERVERMSG_VARIATIONPICKTIME = ServerSendPickGameType;
+	public const short SERVERMSG_SETPLAYERCHIPSMONEY = ServerSendRoundDataTexas;
+	public const short SERVERMSG_SHOWBUTTONS = ServerSendDealCards;
+	public const short SERVERMSG_YOURANTEBETREQUEST = ServerSendStartMove;
+	public const short SERVERMSG_ADDPLAYERCARDSCOMMANDREQUEST = ServerSendMultipleMovesTexas;
+	public const short SERVERMSG_ADDPLAYERCARDREQUEST = ServerSendSingleMoveTexas;
+	public const short SERVERMSG_ADDBESTCARDSREQUEST = ServerSendsCommunityCards;
+	public const short SERVERMSG_CREATESIDEPOTENTRIES = ServerSendsBettingRoundDone;
+	public const short SERVERMSG_ADDPLAYERCARDS = ServerSendsShowCards;
+	public const short SERVERMSG_POTWINNER = ServerSendsWinners;
+	public const short SERVERMSG_ADDCOMMUNITYCARDS = ServerSendsNewGameStart;
+	public const short SERVERMSG_SENDSPECIALBUYIN = ServerSendsStopMove;
+	public const short SERVERMSG_YOURTURNSHOWCARDS = ServerSendsMovingPlrId;
+	public const short SERVERMSG_YOURTURN = ServerSendsPickCardsToDrop;
+	public const short SERVERMSG_YOURTURNPAYSPECIALBUYIN = ServerSendsStopWait;
+	public const short SERVERMSG_SHOWDOWN = ServerSendsCardsToDrop;
+	public const short SERVERMSG_RESETCARDS = ServerSendsVariationText;
+	public const short SERVERMSG_SENDBUBBLETEXT = ServerSendsChatText;
+	public const short SERVERMSG_SENDPLAYERCASHREFILLINFO = ServerSendsRebuyOptions;
+	public const short SERVERMSG_SENDMSGTEXTPLAYER = ServerSendsMessageString;
+	public const short SERVERMSG_DROPSTART = ServerSendsTPGameStats;
+	public const short SERVERMSG_DROPEND = ServerSendsPlayerConnectedStatus;
+	public const short SERVERMSG_DROPCARDS = ServerSendsGameOptionsRequest;
+	public const short SERVERMSG_SWAPCARDS = ServerSendsGameOptionsInfo;
+	public const short SERVERMSG_REMOVECOMMUNITYCARDSONCE = ServerSendsDealerTip;
+	public const short SERVERMSG_ADDPLAYER = ServerSendsPlayerStandsUP;
+	public const short SERVERMSG_REMOVEPLAYER = ServerSendsPlayerLeftRoom;
+	public const short SERVERMSG_CLIENTCONNECTIONINFO = ServerSendsLoadScene;
+	public const short SERVERMSG_TIPSDEALER = ServerSendsStartMoveTeenPatti;
+	public const short SERVERMSG_ADDCOMMCARDREQUEST = ServerSendsMultipleMovesTeenPatti;
+	public const short SERVERMSG_ADDCARDREQUEST = ServerSendsSingleMoveTeenPatti;
+	public const short SERVERMSG_SENDMINRAISE = ServerSendsBootAmountCollected;
+	public const short SERVERMSG_YOURTURNTIPSDEALER = ServerSendsPlayerSeenCards;
+	public const short SERVERMSG_YOURTURNNOTIFY = ServerSendsSideShowMessage;
+	public const short SERVERMSG_PLAYERBREAK = ServerSendsFoldPlayer;
+	public const short SERVERMSG_PLAYERBACKFROMBREAK = ServerSendsBlindRoundsEnded;
+	//Server-internal room messages
+	public const short SERVERMSG_SENDRAKEINFO = LocalMsgSendDataToServer;
+	public const short SERVERMSG_CHECKSTARTGAME = LocalMsgSavePlayerData;
+	public const short SERVERMSG_ADDBOT = LocalMsgAddBot;
+	public const short SERVERMSG_BOTLOGINDATA = LocalMsgAddBot;
+	public const short SERVERMSG_REMOVEBOT = LocalMsgRemoveBot;
+	public const short SERVERMSG_BOTMSGTOSERVER = LocalMsgRemovePlayer;
+
+	//Bot names: server events handed to bots keep the number of the message they stand for
+	public const short SnapshotHostToClient = ServerSendPerRoundData;
+	public const short UpdateClientHost = ServerSendPickGameType;
+	public const short ServerSendMinBuyinTexas = ServerSendRoundDataTexas;
+	public const short ServerSendEnableMovesTexas = ServerSendStartMove;
+	public const short ServerSendFlopsTexas = ServerSendsCommunityCards;
+	public const short ResetRound = ServerSendsNewGameStart;
+	public const short ServerSendDrawCardsTexas = ServerSendsPickCardsToDrop;
+	public const short ServerSendDiscardCardsTexas = ServerSendsCardsToDrop;
+	public const short ClientHostRequestGameTypeChangeByGameType = ServerSendsVariationText;
+	public const short ClientHostRequestGameTypeChangeByGameId = ClientGameTypePicked;
+	public const short UpdateServerHost = LocalBotSendsMsgToServer;
+
+	//Client sender names (ClientMessageSender)
+	public const short ACK_MESSAGES = ClientSendsAck;
+	public const short MOVE_TEXAS = ClientSendsMoveTexas;
+	public const short CONFIRM_CARD_PICKS = ClientSendsCardPickToDrop;
+	public const short CL_QUERY_RE_BUY_Q = ClientSendsReBuyInfo;
+	public const short CL_RQ_RATHOLE_DATA = ClientSendsRatholeRequest;
+	public const short CLIENT_PLAYER_INFO_REQ = ClientRequestsPlayerPlayStats;
+	public const short CLIENT_ROOM_STATUS_REQUEST = ClientRequestRoomStats;
+	public const short CLIENT_PLAYER_PASS_CHANGE = ClientSendsNewPassword;
+	public const short CLIENT_ROOM_MAKE_REQUEST = ClientRequestRoomConfig;
+	public const short MOVE_SET_PREFERENCES = ClientSendsPlayerConfig;
+	public const short CLIENT_QUERY_TABLE_OPTIONS = ClientRequestsTableConfig;
+	public const short CLIENT_QUERY_PRIVATE_TABLE_OPTIONS = ClientRequestsPrivateTableConfig;
+	public const short CLIENT_OPTIONS_SETTINGS_REQ = ClientSendsGameOptions;
+	public const short CL_REQ_TIP_TO_DEALER = ClientSendsTipsDealer;
+
+	//Room names for the client messages (NetGameRoom.HandleMessage)
+	public enum Client
+	{
+		ClientMove = NetworkMessageIDs.ClientSendsMoveTexas,
+		ClientPickedVariations = NetworkMessageIDs.ClientSendsVariationPick,
+		ClientDropCard = NetworkMessageIDs.ClientSendsCardPickToDrop,
+		ClientWantsToSendBubbleText = NetworkMessageIDs.ClientSendsChatText,
+		ClientWantsSeeCards = NetworkMessageIDs.ClientSendsPlayerCardSeen,
+		ClientWantsSideShow = NetworkMessageIDs.ClientRequestsSideShow,
+		ClientSideShowResponds = NetworkMessageIDs.ClientSendsSideShowResult,
+		ClientWantsToLeaveRoom = NetworkMessageIDs.ClientSendsLeaveRoom,
+		ClientWantsToSitOut = NetworkMessageIDs.ClientSendsRoomStandUp,
+		ClientSendsGameOptions = NetworkMessageIDs.ClientSendsGameOptions,
+		ClientSendsTipsDealer = NetworkMessageIDs.ClientSendsTipsDealer,
+		ClientSendsState = NetworkMessageIDs.ClientSendsStateSync,
+		ClientArrowTicked = NetworkMessageIDs.ClientSendsPlayerConfig
+	}
+
 	/// <summary>
 	/// Returns a readable name for logging. Any code without a case falls to the default and comes
 	/// back as its decimal text. For example, 179 returns "179", and so does an unknown value such

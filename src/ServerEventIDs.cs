@@ -1,0 +1,51 @@
+// Names the NetworkMessageIDs numbers of the messages that ServerEventDispatch sends.
+public class ServerEventIDs
+{
+	public const short ServerSendClientPlrDataFull = NetworkMessageIDs.ServerSendPlayerDataFull;
+	public const short ServerSendsMatchRequestResults = NetworkMessageIDs.ServerSendMatchData;
+	public const short ServerSendsOpponentData = NetworkMessageIDs.ServerSendOppData;
+	public const short ServerSendsPerRoundData = NetworkMessageIDs.ServerSendPerRoundData;
+	public const short ServerSendClientGamePickRequest = NetworkMessageIDs.ServerSendPickGameType;
+	public const short ServerSendsGameDataTexasRoundStart = NetworkMessageIDs.ServerSendRoundDataTexas;
+	public const short ServerAsksClientsToDealCards = NetworkMessageIDs.ServerSendDealCards;
+	public const short ServerSendsPlrStartMove = NetworkMessageIDs.ServerSendStartMove;
+	public const short ServerSendsPlrMoveMultiple = NetworkMessageIDs.ServerSendMultipleMovesTexas;
+	public const short ServerSendsPlrMoveSingle = NetworkMessageIDs.ServerSendSingleMoveTexas;
+	public const short ServerSendsCommCards = NetworkMessageIDs.ServerSendsCommunityCards;
+	public const short ServerSendsRoundEnds = NetworkMessageIDs.ServerSendsBettingRoundDone;
+	public const short ServerSendsShowCards = NetworkMessageIDs.ServerSendsShowCards;
+	public const short ServerSendsWinners = NetworkMessageIDs.ServerSendsWinners;
+	public const short ServerSendsNewGameStart = NetworkMessageIDs.ServerSendsNewGameStart;
+	public const short ServerSendPlrStopMove = NetworkMessageIDs.ServerSendsStopMove;
+	public const short ServerSendsMovingPlayerID = NetworkMessageIDs.ServerSendsMovingPlrId;
+	public const short ServerSendsRequestFoDrop = NetworkMessageIDs.ServerSendsPickCardsToDrop;
+	public const short ServerSendsWaitMess = NetworkMessageIDs.ServerSendsWaitMsg;
+	public const short ServerSendsCardsToDrop = NetworkMessageIDs.ServerSendsCardsToDrop;
+	public const short ServerSendsVariationString = NetworkMessageIDs.ServerSendsVariationText;
+	public const short ServerSendsChatText = NetworkMessageIDs.ServerSendsChatText;
+	public const short ServerSendsRebuyOptions = NetworkMessageIDs.ServerSendsRebuyOptions;
+	public const short ServerSendsPlrPlayStats1 = NetworkMessageIDs.ServerSendsPlayerPlayStats1;
+	public const short ServerSendsRoomStats = NetworkMessageIDs.ServerSendsRoomStats;
+	public const short ChangePassResponse = NetworkMessageIDs.ServerSendsPassChanged;
+	public const short ServerSendsRatholeData = NetworkMessageIDs.ServerSendRatholeData;
+	public const short ServerSendsMessageString = NetworkMessageIDs.ServerSendsMessageString;
+	public const short ServerSendsRoomConfig = NetworkMessageIDs.ServerSendRoomConfig;
+	public const short ServerSendsTableOptions = NetworkMessageIDs.ServerSendsTableOptions;
+	public const short ServerSendsGameStats = NetworkMessageIDs.ServerSendsTPGameStats;
+	public const short ServerSendsConnectedStatus = NetworkMessageIDs.ServerSendsPlayerConnectedStatus;
+	public const short ServerSendsTableOptionsPrivate = NetworkMessageIDs.ServerSendsPrivateTableOptions;
+	public const short ServerSendsRequestForPlrGameOptions = NetworkMessageIDs.ServerSendsGameOptionsRequest;
+	public const short ServerSendsGameOptionsInfo = NetworkMessageIDs.ServerSendsGameOptionsInfo;
+	public const short ServerSendsPlrTip = NetworkMessageIDs.ServerSendsDealerTip;
+	public const short ServerSendPlayerGotUp = NetworkMessageIDs.ServerSendsPlayerStandsUP;
+	public const short ServerSendPlayerLeftRoom = NetworkMessageIDs.ServerSendsPlayerLeftRoom;
+	public const short ServerSendsLoadSceneToPlayer = NetworkMessageIDs.ServerSendsLoadScene;
+	public const short ServerSendsPlrStartMoveTeenPatti = NetworkMessageIDs.ServerSendsStartMoveTeenPatti;
+	public const short ServerSendsMultiPlrMovesTeenPatti = NetworkMessageIDs.ServerSendsMultipleMovesTeenPatti;
+	public const short ServerSendsSinglePlrMoveTeenPatti = NetworkMessageIDs.ServerSendsSingleMoveTeenPatti;
+	public const short ServerSendsBootAmount = NetworkMessageIDs.ServerSendsBootAmountCollected;
+	public const short ServerSendsPlayerSeenStatus = NetworkMessageIDs.ServerSendsPlayerSeenCards;
+	public const short ServerSendPlayerSideshow = NetworkMessageIDs.ServerSendsSideShowMessage;
+	public const short ServerSendsPlayerFoldToPlr = NetworkMessageIDs.ServerSendsFoldPlayer;
+	public const short ServerSendsBlindRoundEnds = NetworkMessageIDs.ServerSendsBlindRoundsEnded;
+}

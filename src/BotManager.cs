@@ -588,7 +588,7 @@ public class BotManager : MonoBehaviour
                             availableVals = (Int16[])serverEventEnumerator.Current;
 
                         GenLog.Assert(availableSuites.Length == availableVals.Length, "aSuite.Length == aRank.Length");
-                        NetGameUtil.Shuffle<Int16>(availableSuites, availableVals);
+                        NetGameUtil.Shuffle(availableSuites, availableVals);
                         // After the shuffle, the first aNumCards entries are sent back as the
                         // cards drawn.
                         Int16[] selectedSuites = new Int16[aNumCards];
@@ -766,11 +766,11 @@ public class BotManager : MonoBehaviour
         BotMove actualMove = MakeMove(pBotData, winChance, potOddsChance, moneyPotRatio, gameState, pAllowedMoves.mAllowedMoves.ToArray());
         long actualBetting = 0;
 
-        if (actualMove.mMoveType == MpBetType.Check)
+        if (actualMove.mMoveType == MpBetType.MPBT_Check)
         {
             actualBetting = pAllowedMoves.mCallBetValue;
         }
-        else if (actualMove.mMoveType == MpBetType.Raise)
+        else if (actualMove.mMoveType == MpBetType.MPBT_Raise)
         {
             // Raise = minimum raise + scale × increment, capped at the maximum raise. For example,
             // a minimum of 20, scale 2 and increment 10 give 40.
@@ -783,7 +783,7 @@ public class BotManager : MonoBehaviour
 
         if (actualBetting <= 0)
         {
-            if (actualMove.mMoveType == MpBetType.Check || actualMove.mMoveType == MpBetType.Raise)
+            if (actualMove.mMoveType == MpBetType.MPBT_Check || actualMove.mMoveType == MpBetType.MPBT_Raise)
             {
                 GenLog.LogError("**<==== Error!: Bot ID {0}, Bot Bet: {1}, Move {2}, BetUptoNow: {3} ====>**",
                     pBotData.mIDNum, actualBetting, actualMove.mMoveType, pBotData.mLastBet);
@@ -901,16 +901,16 @@ public class BotManager : MonoBehaviour
         // get data from allowed move
         foreach (Int16 move in pAllowedMoves)
         {
-            if (move == MpBetType.Call)
+            if (move == MpBetType.MPBT_Call)
             {
                 aCallIsValid = true;
 
             }
-            else if (move == MpBetType.Raise)
+            else if (move == MpBetType.MPBT_Raise)
             {
                 aRaiseIsValid = true;
             }
-            else if (move == MpBetType.Check)
+            else if (move == MpBetType.MPBT_Check)
             {
                 aCheckIsValid = true;
             }
@@ -918,7 +918,7 @@ public class BotManager : MonoBehaviour
 
         BotMove aMoveToMake;
         aMoveToMake = new BotMove();
-        aMoveToMake.mMoveType = MpBetType.Fold;
+        aMoveToMake.mMoveType = MpBetType.MPBT_Fold;
         aMoveToMake.mBetScale = 1;
 
         //MoveCounter
@@ -938,22 +938,22 @@ public class BotManager : MonoBehaviour
             {
                 if (aRaiseIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Raise;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Raise;
                     pBotData.mBluffing = true;
                 }
                 else if (aCheckIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Check;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                     pBotData.mBluffing = true;
                 }
             }
             else if (aCallIsValid)
             {
-                aMoveToMake.mMoveType = MpBetType.Call;
+                aMoveToMake.mMoveType = MpBetType.MPBT_Call;
             }
             else
             {
-                aMoveToMake.mMoveType = MpBetType.Fold;
+                aMoveToMake.mMoveType = MpBetType.MPBT_Fold;
             }
         }
         else if (moveDecider <= 1.10f)
@@ -962,12 +962,12 @@ public class BotManager : MonoBehaviour
             {
                 if (aRaiseIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Raise;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Raise;
                     pBotData.mBluffing = true;
                 }
                 else if (aCheckIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Check;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                     pBotData.mBluffing = true;
                 }
             }
@@ -975,20 +975,20 @@ public class BotManager : MonoBehaviour
             {
                 if (aCallIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Call;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Call;
                 }
                 else if (aCheckIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Check;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                 }
             }
             else if (aCallIsValid)
             {
-                aMoveToMake.mMoveType = MpBetType.Call;
+                aMoveToMake.mMoveType = MpBetType.MPBT_Call;
             }
             else
             {
-                aMoveToMake.mMoveType = MpBetType.Fold;
+                aMoveToMake.mMoveType = MpBetType.MPBT_Fold;
             }
         }
         else if (moveDecider <= 1.3f)
@@ -999,16 +999,16 @@ public class BotManager : MonoBehaviour
             {
                 if (aRaiseIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Raise;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Raise;
                     aMoveToMake.mBetScale = moveRatio;
                 }
                 else if (aCheckIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Check;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                 }
                 else if (aCallIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Call;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Call;
                 }
                 else
                 {
@@ -1019,17 +1019,17 @@ public class BotManager : MonoBehaviour
             {
                 if (aCallIsValid && aNum < 10 && pGameState < 4)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Call;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Call;
                 }
                 else
                 {
                     if (aCheckIsValid)
                     {
-                        aMoveToMake.mMoveType = MpBetType.Check;
+                        aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                     }
                     else if (aRaiseIsValid)
                     {
-                        aMoveToMake.mMoveType = MpBetType.Raise;
+                        aMoveToMake.mMoveType = MpBetType.MPBT_Raise;
                         aMoveToMake.mBetScale = moveRatio;
                     }
                     else
@@ -1046,16 +1046,16 @@ public class BotManager : MonoBehaviour
             {
                 if (aRaiseIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Raise;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Raise;
                     aMoveToMake.mBetScale = moveRatio;
                 }
                 else if (aCheckIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Check;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                 }
                 else if (aCallIsValid)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Call;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Call;
                 }
                 else
                 {
@@ -1066,17 +1066,17 @@ public class BotManager : MonoBehaviour
             {
                 if (aCallIsValid && aNum < 5 && pGameState < 4)
                 {
-                    aMoveToMake.mMoveType = MpBetType.Call;
+                    aMoveToMake.mMoveType = MpBetType.MPBT_Call;
                 }
                 else
                 {
                     if (aCheckIsValid)
                     {
-                        aMoveToMake.mMoveType = MpBetType.Check;
+                        aMoveToMake.mMoveType = MpBetType.MPBT_Check;
                     }
                     else if (aRaiseIsValid)
                     {
-                        aMoveToMake.mMoveType = MpBetType.Raise;
+                        aMoveToMake.mMoveType = MpBetType.MPBT_Raise;
                         aMoveToMake.mBetScale = moveRatio;
                     }
                     else

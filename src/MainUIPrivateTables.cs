@@ -2,8 +2,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using RoomConfig;
-using MpokerMsg;
+using RoomConfigData = RoomConfig.RoomConfigData;
+using static MpokerMsg;
 
 
 /// <summary>

@@ -3,7 +3,6 @@ using System.Collections;
 using UnityEngine.UI;
 using SmartLocalization;
 using System.Collections.Generic;
-using Utility;
 
 
 /// <summary>
@@ -464,7 +463,7 @@ public class MainUIStatUpdater : MonoBehaviour
                     GameObject pButton = pAllTablesButtns[i];
                     pButton.transform.Find("Text_Players").GetComponent<Text>().text = string.Format("({0}/{1})", pRoomPlayerMax[i], pTotalPlyrInARoom[i]);
                     pButton.transform.Find("Text_ActiveRooms").GetComponent<Text>().text = string.Format("{0}: {1}", "Rooms", pNumRoomInfo[i]);
-                    if (pRoomType[i] == (int)GameType.eGameType.TH)
+                    if (pRoomType[i] == MpRoomTypes.MPRT01_TexasHoldem)
                     {
                         if(pAllTablesRoomIds[i] == 0)
                         {

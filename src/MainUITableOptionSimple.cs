@@ -295,7 +295,7 @@ public class MainUITableOptionSimple: MonoBehaviour
 		mTableSettings.mDoFilterDistance = 0;
 		//Update buyIn Value
 		mTableSettings.mBuyIN = mBuyInValue;
-		mTableSettings.mPlaySpeed = (TurnBasedEngine2.TURN_SPEED_TYPE)MpRoomTypes.TurnSpeedType.NORMAL;
+		mTableSettings.mPlaySpeed = MpPlayingSpeed.MPPS01_Normal;
 	}
 
 	public void SaveTableSettings()

@@ -104,70 +104,70 @@ public class NetGameRoom : MonoBehaviour
 
     mGameEngine = null;
     MPGameTypes gam1Type = MPGameTypes.GT01_Texas_Holdem;
-    if (pRoom.mRoomType < (int)RoomConfig.RoomType.StepPyramid)
+    if (pRoom.mRoomType < (int)MpRoomTypes.MPRT05_StepPyramid)
     {
       gam1Type += pRoom.mRoomType;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.StepPyramid)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT05_StepPyramid)
     {
       gam1Type = MPGameTypes.GT05_StepPyramid;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.OFCP || pRoom.mRoomType == (int)RoomConfig.RoomType.OFCPHit)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT07_OFCP || pRoom.mRoomType == (int)MpRoomTypes.MPRT09_OFCPVariation)
     {
       gam1Type = MPGameTypes.GT20_OFCP;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.OFCPPinApple)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT08_OFCPPineapple)
     {
       gam1Type = MPGameTypes.GT20_OFCPPineApple;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.Royal)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
       gam1Type = MPGameTypes.GT30_Royal;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.Muflis)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT11_Muflis)
     {
       gam1Type = MPGameTypes.GT31_Muflis;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.FixAlter)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT12_Fix_Alter)
     {
       gam1Type = MPGameTypes.GT32_Fix_Alter;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.OneAssume)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT13_1Assume)
     {
       gam1Type = MPGameTypes.GT33_1Assume;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.OneDiscard)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT14_1Discard)
     {
       gam1Type = MPGameTypes.GT34_1Discard;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.LittleJoker)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT15_Litti)
     {
       gam1Type = MPGameTypes.GT35_LittiJoker;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.Closeto)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT16_CloseTo)
     {
       gam1Type = MPGameTypes.GT36_CloseTo;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.FixedJoker)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT17_FixedJoker)
     {
       gam1Type = MPGameTypes.GT37_FixedJoker;
     }
-    else if (pRoom.mRoomType == (int)RoomConfig.RoomType.FoldingJokers)
+    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT18_FoldingJokers)
     {
       gam1Type = MPGameTypes.GT38_FoldingJokers;
     }
-    else if( pRoom.mRoomType == (int)RoomConfig.RoomType.Flush)
+    else if( pRoom.mRoomType == (int)MpRoomTypes.MPRT30_VariationTeenPatti)
     {
       gam1Type = MPGameTypes.GT30_Royal;
     }
 
-    if (pRoom.mRoomType <= (int)RoomConfig.RoomType.StepPyramid)
+    if (pRoom.mRoomType <= (int)MpRoomTypes.MPRT05_StepPyramid)
     {
       mGameEngine = new TexasVariantsEngine();
       mGameEngine.Init(pRoom, gam1Type);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
-    else if (pRoom.mRoomType >= (int)RoomConfig.RoomType.Royal)
+    else if (pRoom.mRoomType >= (int)MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
       mGameEngine = new TeenPattiEngine();
       mGameEngine.Init(pRoom, gam1Type);
@@ -475,18 +475,18 @@ public class NetGameRoom : MonoBehaviour
 
       short[] variationTypes = null;
 
-      if (mRoom.mRoomType == (int)RoomConfig.RoomType.StepPyramid)
+      if (mRoom.mRoomType == (int)MpRoomTypes.MPRT05_StepPyramid)
       {
         variationTypes = new short[5];
         int v = 0;
-        variationTypes[v++] = (short)RoomConfig.RoomType.TexasHoldem;
-        variationTypes[v++] = (short)RoomConfig.RoomType.Omaha;
-        variationTypes[v++] = (short)RoomConfig.RoomType.Omaha_HiLo;
+        variationTypes[v++] = (short)MpRoomTypes.MPRT01_TexasHoldem;
+        variationTypes[v++] = (short)MpRoomTypes.MPRT02_FourCardOmaha;
+        variationTypes[v++] = (short)MpRoomTypes.MPRT03_OmahaHiLo;
 
-        variationTypes[v++] = (short)RoomConfig.RoomType.CourchevelOmaha;
-        variationTypes[v++] = (short)RoomConfig.RoomType.DraugtHoldem;
+        variationTypes[v++] = (short)MpRoomTypes.MPRT030_MoreIrish;
+        variationTypes[v++] = (short)MpRoomTypes.MPRT01_TexasCrazyPineApple;
       }
-      else if (mRoom.mRoomType == (int)RoomConfig.RoomType.Flush)
+      else if (mRoom.mRoomType == (int)MpRoomTypes.MPRT30_VariationTeenPatti)
       {
         variationTypes = new short[9];
         int v = 0;

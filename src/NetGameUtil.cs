@@ -13,7 +13,7 @@ public static class NetGameUtil
     /// </summary>
     public static string PlayerIDCreate(string pString, string pSalt)
     {
-        string fixedLength = IcCryptoUtils.MD5Hash(pString);
+        string fixedLength = GenMiscHelpers.Md5(pString);
         return fixedLength.Substring(0, 8);
     }
 
@@ -38,7 +38,7 @@ public static class NetGameUtil
             mPlayerID = PlayerIDCreate(pAuthMsg.mEmail, pUserIDSalt),
             mPlayerType = 0,
             mEmail = pAuthMsg.mEmail,
-            mPasswordHash = IcCryptoUtils.MD5Hash(pAuthMsg.mPassword),
+            mPasswordHash = GenMiscHelpers.Md5(pAuthMsg.mPassword),
             mMachineUUID = pAuthMsg.mMachineUUID,
             mMachineData = pAuthMsg.mMachineInfo,
             mLastLoginTime = System.DateTime.Now,
@@ -72,7 +72,7 @@ public static class NetGameUtil
         pP.mLastLoginTime = System.DateTime.Now;
 		pP.status = "active";
 
-        if (pAuthType == PlrAuthType.PlrAuthByFaceBook)
+        if (pAuthType == PlrAuthType.PlrAuthByFBID)
         {
             pP.mFBID = pAuthMsg.mThirdPartyID;
         }
@@ -548,7 +548,7 @@ public static class NetGameUtil
         foreach (var stats in pPlr.mGameStats)
         {
             PlrGameData.PlrGameStats pPlrGameStats = null;
-            if(!pGameData.mGameStats.ContainsKey(stats.Key) && stats.Key < (short)MpGameTypes.GAMETYPE_TP_REGULAR)
+            if(!pGameData.mGameStats.ContainsKey(stats.Key) && stats.Key < (short)MPGameTypes.GT30_Royal)
             {
                 pGameData.mGameStats.Add(stats.Key, new PlrGameData.PlrGameStats());
             }
@@ -572,7 +572,7 @@ public static class NetGameUtil
                 pGameData.mRatholeData = RatholeToJson(ratholesListJson);
             }
 
-            if (stats.Key < (short)MpGameTypes.GAMETYPE_TP_REGULAR)
+            if (stats.Key < (short)MPGameTypes.GT30_Royal)
             {
                 pPlrGameStats.mWon += (short)stats.Value.mWins;
                 pPlrGameStats.mLost += (short)stats.Value.mLosses;
@@ -813,7 +813,7 @@ public static class NetGameUtil
 
     public static bool IsGameTypeTexasVariants(short pGameType)
     {
-        if (pGameType >= (short)MpGameTypes.GAMETYPE_TH_HOLDEMNOLIMIT && pGameType <= (short)MpGameTypes.GAMETYPE_TP_FIRST)
+        if (pGameType >= (short)MPGameTypes.GT01_Texas_Holdem && pGameType <= (short)MPGameTypes.GT30_Royal)
         {
             return true;
         }
@@ -823,7 +823,7 @@ public static class NetGameUtil
 
     public static bool IsGameTypeTeenPattiVariants(short pGameType)
     {
-        if (pGameType >= (short)MpGameTypes.GAMETYPE_TP_REGULAR && pGameType <= (short)MpGameTypes.GAMETYPE_TP_JOKER)
+        if (pGameType >= (short)MPGameTypes.GT30_Royal && pGameType <= (short)MPGameTypes.GT38_FoldingJokers)
         {
             return true;
         }
@@ -833,7 +833,7 @@ public static class NetGameUtil
 
     public static bool IsTeenPattiVariants(short pRoomType)
     {
-        if (pRoomType >= (short)Room.RoomType.TP && pRoomType <= (short)Room.RoomType.ALL_RUMMY)
+        if (pRoomType >= (short)MpRoomTypes.MPRT10_RoyalTeenPatti && pRoomType <= (short)MpRoomTypes.MPRT30_VariationTeenPatti)
         {
             return true;
         }
@@ -843,14 +843,14 @@ public static class NetGameUtil
 
     public static bool IsTexasHoldemVariants(short pRoomType)
     {
-        if (pRoomType == (short)Room.RoomType.TH 
-            || pRoomType == (short)Room.RoomType.TH_OMAHA 
-            || pRoomType == (short)Room.RoomType.TH_PLO
-            || pRoomType == (short)Room.RoomType.TH_OMAHA8
-            || pRoomType == (short)Room.RoomType.TH_PLO_8
-            || pRoomType == (short)Room.RoomType.TH_BOMB_POT
-            || pRoomType == (short)Room.RoomType.TH_BOACH
-            || pRoomType == (short)Room.RoomType.TH_CRAZY_PINEAPPLE)
+        if (pRoomType == (short)MpRoomTypes.MPRT01_TexasHoldem 
+            || pRoomType == (short)MpRoomTypes.MPRT02_FourCardOmaha 
+            || pRoomType == (short)MpRoomTypes.MPRT030_MoreIrish
+            || pRoomType == (short)MpRoomTypes.MPRT03_OmahaHiLo
+            || pRoomType == (short)MpRoomTypes.MPRT04_KingsPlay
+            || pRoomType == (short)MpRoomTypes.MPRT05_StepPyramid
+            || pRoomType == (short)MpRoomTypes.MPRT06_Variation_Poker
+            || pRoomType == (short)MpRoomTypes.MPRT01_TexasCrazyPineApple)
         {
             return true;
         }
@@ -860,7 +860,7 @@ public static class NetGameUtil
 
     public static bool IsOFCPVariants(short pRoomType)
     {
-        if (pRoomType == (short)Room.RoomType.OFCP)
+        if (pRoomType == (short)MpRoomTypes.MPRT07_OFCP)
         {
             return true;
         }
@@ -871,29 +871,29 @@ public static class NetGameUtil
 
     public static int RoomtypeToGameVariant(short pRoomType)
     {
-        if (pRoomType < (short)Room.RoomType.OMAHA)
+        if (pRoomType < (short)MpRoomTypes.MPRT06_Variation_Poker)
         {
             return pRoomType;
         }
-        else if (pRoomType == (short)Room.RoomType.OMAHA)
+        else if (pRoomType == (short)MpRoomTypes.MPRT06_Variation_Poker)
         {
-            return (short)POKER_GAME_VARIATION.TH;
+            return (short)MPGameTypes.GT01_Texas_Holdem;
         }
-        else if (pRoomType < (short)Room.RoomType.OFCP)
+        else if (pRoomType < (short)MpRoomTypes.MPRT07_OFCP)
         {
-            return (short)(POKER_GAME_VARIATION.OFCP + (pRoomType - (short)Room.RoomType.OMAHAHIL));
+            return (short)(MPGameTypes.GT20_OFCP + (pRoomType - (short)MpRoomTypes.MPRT07_OFCP));
         }
-        else if (pRoomType == (short)Room.RoomType.OFCP)
+        else if (pRoomType == (short)MpRoomTypes.MPRT07_OFCP)
         {
-            return (short)POKER_GAME_VARIATION.OFCP;
+            return (short)MPGameTypes.GT20_OFCP;
         }
-        else if (pRoomType <= (short)Room.RoomType.TP_JOKER)
+        else if (pRoomType <= (short)MpRoomTypes.MPRT18_FoldingJokers)
         {
-            return (short)(POKER_GAME_VARIATION.TP + (pRoomType - (short)Room.RoomType.TP));
+            return (short)(MPGameTypes.GT30_Royal + (pRoomType - (short)MpRoomTypes.MPRT10_RoyalTeenPatti));
         }
-        else if (pRoomType == (short)Room.RoomType.ALL_RUMMY)
+        else if (pRoomType == (short)MpRoomTypes.MPRT30_VariationTeenPatti)
         {
-            return (short)POKER_GAME_VARIATION.TP;
+            return (short)MPGameTypes.GT30_Royal;
         }
 
         return 0;

@@ -9,7 +9,7 @@ using SmartLocalization;
 /// Three-card game variant. Unlike the hold'em handler, it has no turn timeout, and a move is sent
 /// as soon as mMoveIsMade is set.
 /// </summary>
-public class PlayUiInteractionHandlerTeenPatti : MonoBehaviour
+public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 {
     public GameObject PlayUIObj;
     public PlayUIBetSlider BetSlider;

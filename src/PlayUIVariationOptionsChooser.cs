@@ -39,7 +39,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 	public Text Title;
 	public Button OkButton;
 
-	public PlayUiInteractionHandlerTeenPatti UIInteractionHandlerTP;
+	public PlayUIInteractionHandlerTeenPatti UIInteractionHandlerTP;
 	public PlayUIInteractionHandler UIInteractionHandler;
 
 	Animator mAnimator;

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 
 public class Player : System.ICloneable
 {
+	public const short HUMANPLAYER = 0;
+	public const short COMPUTERPLAYER = 1;
+
 	public string mPlayerID = string.Empty;
 	public short mIx = -1;
 	public string mDisplayName = string.Empty;
@@ -24,9 +27,9 @@ public class Player : System.ICloneable
 	public bool mAutoRefill = false;
 	public bool mRefillMax = false;
 
-	public short mBettype = MpBetTypes.None;
-	public short mBlindStatus = MpBlindStatus.Normal;
-	public short mSeenStatus = MpSeenStatus.CardsClosed;
+	public short mBettype = MpBetType.MPBT_None;
+	public short mBlindStatus = MpPlayerBlindStatus.MPPBS_Normal;
+	public short mSeenStatus = TPPlayerStatus.TPBT_BLIND;
 
 	public long mLastBet;				// Sum of bets of the last betting round.
 	public long mBetAccu;				// Accumulated (gross) bets made during the current hand.
@@ -70,8 +73,8 @@ public class Player : System.ICloneable
 		mAutoRefill = false;
 		mRefillMax = false;
 
-		mBettype = MpBetTypes.None;
-		mBlindStatus = MpBlindStatus.Normal;
+		mBettype = MpBetType.MPBT_None;
+		mBlindStatus = MpPlayerBlindStatus.MPPBS_Normal;
 
 		mLastBet = 0;
 		mBetAccu = 0;

@@ -1,4 +1,4 @@
-using MpokerMsg;
+using static MpokerMsg;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -40,21 +40,21 @@ public class ServerRoomManager : MonoBehaviour
 		mRoomID = 0;
 		mTotalPlayers = 0;
 
-		mGameStats = new GameStats[MpRoomConsts.NoOfRoomTypes];
+		mGameStats = new GameStats[MpRoomTypes.MPRT999_TotalGameTypes];
 
 		int lBetLevelNo = GenLocalDataCache.GetBetLevelNumber();
 		// Create server room arrays
-		mRooms = new RoomBase[MpRoomConsts.NoOfRoomTypes][][][][];
+		mRooms = new RoomBase[MpRoomTypes.MPRT999_TotalGameTypes][][][][];
 		for (int lInd1 = 0; lInd1 < mRooms.Length; lInd1++)
 		{
 			mRooms[lInd1] = new RoomBase[lBetLevelNo][][][];
 			mGameStats[lInd1] = new GameStats ();
 			for (int lInd2 = 0; lInd2 < mRooms[lInd1].Length; lInd2++)
 			{
-				mRooms[lInd1][lInd2] = new RoomBase[MpRoomConsts.NoOfRoomSpeeds][][];
+				mRooms[lInd1][lInd2] = new RoomBase[MpPlayingSpeed.MPPS99_TotalPlayingSpeeds][][];
 				for (int lInd3 = 0; lInd3 < mRooms[lInd1][lInd2].Length; lInd3++)
 				{
-					mRooms[lInd1][lInd2][lInd3] = new RoomBase[MpRoomConsts.NoOfRoomSizes][];
+					mRooms[lInd1][lInd2][lInd3] = new RoomBase[MpRoomSizes.MPRS99_TotalRoomSizes][];
 					for (int lInd4 = 0; lInd4 < mRooms[lInd1][lInd2][lInd3].Length; lInd4++)
 					{
 						// Adds one so that a headcount equal to the full room size still has its
@@ -113,7 +113,7 @@ public class ServerRoomManager : MonoBehaviour
 			for (int lBetLevel = pBetLevelStart; lBetLevel <= pBetLevelEnd; lBetLevel++)
 			{
 				bool lRoomFound = false;
-				RoomBase[] lRoomBase = GetRoomBases(mRTArr[lRT], lBetLevel, (int)MpPlaySpeed.Normal, mRoomSzIndex);
+				RoomBase[] lRoomBase = GetRoomBases(mRTArr[lRT], lBetLevel, (int)MpPlayingSpeed.MPPS01_Normal, mRoomSzIndex);
 				for (int lRoom = 0; lRoomBase != null && lRoom < lRoomBase.Length; lRoom++)
 				{
 					RoomBase lBase = lRoomBase[lRoom];
@@ -149,7 +149,7 @@ public class ServerRoomManager : MonoBehaviour
 		{
 			bool lRoomFound = false;
 			int lRoomSzIndex = MpRoomSizes.RoomSizeToIndex(pRoomSizes[lInd]);
-			RoomBase[] lRoomBase = GetRoomBases(pRTypes[lInd], pBetLevels[lInd], (int)MpPlaySpeed.Normal, lRoomSzIndex);
+			RoomBase[] lRoomBase = GetRoomBases(pRTypes[lInd], pBetLevels[lInd], (int)MpPlayingSpeed.MPPS01_Normal, lRoomSzIndex);
 			for (int lRoom = 0; lRoomBase != null && lRoom < lRoomBase.Length; lRoom++)
 			{
 				RoomBase lBase = lRoomBase[lRoom];
@@ -344,8 +344,8 @@ public class ServerRoomManager : MonoBehaviour
 
 		lRoom.mObservers = new List<PlrMsgData>();		
 
-		lRoom.mBetLimitType = MpBetLimitType.NoLimit;
-		lRoom.mEvalType = MpEvalTypes.PokerGame;
+		lRoom.mBetLimitType = MpBettingLimitType.MPBL_NoLimit;
+		lRoom.mEvalType = MpEvalType.MPET_Hi;
 
 		// This is only for server, to make the RoomManager run as a coroutine
 		lRoom.mManagerObj = new GameObject("RoomManager" + lRoom.mID);

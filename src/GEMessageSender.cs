@@ -1,0 +1,4 @@
+/// <summary>
+/// How a game engine sends its events (MPEventID codes with their data) to its room.
+/// </summary>
+public delegate void GEMessageSender(short pMsgType, object pObjData);

@@ -1,0 +1,9 @@
+/// <summary>
+/// How a joker-generating card makes jokers (GenTeenPattiEval.GetJokers).
+/// </summary>
+public enum TpJokerTypes
+{
+	Fixed,
+	Alter,
+	Litti,
+}

@@ -205,7 +205,7 @@ namespace UnityEngine.Networking
 		/// <summary>Listens on every local address (loopback included); port 0 picks a free one (see listenPort).</summary>
 		public static bool Listen(int serverPort)
 		{
-			if (sListener != null) Shutdown();
+			if (sListener != null) Stop();
 			TcpListener aListener = TcpListener.Create(serverPort);
 			try { aListener.Start(); }
 			catch (SocketException e)
@@ -281,12 +281,17 @@ namespace UnityEngine.Networking
 		/// <summary>Stops listening, drops every link, queued message and handler.</summary>
 		public static void Shutdown()
 		{
+			Stop();
+			sHandlers.Clear();
+		}
+
+		static void Stop()
+		{
 			if (sListener != null) sListener.Stop();
 			sListener = null;
 			sSession = null;
 			DisconnectAll();
 			sConnections.Clear();
-			sHandlers.Clear();
 			NetEvent aEv;
 			while (sQueue.TryDequeue(out aEv)) {}
 			EngineLoop.FramePump -= Pump;

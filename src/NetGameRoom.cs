@@ -1191,7 +1191,7 @@ public class NetGameRoom : MonoBehaviour
     else if (pMsg.mMsg is MpokerMsg.ClientSendsReBuyInfo)
     {
       MpokerMsg.ClientSendsReBuyInfo buyInMsg = (MpokerMsg.ClientSendsReBuyInfo)pMsg.mMsg;
-      mGameEngine.RefillPlayerCash(buyInMsg.mTmp1, buyInMsg.mBuyInCash, buyInMsg.mAutoReBuy);
+      mGameEngine.RefillPlayerCash(pMsg.mPlayerID, buyInMsg.mBuyInCash, buyInMsg.mAutoReBuy);
     }
     else if (pMsg.mMsg is MpokerMsg.GenMiscMsgHolder)
     {
@@ -1356,7 +1356,7 @@ public class NetGameRoom : MonoBehaviour
 
     GenLog.Log("{0} DataUpdate Sent: {1}", this.GetType().FullName, data);
 
-    WWW jsonRakeWWW = new WWW("https://rake-capture.example", form);
+    WWW jsonRakeWWW = new WWW(NetGameServer.mInstance.mRakeUploadURLs[0], form);
 
     //! Rakes Analytics
     if (!string.IsNullOrEmpty(jsonRakeWWW.error))
@@ -1369,7 +1369,7 @@ public class NetGameRoom : MonoBehaviour
     }
 
 
-    WWW jsonRakeWWWRunscope = new WWW("http://rake-inspect.example/bin", form);
+    WWW jsonRakeWWWRunscope = new WWW(NetGameServer.mInstance.mRakeUploadURLs[1], form);
     if (!string.IsNullOrEmpty(jsonRakeWWWRunscope.error))
     {
       GenLog.LogError("{0}: Failed to upload data to server: {1}", this.GetType().Name, jsonRakeWWWRunscope.error);
@@ -1380,7 +1380,7 @@ public class NetGameRoom : MonoBehaviour
     }
 
     // Local host
-    WWW jsonRakeWWWLocalHost = new WWW("http://127.0.0.1/galnoro/rackUpload.php", form);
+    WWW jsonRakeWWWLocalHost = new WWW(NetGameServer.mInstance.mRakeUploadURLs[2], form);
     if (!string.IsNullOrEmpty(jsonRakeWWWLocalHost.error))
     {
       GenLog.LogError("{0}: Failed to upload data to server: {1}", this.GetType().Name, jsonRakeWWWLocalHost.error);

@@ -3,8 +3,8 @@ using System.Net.Sockets;
 using System.Text;
 
 /// <summary>
-/// Sends one UTF-8 text payload to the IPv4 broadcast address; the default remote port matches the
-/// listener's default port.
+/// Sends one UTF-8 text payload to the IPv4 broadcast address (or a given target); the default remote
+/// port matches the listener's default port.
 /// </summary>
 public class NetLanUDPBroadcast
 {
@@ -13,6 +13,7 @@ public class NetLanUDPBroadcast
     private UdpClient mClient;
     private int mPortRemote=19402;
     private int mPortLocal = 19401;
+    private IPAddress mTarget = IPAddress.Broadcast;
 
     public NetLanUDPBroadcast()
     {
@@ -26,11 +27,20 @@ public class NetLanUDPBroadcast
         Init(mPortLocal, mPortRemote);
     }
 
+    // The target is a setting of the server (loopback where no LAN broadcast is wanted).
+    public NetLanUDPBroadcast(int pPortLocal, int pPortRemote, string pTarget)
+    {
+        mPortRemote=pPortRemote;
+        mPortLocal=pPortLocal;
+        mTarget=IPAddress.Parse(pTarget);
+        Init(mPortLocal, mPortRemote);
+    }
+
     private void Init(int pPortLocal, int pPortRemote)
     {
         // Binding the local port throws if another socket already holds it.
         mClient = new UdpClient(pPortLocal, AddressFamily.InterNetwork);
-        IPEndPoint ep = new IPEndPoint(IPAddress.Broadcast, pPortRemote);
+        IPEndPoint ep = new IPEndPoint(mTarget, pPortRemote);
         // Connecting fixes the broadcast destination, so Send needs no endpoint.
         mClient.Connect(ep);
     }

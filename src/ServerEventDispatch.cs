@@ -926,13 +926,13 @@ public class ServerEventDispatch
     }
 
     /// <summary>
-    /// Parameters, in order: player id, PlrGameData, player index. Missing ones keep their
-    /// defaults. The name is blanked before sending.
+    /// Parameters, in order: player id, PlrGameData, number of players online. Missing ones keep
+    /// their defaults. The name is blanked before sending.
     /// </summary>
     private void SendPlayerDataFull(ServerEvent pEvent)
     {
         string aPlayerID = string.Empty;
-        int aPlayerIndex = -1;
+        int aNumPlayersOnline = -1;
         PlrGameData aGameData = null;
         IEnumerator aListIter = pEvent.mParams.GetEnumerator();
         if (aListIter.MoveNext())
@@ -945,11 +945,11 @@ public class ServerEventDispatch
         }
         if (aListIter.MoveNext())
         {
-            aPlayerIndex = (int)aListIter.Current;
+            aNumPlayersOnline = (int)aListIter.Current;
         }
 
 
-        ServerSendClientGameDataFull lReply = NetGameUtil.CreateGameDataMessage(aGameData, aPlayerIndex);
+        ServerSendClientGameDataFull lReply = NetGameUtil.CreateGameDataMessage(aGameData, aNumPlayersOnline);
         lReply.mPlayerName = string.Empty;
         lReply.mMsgNumber = GetMessageIndex(aPlayerID);
         SendEnqueueMessageToClient(aPlayerID, ServerEventIDs.ServerSendClientPlrDataFull, lReply, lReply.mMsgNumber, true);

@@ -43,11 +43,17 @@ public class ServerManagementData : IDBStorable
     }
 
     /// <summary>
-    /// mRoomType is never written here, and empty rake strings are skipped even on a full write, so
-    /// empty values cannot overwrite stored ones.
+    /// mRoomType, the key, is written on a full write only; empty rake strings are skipped even on a
+    /// full write, so empty values cannot overwrite stored ones.
     /// </summary>
     public void GetList(IList pCols, IList pVals, bool pEverything)
     {
+        if (pEverything)
+        {
+            pCols.Add("mRoomType");
+            pVals.Add(mRoomType.ToString());
+        }
+
         if (mRake2Plr != null || pEverything)
         {
             if (!string.IsNullOrEmpty(mRake2Plr))

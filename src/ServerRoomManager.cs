@@ -308,9 +308,9 @@ public class ServerRoomManager : MonoBehaviour
 			{
 				foreach (Room lItem in lRoom.mRooms)
 				{
-					RoomConfig.RoomConfigData lCfgData = (RoomConfig.RoomConfigData)lItem.mConfig;
 					if (lItem.mConfig is RoomConfig.RoomConfigData)
 					{
+						RoomConfig.RoomConfigData lCfgData = (RoomConfig.RoomConfigData)lItem.mConfig;
 						if (lCfgData.mRoomID == pRoomID && lCfgData.mPassword == pPassword)
 						{
 							return lItem;

@@ -122,24 +122,24 @@ public class TeenPattiEngine : IGameEngine
 	}
 	
 	
-	private GEMessageSender	mMessageSender;
+	protected GEMessageSender	mMessageSender;
 	public double           mEffectiveRakePercent;
     
-	private Room mRoom;
-	private PlayParam mPlayParam;
+	protected Room mRoom;
+	protected PlayParam mPlayParam;
     private TpEngineConfig  mConfig;
 
-	private MpPlayingCardDeck mDeck;
+	protected MpPlayingCardDeck mDeck;
 
 
-    int mState;
-    float mStateTimer;
-    float mMoveTimer;
+    protected int mState;
+    protected float mStateTimer;
+    protected float mMoveTimer;
 
-    GameState mGameState;
+    protected GameState mGameState;
 
-	MpPot mPot;
-    MpRake mRake;
+	protected MpPot mPot;
+    protected MpRake mRake;
     public TPAllowedMoveData mAllowedMoves;
 
     public double mRakeFraction = 0.04;
@@ -930,7 +930,7 @@ public class TeenPattiEngine : IGameEngine
         }
     }
 
-    void InitPlayerPlayStats()
+    protected void InitPlayerPlayStats()
     {
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
         {
@@ -1337,7 +1337,7 @@ public class TeenPattiEngine : IGameEngine
 
 
     #region Game Play
-    private bool SetupCardDrop()
+    protected bool SetupCardDrop()
     {
 	    bool lCardDrop = false;
 
@@ -1491,7 +1491,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mMsgGameEndGiven = false;
 	}
 	
-	private void VariableInitRound()
+	protected void VariableInitRound()
 	{
         mGameState.mNumCardsToDrop = 0;//Resolved Before Each Round
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
@@ -1539,7 +1539,7 @@ public class TeenPattiEngine : IGameEngine
         return lPot;
     }
 
-    private MpSidePot CreateAndAddNewSidePot(ref MpPot pPot)
+    protected MpSidePot CreateAndAddNewSidePot(ref MpPot pPot)
     {
         MpSidePot lSidePot = new MpSidePot();
         lSidePot.mPlrs = new List<int>();
@@ -1618,7 +1618,7 @@ public class TeenPattiEngine : IGameEngine
         return lMover;
     }
 
-    private int NextValidPlayer(int pIx)
+    protected int NextValidPlayer(int pIx)
     {
         int lMissCount = 0;
         int lMover = (pIx + 1) % mRoom.mRoomSize;
@@ -2525,7 +2525,7 @@ public class TeenPattiEngine : IGameEngine
     }
 
     #endregion
-    private void CollectPlayerStats()
+    protected void CollectPlayerStats()
     {
 	    mGameState.mActivePlayerNum			= 0;
         mGameState.mFoldedPlayerNum			= 0;
@@ -2563,7 +2563,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mSeenRoundsNumPlrs = mGameState.mActivePlayerNum;
     }
 
-    private void CalcMatchedBets()
+    protected void CalcMatchedBets()
     {
         for(int lIx = 0; lIx < mRake.mPlrRakes.Length; lIx++)
         {
@@ -3061,7 +3061,7 @@ public class TeenPattiEngine : IGameEngine
         }
 	}
     
-    private void CalculateSidePotRake()
+    protected void CalculateSidePotRake()
     {
         mEffectiveRakePercent = mRoom.mRoomRake;
 
@@ -3179,7 +3179,7 @@ public class TeenPattiEngine : IGameEngine
     }
 
 
-    private void UpdatePlayerWinnings()
+    protected void UpdatePlayerWinnings()
     {
         if (mGameState.mWinners.Count > 0)
         {
@@ -3244,7 +3244,7 @@ public class TeenPattiEngine : IGameEngine
 
 
 
-    private void UpdatePlayerPlayStats()
+    protected void UpdatePlayerPlayStats()
     {
         foreach (Player lPlr in mRoom.mPlayers)
         {
@@ -3370,7 +3370,7 @@ public class TeenPattiEngine : IGameEngine
         GenLog.Log(string.Format("{0}: HandleCardDrop(): Cards Dropped: {1}", GetType().FullName, NetGameUtil.DumpToString(lPlrCardHolder.mDroppedCards)));
     }
 
-    void AutoCardDrop()
+    protected void AutoCardDrop()
     {
         GenLog.Log(string.Format("{0}: AutoCardDrop()!", GetType().FullName));
         List<MpPlayingCard> lNewHandCards = new List<MpPlayingCard>();

@@ -174,6 +174,7 @@ public class TeenPattiEngine : IGameEngine
     public void Init(Room pRoom, MPGameTypes pGameType)
     {
         mGameType = pGameType;
+        GenTeenPattiEval.Init();//Evaluator Tables, Before The First Evaluation
 
 	    mDeck = default(MpPlayingCardDeck);
 	    mDeck.Init();
@@ -265,8 +266,7 @@ public class TeenPattiEngine : IGameEngine
             else
             {
                 //Send GameVariation Options
-                mMessageSender(MPEventID.MsgSendGameTypeSelectionOptionData, mGameType);
-                mState = 4;//Send Out Cards
+                mState = 14;//Then Send Out Cards
             }
         }
         else if (mState == 2)
@@ -332,7 +332,11 @@ public class TeenPattiEngine : IGameEngine
 		        mConfig.mNeedExtraOptions = true;
 	        }
 
-	        if(mConfig.mNeedExtraOptions)
+	        if(mConfig.mNeedExtraOptions && mRoom.mRoomType != 40)
+	        {
+		        HandlePlayerSendsGameVariationOptions((short)mGameType, -1);//Fixed Variant Room: The Time-Out Defaults
+	        }
+	        else if(mConfig.mNeedExtraOptions)
 	        {
 		        mState = 21;
 	        }
@@ -595,7 +599,7 @@ public class TeenPattiEngine : IGameEngine
 
                 mMessageSender(MPEventID.MsgServerSentNextPlayerMoveData, mAllowedMoves);
 
-                if (mGameState.mLastRaiseRound >= mRoomConfig.mTPBetRaiseLimit)
+                if (mRoomConfig.mTPBetRaiseLimit > 0 && mGameState.mLastRaiseRound >= mRoomConfig.mTPBetRaiseLimit)
                 {
                     object[] lData = new object[2];
 
@@ -649,7 +653,8 @@ public class TeenPattiEngine : IGameEngine
             if (mStateTimer <= 0.0f)
             {
                 //Target Player Has TimedOut
-                HandleMove(1, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, true);
+                mRoom.mPlayers[mGameState.mSideShowTarget].mTimeOuts++;
+                HandleMove(1, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
             }
         }
         else if (mState == 20)
@@ -2979,14 +2984,14 @@ public class TeenPattiEngine : IGameEngine
             {
                 lWinFactor = mRoomConfig.mTpRoyaltyAX;
             }
-            else if(lWinner.mHand.mBestHand[0].mVal > 10)
+            else if(lWinner.mHand.mBestHand[0].mVal >= 10)//J is 10
             {
                 lWinFactor = mRoomConfig.mTpRoyaltyJToKX;
             }
             
             if(lWinFactor == 0)
             {
-                return;
+                continue;
             }
             
             
@@ -3593,6 +3598,10 @@ public class TeenPattiEngine : IGameEngine
             mMessageSender(MPEventID.MsgServerSendTipDealerResult, lTipResult);
 
             
+            if (lActualTipAmt <= 0)
+            {
+                return;//No Tip, No Rake Data
+            }
             MpRake lRakeData = CreateRakeDataForPlayerTipToDealer(lPlayer.mPlayerID, lActualTipAmt);
             object[] lData2 = new object[2];
             lData2[0] = lRakeData;
@@ -3712,6 +3721,7 @@ public class TeenPattiEngine : IGameEngine
 			    }
 
 				mConfig.mJokerSeeds = 2;
+				mConfig.mSeenRoundsMax = 3;//Folding Jokers: The Chooser's Default
 				mConfig.mFixAlterCardsShowAtShow = false;
 				mConfig.mComnCardShowPotVal = new long[2] { lPotVal / 4, lPotVal / 2 };
             }
@@ -3967,7 +3977,7 @@ public class TeenPattiEngine : IGameEngine
         bool lChanged = false;
         if (pGameType == MPGameTypes.GT38_FoldingJokers)
         {
-            if (mGameState.mSeenRoundsCounter < mRoomConfig.mTpMaxSeenRounds)
+            if (mGameState.mSeenRoundsCounter < mConfig.mSeenRoundsMax)
             {
                 mGameState.mSeenRoundsCounter = 0;
                 mGameState.mSeenRoundsPlrLeftCntr = mGameState.mSeenRoundsNumPlrs;

@@ -1,0 +1,301 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+// TeenPattiEngine driven through the calls NetGameRoom makes (Init, AddMessageSender, AddPlayer,
+// Update, HandleMove, PickVariation, PlayerRequest), with a sender that records what it sends.
+public class TeenPattiEngineTests
+{
+	const long cBoot = 100;
+	const long cBuyIn = 10000;   // mMinBet 100 x mMinBuyInX 100
+	const double cRake = 0.05;
+
+	static TeenPattiEngineTests()
+	{
+		GenLocalDataCache.Init();   // the bet tables GenLocalDataCache.CalculateBetValues reads
+	}
+
+	class Table
+	{
+		public TeenPattiEngine mE = new TeenPattiEngine();
+		public Room mRoom = new Room();
+		public List<KeyValuePair<short, object>> mSent = new List<KeyValuePair<short, object>>();
+		public long[] mStart;
+		public long[] mBets;
+
+		public Table(short pRoomType, int pPlayers)
+		{
+			RoomConfig.RoomConfigData lCfg = new RoomConfig.RoomConfigData(-1);
+			lCfg.mRake = (float)cRake;
+			lCfg.mMinBet = cBoot;
+			lCfg.mMinBuyInX = 100;
+			lCfg.mTpMaxSeenRounds = 4;
+			lCfg.mTpRoyalty2To10X = 1;
+			lCfg.mTpRoyaltyJToKX = 2;
+			lCfg.mTpRoyaltyAX = 3;
+
+			mRoom.mRoomType = pRoomType;
+			mRoom.mBetLevel = 0;
+			mRoom.mPlaySpeed = 0;
+			mRoom.mRoomSize = 5;
+			mRoom.mPlayers = new Player[5];
+			mRoom.mObservers = new List<PlrMsgData>();
+			mRoom.mConfig = lCfg;
+			mRoom.mRoomRake = cRake;
+			mRoom.mRakeMax = -1;
+			mRoom.mBootAmt = cBoot;
+			mRoom.mBlindRounds = lCfg.mBlindRounds;
+			mRoom.mPotMax = 0;
+
+			// The room type to game type mapping of NetGameRoom.Init.
+			MPGameTypes lType = pRoomType == MpRoomTypes.MPRT30_VariationTeenPatti ? MPGameTypes.GT30_Royal
+				: MPGameTypes.GT30_Royal + (pRoomType - MpRoomTypes.MPRT10_RoyalTeenPatti);
+			mE.Init(mRoom, lType);
+			mE.AddMessageSender((pId, pData) => mSent.Add(new KeyValuePair<short, object>(pId, pData)));
+
+			for (int i = 0; i < pPlayers; i++)
+			{
+				MPMatchDataExtra lMatch = new MPMatchDataExtra();
+				lMatch.mFirstTimeRefill = -1;
+				lMatch.mRefilCash = -1;
+				Assert.True(mE.AddPlayer("p" + i, 100000, 0, "P" + i, i, 0, false, false, lMatch));
+			}
+			mStart = mRoom.mPlayers.Select(p => p.mCashGame).ToArray();
+			mBets = new long[mRoom.mPlayers.Length];
+			Assert.Equal(cBuyIn, mStart[0]);
+		}
+
+		public List<object> Of(short pId) { return mSent.Where(m => m.Key == pId).Select(m => m.Value).ToList(); }
+
+		// Runs frames until pDone holds; false if it never does within pSeconds.
+		public bool Run(Func<bool> pDone, float pSeconds = 120)
+		{
+			for (float t = 0; t < pSeconds; t += 0.1f)
+			{
+				if (pDone()) { return true; }
+				mE.Update(0.1f);
+			}
+			return pDone();
+		}
+
+		// Runs until the next player is asked to move; that player's seat.
+		public int Next()
+		{
+			int lAsked = Of(MPEventID.MsgServerSentNextPlayerMoveData).Count;
+			Assert.True(Run(() => Of(MPEventID.MsgServerSentNextPlayerMoveData).Count > lAsked), "no move asked");
+			if (mBets.Sum() == 0)
+			{
+				for (int i = 0; i < mBets.Length; i++) { mBets[i] = mE.PlayerIsAPotContender(i) ? cBoot : 0; }
+			}
+			return mE.mMoverIx;
+		}
+
+		public string Id(int pIx) { return mRoom.mPlayers[pIx].mPlayerID; }
+
+		// The mover looks at the cards (if blind) and makes a move of the seen player's size.
+		public void See(int pIx) { if (mRoom.mPlayers[pIx].mSeenStatus == 1) { mE.PlayerRequest(Id(pIx), "SeeCards", pIx); } }
+		public void Move(int pIx, short pType, long pBet)
+		{
+			mE.HandleMove(pType, pBet, pIx, false);
+			mBets[pIx] += pBet;
+		}
+
+		// Runs the hand to its end (the next hand's start) and returns the winners it sent.
+		public List<MpPotWinner> Finish()
+		{
+			int lStarts = Of(MPEventID.MsgStartGame).Count;
+			Assert.True(Run(() => Of(MPEventID.MsgStartGame).Count > lStarts, 200), "hand did not end");
+			return Of(MPEventID.MsgServerShowResult).Cast<MpPotWinner>().ToList();
+		}
+
+		// The winner's chips grow by the pot less the rake, every other player's shrink by what they bet.
+		public void CheckPaid(int pWinner, List<MpPotWinner> pWinners)
+		{
+			long lPot = mBets.Sum();
+			long lRake = (long)Math.Ceiling(lPot * cRake);
+			MpRake lRakeData = (MpRake)Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().Single(r => !(bool)r[1])[0];
+			Assert.Equal(lRake, lRakeData.mTotalRake);
+			MpPotWinner lWin = pWinners.Single(w => w.mHand.mHandType != TPHandRanks.Royalties);
+			Assert.Equal(pWinner, (int)lWin.mIx);
+			Assert.Equal(lPot - lRake, lWin.mWinnings);
+			for (int i = 0; i < mBets.Length; i++)
+			{
+				long lWon = i == pWinner ? lPot - lRake : 0;
+				Assert.Equal(mStart[i] - mBets[i] + lWon, mRoom.mPlayers[i].mCashGame);
+			}
+		}
+	}
+
+	static MpPlayingCard[] Cards(params int[] pSuitRank)
+	{
+		MpPlayingCard[] lCards = new MpPlayingCard[pSuitRank.Length / 2];
+		for (int i = 0; i < lCards.Length; i++) { lCards[i] = new MpPlayingCard((short)pSuitRank[2 * i], (short)pSuitRank[2 * i + 1]); }
+		return lCards;
+	}
+
+	// Per room type: a winning and a losing hand (suit, rank pairs; rank 0 = A, 12 = K); null for
+	// the joker rooms, where the winner holds the jokers' ranks.
+	public static IEnumerable<object[]> Rooms()
+	{
+		int[] lTrips = { 0, 12, 1, 12, 2, 12 }, lHigh = { 0, 1, 1, 3, 2, 5 };
+		yield return new object[] { MpRoomTypes.MPRT10_RoyalTeenPatti, lTrips, lHigh };
+		yield return new object[] { MpRoomTypes.MPRT11_Muflis, lHigh, lTrips };
+		yield return new object[] { MpRoomTypes.MPRT12_Fix_Alter, null, null };
+		yield return new object[] { MpRoomTypes.MPRT13_1Assume, new[] { 0, 0, 1, 0 }, new[] { 0, 1, 1, 6 } };
+		yield return new object[] { MpRoomTypes.MPRT14_1Discard, new[] { 0, 12, 1, 12, 2, 12, 3, 1 }, new[] { 0, 1, 1, 3, 2, 5, 3, 7 } };
+		yield return new object[] { MpRoomTypes.MPRT15_Litti, null, null };
+		yield return new object[] { MpRoomTypes.MPRT16_CloseTo, new[] { 0, 6, 1, 6, 2, 6 }, new[] { 0, 1, 1, 2, 2, 3 } };   // 777 beats 432
+		yield return new object[] { MpRoomTypes.MPRT17_FixedJoker, null, null };
+		yield return new object[] { MpRoomTypes.MPRT18_FoldingJokers, null, null };
+		yield return new object[] { MpRoomTypes.MPRT30_VariationTeenPatti, lTrips, lHigh };   // no pick: Royal
+	}
+
+	[Theory]
+	[MemberData(nameof(Rooms))]
+	public void HandFromBootToPaidWinner(short pRoomType, int[] pWin, int[] pLose)
+	{
+		Table lT = new Table(pRoomType, 2);
+		bool lJokers = pWin == null;
+		int lJokersNeeded = pRoomType == MpRoomTypes.MPRT15_Litti ? 1 : pRoomType == MpRoomTypes.MPRT18_FoldingJokers ? 3 : 2;
+		int lMover = lT.Next();
+		Assert.Equal(cBoot * 2, lT.mBets.Sum());
+		// Chaal at the seen maximum until the jokers are out (their default pot values 1000, 2000).
+		for (int lMoves = 0; lMoves < 2 || (lJokers && lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).Count < lJokersNeeded); lMoves++)
+		{
+			lT.See(lMover);
+			lT.Move(lMover, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+			lMover = lT.Next();
+		}
+		int lOther = lT.mE.PlayerIsAPotContender((lMover + 1) % 5) ? (lMover + 1) % 5 : Enumerable.Range(0, 5).First(i => i != lMover && lT.mE.PlayerIsAPotContender(i));
+		if (lJokers)
+		{
+			// The winner holds the ranks of the first joker set: wild cards make at least three of a kind.
+			List<MpPlayingCard> lCommunity = lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).SelectMany(c => (MpPlayingCard[])c).ToList();
+			MpJokerData lJ = GenTeenPattiEval.GenerateJokers(lCommunity, lT.mE.mGameType);
+			MpPlayingCard[] lSet = lJ.mJokers[0];
+			lT.mRoom.mPlayers[lMover].mCards = new[] { lSet[0], lSet[1 % lSet.Length], lSet[2 % lSet.Length] };
+			HashSet<int> lWild = new HashSet<int>(lJ.mJokers.SelectMany(s => s).Select(c => (int)c.mVal));
+			int[] lFree = new[] { 12, 10, 8, 6, 4, 2, 11, 9, 7, 5, 3, 1, 0 }.Where(r => !lWild.Contains(r)).Take(3).ToArray();
+			lT.mRoom.mPlayers[lOther].mCards = Cards(0, lFree[0], 1, lFree[1], 2, lFree[2]);
+		}
+		else
+		{
+			lT.mRoom.mPlayers[lMover].mCards = Cards(pWin);
+			lT.mRoom.mPlayers[lOther].mCards = Cards(pLose);
+		}
+		lT.See(lMover);
+		Assert.Contains((short)4, lT.mE.mAllowedMoves.mAllowedMoves);
+		lT.Move(lMover, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		List<MpPotWinner> lWinners = lT.Finish();
+		Assert.NotEmpty(lT.Of(MPEventID.MsgServerShowCards));
+		lT.CheckPaid(lMover, lWinners);
+		if (lJokers)
+		{
+			Assert.True(lWinners[0].mHand.mHandType >= TPHandRanks.ThreeOfAKind, "jokers not counted: " + lWinners[0].mHand.mHandType);
+		}
+	}
+
+	[Fact]
+	public void PackLeavesOnePlayerWhoWinsWithoutShow()
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		int lMover = lT.Next();
+		int lOther = 1 - lMover;
+		lT.Move(lMover, 3, 0);
+		List<MpPotWinner> lWinners = lT.Finish();
+		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
+		Assert.Equal(TPHandRanks.Folded, lWinners.Single().mHand.mHandType);
+		lT.CheckPaid(lOther, lWinners);
+	}
+
+	[Theory]
+	[InlineData(true, false)]
+	[InlineData(false, false)]
+	[InlineData(false, true)]   // the target lets the time run out: a decline, charged to the target
+	public void SideShow(bool pAccept, bool pTimeOut)
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 3);
+		int lTarget = lT.Next();
+		lT.See(lTarget);
+		lT.Move(lTarget, 1, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		int lAsker = lT.Next();
+		int lThird = 3 - lTarget - lAsker;
+		lT.See(lAsker);
+		Assert.Contains((short)2, lT.mE.mAllowedMoves.mAllowedMoves);
+		long lCost = lT.mE.mAllowedMoves.mMinimumRaiseSeen;
+		lT.mRoom.mPlayers[lTarget].mCards = Cards(0, 10, 1, 10, 2, 10);   // J J J
+		lT.mRoom.mPlayers[lAsker].mCards = Cards(0, 1, 1, 3, 2, 5);
+		lT.mRoom.mPlayers[lThird].mCards = Cards(0, 2, 1, 4, 2, 6);
+		lT.mE.PlayerRequest(lT.Id(lAsker), "SideShow", null);
+		Assert.True(lT.Run(() => lT.Of(MPEventID.MsgServerSideShowRequest).Count > 0));
+		Assert.Equal(new object[] { lAsker, lTarget }, (object[])lT.Of(MPEventID.MsgServerSideShowRequest)[0]);
+		if (!pTimeOut)
+		{
+			lT.mE.PlayerRequest(lT.Id(lTarget), "SideShowResult", pAccept ? 1 : 0);
+		}
+		lT.mBets[lAsker] += lCost;
+		Assert.Equal(lThird, lT.Next());
+		Assert.Equal(pTimeOut ? 1 : 0, lT.mRoom.mPlayers[lTarget].mTimeOuts);
+		Assert.Equal(0, lT.mRoom.mPlayers[lAsker].mTimeOuts);
+		Assert.Equal(pAccept, !lT.mE.PlayerIsAPotContender(lAsker));
+		if (pAccept)
+		{
+			// The asker lost the side show and packed; the target shows the third and wins with J J J,
+			// and the packed player pays the royalty for J to K (2 x 100).
+			Assert.Equal(lT.Id(lAsker), lT.Of(MPEventID.MsgServerShowLooserFromSideShow).Single());
+			lT.See(lThird);
+			lT.Move(lThird, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+			List<MpPotWinner> lWinners = lT.Finish();
+			MpPotWinner lRoyalty = lWinners.Single(w => w.mHand.mHandType == TPHandRanks.Royalties);
+			Assert.Equal(lTarget, (int)lRoyalty.mIx);
+			Assert.Equal(2 * cBoot, lRoyalty.mWinnings);
+			lT.mStart[lTarget] += lRoyalty.mWinnings;
+			lT.mStart[lAsker] -= lRoyalty.mWinnings;
+			lT.CheckPaid(lTarget, lWinners);
+		}
+		else
+		{
+			Assert.Empty(lT.Of(MPEventID.MsgServerShowLooserFromSideShow));
+			lT.Move(lThird, 3, 0);
+			lT.Move(lT.Next(), 3, 0);
+			lT.CheckPaid(lAsker, lT.Finish());
+		}
+	}
+
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]   // equal hands: the player who asked for the show loses
+	public void ShowBetweenTwo(bool pCallerBetter)
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		int lCaller = lT.Next();
+		int lOther = 1 - lCaller;
+		lT.mRoom.mPlayers[lCaller].mCards = Cards(0, 0, 1, 12, 2, 8);   // A K 9
+		lT.mRoom.mPlayers[lOther].mCards = pCallerBetter ? Cards(3, 0, 0, 12, 1, 7) : Cards(3, 0, 0, 12, 1, 8);
+		lT.See(lCaller);
+		lT.Move(lCaller, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		lT.CheckPaid(pCallerBetter ? lCaller : lOther, lT.Finish());
+		Assert.Equal(new short[] { 0, 1 }, (short[])lT.Of(MPEventID.MsgServerShowCards).Single());
+	}
+
+	[Fact]
+	public void DealersChoiceDealerPicksCloseToAndItsTarget()
+	{
+		Table lT = new Table(MpRoomTypes.MPRT30_VariationTeenPatti, 2);
+		Assert.True(lT.Run(() => lT.Of(MPEventID.MsgServerDealerChoosesVariation).Count > 0));
+		lT.mE.PickVariation((int)MPGameTypes.GT36_CloseTo, false);
+		Assert.True(lT.Run(() => lT.Of(MPEventID.MsgServerSendGameVariationOptions).Count > 0));
+		object[] lOptions = { new short[] { (short)MPGameTypes.GT36_CloseTo }, new int[] { 250 }, new long[] { -1 }, new float[] { -1 }, new string[] { "" } };
+		int lDealer = (int)((object[])lT.Of(MPEventID.MsgServerDealerChoosesVariation)[0])[1];
+		lT.mE.PlayerRequest(lT.Id(lDealer), "ClientSendsGameOptions", lOptions);
+		int lMover = lT.Next();
+		Assert.Equal(MPGameTypes.GT36_CloseTo, lT.mE.mGameType);
+		Assert.Equal(250, (int)((object[])((object[])lT.Of(MPEventID.MsgServerAllGameVariationOptions).Single())[2])[0]);
+		lT.mRoom.mPlayers[lMover].mCards = Cards(0, 1, 1, 4, 2, 9);   // 2 5 10: 250
+		lT.mRoom.mPlayers[1 - lMover].mCards = Cards(0, 6, 1, 6, 2, 6);   // 777
+		lT.See(lMover);
+		lT.Move(lMover, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		lT.CheckPaid(lMover, lT.Finish());
+	}
+}

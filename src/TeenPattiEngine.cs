@@ -3720,7 +3720,7 @@ public class TeenPattiEngine : IGameEngine
 				    lPotVal = 4000;
 			    }
 
-				mConfig.mJokerSeeds = 2;
+				mConfig.mJokerSeeds = pGameType == (short)MPGameTypes.GT35_LittiJoker ? 1 : 2;//Litti Deals One
 				mConfig.mSeenRoundsMax = 3;//Folding Jokers: The Chooser's Default
 				mConfig.mFixAlterCardsShowAtShow = false;
 				mConfig.mComnCardShowPotVal = new long[2] { lPotVal / 4, lPotVal / 2 };

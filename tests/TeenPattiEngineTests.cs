@@ -210,23 +210,30 @@ public class TeenPattiEngineTests
 	}
 
 	[Theory]
-	[InlineData(true, false)]
-	[InlineData(false, false)]
-	[InlineData(false, true)]   // the target lets the time run out: a decline, charged to the target
-	public void SideShow(bool pAccept, bool pTimeOut)
+	[InlineData(MpRoomTypes.MPRT10_RoyalTeenPatti, true, false)]
+	[InlineData(MpRoomTypes.MPRT10_RoyalTeenPatti, false, false)]
+	[InlineData(MpRoomTypes.MPRT10_RoyalTeenPatti, false, true)]   // the target lets the time run out: a decline, charged to the target
+	[InlineData(MpRoomTypes.MPRT15_Litti, true, false)]   // offered once the joker is out
+	public void SideShow(short pRoomType, bool pAccept, bool pTimeOut)
 	{
-		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 3);
+		Table lT = new Table(pRoomType, 3);
+		int lThird = lT.Next();
+		lT.See(lThird);
+		lT.Move(lThird, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 		int lTarget = lT.Next();
 		lT.See(lTarget);
-		lT.Move(lTarget, 1, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		lT.Move(lTarget, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 		int lAsker = lT.Next();
-		int lThird = 3 - lTarget - lAsker;
 		lT.See(lAsker);
 		Assert.Contains((short)2, lT.mE.mAllowedMoves.mAllowedMoves);
 		long lCost = lT.mE.mAllowedMoves.mMinimumRaiseSeen;
-		lT.mRoom.mPlayers[lTarget].mCards = Cards(0, 10, 1, 10, 2, 10);   // J J J
-		lT.mRoom.mPlayers[lAsker].mCards = Cards(0, 1, 1, 3, 2, 5);
-		lT.mRoom.mPlayers[lThird].mCards = Cards(0, 2, 1, 4, 2, 6);
+		// The target holds J J J; the others high cards of ranks no joker makes wild.
+		List<MpPlayingCard> lCommunity = lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).SelectMany(c => (MpPlayingCard[])c).ToList();
+		HashSet<int> lWild = new HashSet<int>(GenTeenPattiEval.GenerateJokers(lCommunity, lT.mE.mGameType).mJokers.SelectMany(s => s).Select(c => (int)c.mVal));
+		int[] lFree = new[] { 1, 3, 5, 2, 4, 6, 7, 9, 11, 8, 12 }.Where(r => !lWild.Contains(r)).ToArray();
+		lT.mRoom.mPlayers[lTarget].mCards = Cards(0, 10, 1, 10, 2, 10);
+		lT.mRoom.mPlayers[lAsker].mCards = Cards(0, lFree[0], 1, lFree[1], 2, lFree[2]);
+		lT.mRoom.mPlayers[lThird].mCards = Cards(0, lFree[3], 1, lFree[4], 2, lFree[5]);
 		lT.mE.PlayerRequest(lT.Id(lAsker), "SideShow", null);
 		Assert.True(lT.Run(() => lT.Of(MPEventID.MsgServerSideShowRequest).Count > 0));
 		Assert.Equal(new object[] { lAsker, lTarget }, (object[])lT.Of(MPEventID.MsgServerSideShowRequest)[0]);
@@ -241,17 +248,19 @@ public class TeenPattiEngineTests
 		Assert.Equal(pAccept, !lT.mE.PlayerIsAPotContender(lAsker));
 		if (pAccept)
 		{
-			// The asker lost the side show and packed; the target shows the third and wins with J J J,
-			// and the packed player pays the royalty for J to K (2 x 100).
+			// The asker lost the side show and packed; the target shows against the third and wins.
 			Assert.Equal(lT.Id(lAsker), lT.Of(MPEventID.MsgServerShowLooserFromSideShow).Single());
-			lT.See(lThird);
 			lT.Move(lThird, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 			List<MpPotWinner> lWinners = lT.Finish();
-			MpPotWinner lRoyalty = lWinners.Single(w => w.mHand.mHandType == TPHandRanks.Royalties);
-			Assert.Equal(lTarget, (int)lRoyalty.mIx);
-			Assert.Equal(2 * cBoot, lRoyalty.mWinnings);
-			lT.mStart[lTarget] += lRoyalty.mWinnings;
-			lT.mStart[lAsker] -= lRoyalty.mWinnings;
+			if (pRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
+			{
+				// Royal: the packed player pays the three of a kind's royalty, J to K rate (2 x 100).
+				MpPotWinner lRoyalty = lWinners.Single(w => w.mHand.mHandType == TPHandRanks.Royalties);
+				Assert.Equal(lTarget, (int)lRoyalty.mIx);
+				Assert.Equal(2 * cBoot, lRoyalty.mWinnings);
+				lT.mStart[lTarget] += lRoyalty.mWinnings;
+				lT.mStart[lAsker] -= lRoyalty.mWinnings;
+			}
 			lT.CheckPaid(lTarget, lWinners);
 		}
 		else

@@ -732,7 +732,7 @@ public class NetGameServer : MonoBehaviour
 		bool aDone = false;
 		if (pReq.mStrVec != null && pReq.mStrVec.Length > 0 && !string.IsNullOrEmpty(pReq.mStrVec[0]))
 		{
-			pPlr.mAuthData.mPasswordHash = IcCryptoUtils.MD5Hash(pReq.mStrVec[0]);
+			pPlr.mAuthData.mPasswordHash = GenMiscHelpers.Md5(pReq.mStrVec[0]);
 			mDBManager.UpdateData(pPlr.mPlayerID, pPlr.mAuthData);
 			aDone = true;
 		}
@@ -805,8 +805,8 @@ public class NetGameServer : MonoBehaviour
 
 	private Room CreateRoom(MpokerMsg.ClientRequestsRoom pReq, RoomConfig.RoomConfigData pCfg)
 	{
-		if (pReq.mRoomType < 0 || pReq.mRoomType >= MpRoomConsts.NoOfRoomTypes || pReq.mBetRank < 0 || pReq.mBetRank >= GenLocalDataCache.GetBetLevelNumber()
-			|| pReq.mPlaySpeed < 0 || pReq.mPlaySpeed >= MpRoomConsts.NoOfRoomSpeeds || MpRoomSizes.IndexToRoomSize(MpRoomSizes.RoomSizeToIndex(pReq.mTableSize)) != pReq.mTableSize)
+		if (pReq.mRoomType < 0 || pReq.mRoomType >= MpRoomTypes.MPRT999_TotalGameTypes || pReq.mBetRank < 0 || pReq.mBetRank >= GenLocalDataCache.GetBetLevelNumber()
+			|| pReq.mPlaySpeed < 0 || pReq.mPlaySpeed >= MpPlayingSpeed.MPPS99_TotalPlayingSpeeds || MpRoomSizes.IndexToRoomSize(MpRoomSizes.RoomSizeToIndex(pReq.mTableSize)) != pReq.mTableSize)
 			return null;
 		// A room without an operator's config plays at its bet level's values.
 		PlayParam aParam = GenLocalDataCache.CalculateBetValues(pReq.mBetRank);
@@ -840,7 +840,7 @@ public class NetGameServer : MonoBehaviour
 	/// </summary>
 	private void LoadRoomConfigs()
 	{
-		for (int aType = 0; aType < MpRoomConsts.NoOfRoomTypes; aType++)
+		for (int aType = 0; aType < MpRoomTypes.MPRT999_TotalGameTypes; aType++)
 		{
 			ServerManagementData aData = new ServerManagementData();
 			if (mDBManager.GetData(aType.ToString(), aData))

@@ -93,6 +93,7 @@ public class BotManager : MonoBehaviour
     /// The worker thread for bots.
     /// </summary>
     Thread mWorkerThread;
+    volatile bool mStopWorker;
 
     /// <summary>
     /// The in queue lock.
@@ -125,7 +126,7 @@ public class BotManager : MonoBehaviour
         mOutQueueLock = new object();
         mBotLock = new object();
 
-        // RunBots runs on its own thread and never returns, so the engine thread only meets it
+        // RunBots runs on its own thread until OnDestroy, so the engine thread only meets it
         // through the three locked collections: the in-queue, the out-queue and the bot map.
         mWorkerThread = new Thread(RunBots);
         mWorkerThread.Start();
@@ -136,10 +137,8 @@ public class BotManager : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        // The worker loop has no exit condition, so aborting the thread here is the only way it
-        // stops.
-        if (mWorkerThread != null && mWorkerThread.IsAlive)
-            mWorkerThread.Abort();
+        // Thread.Abort does not exist on .NET (Core), so the worker loop is told to end.
+        mStopWorker = true;
     }
     // Update is called once per frame
     void Update()
@@ -258,7 +257,7 @@ public class BotManager : MonoBehaviour
     {
         // Any exception is logged and the loop carries on, so one bad message does not end the
         // worker.
-        while (true)
+        while (!mStopWorker)
         {
             try
             {

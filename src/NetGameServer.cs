@@ -137,7 +137,7 @@ public class NetGameServer : MonoBehaviour
 			try
 			{
 				mLanBroadcast = new NetLanUDPBroadcast(mLanAnnounceLocalPort, mLanAnnouncePort, mLanAnnounceTarget);
-				mLanBroadcast.LoadMessage(mLanAnnounceAddress + ":" + mServerPort);
+				mLanBroadcast.LoadMessage(mLanAnnounceAddress + ":" + NetworkServer.listenPort);
 			}
 			catch (Exception e)
 			{
@@ -623,7 +623,6 @@ public class NetGameServer : MonoBehaviour
 		RoomStats[] aStats = mRoomManager.GetRoomStats(aLevels, pReq.mPlayerSize ?? new short[aLevels.Length], pReq.mRoomType ?? new short[aLevels.Length]);
 		ServerEvent aEvent = new ServerEvent(ServerEventIDs.ServerSendsRoomStats, pPlr.mPlayerID);
 		aEvent.mParams.AddLast(aStats);
-		aEvent.mParams.AddLast(null);
 		mEvManager.AddEvent(aEvent);
 	}
 

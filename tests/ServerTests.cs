@@ -301,7 +301,7 @@ public class ServerTests : IDisposable
 		return aCls;
 	}
 
-	/// <summary>S9, S10, S13, S14, S18, S20: a Teen Patti hand to the winners, chat, the rake upload,
+	/// <summary>S9, S10, S13-S15, S18, S20: a Teen Patti hand to the winners, chat, stats, the rake upload,
 	/// stand up and leave, the chips read back on the next log-in.</summary>
 	[Fact]
 	public void TeenPattiTablePlaysChatsLeavesAndSaves()
@@ -309,6 +309,8 @@ public class ServerTests : IDisposable
 		List<Cl> aCls = SeatTwo(TeenPattiRoom, "tp");
 		aCls[0].Send(NetworkMessageIDs.ClientSendsChatText, new GenText { mText = new string[] { "hello" }, mSenderName = "", mTimer = 5 });
 		Assert.Equal("hello", aCls[1].Wait<GenText>(NetworkMessageIDs.ServerSendsChatText).mText[0]);
+		aCls[1].Send(NetworkMessageIDs.ClientRequestsPlayerPlayStats, new GenIntData { mVal = 0 });
+		Assert.Equal(0, aCls[1].Wait<GenMiscVec>(NetworkMessageIDs.ServerSendsPlayerPlayStats1).mInts[3]);
 
 		for (int i = 0; i < 300 && mRakePosts.Count < 3; i++)
 			Tick(1);

@@ -65,7 +65,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
             mMessageSender(MPEventID.MsgServerWaitBeforeDeal, -1);
 
-            if (mRoom.mRoomType == (int)RoomConfig.RoomType.StepPyramid)
+            if (mRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
             {
                 mState = 2;//Dealer Picks The Game
             }
@@ -96,7 +96,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
         {
             InitPlayerPlayStats();
 
-            MPGameTypes lTimeType = mRoom.mRoomType == (int)RoomConfig.RoomType.StepPyramid ? MPGameTypes.GT05_StepPyramid : mGameType;
+            MPGameTypes lTimeType = mRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid ? MPGameTypes.GT05_StepPyramid : mGameType;
             mAllowedMoveTime = GenLocalDataCache.GetMoveTime(lTimeType, mRoom.mPlaySpeed);
 
             DealHoleCards();

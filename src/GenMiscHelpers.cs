@@ -73,7 +73,23 @@ public static class GenMiscHelpers
 	/// </summary>
 	public static Sprite GetProfileSpriteFromResources(string pName)
 	{
-		Sprite[] aSprites = Resources.LoadAll<Sprite>("profile_pics");
+		return FindSprite("profile_pics", pName);
+	}
+
+	/// <summary>
+	/// The card's face from the "cards" sheet, named like the profile pictures: "cards_N" with
+	/// N = suit * 13 + rank (suits in MpCardSuites order, ranks A, 2 .. K); with pBack, the back,
+	/// "cards_52". Null when the sheet lacks it.
+	/// </summary>
+	public static Sprite GetCardSprite(MpPlayingCard pCard, bool pBack)
+	{
+		int aIx = pBack ? 52 : pCard.mSuite * 13 + pCard.mVal;
+		return FindSprite("cards", "cards_" + aIx);
+	}
+
+	private static Sprite FindSprite(string pSheet, string pName)
+	{
+		Sprite[] aSprites = Resources.LoadAll<Sprite>(pSheet);
 		if (aSprites == null)
 		{
 			return null;
@@ -86,22 +102,6 @@ public static class GenMiscHelpers
 			}
 		}
 		return null;
-	}
-
-	/// <summary>
-	/// The card's face from the "cards" sheet: 13 sprites a suit, suits in MpCardSuites order,
-	/// ranks A, 2 .. K; with pBack, the back that follows the 52 faces. Null when the sheet lacks
-	/// it.
-	/// </summary>
-	public static Sprite GetCardSprite(MpPlayingCard pCard, bool pBack)
-	{
-		Sprite[] aSprites = Resources.LoadAll<Sprite>("cards");
-		int aIx = pBack ? 52 : pCard.mSuite * 13 + pCard.mVal;
-		if (aSprites == null || aIx < 0 || aIx >= aSprites.Length)
-		{
-			return null;
-		}
-		return aSprites[aIx];
 	}
 
 	/// <summary>

@@ -78,6 +78,8 @@ public class NetGameRoom : MonoBehaviour
       mGameEngine.Update(Time.deltaTime);
     }
 
+    ManageBots(Time.deltaTime);
+
     lock (mMsgQueueLock)
     {
       while (mMessageQueue.Count > 0)

@@ -101,6 +101,7 @@ public class NetGameServer : MonoBehaviour
 		GameObject aBotObj = new GameObject("BotManager");
 		mBotManager = aBotObj.AddComponent<BotManager>();
 		mBotManager.EventManagerObj = aEvObj;
+		RegisterBotHandlers();
 
 		GameObject aRoomObj = new GameObject("ServerRoomManager");
 		mRoomManager = aRoomObj.AddComponent<ServerRoomManager>();
@@ -909,4 +910,78 @@ public class NetGameServer : MonoBehaviour
 		}
 	}
 	#endregion EVENTS
+
+	#region BOTS
+	/// <summary>
+	/// The bots' events: a room asks for a bot (SERVERMSG_ADDBOT, one number with BOTLOGINDATA) or
+	/// to lose one (REMOVEBOT); the engine drops a bot it found invalid (BOTMSGTOSERVER); the
+	/// dispatcher's notices for a bot (MsgNoticeServerProtocol) go to BotManager; a bot's reply
+	/// (UpdateServerHost) goes back into its room as the client's message of that id.
+	/// </summary>
+	private void RegisterBotHandlers()
+	{
+		foreach (short aID in new short[] { NetworkMessageIDs.SERVERMSG_ADDBOT, NetworkMessageIDs.SERVERMSG_REMOVEBOT, NetworkMessageIDs.SERVERMSG_BOTMSGTOSERVER,
+			InternalMsgIDs.MsgNoticeServerProtocol, NetworkMessageIDs.UpdateServerHost })
+			mEvManager.RegisterHandler(aID, new ServerEventHandler.EventHandler(OnBotEvent));
+	}
+
+	private void OnBotEvent(ServerEvent pEvent)
+	{
+		List<object> aParams = new List<object>(pEvent.mParams);
+		if (pEvent.mID == NetworkMessageIDs.SERVERMSG_ADDBOT)
+		{
+			Room aRoom = (Room)aParams[0];
+			// Only a live room with a free seat takes a bot.
+			if (aRoom.mManagerObj == null || aRoom.mPlayersInRoom >= aRoom.mPlayers.Length)
+				return;
+			BotData aBot = mBotManager.CreateNewBot();
+			aBot.mRoom = aRoom;
+			// NetGameRoom.AddPlayer(BotData) seats a tenth of it: the bet level's largest buy-in.
+			aBot.mCashTotal = 10 * GenLocalDataCache.CalculateBetValues(aRoom.mBetLevel).mBuyInMax;
+			mBotManager.AddBot(aBot);
+			mRoomManager.AddRoom(aRoom, aRoom.mPlayersInRoom + 1, false);
+			if (!aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(aBot))
+				mBotManager.RemoveBot(aBot.mIDStr);
+		}
+		else if (pEvent.mID == NetworkMessageIDs.SERVERMSG_REMOVEBOT)
+		{
+			// The room's last seated bot leaves (the engine frees its seat at once).
+			Room aRoom = (Room)aParams[0];
+			for (int i = aRoom.mPlayers.Length - 1; i >= 0 && aRoom.mManagerObj != null; i--)
+			{
+				BotData aBot = aRoom.mPlayers[i].mIsInitialized ? mBotManager.GetBotData(aRoom.mPlayers[i].mPlayerID) : null;
+				if (aBot != null && aBot.mIDStr != string.Empty)
+				{
+					RemoveBot(aBot);
+					break;
+				}
+			}
+		}
+		else if (pEvent.mID == NetworkMessageIDs.SERVERMSG_BOTMSGTOSERVER)
+		{
+			// The engine found the player invalid (out of chips, timed out twice); a bot leaves.
+			BotData aBot = mBotManager.GetBotData((string)aParams[0]);
+			if (aBot != null && aBot.mIDStr != string.Empty && aBot.mRoom != null && aBot.mRoom.mManagerObj != null)
+				RemoveBot(aBot);
+		}
+		else
+		{
+			// Notice: [inner id, bot id, rest]; reply: [client message id, room, rest].
+			ServerEvent aEvent = new ServerEvent((short)aParams[0]);
+			for (int i = 2; i < aParams.Count; i++)
+				aEvent.mParams.AddLast(aParams[i]);
+			if (pEvent.mID == InternalMsgIDs.MsgNoticeServerProtocol)
+				mBotManager.EnqueueEvent((string)aParams[1], aEvent);
+			else if (((Room)aParams[1]).mManagerObj != null)
+				((Room)aParams[1]).mManagerObj.GetComponent<NetGameRoom>().HandleMessage(aEvent);
+		}
+	}
+
+	private void RemoveBot(BotData pBot)
+	{
+		string aID = pBot.mIDStr;
+		mBotManager.RemoveBot(aID);
+		pBot.mRoom.mManagerObj.GetComponent<NetGameRoom>().RemovePlayer(aID);
+	}
+	#endregion BOTS
 }

@@ -1,0 +1,143 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Networking;
+using Xunit;
+using static MpokerMsg;
+
+/// <summary>
+/// S19 through the server as `host server` starts it: one human (a test client over loopback) asks
+/// for a table; the room's ManageBots asks for bots, NetGameServer seats them, BotManager plays them.
+/// </summary>
+[Collection("Engine")]
+public class BotTests : IDisposable
+{
+	NetworkClient mNet = new NetworkClient();
+	List<short> mGot = new List<short>();
+	string mToken = string.Empty;
+	short mNo;
+	// Each bot reply as the room handled it: the move asked for and the move the engine took.
+	List<KeyValuePair<short, short>> mBotMoves = new List<KeyValuePair<short, short>>();
+	Room mRoom;
+
+	public BotTests()
+	{
+		EngineLoop.Reset();
+		NetGameServer aServer = new GameObject("NetGameServer").AddComponent<NetGameServer>();
+		aServer.mServerPort = 0;
+		aServer.mLanAnnounceTarget = string.Empty;
+		Tick(1);
+		// After the server's own handlers: the room has asked for a bot; the room has taken the reply.
+		foreach (GameObject aObj in EngineLoop.AllObjects)
+			if (aObj.GetComponent<MpEventManager>() != null)
+			{
+				aObj.GetComponent<MpEventManager>().RegisterHandler(NetworkMessageIDs.SERVERMSG_ADDBOT, e => mRoom = (Room)e.mParams.First.Value);
+				aObj.GetComponent<MpEventManager>().RegisterHandler(NetworkMessageIDs.UpdateServerHost, OnBotReply);
+			}
+
+		for (short aID = 150; aID <= 310; aID++)
+			mNet.RegisterHandler(aID, OnMsg);
+		mNet.Connect("127.0.0.1", NetworkServer.listenPort);
+		Until(() => mGot.Contains(NetworkMessageIDs.ServerRequestsAuthInfo));
+		mNet.Send(NetworkMessageIDs.ClientSendsAuthViaID, new ClientAuthInfoID { mMsgNumber = -1, mThirdPartyIDType = (int)PlrAuthType.PlrAuthByMachineID,
+			mThirdPartyID = "bots" + Guid.NewGuid().ToString("N"), mThirdPartyToken = "", mMachineUUID = "bots", mMachineInfo = "test" });
+		Until(() => mToken != string.Empty);
+	}
+
+	public void Dispose()
+	{
+		EngineLoop.Reset();
+	}
+
+	void OnBotReply(ServerEvent pEvent)
+	{
+		object[] aParams = new List<object>(pEvent.mParams).ToArray();
+		if ((short)aParams[0] != ClientMsgTypes.PlayerMove)
+			return;
+		foreach (Player aPlr in mRoom.mPlayers)
+			if (aPlr.mPlayerID == (string)aParams[2])
+				mBotMoves.Add(new KeyValuePair<short, short>((short)aParams[3], aPlr.mBettype));
+	}
+
+	/// <summary>Acks every numbered message; the human checks or calls (Teen Patti: chaal) when asked to move.</summary>
+	void OnMsg(NetworkMessage pMsg)
+	{
+		byte[] aBytes = pMsg.reader.ReadBytes(pMsg.reader.Length - (int)pMsg.reader.Position);
+		mGot.Add(pMsg.msgType);
+		NetworkReader aReader = new NetworkReader(aBytes);
+		if (pMsg.msgType == 182 || pMsg.msgType == 183 || pMsg.msgType == 184 || pMsg.msgType == 186)
+			aReader.ReadString();
+		short aNo = (short)aReader.ReadPackedUInt32();
+		if (pMsg.msgType == NetworkMessageIDs.ServerSendConnToken)
+			mToken = Decode<ServerSendConnectionToken>(aBytes).mConnectionToken;
+		if (aNo >= 0)
+			mNet.Send(NetworkMessageIDs.ClientSendsAck, new GenShortVec { mMsgNumber = -1, mShortVec = new short[] { aNo }, mToken = mToken });
+		if (pMsg.msgType == NetworkMessageIDs.ServerSendStartMove)
+		{
+			ServerSendsMoveDataTexas aMove = Decode<ServerSendsMoveDataTexas>(aBytes);
+			short aType = Array.IndexOf(aMove.mAllowedMoves, MpBetType.MPBT_Check) >= 0 ? MpBetType.MPBT_Check : MpBetType.MPBT_Call;
+			mNet.Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMsgNumber = mNo++, mToken = mToken, mMoveType = aType, mBetValue = aMove.mCallBetValue });
+		}
+		else if (pMsg.msgType == NetworkMessageIDs.ServerSendsStartMoveTeenPatti)
+			mNet.Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMsgNumber = mNo++, mToken = mToken, mMoveType = TPBetType.TPBT_BET,
+				mBetValue = Decode<ServerSendsMoveDataTeenPatti>(aBytes).mMinimumRaise });
+	}
+
+	static T Decode<T>(byte[] pBytes) where T : MessageBase, new()
+	{
+		T aMsg = new T();
+		aMsg.Deserialize(new NetworkReader(pBytes));
+		return aMsg;
+	}
+
+	static void Tick(int pFrames)
+	{
+		for (int i = 0; i < pFrames; i++)
+		{
+			EngineLoop.Tick(0.1f);
+			Thread.Sleep(2);
+		}
+	}
+
+	static void Until(Func<bool> pDone, int pFrames = 6000)
+	{
+		for (int i = 0; i < pFrames && !pDone(); i++)
+			Tick(1);
+		Assert.True(pDone());
+	}
+
+	void AskForTable(short pRoomType)
+	{
+		mNet.Send(NetworkMessageIDs.ClientMatchRequest, new ClientRequestsRoom { mMsgNumber = mNo++, mToken = mToken, mRoomType = pRoomType, mBetRank = 0,
+			mBuyInMax = 0, mAutoReBuy = 0, mPlaySpeed = 0, mTableSize = 5, mBuyInSelected = 1000, mName = "human", mPicID = "", mRoomID = 0, mPassword = "abcd" });
+	}
+
+	/// <summary>A Hold'em table with one human gets bots within the room's timer; they play hands
+	/// to the winners, each bot move taken by the engine as asked (an illegal one would be a fold);
+	/// when the human leaves, the bots leave too.</summary>
+	[Fact]
+	public void HoldemTableGetsBotsThatPlayToWinnersAndLeaveWithTheHuman()
+	{
+		AskForTable(MpRoomTypes.MPRT01_TexasHoldem);
+		Until(() => mGot.Contains(NetworkMessageIDs.ServerSendsWinners) && mBotMoves.Count >= 3);
+		Assert.All(mBotMoves, m => Assert.Equal(m.Key, m.Value));
+		Assert.Contains(mRoom.mPlayers, p => p.mIsInitialized && p.mPlayerType == Player.COMPUTERPLAYER);
+
+		mNet.Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mMsgNumber = mNo++, mToken = mToken, mShorts = new short[0], mInts = new int[0],
+			mLongs = new long[0], mFloats = new float[0], mStrings = new string[0] });
+		Until(() => mRoom.mPlayersInRoom == 0, 300);
+	}
+
+	/// <summary>Teen Patti messages have no bot case: a bot seated there never moves, the engine
+	/// times it out, and after two time-outs drops it (the server removes the bot).</summary>
+	[Fact]
+	public void TeenPattiBotTimesOutAndIsDropped()
+	{
+		AskForTable(MpRoomTypes.MPRT10_RoyalTeenPatti);
+		Until(() => mRoom != null && Array.Exists(mRoom.mPlayers, p => p.mPlayerType == Player.COMPUTERPLAYER));
+		string aBot = Array.Find(mRoom.mPlayers, p => p.mPlayerType == Player.COMPUTERPLAYER).mPlayerID;
+		Until(() => !Array.Exists(mRoom.mPlayers, p => p.mPlayerID == aBot));
+		Assert.Empty(mBotMoves);
+	}
+}

@@ -795,7 +795,17 @@ public class NetGameServer : MonoBehaviour
 		mRoomManager.AddRoom(aRoom, aRoom.mPlayersInRoom + 1, false);
 		pPlr.mRoom = aRoom;
 		SendMatchResult(pPlr, true, "Room" + aRoom.mID);
-		if (!aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData))
+		bool aSeated = false;
+		try
+		{
+			aSeated = aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData);
+		}
+		catch (Exception e)
+		{
+			// Room types without a game engine (OFCP) end here.
+			GenLog.LogError("{0}: MatchRequest(): {1} not seated: {2}", GetType().Name, pPlr.mPlayerID, e.Message);
+		}
+		if (!aSeated)
 		{
 			pPlr.mRoom = null;
 			SendMatchResult(pPlr, false, "NoSeat");

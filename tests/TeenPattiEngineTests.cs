@@ -202,6 +202,7 @@ public class TeenPattiEngineTests
 		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
 		int lMover = lT.Next();
 		int lOther = 1 - lMover;
+		Assert.Equal(-1, (int)lT.Of(MPEventID.MsgServerGameStateSeenCard).Single());   // raise limit 0: none, not reached
 		lT.Move(lMover, 3, 0);
 		List<MpPotWinner> lWinners = lT.Finish();
 		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
@@ -268,6 +269,20 @@ public class TeenPattiEngineTests
 			lT.Move(lT.Next(), 3, 0);
 			lT.CheckPaid(lAsker, lT.Finish());
 		}
+	}
+
+	[Theory]
+	[InlineData(50L)]
+	[InlineData(0L)]   // nothing to tip: no rake data (it had no arrays)
+	public void TipToDealer(long pTip)
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		lT.mE.PlayerRequest("p0", "ClientSendsTipsDealer", new object[] { new short[] { 0 }, new int[] { 0 }, new long[] { pTip }, new float[] { 0 }, new string[] { "" } });
+		Assert.Equal(cBuyIn - pTip, lT.mRoom.mPlayers[0].mCashGame);
+		Assert.Equal(pTip, (long)((object[])lT.Of(MPEventID.MsgServerSendTipDealerResult).Single())[2]);
+		List<object[]> lRake = lT.Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().ToList();
+		Assert.Equal(pTip > 0 ? 1 : 0, lRake.Count);
+		if (pTip > 0) { Assert.Equal(pTip, ((MpRake)lRake[0][0]).mTotalRake); }
 	}
 
 	[Theory]

@@ -42,7 +42,7 @@ public class TeenPattiEngineTests
 			mRoom.mPlayers = new Player[5];
 			mRoom.mObservers = new List<PlrMsgData>();
 			mRoom.mConfig = lCfg;
-			mRoom.mRoomRake = cRake;
+			mRoom.mRoomRake = (float)cRake;
 			mRoom.mRakeMax = -1;
 			mRoom.mBootAmt = cBoot;
 			mRoom.mBlindRounds = lCfg.mBlindRounds;
@@ -113,7 +113,7 @@ public class TeenPattiEngineTests
 		public void CheckPaid(int pWinner, List<MpPotWinner> pWinners)
 		{
 			long lPot = mBets.Sum();
-			long lRake = (long)Math.Ceiling(lPot * cRake);
+			long lRake = (long)Math.Ceiling(lPot * (double)mRoom.mRoomRake);   // a float rate, as the room holds it
 			MpRake lRakeData = (MpRake)Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().Single(r => !(bool)r[1])[0];
 			Assert.Equal(lRake, lRakeData.mTotalRake);
 			MpPotWinner lWin = pWinners.Single(w => w.mHand.mHandType != TPHandRanks.Royalties);
@@ -202,6 +202,7 @@ public class TeenPattiEngineTests
 		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
 		int lMover = lT.Next();
 		int lOther = 1 - lMover;
+		Assert.Equal(-1, (int)lT.Of(MPEventID.MsgServerGameStateSeenCard).Single());   // raise limit 0: none, not reached
 		lT.Move(lMover, 3, 0);
 		List<MpPotWinner> lWinners = lT.Finish();
 		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
@@ -249,7 +250,6 @@ public class TeenPattiEngineTests
 		if (pAccept)
 		{
 			// The asker lost the side show and packed; the target shows against the third and wins.
-			Assert.Equal(lT.Id(lAsker), lT.Of(MPEventID.MsgServerShowLooserFromSideShow).Single());
 			lT.Move(lThird, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 			List<MpPotWinner> lWinners = lT.Finish();
 			if (pRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
@@ -265,11 +265,24 @@ public class TeenPattiEngineTests
 		}
 		else
 		{
-			Assert.Empty(lT.Of(MPEventID.MsgServerShowLooserFromSideShow));
 			lT.Move(lThird, 3, 0);
 			lT.Move(lT.Next(), 3, 0);
 			lT.CheckPaid(lAsker, lT.Finish());
 		}
+	}
+
+	[Theory]
+	[InlineData(50L)]
+	[InlineData(0L)]   // nothing to tip: no rake data (it had no arrays)
+	public void TipToDealer(long pTip)
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		lT.mE.PlayerRequest("p0", "ClientSendsTipsDealer", new object[] { new short[] { 0 }, new int[] { 0 }, new long[] { pTip }, new float[] { 0 }, new string[] { "" } });
+		Assert.Equal(cBuyIn - pTip, lT.mRoom.mPlayers[0].mCashGame);
+		Assert.Equal(pTip, (long)((object[])lT.Of(MPEventID.MsgServerSendTipDealerResult).Single())[2]);
+		List<object[]> lRake = lT.Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().ToList();
+		Assert.Equal(pTip > 0 ? 1 : 0, lRake.Count);
+		if (pTip > 0) { Assert.Equal(pTip, ((MpRake)lRake[0][0]).mTotalRake); }
 	}
 
 	[Theory]

@@ -277,8 +277,12 @@ public class ServerTests : IDisposable
 			mStrings = new string[] { "" }, mLongs = new long[1], mFloats = new float[1] });
 		Assert.Equal(0, aA.Wait<GenIntData>(NetworkMessageIDs.ServerSendRatholeData).mVal);
 
-		for (int i = 0; i < 100 && aAnnounce == null; i++)
+		// The listener answers on a pool thread: wait in real time.
+		for (int i = 0; i < 500 && Volatile.Read(ref aAnnounce) == null; i++)
+		{
 			Tick(1);
+			Thread.Sleep(10);
+		}
 		Assert.Equal("127.0.0.1:" + mPort, aAnnounce);
 	}
 

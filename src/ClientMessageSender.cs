@@ -91,8 +91,13 @@ public class ClientMessageSender : MonoBehaviour
 
       mIsInitialized = true;
 
-      // Numbering restarts at 0 on every Init.
+      // Numbering restarts at 0 on every Init, in both directions, so the acks and resends of the
+      // old numbering go too.
       mMessageIndex = 0;
+      mMessagesAwaitingAck.Clear();
+      mAcksToSend.Clear();
+      mAcksReceived.Clear();
+      mLastMessageNoReceived = -1;
    }
 
    public static bool IsInitialized()
@@ -517,7 +522,8 @@ public class ClientMessageSender : MonoBehaviour
       lReBuyInfo.mBuyInCash = pRefillValue;
       lReBuyInfo.mToken = GenLocalDataCache.GetGenericData().mAccessToken;
       lReBuyInfo.mMsgNumber = GetNextMessageIndex();
-      lReBuyInfo.mTmp1 = string.Empty;
+      // The room reads the player id from mTmp1.
+      lReBuyInfo.mTmp1 = GenLocalDataCache.GetPlayerData().mPlayerID;
       // This later assignment is the token that is sent.
       lReBuyInfo.mToken = mSessionToken;
 

@@ -8,6 +8,7 @@ public static class Program
 	public static int Main(string[] pArgs)
 	{
 		string aMode = pArgs.Length > 0 ? pArgs[0] : "";
+		if (aMode == "client") return ClientHost.Run(pArgs);
 		Console.WriteLine("usage: host server|client [--setting value ...]");
 		return 1;
 	}

@@ -119,7 +119,9 @@ public class GameClient : MonoBehaviour
 	void OnDestroy()
 	{
 		if (mClient != null)
-			mClient.Disconnect();
+			mClient.Shutdown();
+		if (mInstance == this)
+			mInstance = null;
 	}
 
 	public static void LoadGameScene(string pSceneName)
@@ -134,46 +136,41 @@ public class GameClient : MonoBehaviour
 	/// </summary>
 	private void Connect()
 	{
-		if (mClient != null)
-			mClient.Disconnect();
-
-		NetworkClient aClient = new NetworkClient();
-		mClient = aClient;
+		if (mClient == null)
+		{
+			mClient = new NetworkClient();
+			mClient.RegisterHandler(MsgType.Connect, OnConnected);
+			mClient.RegisterHandler(MsgType.Disconnect, OnDisconnected);
+			mClient.RegisterHandler(MsgType.Error, OnDisconnected);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerRequestsAuthInfo, OnAuthInfoRequest);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendConnToken, OnConnectionToken);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendPlayerDataFull, OnPlayerDataFull);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendAuthFailure, OnAuthFailure);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendMatchData, OnMatchData);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendsLoadScene, OnLoadScene);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendsHideGUI, OnUndecodedMessage);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendsSideShowResult, OnUndecodedMessage);
+			for (short lID = NetworkMessageIDs.ServerSendOppData; lID <= NetworkMessageIDs.ServerSendsDealerTip; lID++)
+				mClient.RegisterHandler(lID, OnServerEvent);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendsPlayerStandsUP, OnServerEvent);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendsPlayerLeftRoom, OnServerEvent);
+			mClient.RegisterHandler(NetworkMessageIDs.ServerSendsAck, OnServerEvent);
+			for (short lID = NetworkMessageIDs.ServerSendsStartMoveTeenPatti; lID <= NetworkMessageIDs.ServerSendsBlindRoundsEnded; lID++)
+			{
+				if (lID != NetworkMessageIDs.ServerSendsSideShowResult)
+					mClient.RegisterHandler(lID, OnServerEvent);
+			}
+		}
 		mConnected = false;
 		mConnectPending = true;
-
-		aClient.RegisterHandler(MsgType.Connect, delegate (NetworkMessage pMsg) { if (aClient == mClient) OnConnected(); });
-		aClient.RegisterHandler(MsgType.Disconnect, delegate (NetworkMessage pMsg) { if (aClient == mClient) OnDisconnected(); });
-		aClient.RegisterHandler(MsgType.Error, delegate (NetworkMessage pMsg) { if (aClient == mClient) OnDisconnected(); });
-		aClient.RegisterHandler(NetworkMessageIDs.ServerRequestsAuthInfo, OnAuthInfoRequest);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendConnToken, OnConnectionToken);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendPlayerDataFull, OnPlayerDataFull);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendAuthFailure, OnAuthFailure);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendMatchData, OnMatchData);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendsLoadScene, OnLoadScene);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendsHideGUI, OnUndecodedMessage);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendsSideShowResult, OnUndecodedMessage);
-		for (short lID = NetworkMessageIDs.ServerSendOppData; lID <= NetworkMessageIDs.ServerSendsDealerTip; lID++)
-			aClient.RegisterHandler(lID, OnServerEvent);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendsPlayerStandsUP, OnServerEvent);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendsPlayerLeftRoom, OnServerEvent);
-		aClient.RegisterHandler(NetworkMessageIDs.ServerSendsAck, OnServerEvent);
-		for (short lID = NetworkMessageIDs.ServerSendsStartMoveTeenPatti; lID <= NetworkMessageIDs.ServerSendsBlindRoundsEnded; lID++)
-		{
-			if (lID != NetworkMessageIDs.ServerSendsSideShowResult)
-				aClient.RegisterHandler(lID, OnServerEvent);
-		}
-
-		if (mReconnecting)
-			ClientMessageSender.mClient = aClient;
-		else
-			ClientMessageSender.Init(aClient);
+		if (!mReconnecting)
+			ClientMessageSender.Init(mClient);
 
 		GenLog.Log("{0}: Connect(): {1}:{2}{3}", GetType().Name, mCurrentServerIP, mServerPort, mReconnecting ? " (reconnecting)" : "");
-		aClient.Connect(mCurrentServerIP, mServerPort);
+		mClient.Connect(mCurrentServerIP, mServerPort);
 	}
 
-	private void OnConnected()
+	private void OnConnected(NetworkMessage pMsg)
 	{
 		mConnected = true;
 		mConnectPending = false;
@@ -196,7 +193,7 @@ public class GameClient : MonoBehaviour
 			mOnConnect(true);
 	}
 
-	private void OnDisconnected()
+	private void OnDisconnected(NetworkMessage pMsg)
 	{
 		bool aWasReported = mConnected || mConnectPending;
 		mConnected = false;

@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+
+/// <summary>
+/// `host client`: the engine's part for the client. Makes the objects that live across scenes
+/// (GameClient on "NetworkClient", MpEventManager on "MpClientEventManager"), registers the
+/// scenes, loads 00Logo and runs the frame loop, taking a person's clicks and typing as commands
+/// on standard input:
+///   call &lt;objectPath&gt; &lt;Component&gt; &lt;Method&gt; [args...]   a button press
+///   set &lt;objectPath&gt; &lt;text&gt;                            an InputField's text
+///   texts                                              every Text of the scene with its path
+///   scene                                              the scene's name
+///   quit
+/// </summary>
+public static class ClientHost
+{
+	public static int Run(string[] pArgs)
+	{
+		GameObject aNetObj = new GameObject("NetworkClient");
+		aNetObj.tag = "NetworkClient";
+		GameClient aClient = aNetObj.AddComponent<GameClient>();
+		string aData = "client-data";
+		for (int i = 1; i + 1 < pArgs.Length; i += 2)
+		{
+			string aValue = pArgs[i + 1];
+			switch (pArgs[i])
+			{
+				case "--server": aClient.mVirtualCurrencyServerIP = aValue; aClient.mRealCurrencyServerIP = aValue; break;
+				case "--port": aClient.mServerPort = int.Parse(aValue); break;
+				case "--lan-port": aClient.mLanListenPort = int.Parse(aValue); break;
+				case "--data": aData = aValue; break;
+				default: Console.WriteLine("unknown setting " + pArgs[i]); return 1;
+			}
+		}
+		Application.persistentDataPath = System.IO.Path.GetFullPath(aData);
+		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
+
+		GameObject aEventObj = new GameObject("MpClientEventManager");
+		aEventObj.tag = "MpClientEventManager";
+		aEventObj.AddComponent<MpEventManager>();
+		UnityEngine.Object.DontDestroyOnLoad(aEventObj);
+
+		ClientScenes.Register();
+		SceneManager.LoadScene("00Logo");
+
+		ConcurrentQueue<string> aLines = new ConcurrentQueue<string>();
+		Thread aReader = new Thread(() =>
+		{
+			string aLine;
+			while ((aLine = Console.ReadLine()) != null)
+				aLines.Enqueue(aLine);
+		});
+		aReader.IsBackground = true;
+		aReader.Start();
+
+		Stopwatch aClock = Stopwatch.StartNew();
+		double aLast = 0.0;
+		while (true)
+		{
+			double aNow = aClock.Elapsed.TotalSeconds;
+			EngineLoop.Tick((float)(aNow - aLast));
+			aLast = aNow;
+
+			string aCmd;
+			while (aLines.TryDequeue(out aCmd))
+			{
+				if (aCmd.Trim() == "quit")
+				{
+					PlayerPrefs.Save();
+					return 0;
+				}
+				try
+				{
+					Command(aCmd);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("error: " + (e is TargetInvocationException && e.InnerException != null ? e.InnerException : e));
+				}
+			}
+			Thread.Sleep(10);
+		}
+	}
+
+	static void Command(string pLine)
+	{
+		List<string> aWords = Split(pLine);
+		if (aWords.Count == 0)
+			return;
+		switch (aWords[0])
+		{
+			case "scene":
+				Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
+				break;
+			case "texts":
+				foreach (GameObject aObj in EngineLoop.AllObjects)
+				{
+					Text aText = aObj.GetComponent<Text>();
+					if (aText != null && aObj.activeInHierarchy)
+						Console.WriteLine("text: " + PathOf(aObj) + (IsHidden(aObj) ? " (hidden)" : "") + " = " + aText.text);
+				}
+				break;
+			case "set":
+			{
+				int aStart = pLine.IndexOf(aWords[1]) + aWords[1].Length;
+				InputField aField = Find(aWords[1]).GetComponent<InputField>();
+				aField.text = pLine.Substring(aStart).Trim();
+				Console.WriteLine("set: " + aWords[1] + " = " + aField.text);
+				break;
+			}
+			case "call":
+				Call(Find(aWords[1]), aWords[2], aWords[3], aWords.GetRange(4, aWords.Count - 4));
+				break;
+			default:
+				Console.WriteLine("commands: call <objectPath> <Component> <Method> [args...] | set <objectPath> <text> | texts | scene | quit");
+				break;
+		}
+	}
+
+	/// <summary>Words split at spaces; "double quotes" keep spaces in one word.</summary>
+	static List<string> Split(string pLine)
+	{
+		List<string> aWords = new List<string>();
+		StringBuilder aWord = null;
+		bool aQuoted = false;
+		foreach (char c in pLine)
+		{
+			if (c == '"') { aQuoted = !aQuoted; if (aWord == null) aWord = new StringBuilder(); }
+			else if (c == ' ' && !aQuoted) { if (aWord != null) aWords.Add(aWord.ToString()); aWord = null; }
+			else { if (aWord == null) aWord = new StringBuilder(); aWord.Append(c); }
+		}
+		if (aWord != null)
+			aWords.Add(aWord.ToString());
+		return aWords;
+	}
+
+	/// <summary>The live object at "root/child/...".</summary>
+	static GameObject Find(string pPath)
+	{
+		string[] aParts = pPath.Split(new char[] { '/' }, 2);
+		foreach (GameObject aObj in EngineLoop.AllObjects)
+		{
+			if (aObj.transform.parent != null || aObj.name != aParts[0])
+				continue;
+			if (aParts.Length == 1)
+				return aObj;
+			Transform aChild = aObj.transform.Find(aParts[1]);
+			if (aChild != null)
+				return aChild.gameObject;
+		}
+		throw new ArgumentException("no object " + pPath);
+	}
+
+	static string PathOf(GameObject pObj)
+	{
+		string aPath = pObj.name;
+		for (Transform t = pObj.transform.parent; t != null; t = t.parent)
+			aPath = t.gameObject.name + "/" + aPath;
+		return aPath;
+	}
+
+	/// <summary>True under a CanvasGroup faded out to nothing.</summary>
+	static bool IsHidden(GameObject pObj)
+	{
+		for (Transform t = pObj.transform; t != null; t = t.parent)
+		{
+			CanvasGroup aGroup = t.gameObject.GetComponent<CanvasGroup>();
+			if (aGroup != null && aGroup.alpha <= 0.0f)
+				return true;
+		}
+		return false;
+	}
+
+	/// <summary>A button press: the component's public method whose parameters take the words.</summary>
+	static void Call(GameObject pObj, string pComponent, string pMethod, List<string> pArgs)
+	{
+		foreach (Component aComp in pObj.GetComponents<Component>())
+		{
+			if (aComp.GetType().Name != pComponent)
+				continue;
+			foreach (MethodInfo aMethod in aComp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+			{
+				ParameterInfo[] aParams = aMethod.GetParameters();
+				if (aMethod.Name != pMethod || aParams.Length != pArgs.Count)
+					continue;
+				object[] aValues = new object[aParams.Length];
+				bool aFits = true;
+				for (int i = 0; i < aParams.Length && aFits; i++)
+					aFits = Convert(pArgs[i], aParams[i].ParameterType, out aValues[i]);
+				if (!aFits)
+					continue;
+				aMethod.Invoke(aComp, aValues);
+				Console.WriteLine("called: " + pComponent + "." + pMethod);
+				return;
+			}
+			throw new ArgumentException("no public " + pMethod + " taking " + pArgs.Count + " such arguments on " + pComponent);
+		}
+		throw new ArgumentException("no component " + pComponent + " on " + PathOf(pObj));
+	}
+
+	static bool Convert(string pWord, Type pType, out object pValue)
+	{
+		pValue = null;
+		CultureInfo aInv = CultureInfo.InvariantCulture;
+		if (pType == typeof(string)) { pValue = pWord; return true; }
+		if (pType == typeof(int)) { int v; bool ok = int.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
+		if (pType == typeof(short)) { short v; bool ok = short.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
+		if (pType == typeof(long)) { long v; bool ok = long.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
+		if (pType == typeof(float)) { float v; bool ok = float.TryParse(pWord, NumberStyles.Float, aInv, out v); pValue = v; return ok; }
+		if (pType == typeof(bool)) { bool v; bool ok = bool.TryParse(pWord, out v); pValue = v; return ok; }
+		if (pType == typeof(GameObject)) { pValue = Find(pWord); return true; }
+		return false;
+	}
+}

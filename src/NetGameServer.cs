@@ -548,7 +548,11 @@ public class NetGameServer : MonoBehaviour
 		{
 			Player aSeat = SeatOf(pPlr);
 			if (aSeat != null)
+			{
 				UpdatePlayerData(aSeat);
+				// Filed under the headcount the engine is about to set.
+				mRoomManager.AddRoom(pPlr.mRoom, pPlr.mRoom.mPlayersInRoom - 1, false);
+			}
 		}
 		object aMsg = pBody;
 		if (pMsgID == NetworkMessageIDs.ClientSendsStateSync || pMsgID == NetworkMessageIDs.ClientSendsPlayerConfig)
@@ -573,7 +577,10 @@ public class NetGameServer : MonoBehaviour
 			return;
 		Player aSeat = SeatOf(pPlr);
 		if (aSeat != null)
+		{
 			UpdatePlayerData(aSeat);
+			mRoomManager.AddRoom(pPlr.mRoom, pPlr.mRoom.mPlayersInRoom - 1, false);
+		}
 		NetGameRoom aRoom = RoomOf(pPlr);
 		if (pNow)
 		{

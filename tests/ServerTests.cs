@@ -34,7 +34,7 @@ public class ServerTests : IDisposable
 		public List<KeyValuePair<short, byte[]>> mGot = new List<KeyValuePair<short, byte[]>>();
 		public string mToken = string.Empty;
 		public bool mFold = true;
-		short mNo;
+		public short mNo;
 		HashSet<short> mSeen = new HashSet<short>();
 
 		public Cl(int pPort)
@@ -305,8 +305,8 @@ public class ServerTests : IDisposable
 		return aCls;
 	}
 
-	/// <summary>S9, S10, S13-S15, S18, S20: a Teen Patti hand to the winners, chat, stats, the rake upload,
-	/// stand up and leave, the chips read back on the next log-in.</summary>
+	/// <summary>S4, S9, S10, S13-S15, S18, S20: a Teen Patti hand to the winners, chat, stats, the rake
+	/// upload, stand up, reconnect and leave, the chips read back on the next log-in.</summary>
 	[Fact]
 	public void TeenPattiTablePlaysChatsLeavesAndSaves()
 	{
@@ -327,8 +327,16 @@ public class ServerTests : IDisposable
 		aCls[0].mFold = aCls[1].mFold = false;
 		aCls[1].Send(NetworkMessageIDs.ClientSendsRoomStandUp, new GenMiscVec { mShorts = new short[0], mInts = new int[0], mLongs = new long[0], mFloats = new float[0], mStrings = new string[0] });
 		aCls[1].Wait<GenIntData>(NetworkMessageIDs.ServerSendsPlayerStandsUP);
-		aCls[0].Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mShorts = new short[0], mInts = new int[0], mLongs = new long[0], mFloats = new float[0], mStrings = new string[0] });
-		aCls[0].Wait<GenIntData>(NetworkMessageIDs.ServerSendsPlayerLeftRoom);
+		// A dropped player reconnects by token within the time-out and still has the seat.
+		aCls[0].mNet.Disconnect();
+		Tick(5);
+		Cl aRe = new Cl(mPort);
+		aRe.Wait<ServerRequestClientForAuthInfo>(NetworkMessageIDs.ServerRequestsAuthInfo);
+		aRe.LogIn(NetworkMessageIDs.ClientSendsAuthConnToken, new ClientAuthInfoToken { mMsgNumber = -1, mConnectionToken = aCls[0].mToken, mMachineUUID = "", mMachineInfo = "", mReconnecting = 1 });
+		aRe.mNo = aCls[0].mNo;
+		aRe.Wait<ServerSendConnectionToken>(NetworkMessageIDs.ServerSendConnToken);
+		aRe.Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mShorts = new short[0], mInts = new int[0], mLongs = new long[0], mFloats = new float[0], mStrings = new string[0] });
+		aRe.Wait<GenIntData>(NetworkMessageIDs.ServerSendsPlayerLeftRoom);
 
 		Cl aBack = Device("tp1");
 		Assert.NotEqual(0, aBack.Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mChipsMoney);

@@ -9,6 +9,7 @@ public static class Program
 	{
 		string aMode = pArgs.Length > 0 ? pArgs[0] : "";
 		if (aMode == "server") return ServerHost.Run(pArgs);
+		if (aMode == "client") return ClientHost.Run(pArgs);
 		Console.WriteLine("usage: host server|client [--setting value ...]");
 		return 1;
 	}

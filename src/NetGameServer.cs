@@ -549,7 +549,11 @@ public class NetGameServer : MonoBehaviour
 		{
 			Player aSeat = SeatOf(pPlr);
 			if (aSeat != null)
+			{
 				UpdatePlayerData(aSeat);
+				// Filed under the headcount the engine is about to set.
+				mRoomManager.AddRoom(pPlr.mRoom, pPlr.mRoom.mPlayersInRoom - 1, false);
+			}
 		}
 		object aMsg = pBody;
 		if (pMsgID == NetworkMessageIDs.ClientSendsStateSync || pMsgID == NetworkMessageIDs.ClientSendsPlayerConfig)
@@ -574,7 +578,10 @@ public class NetGameServer : MonoBehaviour
 			return;
 		Player aSeat = SeatOf(pPlr);
 		if (aSeat != null)
+		{
 			UpdatePlayerData(aSeat);
+			mRoomManager.AddRoom(pPlr.mRoom, pPlr.mRoom.mPlayersInRoom - 1, false);
+		}
 		NetGameRoom aRoom = RoomOf(pPlr);
 		if (pNow)
 		{
@@ -796,7 +803,17 @@ public class NetGameServer : MonoBehaviour
 		mRoomManager.AddRoom(aRoom, aRoom.mPlayersInRoom + 1, false);
 		pPlr.mRoom = aRoom;
 		SendMatchResult(pPlr, true, "Room" + aRoom.mID);
-		if (!aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData))
+		bool aSeated = false;
+		try
+		{
+			aSeated = aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData);
+		}
+		catch (Exception e)
+		{
+			// Room types without a game engine (OFCP) end here.
+			GenLog.LogError("{0}: MatchRequest(): {1} not seated: {2}", GetType().Name, pPlr.mPlayerID, e.Message);
+		}
+		if (!aSeated)
 		{
 			pPlr.mRoom = null;
 			SendMatchResult(pPlr, false, "NoSeat");

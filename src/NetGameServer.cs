@@ -46,7 +46,7 @@ public class NetGameServer : MonoBehaviour
 	public int mLanAnnouncePort = 19402;
 	public int mLanAnnounceLocalPort = 19401;
 	public string mLanAnnounceAddress = "127.0.0.1";
-	public float mLanAnnounceInterval = 2.0f;
+	public float mLanAnnounceInterval = 5.0f;
 	public float mDbAutoSaveTime = 5.0f;
 
 	public static NetGameServer mInstance = null;
@@ -62,6 +62,7 @@ public class NetGameServer : MonoBehaviour
 	ServerEventDispatch mDispatch;
 	NetLanUDPBroadcast mLanBroadcast;
 	float mLanTimer;
+	bool mLanWarned;
 
 	Dictionary<string, AuthenticatedPlayer> mPlayers = new Dictionary<string, AuthenticatedPlayer>();
 	Dictionary<string, AuthenticatedPlayer> mPlayersByToken = new Dictionary<string, AuthenticatedPlayer>();
@@ -184,7 +185,10 @@ public class NetGameServer : MonoBehaviour
 				}
 				catch (Exception e)
 				{
-					GenLog.LogWarning("{0}: LAN announce failed: {1}", GetType().Name, e.Message);
+					// Nobody listening on loopback makes every other send fail; said once.
+					if (!mLanWarned)
+						GenLog.LogWarning("{0}: LAN announce failed: {1}", GetType().Name, e.Message);
+					mLanWarned = true;
 				}
 			}
 		}

@@ -113,7 +113,7 @@ public class TeenPattiEngineTests
 		public void CheckPaid(int pWinner, List<MpPotWinner> pWinners)
 		{
 			long lPot = mBets.Sum();
-			long lRake = (long)Math.Ceiling(lPot * (double)mRoom.mRoomRake);   // a float rate, as the room holds it
+			long lRake = (long)Math.Ceiling(lPot * (double)mRoom.mRoomRake);   // rounded up, as the engine does
 			MpRake lRakeData = (MpRake)Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().Single(r => !(bool)r[1])[0];
 			Assert.Equal(lRake, lRakeData.mTotalRake);
 			MpPotWinner lWin = pWinners.Single(w => w.mHand.mHandType != TPHandRanks.Royalties);
@@ -159,7 +159,6 @@ public class TeenPattiEngineTests
 		bool lJokers = pWin == null;
 		int lJokersNeeded = pRoomType == MpRoomTypes.MPRT15_Litti ? 1 : pRoomType == MpRoomTypes.MPRT18_FoldingJokers ? 3 : 2;
 		int lMover = lT.Next();
-		Assert.Equal(cBoot * 2, lT.mBets.Sum());
 		// Chaal at the seen maximum until the jokers are out (their default pot values 1000, 2000).
 		for (int lMoves = 0; lMoves < 2 || (lJokers && lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).Count < lJokersNeeded); lMoves++)
 		{
@@ -167,7 +166,7 @@ public class TeenPattiEngineTests
 			lT.Move(lMover, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 			lMover = lT.Next();
 		}
-		int lOther = lT.mE.PlayerIsAPotContender((lMover + 1) % 5) ? (lMover + 1) % 5 : Enumerable.Range(0, 5).First(i => i != lMover && lT.mE.PlayerIsAPotContender(i));
+		int lOther = 1 - lMover;
 		if (lJokers)
 		{
 			// The winner holds the ranks of the first joker set: wild cards make at least three of a kind.

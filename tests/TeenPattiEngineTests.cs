@@ -24,13 +24,13 @@ public class TeenPattiEngineTests
 		public long[] mStart;
 		public long[] mBets;
 
-		public Table(short pRoomType, int pPlayers)
+		public Table(short pRoomType, int pPlayers, short pMaxSeen = 4)
 		{
 			RoomConfig.RoomConfigData lCfg = new RoomConfig.RoomConfigData(-1);
 			lCfg.mRake = (float)cRake;
 			lCfg.mMinBet = cBoot;
 			lCfg.mMinBuyInX = 100;
-			lCfg.mTpMaxSeenRounds = 4;
+			lCfg.mTpMaxSeenRounds = pMaxSeen;
 			lCfg.mTpRoyalty2To10X = 1;
 			lCfg.mTpRoyaltyJToKX = 2;
 			lCfg.mTpRoyaltyAX = 3;
@@ -82,8 +82,16 @@ public class TeenPattiEngineTests
 		// Runs until the next player is asked to move; that player's seat.
 		public int Next()
 		{
+			Assert.True(NextOrEnd() >= 0, "no move asked");
+			return mE.mMoverIx;
+		}
+
+		// The next mover's seat, or -1 once the hand has sent its winners.
+		public int NextOrEnd()
+		{
 			int lAsked = Of(MPEventID.MsgServerSentNextPlayerMoveData).Count;
-			Assert.True(Run(() => Of(MPEventID.MsgServerSentNextPlayerMoveData).Count > lAsked), "no move asked");
+			Assert.True(Run(() => Of(MPEventID.MsgServerSentNextPlayerMoveData).Count > lAsked || Of(MPEventID.MsgServerShowResult).Count > 0));
+			if (Of(MPEventID.MsgServerShowResult).Count > 0) { return -1; }
 			if (mBets.Sum() == 0)
 			{
 				for (int i = 0; i < mBets.Length; i++) { mBets[i] = mE.PlayerIsAPotContender(i) ? cBoot : 0; }
@@ -193,6 +201,23 @@ public class TeenPattiEngineTests
 		{
 			Assert.True(lWinners[0].mHand.mHandType >= TPHandRanks.ThreeOfAKind, "jokers not counted: " + lWinners[0].mHand.mHandType);
 		}
+	}
+
+
+	[Fact]
+	public void FoldingJokersFoldRestartsItsSeenRounds()
+	{
+		// Three seen rounds (the default) after the last pack, whatever the room's own seen-round limit (here 0).
+		Table lT = new Table(MpRoomTypes.MPRT18_FoldingJokers, 3, 0);
+		int lMoves = 0, lAfter = 0;
+		int lM;
+		while ((lM = lT.NextOrEnd()) >= 0)
+		{
+			lT.See(lM);
+			if (++lMoves == 5) { lT.Move(lM, 3, 0); } else { lT.Move(lM, 1, lT.mE.mAllowedMoves.mMinimumRaiseSeen); }
+			lAfter += lMoves > 5 ? 1 : 0;
+		}
+		Assert.Equal(3 * 2, lAfter);
 	}
 
 	[Fact]

@@ -122,24 +122,24 @@ public class TeenPattiEngine : IGameEngine
 	}
 	
 	
-	private GEMessageSender	mMessageSender;
+	protected GEMessageSender	mMessageSender;
 	public double           mEffectiveRakePercent;
     
-	private Room mRoom;
-	private PlayParam mPlayParam;
+	protected Room mRoom;
+	protected PlayParam mPlayParam;
     private TpEngineConfig  mConfig;
 
-	private MpPlayingCardDeck mDeck;
+	protected MpPlayingCardDeck mDeck;
 
 
-    int mState;
-    float mStateTimer;
-    float mMoveTimer;
+    protected int mState;
+    protected float mStateTimer;
+    protected float mMoveTimer;
 
-    GameState mGameState;
+    protected GameState mGameState;
 
-	MpPot mPot;
-    MpRake mRake;
+	protected MpPot mPot;
+    protected MpRake mRake;
     public TPAllowedMoveData mAllowedMoves;
 
     public double mRakeFraction = 0.04;
@@ -935,7 +935,7 @@ public class TeenPattiEngine : IGameEngine
         }
     }
 
-    void InitPlayerPlayStats()
+    protected void InitPlayerPlayStats()
     {
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
         {
@@ -1342,7 +1342,7 @@ public class TeenPattiEngine : IGameEngine
 
 
     #region Game Play
-    private bool SetupCardDrop()
+    protected bool SetupCardDrop()
     {
 	    bool lCardDrop = false;
 
@@ -1496,7 +1496,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mMsgGameEndGiven = false;
 	}
 	
-	private void VariableInitRound()
+	protected void VariableInitRound()
 	{
         mGameState.mNumCardsToDrop = 0;//Resolved Before Each Round
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
@@ -1544,7 +1544,7 @@ public class TeenPattiEngine : IGameEngine
         return lPot;
     }
 
-    private MpSidePot CreateAndAddNewSidePot(ref MpPot pPot)
+    protected MpSidePot CreateAndAddNewSidePot(ref MpPot pPot)
     {
         MpSidePot lSidePot = new MpSidePot();
         lSidePot.mPlrs = new List<int>();
@@ -1623,7 +1623,7 @@ public class TeenPattiEngine : IGameEngine
         return lMover;
     }
 
-    private int NextValidPlayer(int pIx)
+    protected int NextValidPlayer(int pIx)
     {
         int lMissCount = 0;
         int lMover = (pIx + 1) % mRoom.mRoomSize;
@@ -2530,7 +2530,7 @@ public class TeenPattiEngine : IGameEngine
     }
 
     #endregion
-    private void CollectPlayerStats()
+    protected void CollectPlayerStats()
     {
 	    mGameState.mActivePlayerNum			= 0;
         mGameState.mFoldedPlayerNum			= 0;
@@ -2568,7 +2568,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mSeenRoundsNumPlrs = mGameState.mActivePlayerNum;
     }
 
-    private void CalcMatchedBets()
+    protected void CalcMatchedBets()
     {
         for(int lIx = 0; lIx < mRake.mPlrRakes.Length; lIx++)
         {
@@ -3066,7 +3066,7 @@ public class TeenPattiEngine : IGameEngine
         }
 	}
     
-    private void CalculateSidePotRake()
+    protected void CalculateSidePotRake()
     {
         mEffectiveRakePercent = mRoom.mRoomRake;
 
@@ -3184,7 +3184,7 @@ public class TeenPattiEngine : IGameEngine
     }
 
 
-    private void UpdatePlayerWinnings()
+    protected void UpdatePlayerWinnings()
     {
         if (mGameState.mWinners.Count > 0)
         {
@@ -3249,7 +3249,7 @@ public class TeenPattiEngine : IGameEngine
 
 
 
-    private void UpdatePlayerPlayStats()
+    protected void UpdatePlayerPlayStats()
     {
         foreach (Player lPlr in mRoom.mPlayers)
         {
@@ -3375,7 +3375,7 @@ public class TeenPattiEngine : IGameEngine
         GenLog.Log(string.Format("{0}: HandleCardDrop(): Cards Dropped: {1}", GetType().FullName, NetGameUtil.DumpToString(lPlrCardHolder.mDroppedCards)));
     }
 
-    void AutoCardDrop()
+    protected void AutoCardDrop()
     {
         GenLog.Log(string.Format("{0}: AutoCardDrop()!", GetType().FullName));
         List<MpPlayingCard> lNewHandCards = new List<MpPlayingCard>();

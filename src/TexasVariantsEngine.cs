@@ -15,7 +15,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
     long mCurrentBet;       //Highest mLastBet Of This Betting Round
     long mLastRaiseSize;    //Size Of The Last Raise, The Minimum For The Next
     int mRaisesThisRound;
-    bool[] mActed;          //Moved Since The Last Raise
+    bool[] mActed;          //Moved Since The Last Full Raise
 
     public new void Init(Room pRoom, MPGameTypes pGameType)
     {
@@ -505,8 +505,9 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
     }
 
     /// <summary>
-    /// Check or call, raise within the limit type, fold. Bet values are the chips the mover puts
-    /// in with this move; raise values lie in [mMinimumRaise, mMaxRaise], capped by the cash left.
+    /// Check or call, raise within the limit type (not again after a short all in), fold. Bet
+    /// values are the chips the mover puts in with this move; raise values lie in [mMinimumRaise,
+    /// mMaxRaise], capped by the cash left.
     /// </summary>
     MpAllowedMoveData CreateNextMoveData()
     {
@@ -527,7 +528,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
         short lLimitType = (short)mRoom.mBetLimitType;
         long lUnit = BigBlind();
-        bool lCanRaise = lMover.mCashGame > lToCall && mGameState.mActivePlayerNum > 1;
+        bool lCanRaise = lMover.mCashGame > lToCall && mGameState.mActivePlayerNum > 1 && mActed[mMoverIx] == false;
 
         if (lLimitType == MpBettingLimitType.MPBL_FixedLimit)
         {
@@ -635,19 +636,18 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
             if (lMover.mLastBet > mCurrentBet)
             {
-                if (lMover.mLastBet - mCurrentBet > mLastRaiseSize)
+                if (lMover.mLastBet - mCurrentBet >= mLastRaiseSize)
                 {
+                    //A Full Raise: Everyone Else Moves Again. A Short All In Only Asks For The Difference.
                     mLastRaiseSize = lMover.mLastBet - mCurrentBet;
+                    for (int lIx = 0; lIx < mActed.Length; lIx++)
+                    {
+                        mActed[lIx] = false;
+                    }
                 }
                 mCurrentBet = lMover.mLastBet;
                 mRaisesThisRound++;
                 lMover.mHasRaisedThisRound = true;
-
-                //Everyone Else Moves Again
-                for (int lIx = 0; lIx < mActed.Length; lIx++)
-                {
-                    mActed[lIx] = false;
-                }
             }
         }
         mActed[mMoverIx] = true;

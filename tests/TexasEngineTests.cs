@@ -159,7 +159,9 @@ public class TexasEngineTests
 		((IGameEngine)mEngine).HandleMove(MpBetType.MPBT_Raise, 290, 1, false);
 		Assert.Equal(MpPlayerBlindStatus.MPPBS_AllIn, mRoom.mPlayers[1].mBlindStatus);
 		Move(2, MpBetType.MPBT_Call, 0);
-		Move(0, MpBetType.MPBT_Call, 0);
+		MpAllowedMoveData aReopened = Turn();
+		Assert.DoesNotContain(MpBetType.MPBT_Raise, aReopened.mAllowedMoves);	// a short all in reopens no raise
+		((IGameEngine)mEngine).HandleMove(MpBetType.MPBT_Call, aReopened.mCallBetValue, 0, false);
 		Move(2, MpBetType.MPBT_Raise, 100);
 		Move(0, MpBetType.MPBT_Call, 0);
 		CheckDown(2, 0, 2, 0);

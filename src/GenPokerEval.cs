@@ -51,18 +51,70 @@ public class GenPokerEval {
 	}
 
 	/// <summary>
-	/// Evaluates up to five cards. The score holds the hand type above five 4-bit ranks in order
-	/// of significance (groups first, then kickers; a straight only by its top card), so a higher
-	/// type always wins and equal hands score the same. mBestHand lists the cards in that order.
+	/// Type and score of up to five cards. The score holds the hand type above five 4-bit ranks in
+	/// order of significance (groups first, then kickers; a straight only by its top card), so a
+	/// higher type always wins and equal hands score the same.
 	/// </summary>
-	public static PokerEvalResult Eval5(MpPlayingCard[] pCards) {
+	private static ulong Score5(MpPlayingCard[] pCards, out short pType) {
 		int[] counts = new int[14];
+		int mask = 0;
 		bool flush = pCards.Length == 5;
 		for(int i = 0; i < pCards.Length; i++) {
 			counts[HighRank(pCards[i])]++;
+			mask |= 1 << HighRank(pCards[i]);
 			if(pCards[i].mSuite != pCards[0].mSuite) { flush = false; }
 		}
 
+		int top = 0;
+		if(pCards.Length == 5) {
+			for(int r = 13; r >= 5 && top == 0; r--) {
+				if(((mask >> (r - 4)) & 0x1F) == 0x1F) { top = r; }
+			}
+			// Wheel: A-2-3-4-5, topped by the five.
+			if(top == 0 && mask == ((1 << 13) | 0x1E)) { top = 4; }
+		}
+
+		ulong ranks = 0;
+		int used = 0;
+		int first = 0;
+		int second = 0;
+		for(int c = 5; c >= 1; c--) {
+			for(int r = 13; r >= 1; r--) {
+				if(counts[r] != c) { continue; }
+				if(first == 0) { first = c; }
+				else if(second == 0) { second = c; }
+				for(int k = 0; k < c && used < 5; k++, used++) {
+					ranks = (ranks << 4) | (ulong)r;
+				}
+			}
+		}
+		ranks <<= 4 * (5 - used);
+		if(top > 0) { ranks = (ulong)top << 16; }
+
+		pType = MpPokerHandRank5.HighCard;
+		if(top > 0 && flush) { pType = top == 13 ? MpPokerHandRank5.RoyalFlush : MpPokerHandRank5.StraightFlush; }
+		else if(first >= 4) { pType = MpPokerHandRank5.Quads; }
+		else if(first == 3 && second >= 2) { pType = MpPokerHandRank5.FullHouse; }
+		else if(flush) { pType = MpPokerHandRank5.Flush; }
+		else if(top > 0) { pType = MpPokerHandRank5.Straight; }
+		else if(first == 3) { pType = MpPokerHandRank5.ThreeOfAKind; }
+		else if(first == 2 && second == 2) { pType = MpPokerHandRank5.TwoPair; }
+		else if(first == 2) { pType = MpPokerHandRank5.OnePair; }
+
+		return ((ulong)pType << 20) | ranks;
+	}
+
+	/// <summary>
+	/// Evaluates up to five cards (see Score5); mBestHand lists them in order of significance.
+	/// </summary>
+	public static PokerEvalResult Eval5(MpPlayingCard[] pCards) {
+		PokerEvalResult res = new PokerEvalResult();
+		res.mHandScore = Score5(pCards, out res.mHandType);
+
+		int[] counts = new int[14];
+		for(int i = 0; i < pCards.Length; i++) {
+			counts[HighRank(pCards[i])]++;
+		}
 		MpPlayingCard[] order = (MpPlayingCard[])pCards.Clone();
 		System.Array.Sort<MpPlayingCard>(order, delegate(MpPlayingCard a, MpPlayingCard b) {
 			int ca = counts[HighRank(a)];
@@ -70,49 +122,12 @@ public class GenPokerEval {
 			if(ca != cb) { return cb - ca; }
 			return HighRank(b) - HighRank(a);
 		});
-
-		int distinct = 0;
-		for(int r = 1; r < counts.Length; r++) {
-			if(counts[r] > 0) { distinct++; }
+		if((res.mHandType == MpPokerHandRank5.Straight || res.mHandType == MpPokerHandRank5.StraightFlush) && HighRank(order[0]) == 13 && HighRank(order[1]) == 4) {
+			// The wheel's ace goes last.
+			MpPlayingCard ace = order[0];
+			System.Array.Copy(order, 1, order, 0, 4);
+			order[4] = ace;
 		}
-		int top = -1;
-		if(pCards.Length == 5 && distinct == 5) {
-			if(HighRank(order[0]) - HighRank(order[4]) == 4) {
-				top = HighRank(order[0]);
-			}
-			else if(HighRank(order[0]) == 13 && HighRank(order[1]) == 4) {
-				// Wheel: A-2-3-4-5, the five is the top card and the ace goes last.
-				top = 4;
-				MpPlayingCard ace = order[0];
-				System.Array.Copy(order, 1, order, 0, 4);
-				order[4] = ace;
-			}
-		}
-
-		int first = counts[HighRank(order[0])];
-		int second = order.Length > first ? counts[HighRank(order[first])] : 0;
-
-		short type = MpPokerHandRank5.HighCard;
-		if(top > 0 && flush) { type = top == 13 ? MpPokerHandRank5.RoyalFlush : MpPokerHandRank5.StraightFlush; }
-		else if(first >= 4) { type = MpPokerHandRank5.Quads; }
-		else if(first == 3 && second >= 2) { type = MpPokerHandRank5.FullHouse; }
-		else if(flush) { type = MpPokerHandRank5.Flush; }
-		else if(top > 0) { type = MpPokerHandRank5.Straight; }
-		else if(first == 3) { type = MpPokerHandRank5.ThreeOfAKind; }
-		else if(first == 2 && second == 2) { type = MpPokerHandRank5.TwoPair; }
-		else if(first == 2) { type = MpPokerHandRank5.OnePair; }
-
-		ulong score = 0;
-		for(int i = 0; i < 5; i++) {
-			int rank = 0;
-			if(top > 0) { rank = i == 0 ? top : 0; }
-			else if(i < order.Length) { rank = HighRank(order[i]); }
-			score = (score << 4) | (ulong)rank;
-		}
-
-		PokerEvalResult res = new PokerEvalResult();
-		res.mHandType = type;
-		res.mHandScore = ((ulong)type << 20) | score;
 		res.mBestHand = order;
 		return res;
 	}
@@ -176,15 +191,17 @@ public class GenPokerEval {
 	/// Best high hand of a player for the game type.
 	/// </summary>
 	public static PokerEvalResult EvalHigh(MpPlayingCard[] pHole, MpPlayingCard[] pBoard, short pGameType) {
-		PokerEvalResult best = new PokerEvalResult();
-		best.mHandType = MpPokerHandRank5.None;
+		MpPlayingCard[] best = null;
+		ulong bestScore = 0;
+		short type;
 		foreach(MpPlayingCard[] hand in GetHands(pHole, pBoard, UsesTwoHoleCards(pGameType))) {
-			PokerEvalResult res = Eval5(hand);
-			if(best.mBestHand == null || res.mHandScore > best.mHandScore) {
-				best = res;
+			ulong score = Score5(hand, out type);
+			if(best == null || score > bestScore) {
+				best = hand;
+				bestScore = score;
 			}
 		}
-		return best;
+		return Eval5(best);
 	}
 
 	/// <summary>

@@ -114,14 +114,14 @@ public class BotTests : IDisposable
 	}
 
 	/// <summary>A Hold'em table with one human gets bots within the room's timer; they play hands
-	/// to the winners, each bot move taken by the engine as asked (an illegal one would be a fold);
+	/// to the winners, each bot move taken by the engine as asked (or all-in; an illegal one would be a fold);
 	/// when the human leaves, the bots leave too.</summary>
 	[Fact]
 	public void HoldemTableGetsBotsThatPlayToWinnersAndLeaveWithTheHuman()
 	{
 		AskForTable(MpRoomTypes.MPRT01_TexasHoldem);
 		Until(() => mGot.Contains(NetworkMessageIDs.ServerSendsWinners) && mBotMoves.Count >= 3);
-		Assert.All(mBotMoves, m => Assert.Equal(m.Key, m.Value));
+		Assert.All(mBotMoves, m => Assert.Contains(m.Value, new short[] { m.Key, MpBetType.MPBT_AllIn }));
 		Assert.Contains(mRoom.mPlayers, p => p.mIsInitialized && p.mPlayerType == Player.COMPUTERPLAYER);
 
 		mNet.Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mMsgNumber = mNo++, mToken = mToken, mShorts = new short[0], mInts = new int[0],

@@ -980,10 +980,14 @@ public class NetGameServer : MonoBehaviour
 		}
 		else if (pEvent.mID == NetworkMessageIDs.SERVERMSG_BOTMSGTOSERVER)
 		{
-			// The engine found the player invalid (out of chips, timed out twice); a bot leaves.
+			// The engine found the player invalid (out of chips, timed out twice) and asks for its
+			// removal: a bot leaves, a human is taken out of the room.
 			BotData aBot = mBotManager.GetBotData((string)aParams[0]);
+			AuthenticatedPlayer aPlr = GetAuthPlayer((string)aParams[0]);
 			if (aBot != null && aBot.mIDStr != string.Empty && aBot.mRoom != null && aBot.mRoom.mManagerObj != null)
 				RemoveBot(aBot);
+			else if (aPlr != null)
+				LeaveRoom(aPlr, true);
 		}
 		else
 		{

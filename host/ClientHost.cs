@@ -25,23 +25,34 @@ public static class ClientHost
 {
 	public static int Run(string[] pArgs)
 	{
-		GameObject aNetObj = new GameObject("NetworkClient");
-		aNetObj.tag = "NetworkClient";
-		GameClient aClient = aNetObj.AddComponent<GameClient>();
+		string aServer = "127.0.0.1";
+		int aPort = 7777;
+		int aLanPort = 19402;
 		string aData = "client-data";
 		for (int i = 1; i + 1 < pArgs.Length; i += 2)
 		{
 			string aValue = pArgs[i + 1];
 			switch (pArgs[i])
 			{
-				case "--server": aClient.mVirtualCurrencyServerIP = aValue; aClient.mRealCurrencyServerIP = aValue; break;
-				case "--port": aClient.mServerPort = int.Parse(aValue); break;
-				case "--lan-port": aClient.mLanListenPort = int.Parse(aValue); break;
+				case "--server": aServer = aValue; break;
+				case "--port": aPort = int.Parse(aValue); break;
+				case "--lan-port": aLanPort = int.Parse(aValue); break;
 				case "--data": aData = aValue; break;
 				default: Console.WriteLine("unknown setting " + pArgs[i]); return 1;
 			}
 		}
+		// Before the objects: GameClient's Awake reads the stored data.
 		Application.persistentDataPath = System.IO.Path.GetFullPath(aData);
+
+		GameObject aNetObj = new GameObject("NetworkClient");
+		aNetObj.tag = "NetworkClient";
+		aNetObj.SetActive(false);
+		GameClient aClient = aNetObj.AddComponent<GameClient>();
+		aClient.mVirtualCurrencyServerIP = aServer;
+		aClient.mRealCurrencyServerIP = aServer;
+		aClient.mServerPort = aPort;
+		aClient.mLanListenPort = aLanPort;
+		aNetObj.SetActive(true);
 		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
 
 		GameObject aEventObj = new GameObject("MpClientEventManager");

@@ -220,6 +220,9 @@ public class GameClient : MonoBehaviour
 	{
 		OnOperationFinished aCur = null;
 		mDelegates.TryGetValue(pCode, out aCur);
+		// Codes that share a number (both log-in replies) keep one copy of a delegate.
+		if (aCur != null && System.Array.IndexOf(aCur.GetInvocationList(), pDelegate) >= 0)
+			return;
 		mDelegates[pCode] = aCur + pDelegate;
 	}
 

@@ -44,24 +44,7 @@ public static class ClientHost
 		// Before the objects: GameClient's Awake reads the stored data.
 		Application.persistentDataPath = System.IO.Path.GetFullPath(aData);
 
-		GameObject aNetObj = new GameObject("NetworkClient");
-		aNetObj.tag = "NetworkClient";
-		aNetObj.SetActive(false);
-		GameClient aClient = aNetObj.AddComponent<GameClient>();
-		aClient.mVirtualCurrencyServerIP = aServer;
-		aClient.mRealCurrencyServerIP = aServer;
-		aClient.mServerPort = aPort;
-		aClient.mLanListenPort = aLanPort;
-		aNetObj.SetActive(true);
-		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
-
-		GameObject aEventObj = new GameObject("MpClientEventManager");
-		aEventObj.tag = "MpClientEventManager";
-		aEventObj.AddComponent<MpEventManager>();
-		UnityEngine.Object.DontDestroyOnLoad(aEventObj);
-
-		ClientScenes.Register();
-		SceneManager.LoadScene("00Logo");
+		Start(aServer, aPort, aLanPort);
 
 		ConcurrentQueue<string> aLines = new ConcurrentQueue<string>();
 		Thread aReader = new Thread(() =>
@@ -100,6 +83,32 @@ public static class ClientHost
 			}
 			Thread.Sleep(10);
 		}
+	}
+
+	/// <summary>
+	/// The objects that live across scenes, the scenes, and 00Logo to start with.
+	/// </summary>
+	public static GameClient Start(string pServer, int pPort, int pLanPort)
+	{
+		GameObject aNetObj = new GameObject("NetworkClient");
+		aNetObj.tag = "NetworkClient";
+		aNetObj.SetActive(false);
+		GameClient aClient = aNetObj.AddComponent<GameClient>();
+		aClient.mVirtualCurrencyServerIP = pServer;
+		aClient.mRealCurrencyServerIP = pServer;
+		aClient.mServerPort = pPort;
+		aClient.mLanListenPort = pLanPort;
+		aNetObj.SetActive(true);
+		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
+
+		GameObject aEventObj = new GameObject("MpClientEventManager");
+		aEventObj.tag = "MpClientEventManager";
+		aEventObj.AddComponent<MpEventManager>();
+		UnityEngine.Object.DontDestroyOnLoad(aEventObj);
+
+		ClientScenes.Register();
+		SceneManager.LoadScene("00Logo");
+		return aClient;
 	}
 
 	static void Command(string pLine)

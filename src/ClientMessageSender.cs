@@ -522,8 +522,7 @@ public class ClientMessageSender : MonoBehaviour
       lReBuyInfo.mBuyInCash = pRefillValue;
       lReBuyInfo.mToken = GenLocalDataCache.GetGenericData().mAccessToken;
       lReBuyInfo.mMsgNumber = GetNextMessageIndex();
-      // The room reads the player id from mTmp1.
-      lReBuyInfo.mTmp1 = GenLocalDataCache.GetPlayerData().mPlayerID;
+      lReBuyInfo.mTmp1 = string.Empty;
       // This later assignment is the token that is sent.
       lReBuyInfo.mToken = mSessionToken;
 

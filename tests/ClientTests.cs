@@ -19,6 +19,7 @@ public class ClientTests : IDisposable
 {
 	static readonly string sRun = Guid.NewGuid().ToString("N").Substring(0, 10);
 	int mPort;
+	int mLanPort;
 	string mDataRoot = Path.Combine(Path.GetTempPath(), "client-tests-" + sRun);
 
 	public ClientTests()
@@ -26,12 +27,12 @@ public class ClientTests : IDisposable
 		EngineLoop.Reset();
 		TcpListener aL = new TcpListener(IPAddress.Loopback, 0);
 		aL.Start();
-		int aLanPort = ((IPEndPoint)aL.LocalEndpoint).Port;
+		mLanPort = ((IPEndPoint)aL.LocalEndpoint).Port;
 		aL.Stop();
 		GameObject aObj = new GameObject("NetGameServer");
 		NetGameServer aServer = aObj.AddComponent<NetGameServer>();
 		aServer.mServerPort = 0;
-		aServer.mLanAnnouncePort = aLanPort;
+		aServer.mLanAnnouncePort = mLanPort;
 		aServer.mLanAnnounceLocalPort = 0;
 		UnityEngine.Object.DontDestroyOnLoad(aObj);
 		Tick(() => NetworkServer.active);
@@ -78,7 +79,7 @@ public class ClientTests : IDisposable
 	}
 
 	/// <summary>A start of the client program on the device whose data is in pData.</summary>
-	void StartClient(string pData)
+	void StartClient(string pData, string pServer = "127.0.0.1")
 	{
 		GameObject aOld = GameObject.FindGameObjectWithTag("NetworkClient");
 		if (aOld != null)
@@ -88,7 +89,7 @@ public class ClientTests : IDisposable
 			TickFor(0.1f);
 		}
 		Application.persistentDataPath = Path.Combine(mDataRoot, pData);
-		ClientHost.Start("127.0.0.1", mPort, 0);
+		ClientHost.Start(pServer, mPort, mLanPort);
 	}
 
 	static GameObject Named(string pName)
@@ -133,6 +134,15 @@ public class ClientTests : IDisposable
 		TickFor(1.5f);
 		Assert.True(InScene("01Login"));
 		Assert.Equal(string.Empty, GenLocalDataCache.GetGenericData().mAccessToken);
+	}
+
+	/// <summary>S21 on the client: with no server address set, the one the server announces.</summary>
+	[Fact]
+	public void NoServerAddressTakesTheLanAnnounce()
+	{
+		StartClient("l", "");
+		Tick(() => InScene("01Login"));
+		Assert.Equal("127.0.0.1", GameClient.mInstance.GetCurrentServerIP());
 	}
 
 	/// <summary>C4: the guest button logs the device in; the same device gets the same player.</summary>
@@ -181,6 +191,22 @@ public class ClientTests : IDisposable
 		Assert.Equal(aNext + 1, ClientMessageSender.mMessageIndex);
 		Tick(() => aStats == 2);
 		Tick(() => ClientMessageSender.mMessagesAwaitingAck.Count == 0);
+
+		// A new session starts its numbering anew and drops what the old one left unsent.
+		int aConfigs = 0;
+		aEvents.RegisterHandler(NetworkMessageIDs.ServerSendRoomConfig, pEvent => aConfigs++);
+		bool aLoggedIn = false;
+		GameClient.mInstance.RegisterDelegate((int)MpokerOpCode.AuthenticateResponse, pOk => aLoggedIn = pOk);
+		GameClient.mInstance.Disconnect();
+		ClientMessageSender.RequestRoomConfig(new long[] { 0 }, new short[] { MpRoomTypes.MPRT01_TexasHoldem }, new short[] { 5 }, new short[] { -1 }, new string[] { "" });
+		GameClient.mInstance.Reconnect();
+		Tick(() => GameClient.mInstance.IsConnected());
+		GameClient.mInstance.AuthenticateSelfToken();
+		Tick(() => aLoggedIn);
+		ClientMessageSender.RequestRoomStats(new long[] { 0 }, new short[] { MpRoomTypes.MPRT01_TexasHoldem }, new short[] { 5 });
+		Tick(() => aStats == 3);
+		TickFor(2.0f);
+		Assert.Equal(0, aConfigs);
 	}
 
 	/// <summary>C18: at a table, stand up (800) and leave (799) through GameUIMain; leaving returns

@@ -46,7 +46,7 @@ public class NetGameServer : MonoBehaviour
 	public int mLanAnnouncePort = 19402;
 	public int mLanAnnounceLocalPort = 19401;
 	public string mLanAnnounceAddress = "127.0.0.1";
-	public float mLanAnnounceInterval = 2.0f;
+	public float mLanAnnounceInterval = 5.0f;
 	public float mDbAutoSaveTime = 5.0f;
 
 	public static NetGameServer mInstance = null;
@@ -62,6 +62,7 @@ public class NetGameServer : MonoBehaviour
 	ServerEventDispatch mDispatch;
 	NetLanUDPBroadcast mLanBroadcast;
 	float mLanTimer;
+	bool mLanWarned;
 
 	Dictionary<string, AuthenticatedPlayer> mPlayers = new Dictionary<string, AuthenticatedPlayer>();
 	Dictionary<string, AuthenticatedPlayer> mPlayersByToken = new Dictionary<string, AuthenticatedPlayer>();
@@ -184,7 +185,10 @@ public class NetGameServer : MonoBehaviour
 				}
 				catch (Exception e)
 				{
-					GenLog.LogWarning("{0}: LAN announce failed: {1}", GetType().Name, e.Message);
+					// Nobody listening on loopback makes every other send fail; said once.
+					if (!mLanWarned)
+						GenLog.LogWarning("{0}: LAN announce failed: {1}", GetType().Name, e.Message);
+					mLanWarned = true;
 				}
 			}
 		}
@@ -548,7 +552,11 @@ public class NetGameServer : MonoBehaviour
 		{
 			Player aSeat = SeatOf(pPlr);
 			if (aSeat != null)
+			{
 				UpdatePlayerData(aSeat);
+				// Filed under the headcount the engine is about to set.
+				mRoomManager.AddRoom(pPlr.mRoom, pPlr.mRoom.mPlayersInRoom - 1, false);
+			}
 		}
 		object aMsg = pBody;
 		if (pMsgID == NetworkMessageIDs.ClientSendsStateSync || pMsgID == NetworkMessageIDs.ClientSendsPlayerConfig)
@@ -573,7 +581,10 @@ public class NetGameServer : MonoBehaviour
 			return;
 		Player aSeat = SeatOf(pPlr);
 		if (aSeat != null)
+		{
 			UpdatePlayerData(aSeat);
+			mRoomManager.AddRoom(pPlr.mRoom, pPlr.mRoom.mPlayersInRoom - 1, false);
+		}
 		NetGameRoom aRoom = RoomOf(pPlr);
 		if (pNow)
 		{
@@ -795,7 +806,17 @@ public class NetGameServer : MonoBehaviour
 		mRoomManager.AddRoom(aRoom, aRoom.mPlayersInRoom + 1, false);
 		pPlr.mRoom = aRoom;
 		SendMatchResult(pPlr, true, "Room" + aRoom.mID);
-		if (!aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData))
+		bool aSeated = false;
+		try
+		{
+			aSeated = aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData);
+		}
+		catch (Exception e)
+		{
+			// Room types without a game engine (OFCP) end here.
+			GenLog.LogError("{0}: MatchRequest(): {1} not seated: {2}", GetType().Name, pPlr.mPlayerID, e.Message);
+		}
+		if (!aSeated)
 		{
 			pPlr.mRoom = null;
 			SendMatchResult(pPlr, false, "NoSeat");

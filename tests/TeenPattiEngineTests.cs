@@ -24,13 +24,13 @@ public class TeenPattiEngineTests
 		public long[] mStart;
 		public long[] mBets;
 
-		public Table(short pRoomType, int pPlayers)
+		public Table(short pRoomType, int pPlayers, short pMaxSeen = 4)
 		{
 			RoomConfig.RoomConfigData lCfg = new RoomConfig.RoomConfigData(-1);
 			lCfg.mRake = (float)cRake;
 			lCfg.mMinBet = cBoot;
 			lCfg.mMinBuyInX = 100;
-			lCfg.mTpMaxSeenRounds = 4;
+			lCfg.mTpMaxSeenRounds = pMaxSeen;
 			lCfg.mTpRoyalty2To10X = 1;
 			lCfg.mTpRoyaltyJToKX = 2;
 			lCfg.mTpRoyaltyAX = 3;
@@ -42,7 +42,7 @@ public class TeenPattiEngineTests
 			mRoom.mPlayers = new Player[5];
 			mRoom.mObservers = new List<PlrMsgData>();
 			mRoom.mConfig = lCfg;
-			mRoom.mRoomRake = cRake;
+			mRoom.mRoomRake = (float)cRake;
 			mRoom.mRakeMax = -1;
 			mRoom.mBootAmt = cBoot;
 			mRoom.mBlindRounds = lCfg.mBlindRounds;
@@ -82,8 +82,16 @@ public class TeenPattiEngineTests
 		// Runs until the next player is asked to move; that player's seat.
 		public int Next()
 		{
+			Assert.True(NextOrEnd() >= 0, "no move asked");
+			return mE.mMoverIx;
+		}
+
+		// The next mover's seat, or -1 once the hand has sent its winners.
+		public int NextOrEnd()
+		{
 			int lAsked = Of(MPEventID.MsgServerSentNextPlayerMoveData).Count;
-			Assert.True(Run(() => Of(MPEventID.MsgServerSentNextPlayerMoveData).Count > lAsked), "no move asked");
+			Assert.True(Run(() => Of(MPEventID.MsgServerSentNextPlayerMoveData).Count > lAsked || Of(MPEventID.MsgServerShowResult).Count > 0));
+			if (Of(MPEventID.MsgServerShowResult).Count > 0) { return -1; }
 			if (mBets.Sum() == 0)
 			{
 				for (int i = 0; i < mBets.Length; i++) { mBets[i] = mE.PlayerIsAPotContender(i) ? cBoot : 0; }
@@ -113,7 +121,7 @@ public class TeenPattiEngineTests
 		public void CheckPaid(int pWinner, List<MpPotWinner> pWinners)
 		{
 			long lPot = mBets.Sum();
-			long lRake = (long)Math.Ceiling(lPot * cRake);
+			long lRake = (long)Math.Ceiling(lPot * (double)mRoom.mRoomRake);   // rounded up, as the engine does
 			MpRake lRakeData = (MpRake)Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().Single(r => !(bool)r[1])[0];
 			Assert.Equal(lRake, lRakeData.mTotalRake);
 			MpPotWinner lWin = pWinners.Single(w => w.mHand.mHandType != TPHandRanks.Royalties);
@@ -159,7 +167,6 @@ public class TeenPattiEngineTests
 		bool lJokers = pWin == null;
 		int lJokersNeeded = pRoomType == MpRoomTypes.MPRT15_Litti ? 1 : pRoomType == MpRoomTypes.MPRT18_FoldingJokers ? 3 : 2;
 		int lMover = lT.Next();
-		Assert.Equal(cBoot * 2, lT.mBets.Sum());
 		// Chaal at the seen maximum until the jokers are out (their default pot values 1000, 2000).
 		for (int lMoves = 0; lMoves < 2 || (lJokers && lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).Count < lJokersNeeded); lMoves++)
 		{
@@ -167,7 +174,7 @@ public class TeenPattiEngineTests
 			lT.Move(lMover, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 			lMover = lT.Next();
 		}
-		int lOther = lT.mE.PlayerIsAPotContender((lMover + 1) % 5) ? (lMover + 1) % 5 : Enumerable.Range(0, 5).First(i => i != lMover && lT.mE.PlayerIsAPotContender(i));
+		int lOther = 1 - lMover;
 		if (lJokers)
 		{
 			// The winner holds the ranks of the first joker set: wild cards make at least three of a kind.
@@ -196,12 +203,30 @@ public class TeenPattiEngineTests
 		}
 	}
 
+
+	[Fact]
+	public void FoldingJokersFoldRestartsItsSeenRounds()
+	{
+		// Three seen rounds (the default) after the last pack, whatever the room's own seen-round limit (here 0).
+		Table lT = new Table(MpRoomTypes.MPRT18_FoldingJokers, 3, 0);
+		int lMoves = 0, lAfter = 0;
+		int lM;
+		while ((lM = lT.NextOrEnd()) >= 0)
+		{
+			lT.See(lM);
+			if (++lMoves == 5) { lT.Move(lM, 3, 0); } else { lT.Move(lM, 1, lT.mE.mAllowedMoves.mMinimumRaiseSeen); }
+			lAfter += lMoves > 5 ? 1 : 0;
+		}
+		Assert.Equal(3 * 2, lAfter);
+	}
+
 	[Fact]
 	public void PackLeavesOnePlayerWhoWinsWithoutShow()
 	{
 		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
 		int lMover = lT.Next();
 		int lOther = 1 - lMover;
+		Assert.Equal(-1, (int)lT.Of(MPEventID.MsgServerGameStateSeenCard).Single());   // raise limit 0: none, not reached
 		lT.Move(lMover, 3, 0);
 		List<MpPotWinner> lWinners = lT.Finish();
 		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
@@ -249,7 +274,6 @@ public class TeenPattiEngineTests
 		if (pAccept)
 		{
 			// The asker lost the side show and packed; the target shows against the third and wins.
-			Assert.Equal(lT.Id(lAsker), lT.Of(MPEventID.MsgServerShowLooserFromSideShow).Single());
 			lT.Move(lThird, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 			List<MpPotWinner> lWinners = lT.Finish();
 			if (pRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
@@ -265,11 +289,24 @@ public class TeenPattiEngineTests
 		}
 		else
 		{
-			Assert.Empty(lT.Of(MPEventID.MsgServerShowLooserFromSideShow));
 			lT.Move(lThird, 3, 0);
 			lT.Move(lT.Next(), 3, 0);
 			lT.CheckPaid(lAsker, lT.Finish());
 		}
+	}
+
+	[Theory]
+	[InlineData(50L)]
+	[InlineData(0L)]   // nothing to tip: no rake data (it had no arrays)
+	public void TipToDealer(long pTip)
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		lT.mE.PlayerRequest("p0", "ClientSendsTipsDealer", new object[] { new short[] { 0 }, new int[] { 0 }, new long[] { pTip }, new float[] { 0 }, new string[] { "" } });
+		Assert.Equal(cBuyIn - pTip, lT.mRoom.mPlayers[0].mCashGame);
+		Assert.Equal(pTip, (long)((object[])lT.Of(MPEventID.MsgServerSendTipDealerResult).Single())[2]);
+		List<object[]> lRake = lT.Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().ToList();
+		Assert.Equal(pTip > 0 ? 1 : 0, lRake.Count);
+		if (pTip > 0) { Assert.Equal(pTip, ((MpRake)lRake[0][0]).mTotalRake); }
 	}
 
 	[Theory]

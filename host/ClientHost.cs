@@ -25,32 +25,26 @@ public static class ClientHost
 {
 	public static int Run(string[] pArgs)
 	{
-		GameObject aNetObj = new GameObject("NetworkClient");
-		aNetObj.tag = "NetworkClient";
-		GameClient aClient = aNetObj.AddComponent<GameClient>();
+		string aServer = "127.0.0.1";
+		int aPort = 7777;
+		int aLanPort = 19402;
 		string aData = "client-data";
 		for (int i = 1; i + 1 < pArgs.Length; i += 2)
 		{
 			string aValue = pArgs[i + 1];
 			switch (pArgs[i])
 			{
-				case "--server": aClient.mVirtualCurrencyServerIP = aValue; aClient.mRealCurrencyServerIP = aValue; break;
-				case "--port": aClient.mServerPort = int.Parse(aValue); break;
-				case "--lan-port": aClient.mLanListenPort = int.Parse(aValue); break;
+				case "--server": aServer = aValue; break;
+				case "--port": aPort = int.Parse(aValue); break;
+				case "--lan-port": aLanPort = int.Parse(aValue); break;
 				case "--data": aData = aValue; break;
 				default: Console.WriteLine("unknown setting " + pArgs[i]); return 1;
 			}
 		}
+		// Before the objects: GameClient's Awake reads the stored data.
 		Application.persistentDataPath = System.IO.Path.GetFullPath(aData);
-		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
 
-		GameObject aEventObj = new GameObject("MpClientEventManager");
-		aEventObj.tag = "MpClientEventManager";
-		aEventObj.AddComponent<MpEventManager>();
-		UnityEngine.Object.DontDestroyOnLoad(aEventObj);
-
-		ClientScenes.Register();
-		SceneManager.LoadScene("00Logo");
+		Start(aServer, aPort, aLanPort);
 
 		ConcurrentQueue<string> aLines = new ConcurrentQueue<string>();
 		Thread aReader = new Thread(() =>
@@ -89,6 +83,32 @@ public static class ClientHost
 			}
 			Thread.Sleep(10);
 		}
+	}
+
+	/// <summary>
+	/// The objects that live across scenes, the scenes, and 00Logo to start with.
+	/// </summary>
+	public static GameClient Start(string pServer, int pPort, int pLanPort)
+	{
+		GameObject aNetObj = new GameObject("NetworkClient");
+		aNetObj.tag = "NetworkClient";
+		aNetObj.SetActive(false);
+		GameClient aClient = aNetObj.AddComponent<GameClient>();
+		aClient.mVirtualCurrencyServerIP = pServer;
+		aClient.mRealCurrencyServerIP = pServer;
+		aClient.mServerPort = pPort;
+		aClient.mLanListenPort = pLanPort;
+		aNetObj.SetActive(true);
+		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
+
+		GameObject aEventObj = new GameObject("MpClientEventManager");
+		aEventObj.tag = "MpClientEventManager";
+		aEventObj.AddComponent<MpEventManager>();
+		UnityEngine.Object.DontDestroyOnLoad(aEventObj);
+
+		ClientScenes.Register();
+		SceneManager.LoadScene("00Logo");
+		return aClient;
 	}
 
 	static void Command(string pLine)

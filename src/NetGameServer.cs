@@ -56,6 +56,7 @@ public class NetGameServer : MonoBehaviour
 	const string mUserIDSalt = "";
 
 	DBManager mDBManager;
+	DbMySqlAdaptor mDbAdaptor;
 	MpEventManager mEvManager;
 	BotManager mBotManager;
 	ServerRoomManager mRoomManager;
@@ -82,7 +83,8 @@ public class NetGameServer : MonoBehaviour
 		mInstance = this;
 
 		mDBManager = new DBManager(mDbAutoSaveTime);
-		mDBManager.OpenDB(new DbMySqlAdaptor(), mDbConnectionString);
+		mDbAdaptor = new DbMySqlAdaptor();
+		mDBManager.OpenDB(mDbAdaptor, mDbConnectionString);
 		if (!mDBManager.IsDBInitialized())
 		{
 			GenLog.LogError("{0}: Start(): The database could not be opened ({1})", GetType().Name, mDbConnectionString);
@@ -369,12 +371,22 @@ public class NetGameServer : MonoBehaviour
 		MpokerMsg.ClientAuthInfoToken aMsg = pMsg.ReadMessage<MpokerMsg.ClientAuthInfoToken>();
 		int aConnID = pMsg.conn.connectionId;
 		string aPlayerID = null;
-		if (string.IsNullOrEmpty(aMsg.mConnectionToken) || !mTokens.TryGetValue(aMsg.mConnectionToken, out aPlayerID))
+		PlrAuthData aStored = new PlrAuthData();
+		if (!string.IsNullOrEmpty(aMsg.mConnectionToken) && !mTokens.TryGetValue(aMsg.mConnectionToken, out aPlayerID))
+		{
+			// A token handed out before the server restarted is found in the stored log-ins.
+			object[] aRow = mDbAdaptor.FetchDataRow(aStored.GetTableName(), "mAuthToken", aMsg.mConnectionToken);
+			if (aRow != null)
+			{
+				aStored.ToSelf(aRow);
+				aPlayerID = aStored.mPlayerID;
+			}
+		}
+		if (string.IsNullOrEmpty(aPlayerID))
 		{
 			SendAuthFailure(aConnID, "InvalidToken");
 			return;
 		}
-		PlrAuthData aStored = new PlrAuthData();
 		if (!mDBManager.GetData(aPlayerID, aStored) || aStored.mAuthToken != aMsg.mConnectionToken)
 		{
 			SendAuthFailure(aConnID, "InvalidToken");

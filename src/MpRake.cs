@@ -14,7 +14,7 @@ public class MpRake
 	public short mGameType;
 
 	public long mRakeMax;
-	public float mRakePercent;
+	public double mRakePercent;
 	public long mTotalRakeUncap;
 	public long mTotalRake;
 	public long mTotalMatched;

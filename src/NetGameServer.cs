@@ -849,7 +849,7 @@ public class NetGameServer : MonoBehaviour
 
 		Room aRoom = mRoomManager.GetEmpty((byte)pReq.mRoomType, (byte)pReq.mBetRank, (byte)pReq.mPlaySpeed, (byte)pReq.mTableSize);
 		aRoom.mConfig = pCfg;
-		aRoom.mRoomRake = pCfg.mRake < 0 ? -1 : pCfg.mRake / 100.0f;
+		aRoom.mRoomRake = pCfg.mRake < 0 ? -1 : pCfg.mRake / 100.0;
 		aRoom.mRakeMax = pCfg.mRakeMax;
 		aRoom.mPotMax = pCfg.mPotMax > 0 ? (ulong)pCfg.mPotMax : 0;
 		aRoom.mBootAmt = pCfg.mMinBet;

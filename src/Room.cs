@@ -28,7 +28,7 @@ public class Room
 	/// <summary>
 	/// Rake as a fraction of the pot (0.04 = 4%); -1 keeps the engine's default.
 	/// </summary>
-	public float mRoomRake = -1;
+	public double mRoomRake = -1;
 	public long mRakeMax = -1;
 	public ulong mPotMax;
 	public long mBootAmt;

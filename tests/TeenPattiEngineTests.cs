@@ -42,7 +42,7 @@ public class TeenPattiEngineTests
 			mRoom.mPlayers = new Player[5];
 			mRoom.mObservers = new List<PlrMsgData>();
 			mRoom.mConfig = lCfg;
-			mRoom.mRoomRake = (float)cRake;
+			mRoom.mRoomRake = cRake;
 			mRoom.mRakeMax = -1;
 			mRoom.mBootAmt = cBoot;
 			mRoom.mBlindRounds = lCfg.mBlindRounds;

@@ -122,24 +122,24 @@ public class TeenPattiEngine : IGameEngine
 	}
 	
 	
-	private GEMessageSender	mMessageSender;
+	protected GEMessageSender	mMessageSender;
 	public double           mEffectiveRakePercent;
     
-	private Room mRoom;
-	private PlayParam mPlayParam;
+	protected Room mRoom;
+	protected PlayParam mPlayParam;
     private TpEngineConfig  mConfig;
 
-	private MpPlayingCardDeck mDeck;
+	protected MpPlayingCardDeck mDeck;
 
 
-    int mState;
-    float mStateTimer;
-    float mMoveTimer;
+    protected int mState;
+    protected float mStateTimer;
+    protected float mMoveTimer;
 
-    GameState mGameState;
+    protected GameState mGameState;
 
-	MpPot mPot;
-    MpRake mRake;
+	protected MpPot mPot;
+    protected MpRake mRake;
     public TPAllowedMoveData mAllowedMoves;
 
     public double mRakeFraction = 0.04;
@@ -174,6 +174,7 @@ public class TeenPattiEngine : IGameEngine
     public void Init(Room pRoom, MPGameTypes pGameType)
     {
         mGameType = pGameType;
+        GenTeenPattiEval.Init();//Evaluator Tables, Before The First Evaluation
 
 	    mDeck = default(MpPlayingCardDeck);
 	    mDeck.Init();
@@ -265,8 +266,7 @@ public class TeenPattiEngine : IGameEngine
             else
             {
                 //Send GameVariation Options
-                mMessageSender(MPEventID.MsgSendGameTypeSelectionOptionData, mGameType);
-                mState = 4;//Send Out Cards
+                mState = 14;//Then Send Out Cards
             }
         }
         else if (mState == 2)
@@ -332,7 +332,11 @@ public class TeenPattiEngine : IGameEngine
 		        mConfig.mNeedExtraOptions = true;
 	        }
 
-	        if(mConfig.mNeedExtraOptions)
+	        if(mConfig.mNeedExtraOptions && mRoom.mRoomType != 40)
+	        {
+		        HandlePlayerSendsGameVariationOptions((short)mGameType, -1);//Fixed Variant Room: The Time-Out Defaults
+	        }
+	        else if(mConfig.mNeedExtraOptions)
 	        {
 		        mState = 21;
 	        }
@@ -595,7 +599,7 @@ public class TeenPattiEngine : IGameEngine
 
                 mMessageSender(MPEventID.MsgServerSentNextPlayerMoveData, mAllowedMoves);
 
-                if (mGameState.mLastRaiseRound >= mRoomConfig.mTPBetRaiseLimit)
+                if (mRoomConfig.mTPBetRaiseLimit > 0 && mGameState.mLastRaiseRound >= mRoomConfig.mTPBetRaiseLimit)
                 {
                     object[] lData = new object[2];
 
@@ -649,7 +653,8 @@ public class TeenPattiEngine : IGameEngine
             if (mStateTimer <= 0.0f)
             {
                 //Target Player Has TimedOut
-                HandleMove(1, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, true);
+                mRoom.mPlayers[mGameState.mSideShowTarget].mTimeOuts++;
+                HandleMove(1, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
             }
         }
         else if (mState == 20)
@@ -930,7 +935,7 @@ public class TeenPattiEngine : IGameEngine
         }
     }
 
-    void InitPlayerPlayStats()
+    protected void InitPlayerPlayStats()
     {
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
         {
@@ -1337,7 +1342,7 @@ public class TeenPattiEngine : IGameEngine
 
 
     #region Game Play
-    private bool SetupCardDrop()
+    protected bool SetupCardDrop()
     {
 	    bool lCardDrop = false;
 
@@ -1491,7 +1496,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mMsgGameEndGiven = false;
 	}
 	
-	private void VariableInitRound()
+	protected void VariableInitRound()
 	{
         mGameState.mNumCardsToDrop = 0;//Resolved Before Each Round
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
@@ -1539,7 +1544,7 @@ public class TeenPattiEngine : IGameEngine
         return lPot;
     }
 
-    private MpSidePot CreateAndAddNewSidePot(ref MpPot pPot)
+    protected MpSidePot CreateAndAddNewSidePot(ref MpPot pPot)
     {
         MpSidePot lSidePot = new MpSidePot();
         lSidePot.mPlrs = new List<int>();
@@ -1618,7 +1623,7 @@ public class TeenPattiEngine : IGameEngine
         return lMover;
     }
 
-    private int NextValidPlayer(int pIx)
+    protected int NextValidPlayer(int pIx)
     {
         int lMissCount = 0;
         int lMover = (pIx + 1) % mRoom.mRoomSize;
@@ -2525,7 +2530,7 @@ public class TeenPattiEngine : IGameEngine
     }
 
     #endregion
-    private void CollectPlayerStats()
+    protected void CollectPlayerStats()
     {
 	    mGameState.mActivePlayerNum			= 0;
         mGameState.mFoldedPlayerNum			= 0;
@@ -2563,7 +2568,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mSeenRoundsNumPlrs = mGameState.mActivePlayerNum;
     }
 
-    private void CalcMatchedBets()
+    protected void CalcMatchedBets()
     {
         for(int lIx = 0; lIx < mRake.mPlrRakes.Length; lIx++)
         {
@@ -2979,14 +2984,14 @@ public class TeenPattiEngine : IGameEngine
             {
                 lWinFactor = mRoomConfig.mTpRoyaltyAX;
             }
-            else if(lWinner.mHand.mBestHand[0].mVal > 10)
+            else if(lWinner.mHand.mBestHand[0].mVal >= 10)//J is 10
             {
                 lWinFactor = mRoomConfig.mTpRoyaltyJToKX;
             }
             
             if(lWinFactor == 0)
             {
-                return;
+                continue;
             }
             
             
@@ -3061,7 +3066,7 @@ public class TeenPattiEngine : IGameEngine
         }
 	}
     
-    private void CalculateSidePotRake()
+    protected void CalculateSidePotRake()
     {
         mEffectiveRakePercent = mRoom.mRoomRake;
 
@@ -3179,7 +3184,7 @@ public class TeenPattiEngine : IGameEngine
     }
 
 
-    private void UpdatePlayerWinnings()
+    protected void UpdatePlayerWinnings()
     {
         if (mGameState.mWinners.Count > 0)
         {
@@ -3244,7 +3249,7 @@ public class TeenPattiEngine : IGameEngine
 
 
 
-    private void UpdatePlayerPlayStats()
+    protected void UpdatePlayerPlayStats()
     {
         foreach (Player lPlr in mRoom.mPlayers)
         {
@@ -3370,7 +3375,7 @@ public class TeenPattiEngine : IGameEngine
         GenLog.Log(string.Format("{0}: HandleCardDrop(): Cards Dropped: {1}", GetType().FullName, NetGameUtil.DumpToString(lPlrCardHolder.mDroppedCards)));
     }
 
-    void AutoCardDrop()
+    protected void AutoCardDrop()
     {
         GenLog.Log(string.Format("{0}: AutoCardDrop()!", GetType().FullName));
         List<MpPlayingCard> lNewHandCards = new List<MpPlayingCard>();
@@ -3593,6 +3598,10 @@ public class TeenPattiEngine : IGameEngine
             mMessageSender(MPEventID.MsgServerSendTipDealerResult, lTipResult);
 
             
+            if (lActualTipAmt <= 0)
+            {
+                return;//No Tip, No Rake Data
+            }
             MpRake lRakeData = CreateRakeDataForPlayerTipToDealer(lPlayer.mPlayerID, lActualTipAmt);
             object[] lData2 = new object[2];
             lData2[0] = lRakeData;
@@ -3711,7 +3720,8 @@ public class TeenPattiEngine : IGameEngine
 				    lPotVal = 4000;
 			    }
 
-				mConfig.mJokerSeeds = 2;
+				mConfig.mJokerSeeds = pGameType == (short)MPGameTypes.GT35_LittiJoker ? 1 : 2;//Litti Deals One
+				mConfig.mSeenRoundsMax = 3;//Folding Jokers: The Chooser's Default
 				mConfig.mFixAlterCardsShowAtShow = false;
 				mConfig.mComnCardShowPotVal = new long[2] { lPotVal / 4, lPotVal / 2 };
             }
@@ -3967,7 +3977,7 @@ public class TeenPattiEngine : IGameEngine
         bool lChanged = false;
         if (pGameType == MPGameTypes.GT38_FoldingJokers)
         {
-            if (mGameState.mSeenRoundsCounter < mRoomConfig.mTpMaxSeenRounds)
+            if (mGameState.mSeenRoundsCounter < mConfig.mSeenRoundsMax)
             {
                 mGameState.mSeenRoundsCounter = 0;
                 mGameState.mSeenRoundsPlrLeftCntr = mGameState.mSeenRoundsNumPlrs;

@@ -16,4 +16,12 @@ public class UIPrefabInfoDialog : MonoBehaviour
 			aText.text = pText;
 		GenLog.Log("{0}: {1}", GetType().Name, pText);
 	}
+
+	/// <summary>
+	/// The dialog goes away by itself after pTime seconds.
+	/// </summary>
+	public void AutoKill(float pTime)
+	{
+		Destroy(gameObject, pTime);
+	}
 }

@@ -137,7 +137,7 @@ public class NetGameServer : MonoBehaviour
 			try
 			{
 				mLanBroadcast = new NetLanUDPBroadcast(mLanAnnounceLocalPort, mLanAnnouncePort, mLanAnnounceTarget);
-				mLanBroadcast.LoadMessage(mLanAnnounceAddress + ":" + mServerPort);
+				mLanBroadcast.LoadMessage(mLanAnnounceAddress + ":" + NetworkServer.listenPort);
 			}
 			catch (Exception e)
 			{
@@ -623,7 +623,6 @@ public class NetGameServer : MonoBehaviour
 		RoomStats[] aStats = mRoomManager.GetRoomStats(aLevels, pReq.mPlayerSize ?? new short[aLevels.Length], pReq.mRoomType ?? new short[aLevels.Length]);
 		ServerEvent aEvent = new ServerEvent(ServerEventIDs.ServerSendsRoomStats, pPlr.mPlayerID);
 		aEvent.mParams.AddLast(aStats);
-		aEvent.mParams.AddLast(null);
 		mEvManager.AddEvent(aEvent);
 	}
 
@@ -732,7 +731,7 @@ public class NetGameServer : MonoBehaviour
 		bool aDone = false;
 		if (pReq.mStrVec != null && pReq.mStrVec.Length > 0 && !string.IsNullOrEmpty(pReq.mStrVec[0]))
 		{
-			pPlr.mAuthData.mPasswordHash = IcCryptoUtils.MD5Hash(pReq.mStrVec[0]);
+			pPlr.mAuthData.mPasswordHash = GenMiscHelpers.Md5(pReq.mStrVec[0]);
 			mDBManager.UpdateData(pPlr.mPlayerID, pPlr.mAuthData);
 			aDone = true;
 		}
@@ -796,7 +795,17 @@ public class NetGameServer : MonoBehaviour
 		mRoomManager.AddRoom(aRoom, aRoom.mPlayersInRoom + 1, false);
 		pPlr.mRoom = aRoom;
 		SendMatchResult(pPlr, true, "Room" + aRoom.mID);
-		if (!aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData))
+		bool aSeated = false;
+		try
+		{
+			aSeated = aRoom.mManagerObj.GetComponent<NetGameRoom>().AddPlayer(pPlr, aGameData, pReq, aMatchData);
+		}
+		catch (Exception e)
+		{
+			// Room types without a game engine (OFCP) end here.
+			GenLog.LogError("{0}: MatchRequest(): {1} not seated: {2}", GetType().Name, pPlr.mPlayerID, e.Message);
+		}
+		if (!aSeated)
 		{
 			pPlr.mRoom = null;
 			SendMatchResult(pPlr, false, "NoSeat");
@@ -805,8 +814,8 @@ public class NetGameServer : MonoBehaviour
 
 	private Room CreateRoom(MpokerMsg.ClientRequestsRoom pReq, RoomConfig.RoomConfigData pCfg)
 	{
-		if (pReq.mRoomType < 0 || pReq.mRoomType >= MpRoomConsts.NoOfRoomTypes || pReq.mBetRank < 0 || pReq.mBetRank >= GenLocalDataCache.GetBetLevelNumber()
-			|| pReq.mPlaySpeed < 0 || pReq.mPlaySpeed >= MpRoomConsts.NoOfRoomSpeeds || MpRoomSizes.IndexToRoomSize(MpRoomSizes.RoomSizeToIndex(pReq.mTableSize)) != pReq.mTableSize)
+		if (pReq.mRoomType < 0 || pReq.mRoomType >= MpRoomTypes.MPRT999_TotalGameTypes || pReq.mBetRank < 0 || pReq.mBetRank >= GenLocalDataCache.GetBetLevelNumber()
+			|| pReq.mPlaySpeed < 0 || pReq.mPlaySpeed >= MpPlayingSpeed.MPPS99_TotalPlayingSpeeds || MpRoomSizes.IndexToRoomSize(MpRoomSizes.RoomSizeToIndex(pReq.mTableSize)) != pReq.mTableSize)
 			return null;
 		// A room without an operator's config plays at its bet level's values.
 		PlayParam aParam = GenLocalDataCache.CalculateBetValues(pReq.mBetRank);
@@ -840,7 +849,7 @@ public class NetGameServer : MonoBehaviour
 	/// </summary>
 	private void LoadRoomConfigs()
 	{
-		for (int aType = 0; aType < MpRoomConsts.NoOfRoomTypes; aType++)
+		for (int aType = 0; aType < MpRoomTypes.MPRT999_TotalGameTypes; aType++)
 		{
 			ServerManagementData aData = new ServerManagementData();
 			if (mDBManager.GetData(aType.ToString(), aData))

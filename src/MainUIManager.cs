@@ -5,8 +5,8 @@ using UnityEngine;
 /// start it sets up the room buttons of its family (one per stake in BetLevels; MainUIManagerTP does
 /// Teen Patti's through SetupRoomButtons) in time for MainUIStatUpdater, and, once every Start has
 /// run, fills the header and the profile from the local cache. A room press opens the buy-in dialog
-/// (MainUITableOptionSimple), whose play button asks the server for a seat; the game-family buttons
-/// open the family's lobby.
+/// (MainUITableOptionSimple) with the room's table options from the server, and the dialog's play
+/// button asks the server for a seat; the game-family buttons open the family's lobby.
 /// </summary>
 public class MainUIManager : MonoBehaviour
 {
@@ -23,12 +23,24 @@ public class MainUIManager : MonoBehaviour
 	public int RoomSize = 7;
 
 	private bool mIsDataShown;
+	private RoomDataForMatch mRoom;
+	private MpEventManager mEventManager;
 
 	void Start()
 	{
 		if (RoomsHandler != null)
 		{
 			SetupRoomButtons(RoomsHandler, RoomType);
+		}
+		mEventManager = GameObject.FindGameObjectWithTag("MpClientEventManager").GetComponent<MpEventManager>();
+		mEventManager.RegisterHandler(NetworkMessageIDs.ServerSendsTableOptions, OnTableOptionsReceived);
+	}
+
+	void OnDestroy()
+	{
+		if (mEventManager != null)
+		{
+			mEventManager.UnRegisterHandler(NetworkMessageIDs.ServerSendsTableOptions, OnTableOptionsReceived);
 		}
 	}
 
@@ -72,7 +84,7 @@ public class MainUIManager : MonoBehaviour
 		{
 			if (aRoom.mBetLevel == pInput)
 			{
-				ShowTableOptions(aRoom);
+				RequestTableOptions(aRoom);
 				return;
 			}
 		}
@@ -80,18 +92,47 @@ public class MainUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The room's stake becomes the player's bet setting and play parameters; the buy-in dialog opens
-	/// with its slider between the stake's buy-in limits, the buy-in shown at the slider's start.
+	/// Asks the server for the room's table options (680); its reply (183) opens the buy-in dialog.
 	/// </summary>
-	public void ShowTableOptions(RoomDataForMatch pRoom)
+	public void RequestTableOptions(RoomDataForMatch pRoom)
 	{
-		PlayParam aParam = GenLocalDataCache.CalculateBetValues(pRoom.mBetLevel);
-		GenLocalDataCache.UpdateBetSettings((short)pRoom.mRoomType, aParam.mBetMin, pRoom.mBetLevel, pRoom.mRoomSize);
-		GenLocalDataCache.UpdatePlayParam(pRoom);
+		mRoom = pRoom;
+		ClientMessageSender.RequestTableOptions(pRoom.mBetLevel, (short)pRoom.mRoomType, (short)pRoom.mRoomSize, (short)pRoom.mRoomID, pRoom.mPassword);
+	}
 
-		MainUITableOptionSimple aOptions = TableOptionsObj.GetComponent<MainUITableOptionSimple>();
-		aOptions.Setup((short)pRoom.mRoomType, aParam.mBuyInMax, aParam.mBuyInMin);
-		aOptions.OnBettingScrollbarChanged();
+	/// <summary>
+	/// The room's config becomes the player's bet setting and play parameters; the buy-in dialog
+	/// opens with its slider between the config's minimum buy-in and the server's maximum, the
+	/// buy-in shown at the slider's start. A room with no config (mBlindRounds 99) is not opened.
+	/// </summary>
+	private void OnTableOptionsReceived(ServerEvent pEvent)
+	{
+		MpokerMsg.ServerSendsTableOptions aOptions = (MpokerMsg.ServerSendsTableOptions)pEvent.mParams.First.Value;
+		if (aOptions.mBlindRounds == 99)
+		{
+			GenLog.LogWarning("{0}: no table options for room type {1}, bet level {2}", GetType().Name, mRoom.mRoomType, mRoom.mBetLevel);
+			return;
+		}
+		RoomConfig.RoomConfigData aConfig = new RoomConfig.RoomConfigData(-1);
+		aConfig.mRake = aOptions.mRake;
+		aConfig.mRakeMax = aOptions.mRakeMax;
+		aConfig.mSeenRoundMode = aOptions.mSeenRoundMode;
+		aConfig.mTPBetRaiseLimit = aOptions.mTPMaxChaal;
+		aConfig.mTpBlindRoundMode = aOptions.mTpBlindRoundMode;
+		aConfig.mTpMaxSeenRounds = aOptions.mTpMaxSeenRounds;
+		aConfig.mPotMax = aOptions.mPotMax;
+		aConfig.mMinBuyInX = aOptions.mMinBuyInX;
+		aConfig.mMinBet = aOptions.mMinBet;
+		aConfig.mBuyMaxMode = aOptions.mBuyMaxMode;
+		aConfig.mBlindRounds = aOptions.mBlindRounds;
+		aConfig.mBetLevel = aOptions.mBetLevel;
+
+		GenLocalDataCache.UpdateBetSettings((short)mRoom.mRoomType, aConfig.mMinBet, mRoom.mBetLevel, mRoom.mRoomSize);
+		GenLocalDataCache.UpdatePlayParam(mRoom);
+
+		MainUITableOptionSimple aDialog = TableOptionsObj.GetComponent<MainUITableOptionSimple>();
+		aDialog.Setup((short)mRoom.mRoomType, aOptions.mBuyInMax, aConfig);
+		aDialog.OnBettingScrollbarChanged();
 		TableOptionsObj.GetComponent<IcAlphaFader>().StartFadeAuto(TableOptionsObj.GetComponent<CanvasGroup>().alpha, 1.0f, 0.3f);
 	}
 

@@ -31,7 +31,7 @@ public class MainUIManagerTP : MonoBehaviour
 	public void OnPlayerSelectedRoom(RoomDataForMatch pRoomData, int pButtonPrefix)
 	{
 		SetRoomDataForMatch(pButtonPrefix, pRoomData);
-		MainUIManager.ShowTableOptions(pRoomData);
+		MainUIManager.RequestTableOptions(pRoomData);
 	}
 
 	/// <summary>

@@ -114,6 +114,10 @@ public static class ClientHost
 				int aStart = pLine.IndexOf(aWords[1]) + aWords[1].Length;
 				InputField aField = Find(aWords[1]).GetComponent<InputField>();
 				aField.text = pLine.Substring(aStart).Trim();
+				// The field shows what is typed in its Text, where a script may read it.
+				Text aShown = aField.GetComponent<Text>();
+				if (aShown != null)
+					aShown.text = aField.text;
 				Console.WriteLine("set: " + aWords[1] + " = " + aField.text);
 				break;
 			}
@@ -180,17 +184,18 @@ public static class ClientHost
 		return false;
 	}
 
-	/// <summary>A button press: the component's public method whose parameters take the words.</summary>
+	/// <summary>A button press: the component's public method whose parameters take the words; or a
+	/// click on the object itself: OnMouseDown, the message the engine sends (also a private one).</summary>
 	static void Call(GameObject pObj, string pComponent, string pMethod, List<string> pArgs)
 	{
 		foreach (Component aComp in pObj.GetComponents<Component>())
 		{
 			if (aComp.GetType().Name != pComponent)
 				continue;
-			foreach (MethodInfo aMethod in aComp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+			foreach (MethodInfo aMethod in aComp.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
 			{
 				ParameterInfo[] aParams = aMethod.GetParameters();
-				if (aMethod.Name != pMethod || aParams.Length != pArgs.Count)
+				if (aMethod.Name != pMethod || aParams.Length != pArgs.Count || (!aMethod.IsPublic && pMethod != "OnMouseDown"))
 					continue;
 				object[] aValues = new object[aParams.Length];
 				bool aFits = true;

@@ -196,6 +196,7 @@ public static class ClientScenes
 		aDlg.GamesPlayedText = MakeTextLabel("Text_GamesPlayed", aProfile).gameObject;
 		aDlg.BestHandText = MakeTextLabel("Text_BestHand", aProfile).gameObject;
 		aDlg.PlayerIDEntryText = MakeTextLabel("NameEntry", aProfile).gameObject;
+		aDlg.PlayerIDEntryText.AddComponent<InputField>();
 		aDlg.UIDialog = MakeInfoDialog();
 		aDlg.mCanvas = aCanvas;
 		aDlg.LangObj = pRoot;

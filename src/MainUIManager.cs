@@ -102,8 +102,7 @@ public class MainUIManager : MonoBehaviour
 
 	/// <summary>
 	/// The room's config becomes the player's bet setting and play parameters; the buy-in dialog
-	/// opens with its slider between the config's minimum buy-in and the server's maximum, the
-	/// buy-in shown at the slider's start. A room with no config (mBlindRounds 99) is not opened.
+	/// opens with its slider between the config's minimum buy-in and the server's maximum. A room with no config (mBlindRounds 99) is not opened.
 	/// </summary>
 	private void OnTableOptionsReceived(ServerEvent pEvent)
 	{
@@ -132,7 +131,6 @@ public class MainUIManager : MonoBehaviour
 
 		MainUITableOptionSimple aDialog = TableOptionsObj.GetComponent<MainUITableOptionSimple>();
 		aDialog.Setup((short)mRoom.mRoomType, aOptions.mBuyInMax, aConfig);
-		aDialog.OnBettingScrollbarChanged();
 		TableOptionsObj.GetComponent<IcAlphaFader>().StartFadeAuto(TableOptionsObj.GetComponent<CanvasGroup>().alpha, 1.0f, 0.3f);
 	}
 

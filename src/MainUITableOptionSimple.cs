@@ -112,6 +112,8 @@ public class MainUITableOptionSimple: MonoBehaviour
 		mBetSlider.minValue = (int)(mMinBuyIn / mTableSettings.mBetMin);
 		mBetSlider.maxValue = (int)(mMaxBuyIn / mTableSettings.mBetMin);
 		mBetSlider.value    = (int)(mBetSlider.maxValue);
+		// The buy-in follows the slider from its start, also when the player never moves it.
+		OnBettingScrollbarChanged();
 	}
 
 	public void SetBuyInValue()

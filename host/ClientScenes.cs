@@ -153,7 +153,7 @@ public static class ClientScenes
 	}
 
 	/// <summary>The parts every lobby scene has on its root: language manager, canvas, the lobby
-	/// controller, the page router, the header (MainUIStatUpdater) and the profile dialog.</summary>
+	/// controller, the page router and the profile dialog.</summary>
 	static MainUIManager BuildLobbyMain(GameObject pRoot, string pHelp)
 	{
 		if (pRoot.GetComponent<LangLocalizationManager>() == null)
@@ -164,22 +164,6 @@ public static class ClientScenes
 		aManager.BetLevels = sLobbyBetLevels;
 		MainUIUIDataManager aData = pRoot.AddComponent<MainUIUIDataManager>();
 		aManager.UIDataManager = aData;
-
-		GameObject aHeader = Make("Header", pRoot);
-		MainUIStatUpdater aStats = aHeader.AddComponent<MainUIStatUpdater>();
-		aStats.ProfileButton = Make("ProfileButton", aHeader);
-		aStats.ProfileButton.AddComponent<Image>();
-		aStats.PlayerDisplayName = MakeTextLabel("Text_Name", aHeader);
-		aStats.TextRank = MakeTextLabel("Text_Rank", aHeader).gameObject;
-		aStats.TextARA = MakeTextLabel("Text_Ara", aHeader).gameObject;
-		aStats.TextMoney = MakeTextLabel("Text_Money", aHeader).gameObject;
-		aStats.TextPlayersOnline = MakeTextLabel("Text_PlayersOnline", aHeader).gameObject;
-		aStats.TextFriendsOnline = MakeTextLabel("Text_FriendsOnline", aHeader).gameObject;
-		aStats.LangObj = pRoot;
-		aStats.GameRooms = new GameObject[0];
-		aStats.mRequestStatsOfRoomType = new short[0];
-		aStats.RoomPlrsOnline = new Text[0];
-		aData.MainUI = aHeader;
 
 		GameObject aProfile = Make("Profile", pRoot);
 		aProfile.AddComponent<Animator>();
@@ -204,14 +188,35 @@ public static class ClientScenes
 		aDlg.AvatarChooseDialogueBox = MakeFadeDialog("AvatarChooser", aProfile, 0.0f);
 		foreach (Sprite lSprite in Resources.LoadAll<Sprite>("profile_pics"))
 			Make(lSprite.name, aDlg.AvatarChooseDialogueBox).AddComponent<Image>().sprite = lSprite;
-		aProfile.AddComponent<MainUIProfileImgChooser>().ProfileButton = aStats.ProfileButton;
+		aProfile.AddComponent<MainUIProfileImgChooser>().ProfileButton = aDlg.ProfileButton;
 		aDlg.PasswordChangeDlg = MakeFadeDialog("PasswordDlg", aProfile, 0.0f);
 		GameObject aPwdBase = Make("Panel_Base", aDlg.PasswordChangeDlg);
 		Make("PwdInputField", aPwdBase).AddComponent<InputField>();
 		Make("PwdConfirm", aPwdBase).AddComponent<InputField>();
-		aStats.mProfileDlgHandler = aDlg;
 		aData.ProfilePageObj = aProfile;
 		return aManager;
+	}
+
+	/// <summary>The family lobby's header (MainUIStatUpdater: the player, the players online, the
+	/// room rows' stats and configs), told of the profile dialog.</summary>
+	static MainUIStatUpdater BuildHeader(GameObject pRoot)
+	{
+		MainUIUIDataManager aData = pRoot.GetComponent<MainUIUIDataManager>();
+		GameObject aHeader = Make("Header", pRoot);
+		MainUIStatUpdater aStats = aHeader.AddComponent<MainUIStatUpdater>();
+		aStats.ProfileButton = Make("ProfileButton", aHeader);
+		aStats.ProfileButton.AddComponent<Image>();
+		aStats.PlayerDisplayName = MakeTextLabel("Text_Name", aHeader);
+		aStats.TextRank = MakeTextLabel("Text_Rank", aHeader).gameObject;
+		aStats.TextARA = MakeTextLabel("Text_Ara", aHeader).gameObject;
+		aStats.TextMoney = MakeTextLabel("Text_Money", aHeader).gameObject;
+		aStats.TextPlayersOnline = MakeTextLabel("Text_PlayersOnline", aHeader).gameObject;
+		aStats.TextFriendsOnline = MakeTextLabel("Text_FriendsOnline", aHeader).gameObject;
+		aStats.LangObj = pRoot;
+		aData.MainUI = aHeader;
+
+		aStats.mProfileDlgHandler = pRoot.transform.Find("Profile").GetComponent<MainUIProfileDlg>();
+		return aStats;
 	}
 
 	/// <summary>The buy-in dialog (MainUITableOptionSimple), hidden until a room is chosen.</summary>
@@ -391,7 +396,7 @@ public static class ClientScenes
 		MainUIRoomsHandler aRooms = BuildRooms("TexasRooms", aRoot, "Texas", 0);
 		aManager.RoomsHandler = aRooms;
 		aManager.RoomType = MpRoomTypes.MPRT01_TexasHoldem;
-		MainUIStatUpdater aStats = aRoot.GetComponentInChildren<MainUIStatUpdater>();
+		MainUIStatUpdater aStats = BuildHeader(aRoot);
 		aStats.GameRooms = new GameObject[] { aRooms.gameObject };
 		aStats.mRequestStatsOfRoomType = new short[] { MpRoomTypes.MPRT01_TexasHoldem };
 		aStats.RoomPlrsOnline = MakeRoomPlayerTexts(aRoot);
@@ -408,7 +413,7 @@ public static class ClientScenes
 		aManagerTP.MainUIManager = aManager;
 		aManagerTP.RoomsHandlers = new MainUIRoomsHandler[] { BuildRooms("RoyalRooms", aRoot, "TeenPatti", 0), BuildRooms("OpenRooms", aRoot, "TeenPatti", 1), BuildRooms("VariationRooms", aRoot, "TeenPatti", 2) };
 		aManagerTP.RoomTypes = new short[] { MpRoomTypes.MPRT10_RoyalTeenPatti, MpRoomTypes.MPRT11_Muflis, MpRoomTypes.MPRT30_VariationTeenPatti };
-		MainUIStatUpdater aStats = aRoot.GetComponentInChildren<MainUIStatUpdater>();
+		MainUIStatUpdater aStats = BuildHeader(aRoot);
 		aStats.GameRooms = new GameObject[aManagerTP.RoomsHandlers.Length];
 		for (int i = 0; i < aStats.GameRooms.Length; i++)
 			aStats.GameRooms[i] = aManagerTP.RoomsHandlers[i].gameObject;

@@ -46,11 +46,15 @@ public class MainUIManager : MonoBehaviour
 
 	void Update()
 	{
-		// After the Starts, since MainUIStatUpdater clears its language manager in its own.
+		// After the Starts, since MainUIStatUpdater clears its language manager in its own. The
+		// header is in the family lobbies only.
 		if (!mIsDataShown)
 		{
 			mIsDataShown = true;
-			UIDataManager.PassDataToMainUI();
+			if (UIDataManager.MainUI != null)
+			{
+				UIDataManager.PassDataToMainUI();
+			}
 			UIDataManager.PassDataToProfileDialog();
 		}
 	}

@@ -75,25 +75,13 @@ public class LobbyTests : IDisposable
 			UnityEngine.Object.DontDestroyOnLoad(aObj);
 
 		Application.persistentDataPath = mDataDir;
-		GameObject aNetObj = new GameObject("NetworkClient");
-		aNetObj.tag = "NetworkClient";
-		GameClient aClient = aNetObj.AddComponent<GameClient>();
-		aClient.mServerPort = NetworkServerPort();
-		UnityEngine.Object.DontDestroyOnLoad(aNetObj);
-		GameObject aEventObj = new GameObject("MpClientEventManager");
-		aEventObj.tag = "MpClientEventManager";
-		aEventObj.AddComponent<MpEventManager>();
-		UnityEngine.Object.DontDestroyOnLoad(aEventObj);
-		ClientScenes.Register();
-		SceneManager.LoadScene("00Logo");
+		ClientHost.Start("127.0.0.1", UnityEngine.Networking.NetworkServer.listenPort, FreePort());
 		WaitScene("01Login");
 		Find("LoginUI").GetComponent<LoginScreenScroller>().AttemptLogin(5, mEmail, "pw1", true);
 		WaitScene("02Game_select");
 		WaitFor(() => GenLocalDataCache.GetPlayerData().mPlayerCashAra == MpDefaults.StartingCash, "player data (152)");
 		Tick(3);
 	}
-
-	static int NetworkServerPort() { return UnityEngine.Networking.NetworkServer.listenPort; }
 
 	public void Dispose()
 	{
@@ -157,16 +145,20 @@ public class LobbyTests : IDisposable
 		return aTexts;
 	}
 
-	/// <summary>C6: the header and the profile show the player the log-in brought, in the language file's words.</summary>
+	/// <summary>C6: the family lobby's header and the profile show the player the log-in brought, in
+	/// the language file's words.</summary>
 	[Fact]
 	public void LobbyHeaderShowsThePlayer()
 	{
-		Assert.Equal(GenMiscHelpers.FormatMoney(MpDefaults.StartingCash, true, 1000000) + " Ara", Text("GameSelectUI/Header/Text_Ara"));
-		Assert.Equal("Beginner", Text("GameSelectUI/Header/Text_Rank"));
-		Assert.Matches("^[1-9][0-9]* players online$", Text("GameSelectUI/Header/Text_PlayersOnline"));
-		Assert.StartsWith("Player", Text("GameSelectUI/Header/Text_Name"));
 		Assert.Equal(GenLocalDataCache.GetPlayerData().mPlayerID, Text("GameSelectUI/Profile/Text_ID"));
 		Assert.NotEmpty(GenLocalDataCache.GetPlayerData().mPlayerID);
+		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
+		WaitScene("03main_screen");
+		Tick(2);
+		Assert.Equal(GenMiscHelpers.FormatMoney(MpDefaults.StartingCash, true, 1000000) + " Ara", Text("TexasLobbyUI/Header/Text_Ara"));
+		Assert.Equal("Beginner", Text("TexasLobbyUI/Header/Text_Rank"));
+		Assert.Matches("^[1-9][0-9]* players online$", Text("TexasLobbyUI/Header/Text_PlayersOnline"));
+		Assert.StartsWith("Player", Text("TexasLobbyUI/Header/Text_Name"));
 	}
 
 	/// <summary>C7: the family buttons open the lobbies; each room row shows its config (182) and
@@ -271,7 +263,7 @@ public class LobbyTests : IDisposable
 		Assert.Equal("Ravi", Text("GameSelectUI/Profile/Text_Name"));
 		Find("GameSelectUI/Profile").GetComponent<MainUIProfileImgChooser>().ProfileImgChooseButtonClicked(Find("GameSelectUI/Profile/AvatarChooser/profile_pics_3"));
 		Assert.Equal("profile_pics_3", GenLocalDataCache.GetProfileImageStr());
-		Assert.Equal("profile_pics_3", Find("GameSelectUI/Header/ProfileButton").GetComponent<Image>().overrideSprite.name);
+		Assert.Equal("profile_pics_3", Find("GameSelectUI/Profile/ProfileImage").GetComponent<Image>().overrideSprite.name);
 	}
 
 	/// <summary>C16: the leaderboard, pals, gifts and buy pages fill their rows.</summary>

@@ -157,8 +157,9 @@ public class LobbyTests : IDisposable
 		Tick(2);
 		Assert.Equal(GenMiscHelpers.FormatMoney(MpDefaults.StartingCash, true, 1000000) + " Ara", Text("TexasLobbyUI/Header/Text_Ara"));
 		Assert.Equal("Beginner", Text("TexasLobbyUI/Header/Text_Rank"));
+		Assert.Equal("Beginner", Text("TexasLobbyUI/Profile/Text_Rank"));
 		Assert.Matches("^[1-9][0-9]* players online$", Text("TexasLobbyUI/Header/Text_PlayersOnline"));
-		Assert.StartsWith("Player", Text("TexasLobbyUI/Header/Text_Name"));
+		Assert.Matches("^Player[0-9]+$", Text("TexasLobbyUI/Header/Text_Name"));
 	}
 
 	/// <summary>C7: the family buttons open the lobbies; each room row shows its config (182) and

@@ -47,7 +47,7 @@ public class LobbyTests : IDisposable
 	static string Row(int pLevel, int pRoomID, string pPwd)
 	{
 		return "{\"mRake\":5,\"mRakeMax\":100,\"mBetLevel\":" + pLevel + ",\"mTableState\":1,\"mPotMax\":-1,\"mBlindRounds\":2,\"mMinBet\":" + sLowBets[pLevel] +
-			",\"mMinBuyInX\":50,\"mBuyMaxMode\":\"200\",\"mPassword\":\"" + pPwd + "\",\"mRoomID\":" + pRoomID +
+			",\"mMinBuyInX\":40,\"mBuyMaxMode\":\"200\",\"mPassword\":\"" + pPwd + "\",\"mRoomID\":" + pRoomID +
 			",\"mTPBetRaiseLimit\":-1,\"mTpBlindRoundMode\":1,\"mTpMaxSeenRounds\":-1,\"mSeenRoundMode\":1}";
 	}
 
@@ -170,7 +170,7 @@ public class LobbyTests : IDisposable
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
 		WaitScene("03main_screen");
 		WaitFor(() => Rows("TexasLobbyUI/TexasRooms/Container", "Text_Table_Size")[3] == "0::0", "Texas config");
-		Assert.Equal(new List<string> { "100::2", "500::10", "2500::50", "0::0" }, Rows("TexasLobbyUI/TexasRooms/Container", "Text_Table_Size"));
+		Assert.Equal(new List<string> { "80::2", "400::10", "2000::50", "0::0" }, Rows("TexasLobbyUI/TexasRooms/Container", "Text_Table_Size"));
 		Assert.Equal("(0/7)", Rows("TexasLobbyUI/TexasRooms/Container", "Text_Players")[0]);
 		Assert.Equal("Rooms: 0", Rows("TexasLobbyUI/TexasRooms/Container", "Text_ActiveRooms")[0]);
 		Transform aRooms = Find("TexasLobbyUI/TexasRooms/Container").transform;
@@ -182,8 +182,8 @@ public class LobbyTests : IDisposable
 		WaitScene("02Game_select");
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(1);
 		WaitScene("05TeenPattiLobby");
-		WaitFor(() => Rows("TeenPattiLobbyUI/VariationRooms/Container", "Text_Table_Size")[3] == "10000::200", "Teen Patti config");
-		Assert.Equal("500::10", Rows("TeenPattiLobbyUI/RoyalRooms/Container", "Text_Table_Size")[1]);
+		WaitFor(() => Rows("TeenPattiLobbyUI/VariationRooms/Container", "Text_Table_Size")[3] == "8000::200", "Teen Patti config");
+		Assert.Equal("400::10", Rows("TeenPattiLobbyUI/RoyalRooms/Container", "Text_Table_Size")[1]);
 	}
 
 	/// <summary>C8: a room button opens the buy-in dialog with the room's options (680 → 183), the
@@ -196,7 +196,7 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Find("TexasLobbyUI/TexasRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(1);
 		WaitFor(() => Alpha("TexasLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("500", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("400", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMax"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));
 		Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>().value = 100;
@@ -219,7 +219,7 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Find("TeenPattiLobbyUI/VariationRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(0);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("100", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("80", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().HideTableOptions();
 
 		MainUIPrivateTables aPrivate = Find("TeenPattiLobbyUI/PrivateTables").GetComponent<MainUIPrivateTables>();
@@ -235,7 +235,7 @@ public class LobbyTests : IDisposable
 		Find("TeenPattiLobbyUI/PrivateTables/Chooser/Password").GetComponent<InputField>().text = "secret";
 		aPrivate.OnButtonClick(2);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("500", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("400", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2", Text("TeenPattiLobbyUI/TableOptions/Panel_Rules/Text_BlindRounds"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
 		WaitScene(GameClient.TeenPattiTableScene);

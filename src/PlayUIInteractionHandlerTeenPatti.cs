@@ -31,7 +31,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
     /// Five button slots whose translated move codes are in mMoveTranslateTable. Slot indices
     /// double as auto-move indices.
     /// </summary>
-    private short[] mPlayButtonMode = { PlayUIPlayButtons.mIxBet, PlayUIPlayButtons.mIxShow, PlayUIPlayButtons.mIxFold, PlayUIPlayButtons.mIxSideshow, PlayUIPlayButtons.mIxSeeCards };
+    private short[] mPlayButtonMode = { PlayUIPlayButtons.mIxBet, PlayUIPlayButtons.mIxSeeCards, PlayUIPlayButtons.mIxSideshow, PlayUIPlayButtons.mIxShow, PlayUIPlayButtons.mIxFold };
 
     private PlayUIInitUI mUIHandler;
 
@@ -63,14 +63,14 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         this.mMoveTimer = 0.0f;
         this.mMove = -1;
 
-        // Slot index to server move code. Bet is 1, Show 4, Fold 3, Sideshow 2 and See Cards 5,
+        // Slot index to server move code. Bet is 1, See Cards 5, Sideshow 2, Show 4 and Fold 3,
         // which matches the slot mapping in StartMoveTimerTeenPatti.
         this.mMoveTranslateTable = new short[5];
         this.mMoveTranslateTable[0] = 1;
-        this.mMoveTranslateTable[1] = 4;
-        this.mMoveTranslateTable[2] = 3;
-        this.mMoveTranslateTable[3] = 2;
-        this.mMoveTranslateTable[4] = 5;
+        this.mMoveTranslateTable[1] = 5;
+        this.mMoveTranslateTable[2] = 2;
+        this.mMoveTranslateTable[3] = 4;
+        this.mMoveTranslateTable[4] = 3;
     }
 
     void Update()

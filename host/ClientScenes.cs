@@ -127,12 +127,12 @@ public static class ClientScenes
 
 	static void BuildTexasTable()
 	{
-		MakeTableMenu();
+		BuildTexasTableUI(MakeTableMenu());
 	}
 
 	static void BuildTeenPattiTable()
 	{
-		MakeTableMenu();
+		BuildTeenPattiTableUI(MakeTableMenu());
 	}
 	// ---- The lobby and menu scenes (02Game_select's menu, 03main_screen, 05TeenPattiLobby) ----
 
@@ -431,5 +431,439 @@ public static class ClientScenes
 		aPrivate.RoomSize.options.Add(new Dropdown.OptionData("2"));
 		aPrivate.Password = Make("Password", aPrivate.PanelPrivateTableChooser).AddComponent<InputField>();
 		aPrivate.OkButton = Make("OkButton", aPrivate.PanelPrivateTableChooser).AddComponent<Button>();
+	}
+
+	// ---- The table scenes (04TexasTable, 06TeenPattiTable) ----
+
+	/// <summary>Opponent seats at a table (the own seat makes nine).</summary>
+	const int cTableOpponents = 8;
+
+	static Sprite sCardBack = GenMiscHelpers.GetCardSprite(new MpPlayingCard(0, 0), true);
+
+	/// <summary>A card slot: Image (its sprite is the card) with an Animator ("CardState") and a PlayUICard.</summary>
+	static GameObject MakeCardSlot(string pName, GameObject pParent)
+	{
+		GameObject aCard = Make(pName, pParent);
+		aCard.AddComponent<RectTransform>();
+		aCard.AddComponent<Image>();
+		aCard.AddComponent<Animator>();
+		aCard.AddComponent<PlayUICard>();
+		return aCard;
+	}
+
+	static GameObject[] MakeCardSlots(string pName, GameObject pParent, int pCount)
+	{
+		GameObject aBase = Make(pName, pParent);
+		GameObject[] aCards = new GameObject[pCount];
+		for (int i = 0; i < pCount; i++)
+			aCards[i] = MakeCardSlot("Card" + i, aBase);
+		return aCards;
+	}
+
+	static GameObject MakeFader(string pName, GameObject pParent, float pAlpha)
+	{
+		GameObject aObj = MakeFadeDialog(pName, pParent, pAlpha);
+		aObj.AddComponent<RectTransform>();
+		return aObj;
+	}
+
+	/// <summary>The speech bubble prefab: Animator ("Animstate") and its Text_Chat.</summary>
+	static GameObject MakeChatBubblePrefab()
+	{
+		GameObject aBubble = Make("ChatBubble", null);
+		aBubble.AddComponent<RectTransform>();
+		aBubble.AddComponent<Animator>();
+		MakeText("Text_Chat", aBubble, string.Empty);
+		EngineLoop.MakePrefab(aBubble);
+		return aBubble;
+	}
+
+	static Button MakePortraitButton(GameObject pParent)
+	{
+		GameObject aObj = Make("Portrait", pParent);
+		aObj.AddComponent<RectTransform>();
+		aObj.AddComponent<Image>();
+		return aObj.AddComponent<Button>();
+	}
+
+	static PlayPlayerPortrait MakePlayerSeat(GameObject pParent, int pCards, GameObject pChatPrefab)
+	{
+		GameObject aObj = Make("Player", pParent);
+		aObj.AddComponent<RectTransform>();
+		// The portrait ticks its spin changer by hand.
+		aObj.AddComponent<IcNumberChanger>().enabled = false;
+		PlayPlayerPortrait aSeat = aObj.AddComponent<PlayPlayerPortrait>();
+		aSeat.CardBack = sCardBack;
+		aSeat.CardsHeld = MakeCardSlots("Cards", aObj, pCards);
+		aSeat.CashText = MakeText("Cash", aObj, string.Empty);
+		aSeat.Portrait = MakePortraitButton(aObj);
+		aSeat.Timer = MakeFader("Timer", aObj, 0.0f);
+		aSeat.Timer.AddComponent<Image>();
+		aSeat.PortraitGlow = MakeFader("Glow", aObj, 0.0f).GetComponent<IcAlphaFader>();
+		aSeat.ChatPrefab = pChatPrefab;
+		aSeat.ChatLocalScaleY = 1.0f;
+		aSeat.DealerButton = Make("DealerButton", aObj);
+		return aSeat;
+	}
+
+	static PlayPlayerOpponentPortrait MakeOpponentSeat(GameObject pParent, int pIx, int pCards, GameObject pChatPrefab)
+	{
+		GameObject aObj = Make("Opponent" + pIx, pParent);
+		aObj.AddComponent<RectTransform>();
+		aObj.AddComponent<IcNumberChanger>().enabled = false;
+		PlayPlayerOpponentPortrait aSeat = aObj.AddComponent<PlayPlayerOpponentPortrait>();
+		aSeat.CardsHeld = MakeCardSlots("Cards", aObj, pCards);
+		foreach (GameObject lCard in aSeat.CardsHeld)
+			lCard.GetComponent<Image>().sprite = sCardBack;
+		aSeat.CardsDisplay = MakeCardSlots("FinalHand", aObj, 5);
+		aSeat.StatusText = MakeText("Name", aObj, string.Empty);
+		aSeat.CashText = MakeText("Cash", aObj, string.Empty);
+		aSeat.Portrait = MakePortraitButton(aObj);
+		aSeat.Timer = MakeFader("Timer", aObj, 0.0f);
+		aSeat.Timer.AddComponent<Image>();
+		aSeat.InfoTextGrp = MakeGroup("Info", aObj, 0.0f);
+		aSeat.InfoText = MakeText("Text", aSeat.InfoTextGrp.gameObject, string.Empty);
+		aSeat.PortraitGlow = MakeFader("Glow", aObj, 0.0f).GetComponent<IcAlphaFader>();
+		aSeat.ChatPrefab = pChatPrefab;
+		aSeat.ChatLocalScaleY = 1.0f;
+		aSeat.DealerButton = Make("DealerButton", aObj);
+		aSeat.BlindStatusImg = MakeFader("BlindStatus", aObj, 1.0f).AddComponent<Image>();
+		aSeat.BlindEyeClosed = new Sprite { name = "blind" };
+		aSeat.BlindEyeOpen = new Sprite { name = "seen" };
+		aSeat.DisconnectedSprite = new Sprite { name = "disconnected" };
+		return aSeat;
+	}
+
+	/// <summary>The action bar: buttons with a CanvasGroup, IcAlphaFader and a label each; the bar fades through its IcNumberChanger.</summary>
+	static PlayUIPlayButtons MakePlayButtons(GameObject pParent, string[] pLabels, string pHandler)
+	{
+		GameObject aObj = MakeGroup("PlayButtons", pParent, 0.0f).gameObject;
+		aObj.AddComponent<IcNumberChanger>();
+		PlayUIPlayButtons aButtons = aObj.AddComponent<PlayUIPlayButtons>();
+		aButtons.Buttons = new GameObject[pLabels.Length];
+		aButtons.ButtonLabels = new Text[pLabels.Length];
+		for (int i = 0; i < pLabels.Length; i++)
+		{
+			GameObject aButton = MakeFader("Button" + i, aObj, 1.0f);
+			aButton.AddComponent<Button>();
+			aButtons.Buttons[i] = aButton;
+			aButtons.ButtonLabels[i] = MakeText("Label", aButton, pLabels[i]);
+		}
+		MakeText("Help", aObj, "Press: call PlayUI/Interaction " + pHandler + " OnPlayButtonPress <button>");
+		return aButtons;
+	}
+
+	static PlayUIBetSlider MakeBetSlider(GameObject pParent)
+	{
+		GameObject aObj = Make("BetSlider", pParent);
+		aObj.AddComponent<Animator>();
+		PlayUIBetSlider aSlider = aObj.AddComponent<PlayUIBetSlider>();
+		aSlider.Slider = Make("Slider", aObj).AddComponent<Slider>();
+		aSlider.ChildSlider = aSlider.Slider.gameObject;
+		aSlider.BetValueText = MakeText("Value", aObj, string.Empty);
+		MakeText("Help", aObj, "Move: call PlayUI/BetSlider/Slider Slider set_value <step> then call PlayUI/BetSlider PlayUIBetSlider OnSliderValChanged");
+		return aSlider;
+	}
+
+	static GameObject[] MakeAutoToggles(GameObject pAuto, int pCount)
+	{
+		GameObject[] aToggles = new GameObject[pCount];
+		for (int i = 0; i < pCount; i++)
+		{
+			aToggles[i] = MakeGroup("Toggle" + i, pAuto, 1.0f).gameObject;
+			aToggles[i].AddComponent<Toggle>();
+		}
+		return aToggles;
+	}
+
+	/// <summary>The parts both tables share; the family's parts are added by its builder.</summary>
+	static PlayUIInitUI MakeTableCommon(GameObject pMenu, int pOwnCards, int pOppCards)
+	{
+		GameObject aRoot = Make("PlayUI", null);
+		aRoot.AddComponent<RectTransform>();
+		LangLocalizationManager aLang = aRoot.AddComponent<LangLocalizationManager>();
+		aRoot.AddComponent<SfxPlayer>();
+		PlayUIInitUI aInit = aRoot.AddComponent<PlayUIInitUI>();
+		aInit.Localizer = aLang;
+
+		GameObject aChatBubble = MakeChatBubblePrefab();
+		GameObject aSeats = Make("Seats", aRoot);
+		aInit.PlayerPortrait = MakePlayerSeat(aSeats, pOwnCards, aChatBubble);
+		aInit.OpponentPortraits = new PlayPlayerOpponentPortrait[cTableOpponents];
+		for (int i = 0; i < cTableOpponents; i++)
+			aInit.OpponentPortraits[i] = MakeOpponentSeat(aSeats, i + 1, pOppCards, aChatBubble);
+
+		GameObject aCommunity = MakeGroup("Community", aRoot, 1.0f).gameObject;
+		aInit.CommunityCards = aCommunity.AddComponent<PlayUITexasHoldemUI>();
+		aInit.CommunityCards.Deal1 = MakeCardSlots("Deal1", aCommunity, 3);
+		aInit.CommunityCards.Deal2 = MakeCardSlots("Deal2", aCommunity, 1);
+		aInit.CommunityCards.Deal3 = MakeCardSlots("Deal3", aCommunity, 1);
+		aInit.CommunityCards.CardBack = sCardBack;
+
+		GameObject aPot = MakeFader("Pot", aRoot, 0.0f);
+		aInit.Pot = aPot.AddComponent<PlayUIPOT>();
+		aInit.Pot.BetText = MakeText("Text", aPot, string.Empty);
+
+		GameObject aBetPanel = Make("BetPanel", null);
+		aBetPanel.AddComponent<RectTransform>();
+		aBetPanel.AddComponent<CanvasGroup>().alpha = 0.0f;
+		aBetPanel.AddComponent<PlayUIBetDisplayPanel>();
+		Make("Img_Chip", aBetPanel).AddComponent<Image>();
+		MakeText("Text_ChipAmount", Make("Panel_BG", aBetPanel), string.Empty);
+		EngineLoop.MakePrefab(aBetPanel);
+		aInit.BetPanelPrefab = aBetPanel;
+
+		GameObject aDealerObj = Make("Dealer", aRoot);
+		aDealerObj.AddComponent<RectTransform>();
+		aDealerObj.AddComponent<Image>();
+		PlayUIDealerHandler aDealer = aDealerObj.AddComponent<PlayUIDealerHandler>();
+		GameObject aFlyingCard = Make("FlyingCard", null);
+		aFlyingCard.AddComponent<RectTransform>();
+		aFlyingCard.AddComponent<Image>().sprite = sCardBack;
+		EngineLoop.MakePrefab(aFlyingCard);
+		aDealer.CardPrefab = aFlyingCard;
+		aDealer.AnimateTimer = 0.1f;
+		aDealer.AnimSprites = new Sprite[] { new Sprite { name = "dealer0" }, new Sprite { name = "dealer1" } };
+		aDealer.ChatPanel = Make("Bubble", aDealerObj);
+		aDealer.ChatPanel.AddComponent<Animator>();
+		aDealer.ChatText = MakeText("Text_Chat", aDealer.ChatPanel, string.Empty);
+		aDealer.LanguageManager = aLang;
+		aInit.Dealer = aDealer;
+
+		GameObject aWinObj = Make("WinText", aRoot);
+		aWinObj.AddComponent<Animator>();
+		PlayUIWinTextBig aWin = aWinObj.AddComponent<PlayUIWinTextBig>();
+		aWin.NameText = MakeText("Name", aWinObj, string.Empty);
+		aWin.WinText = MakeText("Hand", aWinObj, string.Empty);
+		aInit.WinText = aWin;
+
+		GameObject aInfoObj = Make("InfoBig", aRoot);
+		aInfoObj.AddComponent<Animator>();
+		aInit.InfoBig = aInfoObj.AddComponent<PlayUIInfoBig>();
+		aInit.InfoBig.InfoText = MakeText("Text", aInfoObj, string.Empty);
+
+		GameObject aProfileObj = Make("ProfileShort", aRoot);
+		aProfileObj.AddComponent<Animator>();
+		PlayUIPlayerProfileShort aProfile = aProfileObj.AddComponent<PlayUIPlayerProfileShort>();
+		aProfile.PlayerProfileImg = Make("Picture", aProfileObj).AddComponent<Image>();
+		aProfile.PlayerID = MakeText("ID", aProfileObj, string.Empty);
+		aProfile.PlayerName = MakeText("Name", aProfileObj, string.Empty);
+		aProfile.PlayerMoney = MakeText("Money", aProfileObj, string.Empty);
+		aProfile.PlayerRank = MakeText("Rank", aProfileObj, string.Empty);
+		string[] aStats = { "HandsPlayed", "HandsWon", "WinRatio", "NetWon", "FavouriteGame" };
+		aProfile.PlayerStats = new Text[aStats.Length];
+		for (int i = 0; i < aStats.Length; i++)
+			aProfile.PlayerStats[i] = MakeText(aStats[i], aProfileObj, string.Empty);
+		aProfile.LocalizationObj = aRoot;
+		aProfile.AddFriendButton = MakeGroup("AddFriend", aProfileObj, 0.0f).gameObject;
+		MakeText("Help", aProfileObj, "Profile: call PlayUI/ProfileShort PlayUIPlayerProfileShort OnShowDialog <seat>; add friend: ... OnButtonClick 1; close: ... OnButtonClick 0");
+
+		GameObject aRebuyObj = Make("Rebuy", aRoot);
+		aRebuyObj.AddComponent<Animator>();
+		PlayUIRebuyDialog aRebuy = aRebuyObj.AddComponent<PlayUIRebuyDialog>();
+		aRebuy.TextMin = MakeText("Min", aRebuyObj, string.Empty);
+		aRebuy.TextMax = MakeText("Max", aRebuyObj, string.Empty);
+		aRebuy.TextBuyIn = MakeText("BuyIn", aRebuyObj, string.Empty);
+		aRebuy.TextCashBalance = MakeText("Balance", aRebuyObj, string.Empty);
+		LangObjectNamer aBalance = aRebuy.TextCashBalance.gameObject.AddComponent<LangObjectNamer>();
+		aBalance.LangObj = aRoot;
+		aBalance.LabelKey = "GAME.Ara";
+		aRebuy.BetSlider = Make("Slider", aRebuyObj).AddComponent<Slider>();
+		aRebuy.ReBuy = Make("AutoRebuy", aRebuyObj).AddComponent<Toggle>();
+		aRebuy.buyIn = aRebuy.TextBuyIn;
+		MakeText("Help", aRebuyObj, "Rebuy: call PlayUI/Rebuy/Slider Slider set_value <chips>, call PlayUI/Rebuy PlayUIRebuyDialog OnSliderValueChange, then OnButtonClick 1 (buy) or 0 (close)");
+		aInit.RebuyDialog = aRebuy;
+
+		GameObject aChatObj = Make("Chat", aRoot);
+		GameUIChatPanelHandler aChat = aChatObj.AddComponent<GameUIChatPanelHandler>();
+		aChat.mGameUIMain = pMenu.GetComponent<GameUIMain>();
+		aChat.LangLocManagerObj = aLang;
+		aChat.ChatTextLog = MakeText("Log", aChatObj, string.Empty);
+		MakeScrollbar("Scrollbar", aChatObj);
+		Make("Input", aChatObj).AddComponent<InputField>();
+		MakeText("Help", aChatObj, "Chat: set PlayUI/Chat/Input <text>, then call PlayUI/Chat GameUIChatPanelHandler OnTextEnteredInEntry PlayUI/Chat/Input");
+		aInit.ChatPanel = aChat;
+
+		GameObject aRefill = MakeGroup("Refill", aRoot, 1.0f).gameObject;
+		aRefill.AddComponent<Button>();
+		return aInit;
+	}
+
+	static void BuildTexasTableUI(GameObject pMenu)
+	{
+		PlayUIInitUI aInit = MakeTableCommon(pMenu, 4, 2);
+		GameObject aRoot = aInit.gameObject;
+
+		GameObject aAutoObj = MakeGroup("AutoPlay", aRoot, 0.0f).gameObject;
+		aAutoObj.AddComponent<IcNumberChanger>();
+		PlayUIAutoPlayButtons aAuto = aAutoObj.AddComponent<PlayUIAutoPlayButtons>();
+		aAuto.Toggles = MakeAutoToggles(aAutoObj, 3);
+
+		GameObject aHandlerObj = Make("Interaction", aRoot);
+		PlayUIInteractionHandler aHandler = aHandlerObj.AddComponent<PlayUIInteractionHandler>();
+		aHandler.PlayUIObj = aRoot;
+		aHandler.PlaybuttonUI = MakePlayButtons(aRoot, new string[] { "Raise", "Call", "Fold" }, "PlayUIInteractionHandler");
+		aHandler.BetSlider = MakeBetSlider(aRoot);
+		aHandler.PlayerPanel = aInit.PlayerPortrait.gameObject;
+		aHandler.BigWinTextHandler = aInit.WinText;
+		aHandler.Localizer = aInit.Localizer;
+		aHandler.ShortProfileHandler = aRoot.transform.Find("ProfileShort").GetComponent<PlayUIPlayerProfileShort>();
+		aHandler.AutoPlayHandler = aAuto;
+		aHandler.mRefillButton = aRoot.transform.Find("Refill").gameObject;
+		aInit.InteractionHandler = aHandler;
+
+		aInit.VariationChooser = MakeVariationChooser(aRoot, aHandler);
+
+		GameObject aPickObj = Make("CardPick", aRoot);
+		aPickObj.AddComponent<Animator>();
+		PlayUICardPickHandler aPick = aPickObj.AddComponent<PlayUICardPickHandler>();
+		aPick.Timer = Make("Timer", aPickObj).AddComponent<Image>();
+		aPick.CardsBase = Make("Cards", aPickObj);
+		GameObject aPickCard = Make("PickCard", null);
+		aPickCard.AddComponent<Image>();
+		aPickCard.AddComponent<Button>();
+		Make("Image_Top", aPickCard).AddComponent<Image>();
+		EngineLoop.MakePrefab(aPickCard);
+		aPick.CardsPrefab = aPickCard;
+		GameObject aPickCommunity = Make("PickCommunityCard", null);
+		aPickCommunity.AddComponent<Image>();
+		EngineLoop.MakePrefab(aPickCommunity);
+		aPick.CommunityCardPrefab = aPickCommunity;
+		aPick.CommunityCardParent = Make("CommunityCards", aPickObj);
+		aPick.InteractionHandler = aHandler;
+		aPick.InfoDialog = MakeInfoDialog();
+		aPick.CanvasObj = aRoot;
+		aPick.LangLocManager = aInit.Localizer;
+		MakeText("Help", aPickObj, "Drop cards: call PlayUI/CardPick PlayUICardPickHandler OnClick <card>, then OnOk");
+		aInit.CardPick = aPick;
+	}
+
+	/// <summary>The dealer's-choice list (157): a toggle row prefab per variant.</summary>
+	static PlayUIVariationChooser MakeVariationChooser(GameObject pRoot, PlayUIInteractionHandler pHandler)
+	{
+		GameObject aObj = Make("VariationChooser", pRoot);
+		aObj.AddComponent<Animator>();
+		PlayUIVariationChooser aChooser = aObj.AddComponent<PlayUIVariationChooser>();
+		GameObject aItem = Make("Variation", null);
+		aItem.AddComponent<RectTransform>();
+		aItem.AddComponent<Toggle>();
+		PlayUIVariationInfoPanel aPanel = aItem.AddComponent<PlayUIVariationInfoPanel>();
+		aPanel.VariationText = MakeText("Name", aItem, string.Empty);
+		aPanel.HighLight = Make("HighLight", aItem).AddComponent<Image>();
+		aPanel.ButtonInfoText = MakeText("Info", aItem, string.Empty).gameObject;
+		aPanel.ButtonInfoText.AddComponent<LangObjectNamer>().LabelKey = "UI.Info";
+		EngineLoop.MakePrefab(aItem);
+		aChooser.ListItemPrefab = aItem;
+		aChooser.ItemListObj = Make("List", aObj);
+		aChooser.ItemListObj.AddComponent<RectTransform>();
+		aChooser.LocalizationObj = pRoot;
+		aChooser.AllToggleGroup = aObj.AddComponent<ToggleGroup>();
+		aChooser.ListScrollBar = MakeScrollbar("Scrollbar", aObj).GetComponent<Scrollbar>();
+		aChooser.TimerImage = Make("Timer", aObj).AddComponent<Image>();
+		aChooser.UIInteractionHandler = pHandler;
+		MakeText("Help", aObj, "Pick: call PlayUI/VariationChooser/List/Variation(Clone) Toggle set_isOn true (the n-th), then call PlayUI/VariationChooser PlayUIVariationChooser OnOkClicked");
+		return aChooser;
+	}
+
+	static Dropdown MakeDropdown(string pName, GameObject pParent)
+	{
+		return Make(pName, pParent).AddComponent<Dropdown>();
+	}
+
+	static void BuildTeenPattiTableUI(GameObject pMenu)
+	{
+		PlayUIInitUI aInit = MakeTableCommon(pMenu, 3, 3);
+		GameObject aRoot = aInit.gameObject;
+
+		GameObject aAutoObj = MakeGroup("AutoPlay", aRoot, 0.0f).gameObject;
+		aAutoObj.AddComponent<IcNumberChanger>();
+		PlayUIAutoPlayButtonsTP aAuto = aAutoObj.AddComponent<PlayUIAutoPlayButtonsTP>();
+		aAuto.Toggles = MakeAutoToggles(aAutoObj, 3);
+
+		GameObject aTipObj = MakeFader("DealerTip", aRoot, 0.0f);
+		DealerTipHandler aTip = aTipObj.AddComponent<DealerTipHandler>();
+		aTip.TipText = MakeText("Tip", aTipObj, string.Empty);
+		MakeText("Help", aTipObj, "Tip: call PlayUI/Interaction PlayUIInteractionHandlerTeenPatti OnDealerClicked, then OnPlayerTipsDealer");
+
+		GameObject aHandlerObj = Make("Interaction", aRoot);
+		PlayUIInteractionHandlerTeenPatti aHandler = aHandlerObj.AddComponent<PlayUIInteractionHandlerTeenPatti>();
+		aHandler.PlayUIObj = aRoot;
+		aHandler.PlaybuttonUI = MakePlayButtons(aRoot, new string[] { "Chaal", "See cards", "Side show", "Show", "Pack" }, "PlayUIInteractionHandlerTeenPatti");
+		aHandler.BetSlider = MakeBetSlider(aRoot);
+		aHandler.PlayerPanel = aInit.PlayerPortrait.gameObject;
+		aHandler.BigWinTextHandler = aInit.WinText;
+		aHandler.Localizer = aInit.Localizer;
+		aHandler.ShortProfileHandler = aRoot.transform.Find("ProfileShort").GetComponent<PlayUIPlayerProfileShort>();
+		aHandler.mRefillButton = aRoot.transform.Find("Refill").gameObject;
+		aHandler.mDealerTipUIObj = aTipObj;
+		aHandler.AutoPlayHandler = aAuto;
+		aInit.InteractionHandlerTP = aHandler;
+
+		// The dealer's-choice room's pick (157) goes out through the hold'em handler's
+		// OnVariationPick, the chooser's handler; here it only sends.
+		PlayUIInteractionHandler aPickSender = aHandlerObj.AddComponent<PlayUIInteractionHandler>();
+		aPickSender.enabled = false;
+		aInit.VariationChooser = MakeVariationChooser(aRoot, aPickSender);
+
+		GameObject aSideShow = MakeGroup("SideShow", aRoot, 0.0f).gameObject;
+		aInit.SideShowDialog = aSideShow.GetComponent<CanvasGroup>();
+		aInit.SideShowText = MakeText("Text", aSideShow, string.Empty);
+		MakeText("Help", aSideShow, "Answer: call PlayUI/Interaction PlayUIInteractionHandlerTeenPatti OnSideShowAcceptedOrDeclined true|false");
+
+		GameObject aInfoObj = MakeFader("RoundInfo", aRoot, 0.0f);
+		PlayUITeenPattiInfo aInfo = aInfoObj.AddComponent<PlayUITeenPattiInfo>();
+		aInfo.BlindInfo = MakeGroup("Blind", aInfoObj, 0.0f).gameObject;
+		aInfo.TextBlindRoundsLeft = MakeText("RoundsLeft", aInfo.BlindInfo, string.Empty);
+		aInfo.TextBlindRoundsEndPlrID = MakeText("EndsAt", aInfo.BlindInfo, string.Empty);
+		aInfo.SeenInfo = MakeGroup("Seen", aInfoObj, 0.0f).gameObject;
+		aInfo.TextSeenRoundsLeft = MakeText("RoundsLeft", aInfo.SeenInfo, string.Empty);
+		aInfo.TextSeenRoundsEndPlrID = MakeText("EndsAt", aInfo.SeenInfo, string.Empty);
+		aInfo.TextPotMax = MakeText("PotMax", aInfoObj, string.Empty);
+		aInit.TeenPattiInfo = aInfo;
+
+		GameObject aJokerObj = Make("JokerInfo", aRoot);
+		aJokerObj.AddComponent<Animator>();
+		PlayUIJokerInfoDisplay aJoker = aJokerObj.AddComponent<PlayUIJokerInfoDisplay>();
+		aJoker.JokerInfoPanel = MakeGroup("Jokers", aJokerObj, 0.0f).gameObject;
+		aJoker.Joker1Info = MakeText("Joker1", aJoker.JokerInfoPanel, string.Empty);
+		aJoker.Joker2InfoCG = MakeGroup("Joker2", aJoker.JokerInfoPanel, 0.0f);
+		aJoker.Joker2Info = MakeText("Text", aJoker.Joker2InfoCG.gameObject, string.Empty);
+		aJoker.Joker3InfoCG = MakeGroup("Joker3", aJoker.JokerInfoPanel, 0.0f);
+		aJoker.Joker3Info = MakeText("Text", aJoker.Joker3InfoCG.gameObject, string.Empty);
+		aJoker.JokerDisplayOnShowInfo = MakeText("DisplayOnShow", aJoker.JokerInfoPanel, string.Empty);
+		aJoker.CloseToPanel = MakeGroup("CloseTo", aJokerObj, 0.0f).gameObject;
+		aJoker.CloseTo = MakeText("Text", aJoker.CloseToPanel, string.Empty);
+		aJoker.mLanManager = aInit.Localizer;
+		aInit.JokerInfo = aJoker;
+
+		GameObject aOptObj = Make("VariationOptions", aRoot);
+		aOptObj.AddComponent<Animator>();
+		PlayUIVariationOptionsChooser aOpt = aOptObj.AddComponent<PlayUIVariationOptionsChooser>();
+		aOpt.TpFixAlterCG = MakeGroup("FixAlter", aOptObj, 0.0f);
+		aOpt.TpFixAlterCard1Dropdown = MakeDropdown("Card1", aOpt.TpFixAlterCG.gameObject);
+		aOpt.TpFixAlterCard2Dropdown = MakeDropdown("Card2", aOpt.TpFixAlterCG.gameObject);
+		aOpt.TpFixAlterCardDisplayOnShowDropdown = MakeDropdown("DisplayOnShow", aOpt.TpFixAlterCG.gameObject);
+		aOpt.TpLittiCG = MakeGroup("Litti", aOptObj, 0.0f);
+		aOpt.TpLittiCard1Dropdown = MakeDropdown("Card1", aOpt.TpLittiCG.gameObject);
+		aOpt.TpLittiCardDisplayOnShowDropdown = MakeDropdown("DisplayOnShow", aOpt.TpLittiCG.gameObject);
+		aOpt.TpCloseToCG = MakeGroup("CloseTo", aOptObj, 0.0f);
+		aOpt.TpCloseToDropdown1 = MakeDropdown("Digit1", aOpt.TpCloseToCG.gameObject);
+		aOpt.TpCloseToDropdown2 = MakeDropdown("Digit2", aOpt.TpCloseToCG.gameObject);
+		aOpt.TpCloseToDropdown3 = MakeDropdown("Digit3", aOpt.TpCloseToCG.gameObject);
+		aOpt.TpJokerMultiCG = MakeGroup("JokerMulti", aOptObj, 0.0f);
+		aOpt.TpJokerMultiDropdown1 = MakeDropdown("Count", aOpt.TpJokerMultiCG.gameObject);
+		aOpt.TpJokerMultiDropdown2 = MakeDropdown("Joker1", aOpt.TpJokerMultiCG.gameObject);
+		aOpt.TpJokerMultiDropdown3 = MakeDropdown("Joker2", aOpt.TpJokerMultiCG.gameObject);
+		aOpt.TpJokerMultiDropdown4 = MakeDropdown("Joker3", aOpt.TpJokerMultiCG.gameObject);
+		aOpt.TpJokerMultiToggle1 = Make("ShowAtShow", aOpt.TpJokerMultiCG.gameObject).AddComponent<Toggle>();
+		aOpt.TpFoldingJokerCG = MakeGroup("FoldingJoker", aOptObj, 0.0f);
+		aOpt.TpFoldingJokerDD1 = MakeDropdown("Jokers", aOpt.TpFoldingJokerCG.gameObject);
+		aOpt.LocalizationObj = aRoot;
+		aOpt.TimerImage = Make("Timer", aOptObj).AddComponent<Image>();
+		aOpt.Title = MakeText("Title", aOptObj, string.Empty);
+		aOpt.OkButton = Make("Ok", aOptObj).AddComponent<Button>();
+		aOpt.UIInteractionHandlerTP = aHandler;
+		MakeText("Help", aOptObj, "Options: call PlayUI/VariationOptions/<group>/<dropdown> Dropdown set_value <n>, then call PlayUI/VariationOptions PlayUIVariationOptionsChooser OnOkClicked");
+		aInit.VariationOptions = aOpt;
 	}
 }

@@ -18,6 +18,7 @@ using UnityEngine.UI;
 ///   call &lt;objectPath&gt; &lt;Component&gt; &lt;Method&gt; [args...]   a button press
 ///   set &lt;objectPath&gt; &lt;text&gt;                            an InputField's text
 ///   texts                                              every Text of the scene with its path
+///   images                                             every Image with a sprite (cards: "cards_N", N = suit * 13 + rank)
 ///   scene                                              the scene's name
 ///   quit
 /// </summary>
@@ -109,6 +110,16 @@ public static class ClientHost
 						Console.WriteLine("text: " + PathOf(aObj) + (IsHidden(aObj) ? " (hidden)" : "") + " = " + aText.text);
 				}
 				break;
+			case "images":
+				// Cards and pictures: every Image with a sprite, with its card state where it has one.
+				foreach (GameObject aObj in EngineLoop.AllObjects)
+				{
+					Image aImage = aObj.GetComponent<Image>();
+					Animator aAnim = aObj.GetComponent<Animator>();
+					if (aImage != null && aImage.overrideSprite != null && aObj.activeInHierarchy && (aAnim == null || aAnim.GetInteger("CardState") != 0))
+						Console.WriteLine("image: " + PathOf(aObj) + " = " + aImage.overrideSprite.name + (aAnim != null ? " (CardState " + aAnim.GetInteger("CardState") + ")" : ""));
+				}
+				break;
 			case "set":
 			{
 				int aStart = pLine.IndexOf(aWords[1]) + aWords[1].Length;
@@ -121,7 +132,7 @@ public static class ClientHost
 				Call(Find(aWords[1]), aWords[2], aWords[3], aWords.GetRange(4, aWords.Count - 4));
 				break;
 			default:
-				Console.WriteLine("commands: call <objectPath> <Component> <Method> [args...] | set <objectPath> <text> | texts | scene | quit");
+				Console.WriteLine("commands: call <objectPath> <Component> <Method> [args...] | set <objectPath> <text> | texts | images | scene | quit");
 				break;
 		}
 	}

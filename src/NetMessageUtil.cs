@@ -460,9 +460,10 @@ public static class NetMessageUtil
         lPlayIParam.mPlayerStateInRoom = lMsg.mPlayerStateInRoom;
         lPlayIParam.mBlindStatus = lMsg.mBlindStatus;
         // This is cleared first, so a round with no dealt cards leaves null and not the previous
-        // round's cards. An empty card list gives null, not an empty array.
+        // round's cards. An empty card list, or the server's single -1 card for a seat without
+        // cards, gives null, not an empty array.
         lPlayIParam.mCards = null;
-        if (lMsg.mCardNum.Length > 0)
+        if (lMsg.mCardNum.Length > 0 && lMsg.mCardNum[0] >= 0)
         {
             lPlayIParam.mCards = new MpPlayingCard[lMsg.mCardNum.Length];
             for (var lIx = 0; lIx < lMsg.mCardNum.Length; lIx++)

@@ -117,7 +117,7 @@ public static class ClientHost
 					Image aImage = aObj.GetComponent<Image>();
 					Animator aAnim = aObj.GetComponent<Animator>();
 					if (aImage != null && aImage.overrideSprite != null && aObj.activeInHierarchy && (aAnim == null || aAnim.GetInteger("CardState") != 0))
-						Console.WriteLine("image: " + PathOf(aObj) + " = " + aImage.overrideSprite.name + (aAnim != null ? " (CardState " + aAnim.GetInteger("CardState") + ")" : ""));
+						Console.WriteLine("image: " + PathOf(aObj) + (IsHidden(aObj) ? " (hidden)" : "") + " = " + aImage.overrideSprite.name + (aAnim != null ? " (CardState " + aAnim.GetInteger("CardState") + ")" : ""));
 				}
 				break;
 			case "set":

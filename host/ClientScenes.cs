@@ -527,7 +527,7 @@ public static class ClientScenes
 		aSeat.ChatPrefab = pChatPrefab;
 		aSeat.ChatLocalScaleY = 1.0f;
 		aSeat.DealerButton = Make("DealerButton", aObj);
-		aSeat.BlindStatusImg = MakeFader("BlindStatus", aObj, 1.0f).AddComponent<Image>();
+		aSeat.BlindStatusImg = MakeFader("BlindStatus", aObj, 0.0f).AddComponent<Image>();
 		aSeat.BlindEyeClosed = new Sprite { name = "blind" };
 		aSeat.BlindEyeOpen = new Sprite { name = "seen" };
 		aSeat.DisconnectedSprite = new Sprite { name = "disconnected" };

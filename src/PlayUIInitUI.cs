@@ -232,6 +232,7 @@ public class PlayUIInitUI : MonoBehaviour
 					aOpp.SetStatusText(string.Empty);
 					aOpp.SetCashText(string.Empty);
 					aOpp.HideAll();
+					aOpp.FadeBlindStatus(false, 0.3f);
 				}
 				break;
 			}
@@ -282,6 +283,8 @@ public class PlayUIInitUI : MonoBehaviour
 				continue;
 			aOpp.SetStatusText(pNames[i]);
 			aOpp.SetCashText(Money(pCash[i]));
+			if (IsTeenPatti())
+				aOpp.FadeBlindStatus(true, 0.3f);
 		}
 	}
 

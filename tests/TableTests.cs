@@ -174,6 +174,15 @@ public class TableTests : IDisposable
 		aHandler.OnSideShowAcceptedOrDeclined(true);
 		Assert.Equal(1, Sent<MpokerMsg.GenIntData>(NetworkMessageIDs.ClientSendsSideShowResult).mVal);
 
+		// Dealer tip: the offered tip goes out (658); the tip's echo (189) has the dealer thank.
+		aHandler.OnDealerClicked();
+		Assert.Equal("100", Text("PlayUI/DealerTip/Tip"));
+		aHandler.OnPlayerTipsDealer();
+		Assert.Equal(100L, Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsTipsDealer).mLongs[0]);
+		Event(189, new short[] { 0 }, new int[1], new long[] { 100L }, new float[1], new string[1]);
+		Tick(12);
+		Assert.NotEqual(string.Empty, Text("PlayUI/Dealer/Bubble/Text_Chat"));
+
 		// The dealer's variant options (187): Litti's opening value, sent back on OK.
 		Event(187, new short[] { (short)MPGameTypes.GT35_LittiJoker, 0, 1 }, new int[] { -1 }, new long[] { 2000L, 0L }, new float[] { 10.0f, 0.0f }, new string[] { "" });
 		Assert.Equal(1.0f, Get<CanvasGroup>("PlayUI/VariationOptions/Litti").alpha);
@@ -181,6 +190,27 @@ public class TableTests : IDisposable
 		MpokerMsg.GenMiscVec aOptions = Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsGameOptions);
 		Assert.Equal((short)MPGameTypes.GT35_LittiJoker, aOptions.mShorts[0]);
 		Assert.Equal(500L, aOptions.mLongs[0]);
+	}
+
+	[Fact]
+	public void TexasDealersChoiceAndCardDropPicksAreSent()
+	{
+		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
+		Event(157, new short[] { (short)MPGameTypes.GT01_Texas_Holdem, (short)MPGameTypes.GT05_StepPyramid }, 5.0f);
+		Tick();
+		Toggle[] aItems = Find("PlayUI/VariationChooser/List").GetComponentsInChildren<Toggle>();
+		Assert.Equal(2, aItems.Length);
+		aItems[1].isOn = true;
+		Get<PlayUIVariationChooser>("PlayUI/VariationChooser").OnOkClicked();
+		Assert.Equal((int)MPGameTypes.GT05_StepPyramid, Sent<MpokerMsg.GenIntData>(NetworkMessageIDs.ClientSendsVariationPick).mVal);
+
+		Event(170, Cards(0, 1, 1, 2, 2, 3), 1, 5.0f, new short[] { 0, 1 });
+		PlayUICardPickHandler aPick = Get<PlayUICardPickHandler>("PlayUI/CardPick");
+		aPick.OnClick(2);
+		aPick.OnOk();
+		MpokerMsg.GenDualShortVec aDrop = Sent<MpokerMsg.GenDualShortVec>(NetworkMessageIDs.ClientSendsCardPickToDrop);
+		Assert.Equal(new short[] { 2 }, aDrop.mShortVec1);
+		Assert.Equal(new short[] { 3 }, aDrop.mShortVec2);
 	}
 
 	[Fact]

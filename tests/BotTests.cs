@@ -25,6 +25,7 @@ public class BotTests : IDisposable
 	{
 		EngineLoop.Reset();
 		NetGameServer aServer = new GameObject("NetGameServer").AddComponent<NetGameServer>();
+		aServer.mDbConnectionString = ServerTests.TestDb;
 		aServer.mServerPort = 0;
 		aServer.mLanAnnounceTarget = string.Empty;
 		Tick(1);

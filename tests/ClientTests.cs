@@ -31,6 +31,7 @@ public class ClientTests : IDisposable
 		aL.Stop();
 		GameObject aObj = new GameObject("NetGameServer");
 		NetGameServer aServer = aObj.AddComponent<NetGameServer>();
+		aServer.mDbConnectionString = ServerTests.TestDb;
 		aServer.mServerPort = 0;
 		aServer.mLanAnnouncePort = mLanPort;
 		aServer.mLanAnnounceLocalPort = 0;

@@ -26,7 +26,7 @@ public class LobbyTests : IDisposable
 	static void WriteConfigRows()
 	{
 		DBManager aDB = new DBManager();
-		aDB.OpenDB(new DbMySqlAdaptor(), new NetGameServer().mDbConnectionString);
+		aDB.OpenDB(new DbMySqlAdaptor(), ServerTests.TestDb);
 		aDB.CreateTable(new ServerManagementData());
 		foreach (short aType in new short[] { MpRoomTypes.MPRT01_TexasHoldem, MpRoomTypes.MPRT10_RoyalTeenPatti, MpRoomTypes.MPRT11_Muflis, MpRoomTypes.MPRT30_VariationTeenPatti })
 		{
@@ -66,6 +66,7 @@ public class LobbyTests : IDisposable
 		EngineLoop.Reset();
 		WriteConfigRows();
 		NetGameServer aServer = new GameObject("NetGameServer").AddComponent<NetGameServer>();
+		aServer.mDbConnectionString = ServerTests.TestDb;
 		aServer.mServerPort = 0;
 		aServer.mLanAnnouncePort = FreePort();
 		aServer.mLanAnnounceLocalPort = 0;

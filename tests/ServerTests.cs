@@ -120,12 +120,15 @@ public class ServerTests : IDisposable
 		return aPort;
 	}
 
+	// The tests' own database (bash .ci/mariadb makes it), so they leave the operator's rows alone.
+	public const string TestDb = "Server=127.0.0.1;Port=3306;Database=gamedb_test;Uid=game;Pwd=game;";
+
 	public ServerTests()
 	{
 		EngineLoop.Reset();
 		// The operator's config row for Teen Patti (2 seats): a public table and a private one.
 		DBManager aDB = new DBManager();
-		aDB.OpenDB(new DbMySqlAdaptor(), new NetGameServer().mDbConnectionString);
+		aDB.OpenDB(new DbMySqlAdaptor(), ServerTests.TestDb);
 		aDB.CreateTable(new ServerManagementData());
 		ServerManagementData aRow = new ServerManagementData();
 		aRow.mRoomType = TeenPattiRoom;
@@ -158,6 +161,7 @@ public class ServerTests : IDisposable
 
 		mLanPort = FreePort();
 		NetGameServer aServer = new GameObject("NetGameServer").AddComponent<NetGameServer>();
+		aServer.mDbConnectionString = ServerTests.TestDb;
 		aServer.mServerPort = 0;
 		aServer.mRakeUploadURLs = new string[] { "http://127.0.0.1:" + aRakePort + "/rake", "http://127.0.0.1:" + aRakePort + "/bin", "http://127.0.0.1:" + aRakePort + "/local" };
 		aServer.mLanAnnouncePort = mLanPort;

@@ -34,6 +34,7 @@ public class ServerTests : IDisposable
 		public List<KeyValuePair<short, byte[]>> mGot = new List<KeyValuePair<short, byte[]>>();
 		public string mToken = string.Empty;
 		public bool mFold = true;
+		public bool mAllIn;
 		public short mNo;
 		HashSet<short> mSeen = new HashSet<short>();
 
@@ -61,8 +62,16 @@ public class ServerTests : IDisposable
 				return;
 			if (pMsg.msgType == NetworkMessageIDs.ServerSendsStartMoveTeenPatti)
 				Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMoveType = TPBetType.TPBT_PACK });
-			else if (pMsg.msgType == NetworkMessageIDs.ServerSendStartMove)
+			else if (pMsg.msgType == NetworkMessageIDs.ServerSendStartMove && !mAllIn)
 				Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMoveType = MpBetType.MPBT_Fold });
+			else if (pMsg.msgType == NetworkMessageIDs.ServerSendStartMove)
+			{
+				// All in: the largest raise, else a call, else a check.
+				ServerSendsMoveDataTexas aMove = Decode<ServerSendsMoveDataTexas>(aBytes);
+				short aType = Array.IndexOf(aMove.mAllowedMoves, MpBetType.MPBT_Raise) >= 0 ? MpBetType.MPBT_Raise
+					: Array.IndexOf(aMove.mAllowedMoves, MpBetType.MPBT_Call) >= 0 ? MpBetType.MPBT_Call : MpBetType.MPBT_Check;
+				Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMoveType = aType, mBetValue = aMove.mMaxRaise });
+			}
 		}
 
 		public void Send(short pID, MessageBase pMsg)
@@ -356,5 +365,27 @@ public class ServerTests : IDisposable
 		foreach (string aName in new string[] { "th1", "th2" })
 			aSum += Math.Abs(Device(aName).Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mChipsMoney);
 		Assert.NotEqual(0, aSum);
+	}
+
+	/// <summary>S12: after an all-in hand the player left without table cash is offered a rebuy
+	/// (176); 760 buys him back in from his total and the next hand deals him in with it.</summary>
+	[Fact]
+	public void RebuyAfterAllInBuysBackIn()
+	{
+		List<Cl> aCls = SeatTwo(MpRoomTypes.MPRT01_TexasHoldem, "rb");
+		aCls[0].mAllIn = aCls[1].mAllIn = true;
+		Cl aLoser = null;
+		for (int i = 0; i < 3000 && aLoser == null; i++)
+		{
+			Tick(1);
+			aLoser = aCls.Find(c => c.Has(NetworkMessageIDs.ServerSendsRebuyOptions));
+		}
+		ServerSendsRebuyOptions aOffer = aLoser.Wait<ServerSendsRebuyOptions>(NetworkMessageIDs.ServerSendsRebuyOptions);
+		Assert.True(aOffer.mTotalCash >= 300 && aOffer.mBetMax >= 300);
+		aCls[0].mAllIn = aCls[1].mAllIn = false;
+		int aAt = aLoser.mGot.Count;
+		aLoser.Send(NetworkMessageIDs.ClientSendsReBuyInfo, new ClientSendsReBuyInfo { mBuyInCash = 300, mAutoReBuy = 0, mTmp1 = "" });
+		ServerSendsPerRoundData aRound = aLoser.Wait<ServerSendsPerRoundData>(NetworkMessageIDs.ServerSendPerRoundData, aAt);
+		Assert.Contains(300L, aRound.mCash);
 	}
 }

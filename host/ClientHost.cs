@@ -143,7 +143,7 @@ public static class ClientHost
 			case "set":
 			{
 				int aStart = pLine.IndexOf(aWords[1]) + aWords[1].Length;
-				InputField aField = Find(aWords[1]).GetComponent<InputField>();
+				InputField aField = Need(aWords[1]).GetComponent<InputField>();
 				aField.text = pLine.Substring(aStart).Trim();
 				// The field shows what is typed in its Text, where a script may read it.
 				Text aShown = aField.GetComponent<Text>();
@@ -153,7 +153,7 @@ public static class ClientHost
 				break;
 			}
 			case "call":
-				Call(Find(aWords[1]), aWords[2], aWords[3], aWords.GetRange(4, aWords.Count - 4));
+				Call(Need(aWords[1]), aWords[2], aWords[3], aWords.GetRange(4, aWords.Count - 4));
 				break;
 			default:
 				Console.WriteLine("commands: call <objectPath> <Component> <Method> [args...] | set <objectPath> <text> | texts | images | scene | quit");
@@ -178,8 +178,8 @@ public static class ClientHost
 		return aWords;
 	}
 
-	/// <summary>The live object at "root/child/...".</summary>
-	static GameObject Find(string pPath)
+	/// <summary>The live object at "root/child/...", null if none (the tests find objects so too).</summary>
+	public static GameObject Find(string pPath)
 	{
 		string[] aParts = pPath.Split(new char[] { '/' }, 2);
 		foreach (GameObject aObj in EngineLoop.AllObjects)
@@ -192,7 +192,15 @@ public static class ClientHost
 			if (aChild != null)
 				return aChild.gameObject;
 		}
-		throw new ArgumentException("no object " + pPath);
+		return null;
+	}
+
+	static GameObject Need(string pPath)
+	{
+		GameObject aObj = Find(pPath);
+		if (aObj == null)
+			throw new ArgumentException("no object " + pPath);
+		return aObj;
 	}
 
 	static string PathOf(GameObject pObj)
@@ -253,7 +261,7 @@ public static class ClientHost
 		if (pType == typeof(long)) { long v; bool ok = long.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
 		if (pType == typeof(float)) { float v; bool ok = float.TryParse(pWord, NumberStyles.Float, aInv, out v); pValue = v; return ok; }
 		if (pType == typeof(bool)) { bool v; bool ok = bool.TryParse(pWord, out v); pValue = v; return ok; }
-		if (pType == typeof(GameObject)) { pValue = Find(pWord); return true; }
+		if (pType == typeof(GameObject)) { pValue = Need(pWord); return true; }
 		return false;
 	}
 }

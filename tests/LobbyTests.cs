@@ -116,22 +116,7 @@ public class LobbyTests : IDisposable
 		WaitFor(() => SceneManager.GetActiveScene().name == pName, "scene " + pName);
 	}
 
-	/// <summary>The live object at "root/child/...", as the host finds it; null if none.</summary>
-	static GameObject Find(string pPath)
-	{
-		string[] aParts = pPath.Split(new char[] { '/' }, 2);
-		foreach (GameObject aObj in EngineLoop.AllObjects)
-		{
-			if (aObj.transform.parent != null || aObj.name != aParts[0])
-				continue;
-			if (aParts.Length == 1)
-				return aObj;
-			Transform aChild = aObj.transform.Find(aParts[1]);
-			if (aChild != null)
-				return aChild.gameObject;
-		}
-		return null;
-	}
+	static GameObject Find(string pPath) { return ClientHost.Find(pPath); }
 
 	static string Text(string pPath) { return Find(pPath).GetComponent<Text>().text; }
 

@@ -45,12 +45,7 @@ public class TableTests : IDisposable
 			EngineLoop.Tick(0.05f);
 	}
 
-	static GameObject Find(string pPath)
-	{
-		string[] aParts = pPath.Split(new char[] { '/' }, 2);
-		GameObject aRoot = EngineLoop.AllObjects.First(o => o.transform.parent == null && o.name == aParts[0]);
-		return aParts.Length == 1 ? aRoot : aRoot.transform.Find(aParts[1]).gameObject;
-	}
+	static GameObject Find(string pPath) { return ClientHost.Find(pPath); }
 
 	static T Get<T>(string pPath) where T : Component { return Find(pPath).GetComponent<T>(); }
 	static string Text(string pPath) { return Get<Text>(pPath).text; }

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 using static MpokerMsg;
+using static ServerTests;
 
 /// <summary>
 /// S19 through the server as `host server` starts it: one human (a test client over loopback) asks
@@ -83,22 +84,6 @@ public class BotTests : IDisposable
 		else if (pMsg.msgType == NetworkMessageIDs.ServerSendsStartMoveTeenPatti)
 			mNet.Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMsgNumber = mNo++, mToken = mToken, mMoveType = TPBetType.TPBT_BET,
 				mBetValue = Decode<ServerSendsMoveDataTeenPatti>(aBytes).mMinimumRaise });
-	}
-
-	static T Decode<T>(byte[] pBytes) where T : MessageBase, new()
-	{
-		T aMsg = new T();
-		aMsg.Deserialize(new NetworkReader(pBytes));
-		return aMsg;
-	}
-
-	static void Tick(int pFrames)
-	{
-		for (int i = 0; i < pFrames; i++)
-		{
-			EngineLoop.Tick(0.1f);
-			Thread.Sleep(2);
-		}
 	}
 
 	static void Until(Func<bool> pDone, int pFrames = 6000)

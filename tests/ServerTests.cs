@@ -104,14 +104,14 @@ public class ServerTests : IDisposable
 		public bool Has(short pID) { return mGot.Exists(p => p.Key == pID); }
 	}
 
-	static T Decode<T>(byte[] pBytes) where T : MessageBase, new()
+	internal static T Decode<T>(byte[] pBytes) where T : MessageBase, new()
 	{
 		T aMsg = new T();
 		aMsg.Deserialize(new NetworkReader(pBytes));
 		return aMsg;
 	}
 
-	static void Tick(int pFrames)
+	internal static void Tick(int pFrames)
 	{
 		for (int i = 0; i < pFrames; i++)
 		{

@@ -2412,7 +2412,7 @@ public class TeenPattiEngine : IGameEngine
 
     }
 
-	public void PickVariation(int pVarID, bool pTimedOut)
+	public virtual void PickVariation(int pVarID, bool pTimedOut)
 	{
 		if (mState != 3)
 		{

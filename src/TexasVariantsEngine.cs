@@ -40,9 +40,9 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			return;
 		}
 
-		if (mState == 0 || mState == 2 || mState == 14 || (mState >= 11 && mState <= 13))
+		if (mState == 0 || mState == 2 || mState == 3 || mState == 14 || (mState >= 11 && mState <= 13))
 		{
-			//Game Start, Variation Request, Variation Picked, Show Cards, Winners, Game Ended
+			//Game Start, Variation Request, Variation Pick (PickVariation is virtual), Variation Picked, Show Cards, Winners, Game Ended
 			base.Update(pDt);
 		}
 		else if (mState == 1)
@@ -72,24 +72,6 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			else
 			{
 				mState = 14;//Then Send Out Cards
-			}
-		}
-		else if (mState == 3)
-		{
-			CollectPlayerStats();
-
-			if (mGameState.mActivePlayerNum < 2)
-			{
-				mState = 0;
-				return;
-			}
-
-			mStateTimer -= pDt;
-
-			if (mStateTimer <= 0.0f)
-			{
-				//Pick At Timeout
-				PickVariation(0, true);
 			}
 		}
 		else if (mState == 4)
@@ -281,7 +263,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 		}
 	}
 
-	public new void PickVariation(int pVarID, bool pTimedOut)
+	public override void PickVariation(int pVarID, bool pTimedOut)
 	{
 		if (mState != 3)
 		{

@@ -3,8 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The client's scenes, built as the editor would have laid them out: blank placeholder objects
-/// with the project's components, wired as their public fields and child lookups need. The lobby
-/// and table issues fill their scenes here.
+/// with the project's components, wired as their public fields and child lookups need.
 /// </summary>
 public static class ClientScenes
 {

@@ -137,7 +137,7 @@ public class BotManager : MonoBehaviour
     /// </summary>
     void OnDestroy()
     {
-        // Thread.Abort does not exist on .NET (Core), so the worker loop is told to end.
+        // Thread.Abort throws on .NET (Core), so the worker loop is told to end.
         mStopWorker = true;
     }
     // Update is called once per frame

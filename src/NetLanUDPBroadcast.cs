@@ -41,7 +41,7 @@ public class NetLanUDPBroadcast
         // Binding the local port throws if another socket already holds it.
         mClient = new UdpClient(pPortLocal, AddressFamily.InterNetwork);
         IPEndPoint ep = new IPEndPoint(mTarget, pPortRemote);
-        // Connecting fixes the broadcast destination, so Send needs no endpoint.
+        // Connecting fixes the destination, so Send needs no endpoint.
         mClient.Connect(ep);
     }
 

@@ -15,7 +15,6 @@ namespace UnityEngine
 	{
 		const int MaxDepth = 10;
 
-		public static string ToJson(object obj) { return ToJson(obj, false); }
 
 		/// <summary>Null strings are written as "", null arrays and lists as [], null objects with their defaults.</summary>
 		public static string ToJson(object obj, bool prettyPrint)

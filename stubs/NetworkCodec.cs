@@ -108,7 +108,6 @@ namespace UnityEngine.Networking
 		public short ReadInt16() { return (short)ReadLE(2); }
 		public ushort ReadUInt16() { return (ushort)ReadLE(2); }
 		public int ReadInt32() { return (int)ReadLE(4); }
-		public uint ReadUInt32() { return (uint)ReadLE(4); }
 		public long ReadInt64() { return (long)ReadLE(8); }
 		public ulong ReadUInt64() { return ReadLE(8); }
 		public float ReadSingle() { return BitConverter.Int32BitsToSingle(ReadInt32()); }

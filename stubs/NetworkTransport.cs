@@ -28,7 +28,6 @@ namespace UnityEngine.Networking
 		public short msgType;
 		public NetworkConnection conn;
 		public NetworkReader reader;
-		public int channelId;
 
 		public TMsg ReadMessage<TMsg>() where TMsg : MessageBase, new()
 		{
@@ -42,7 +41,6 @@ namespace UnityEngine.Networking
 	public class NetworkConnection
 	{
 		public int connectionId;
-		public string address;
 
 		TcpClient mTcp;
 		NetworkStream mStream;
@@ -57,12 +55,8 @@ namespace UnityEngine.Networking
 			mTcp = pTcp;
 			mTcp.NoDelay = true;
 			mStream = pTcp.GetStream();
-			IPAddress aIp = ((IPEndPoint)pTcp.Client.RemoteEndPoint).Address;
-			address = (aIp.IsIPv4MappedToIPv6 ? aIp.MapToIPv4() : aIp).ToString();
 			mOpen = true;
 		}
-
-		public bool Send(short msgType, MessageBase msg) { return SendByChannel(msgType, msg, 0); }
 
 		/// <summary>False when the link is closed or the write fails (the link is then closed).</summary>
 		public bool SendByChannel(short msgType, MessageBase msg, int channelId)
@@ -140,7 +134,7 @@ namespace UnityEngine.Networking
 			return aBuf;
 		}
 
-		public override string ToString() { return "connectionId: " + connectionId + " address: " + address + " isConnected: " + mOpen; }
+		public override string ToString() { return "connectionId: " + connectionId + " isConnected: " + mOpen; }
 	}
 
 	/// <summary>What the socket threads hand to the main thread.</summary>
@@ -200,7 +194,6 @@ namespace UnityEngine.Networking
 		public static ReadOnlyCollection<NetworkConnection> connections { get { return sConnectionsView; } }
 
 		public static void RegisterHandler(short msgType, NetworkMessageDelegate handler) { sHandlers[msgType] = handler; }
-		public static void UnregisterHandler(short msgType) { sHandlers.Remove(msgType); }
 
 		/// <summary>Listens on every local address (loopback included); port 0 picks a free one (see listenPort).</summary>
 		public static bool Listen(int serverPort)
@@ -265,12 +258,6 @@ namespace UnityEngine.Networking
 				"NetworkServer");
 		}
 
-		public static bool SendToClient(int connectionId, short msgType, MessageBase msg)
-		{
-			if (connectionId < 0 || connectionId >= sConnections.Count || sConnections[connectionId] == null) return false;
-			return sConnections[connectionId].Send(msgType, msg);
-		}
-
 		/// <summary>Closes every client link; each one's Disconnect reaches the handlers at a later pump.</summary>
 		public static void DisconnectAll()
 		{
@@ -311,10 +298,8 @@ namespace UnityEngine.Networking
 		readonly ConcurrentQueue<NetEvent> mQueue = new ConcurrentQueue<NetEvent>();
 
 		public bool isConnected { get { return mConnected && mConnection != null && mConnection.isConnected; } }
-		public NetworkConnection connection { get { return mConnection; } }
 
 		public void RegisterHandler(short msgType, NetworkMessageDelegate handler) { mHandlers[msgType] = handler; }
-		public void UnregisterHandler(short msgType) { mHandlers.Remove(msgType); }
 
 		/// <summary>Connects in the background; the outcome reaches the handlers at a later pump.</summary>
 		public void Connect(string serverIp, int serverPort)

@@ -7,19 +7,14 @@ namespace SmartLocalization
 	public class LanguageManager
 	{
 		static LanguageManager sInstance;
-		static string sFilePath;
 
 		Dictionary<string, string> mTexts;
 		string mLoadedFrom;
 
 		public static LanguageManager Instance { get { return sInstance ?? (sInstance = new LanguageManager()); } }
 
-		/// <summary>A setting; by default language.txt under Resources.RootPath. Read again when changed.</summary>
-		public static string FilePath
-		{
-			get { return sFilePath ?? Path.Combine(UnityEngine.Resources.RootPath, "language.txt"); }
-			set { sFilePath = value; }
-		}
+		/// <summary>language.txt under Resources.RootPath. Read again when changed.</summary>
+		static string FilePath { get { return Path.Combine(UnityEngine.Resources.RootPath, "language.txt"); } }
 
 		/// <summary>The text for the key ("\n" in a value is a line break); a missing key returns the key.</summary>
 		public string GetTextValue(string key)

@@ -61,8 +61,6 @@ namespace UnityEngine
 
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") { }
-
 		/// <summary>Every object has a RectTransform (a Transform with the UI layout values).</summary>
 		public GameObject(string name)
 		{
@@ -72,8 +70,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get { return (Transform)mComponents[0]; } }
-
-		public bool activeSelf { get { return mActive; } }
 
 		public bool activeInHierarchy
 		{
@@ -158,11 +154,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() { return mGameObject.GetComponent<T>(); }
 
-		public T[] GetComponents<T>() { return mGameObject.GetComponents<T>(); }
-
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentInChildren<T>(includeInactive); }
-
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return mGameObject.GetComponentsInChildren<T>(includeInactive); }
 	}
 
 	public class Behaviour : Component

@@ -71,7 +71,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static int GetInt(string key) { return GetInt(key, 0); }
 		public static int GetInt(string key, int defaultValue) { string v = Get(key, "int"); return v == null ? defaultValue : int.Parse(v); }
 		public static void SetInt(string key, int value) { Set(key, "int", value.ToString()); }
 
@@ -167,12 +166,9 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
-		public Rect rect;
-
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
-			return new Sprite { texture = texture, rect = rect, name = (object)texture == null ? "" : texture.name };
+			return new Sprite { name = (object)texture == null ? "" : texture.name };
 		}
 	}
 
@@ -181,7 +177,7 @@ namespace UnityEngine
 	{
 		readonly Dictionary<string, Color> mColors = new Dictionary<string, Color> { { "_Color", Color.white } };
 
-		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Color color { get { return GetColor("_Color"); } }
 		public bool HasProperty(string name) { return mColors.ContainsKey(name); }
 		public Color GetColor(string name) { Color c; return mColors.TryGetValue(name, out c) ? c : default(Color); }
 		public void SetColor(string name, Color value) { mColors[name] = value; }
@@ -220,7 +216,6 @@ namespace UnityEngine
 		public void SetInteger(string name, int value) { mInts[name] = value; }
 		public int GetInteger(string name) { int v; return mInts.TryGetValue(name, out v) ? v : 0; }
 		public void SetBool(string name, bool value) { mBools[name] = value; }
-		public bool GetBool(string name) { bool v; return mBools.TryGetValue(name, out v) && v; }
 	}
 
 	public static class RectTransformUtility

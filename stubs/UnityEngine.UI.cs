@@ -11,8 +11,6 @@ namespace UnityEngine.Events
 	{
 		internal List<Delegate> mCalls = new List<Delegate>();
 
-		public void RemoveAllListeners() { mCalls.Clear(); }
-
 		/// <summary>For Instantiate: listeners on objects of the copied hierarchy are moved to the copies.</summary>
 		internal UnityEventBase CloneFor(IDictionary<object, object> pMap)
 		{
@@ -31,14 +29,12 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { mCalls.Add(call); }
-		public void RemoveListener(UnityAction call) { mCalls.Remove(call); }
 		public void Invoke() { foreach (Delegate lCall in mCalls.ToArray()) ((UnityAction)lCall)(); }
 	}
 
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { mCalls.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { mCalls.Remove(call); }
 		public void Invoke(T0 arg0) { foreach (Delegate lCall in mCalls.ToArray()) ((UnityAction<T0>)lCall)(arg0); }
 	}
 }
@@ -72,10 +68,9 @@ namespace UnityEngine.UI
 	public class Selectable : MonoBehaviour
 	{
 		public bool interactable = true;
-		[SerializeField] Image mImage;
 
-		/// <summary>The target graphic; by default the Image on the same object.</summary>
-		public Image image { get { return mImage ?? GetComponent<Image>(); } set { mImage = value; } }
+		/// <summary>The target graphic: the Image on the same object.</summary>
+		public Image image { get { return GetComponent<Image>(); } }
 	}
 
 	public class Button : Selectable
@@ -133,7 +128,6 @@ namespace UnityEngine.UI
 		{
 			public string text;
 
-			public OptionData() { }
 			public OptionData(string text) { this.text = text; }
 		}
 

@@ -215,7 +215,7 @@ public class TableTests : IDisposable
 		Event(176, 200L, 400L, 10000L);
 		Assert.Equal("200", Text("PlayUI/Rebuy/Min"));
 		Assert.Equal("400", Text("PlayUI/Rebuy/Max"));
-		Assert.True(Get<Animator>("PlayUI/Rebuy").GetBool("ShowPanel"));
+		Assert.EndsWith(": 10,000", Text("PlayUI/Rebuy/Balance"));
 		Get<Slider>("PlayUI/Rebuy/Slider").value = 300;
 		Get<PlayUIRebuyDialog>("PlayUI/Rebuy").OnButtonClick(1);
 		Assert.Equal(300L, Sent<MpokerMsg.ClientSendsReBuyInfo>(NetworkMessageIDs.ClientSendsReBuyInfo).mBuyInCash);

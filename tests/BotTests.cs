@@ -14,10 +14,8 @@ using static ServerTests;
 [Collection("Engine")]
 public class BotTests : IDisposable
 {
-	NetworkClient mNet = new NetworkClient();
-	List<short> mGot = new List<short>();
-	string mToken = string.Empty;
-	short mNo;
+	// The human: ServerTests' client, which folds (Teen Patti: packs) when asked to move.
+	Cl mHuman;
 	// Each bot reply as the room handled it: the move asked for and the move the engine took.
 	List<KeyValuePair<short, short>> mBotMoves = new List<KeyValuePair<short, short>>();
 	Room mRoom;
@@ -38,13 +36,11 @@ public class BotTests : IDisposable
 				aObj.GetComponent<MpEventManager>().RegisterHandler(NetworkMessageIDs.UpdateServerHost, OnBotReply);
 			}
 
-		for (short aID = 150; aID <= 310; aID++)
-			mNet.RegisterHandler(aID, OnMsg);
-		mNet.Connect("127.0.0.1", NetworkServer.listenPort);
-		Until(() => mGot.Contains(NetworkMessageIDs.ServerRequestsAuthInfo));
-		mNet.Send(NetworkMessageIDs.ClientSendsAuthViaID, new ClientAuthInfoID { mMsgNumber = -1, mThirdPartyIDType = (int)PlrAuthType.PlrAuthByMachineID,
+		mHuman = new Cl(NetworkServer.listenPort);
+		mHuman.Wait<ServerRequestClientForAuthInfo>(NetworkMessageIDs.ServerRequestsAuthInfo);
+		mHuman.LogIn(NetworkMessageIDs.ClientSendsAuthViaID, new ClientAuthInfoID { mMsgNumber = -1, mThirdPartyIDType = (int)PlrAuthType.PlrAuthByMachineID,
 			mThirdPartyID = "bots" + Guid.NewGuid().ToString("N"), mThirdPartyToken = "", mMachineUUID = "bots", mMachineInfo = "test" });
-		Until(() => mToken != string.Empty);
+		mHuman.Wait<ServerSendConnectionToken>(NetworkMessageIDs.ServerSendConnToken);
 	}
 
 	public void Dispose()
@@ -62,30 +58,6 @@ public class BotTests : IDisposable
 				mBotMoves.Add(new KeyValuePair<short, short>((short)aParams[3], aPlr.mBettype));
 	}
 
-	/// <summary>Acks every numbered message; the human checks or calls (Teen Patti: chaal) when asked to move.</summary>
-	void OnMsg(NetworkMessage pMsg)
-	{
-		byte[] aBytes = pMsg.reader.ReadBytes(pMsg.reader.Length - (int)pMsg.reader.Position);
-		mGot.Add(pMsg.msgType);
-		NetworkReader aReader = new NetworkReader(aBytes);
-		if (pMsg.msgType == 182 || pMsg.msgType == 183 || pMsg.msgType == 184 || pMsg.msgType == 186)
-			aReader.ReadString();
-		short aNo = (short)aReader.ReadPackedUInt32();
-		if (pMsg.msgType == NetworkMessageIDs.ServerSendConnToken)
-			mToken = Decode<ServerSendConnectionToken>(aBytes).mConnectionToken;
-		if (aNo >= 0)
-			mNet.Send(NetworkMessageIDs.ClientSendsAck, new GenShortVec { mMsgNumber = -1, mShortVec = new short[] { aNo }, mToken = mToken });
-		if (pMsg.msgType == NetworkMessageIDs.ServerSendStartMove)
-		{
-			ServerSendsMoveDataTexas aMove = Decode<ServerSendsMoveDataTexas>(aBytes);
-			short aType = Array.IndexOf(aMove.mAllowedMoves, MpBetType.MPBT_Check) >= 0 ? MpBetType.MPBT_Check : MpBetType.MPBT_Call;
-			mNet.Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMsgNumber = mNo++, mToken = mToken, mMoveType = aType, mBetValue = aMove.mCallBetValue });
-		}
-		else if (pMsg.msgType == NetworkMessageIDs.ServerSendsStartMoveTeenPatti)
-			mNet.Send(NetworkMessageIDs.ClientSendsMoveTexas, new ClientMove { mMsgNumber = mNo++, mToken = mToken, mMoveType = TPBetType.TPBT_BET,
-				mBetValue = Decode<ServerSendsMoveDataTeenPatti>(aBytes).mMinimumRaise });
-	}
-
 	static void Until(Func<bool> pDone, int pFrames = 6000)
 	{
 		for (int i = 0; i < pFrames && !pDone(); i++)
@@ -95,7 +67,7 @@ public class BotTests : IDisposable
 
 	void AskForTable(short pRoomType)
 	{
-		mNet.Send(NetworkMessageIDs.ClientMatchRequest, new ClientRequestsRoom { mMsgNumber = mNo++, mToken = mToken, mRoomType = pRoomType, mBetRank = 0,
+		mHuman.Send(NetworkMessageIDs.ClientMatchRequest, new ClientRequestsRoom { mRoomType = pRoomType, mBetRank = 0,
 			mBuyInMax = 0, mAutoReBuy = 0, mPlaySpeed = 0, mTableSize = 5, mBuyInSelected = 1000, mName = "human", mPicID = "", mRoomID = 0, mPassword = "abcd" });
 	}
 
@@ -106,11 +78,11 @@ public class BotTests : IDisposable
 	public void HoldemTableGetsBotsThatPlayToWinnersAndLeaveWithTheHuman()
 	{
 		AskForTable(MpRoomTypes.MPRT01_TexasHoldem);
-		Until(() => mGot.Contains(NetworkMessageIDs.ServerSendsWinners) && mBotMoves.Count >= 3);
+		Until(() => mHuman.Has(NetworkMessageIDs.ServerSendsWinners) && mBotMoves.Count >= 3);
 		Assert.All(mBotMoves, m => Assert.Contains(m.Value, new short[] { m.Key, MpBetType.MPBT_AllIn }));
 		Assert.Contains(mRoom.mPlayers, p => p.mIsInitialized && p.mPlayerType == Player.COMPUTERPLAYER);
 
-		mNet.Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mMsgNumber = mNo++, mToken = mToken, mShorts = new short[0], mInts = new int[0],
+		mHuman.Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mShorts = new short[0], mInts = new int[0],
 			mLongs = new long[0], mFloats = new float[0], mStrings = new string[0] });
 		Until(() => mRoom.mPlayersInRoom == 0, 300);
 	}

@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.Networking;
@@ -25,10 +23,7 @@ public class ClientTests : IDisposable
 	public ClientTests()
 	{
 		EngineLoop.Reset();
-		TcpListener aL = new TcpListener(IPAddress.Loopback, 0);
-		aL.Start();
-		mLanPort = ((IPEndPoint)aL.LocalEndpoint).Port;
-		aL.Stop();
+		mLanPort = ServerTests.FreePort();
 		GameObject aObj = new GameObject("NetGameServer");
 		NetGameServer aServer = aObj.AddComponent<NetGameServer>();
 		aServer.mDbConnectionString = ServerTests.TestDb;
@@ -210,8 +205,8 @@ public class ClientTests : IDisposable
 		Assert.Equal(0, aConfigs);
 	}
 
-	/// <summary>C18: at a table, stand up (800) and leave (799) through GameUIMain; leaving returns
-	/// to the family's lobby and frees the seat.</summary>
+	/// <summary>C18: at a table, stand up (800 → 198, the seat freed) and leave (799) through
+	/// GameUIMain; leaving returns to the family's lobby and takes the player out of the room.</summary>
 	[Fact]
 	public void StandUpAndLeaveTheTableBackToTheLobby()
 	{
@@ -227,9 +222,12 @@ public class ClientTests : IDisposable
 		Tick(() => InScene(GameClient.TeenPattiTableScene));
 		Assert.NotNull(NetGameServer.mInstance.GetAuthPlayer(aID).mRoom);
 
+		int aStoodUp = 0;
+		GameObject.FindGameObjectWithTag("MpClientEventManager").GetComponent<MpEventManager>().RegisterHandler(NetworkMessageIDs.ServerSendsPlayerStandsUP, pEvent => aStoodUp++);
 		GameUIMain aMenu = Screen<GameUIMain>("GameUI");
 		aMenu.OnExitButtonClicked(2);
-		Tick(() => ClientMessageSender.mMessagesAwaitingAck.Count == 0);
+		Tick(() => aStoodUp == 1);
+		Assert.DoesNotContain(NetGameServer.mInstance.GetAuthPlayer(aID).mRoom.mPlayers, p => p.mPlayerID == aID);
 		aMenu.OnExitButtonClicked(0);
 		Tick(() => InScene("05TeenPattiLobby"));
 		Tick(() => NetGameServer.mInstance.GetAuthPlayer(aID).mRoom == null);

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
+using static ServerTests;
 
 /// <summary>
 /// The lobby and menu scenes as `host client` builds them (ClientScenes), against NetGameServer on
@@ -51,15 +49,6 @@ public class LobbyTests : IDisposable
 			",\"mTPBetRaiseLimit\":-1,\"mTpBlindRoundMode\":1,\"mTpMaxSeenRounds\":-1,\"mSeenRoundMode\":1}";
 	}
 
-	static int FreePort()
-	{
-		TcpListener aL = new TcpListener(IPAddress.Loopback, 0);
-		aL.Start();
-		int aPort = ((IPEndPoint)aL.LocalEndpoint).Port;
-		aL.Stop();
-		return aPort;
-	}
-
 	/// <summary>Server and client as the hosts start them; the client registers and reaches 02Game_select.</summary>
 	public LobbyTests()
 	{
@@ -89,15 +78,6 @@ public class LobbyTests : IDisposable
 		EngineLoop.Reset();
 		AudioListener.volume = 1.0f;
 		try { Directory.Delete(mDataDir, true); } catch (Exception) {}
-	}
-
-	static void Tick(int pFrames)
-	{
-		for (int i = 0; i < pFrames; i++)
-		{
-			EngineLoop.Tick(0.1f);
-			Thread.Sleep(2);
-		}
 	}
 
 	static void WaitFor(Func<bool> pDone, string pWhat)

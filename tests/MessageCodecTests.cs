@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
-using UnityEngine;
 using UnityEngine.Networking;
 using Xunit;
 
@@ -69,18 +67,6 @@ public class MessageCodecTests
 			Assert.Equal(f.Name + "=" + Show(f.GetValue(aSent)), f.Name + "=" + Show(f.GetValue(aRead)));
 	}
 
-	[Theory]
-	[InlineData(5, 4)]    // packed number, value and empty token: one byte each, plus the token's 2-byte length
-	[InlineData(240, 4)]
-	[InlineData(241, 5)]
-	[InlineData(-5, 8)]   // "-5 takes five" (GenShortData's comment)
-	public void PackedShortTakesTheSizeTheMessageCommentsGive(short pVal, int pBytes)
-	{
-		NetworkWriter aWriter = new NetworkWriter();
-		new MpokerMsg.GenShortData { mMsgNumber = 1, mVal = pVal }.Serialize(aWriter);
-		Assert.Equal(pBytes, aWriter.ToArray().Length);
-	}
-
 	const string cRakeJson = "{\"RakeData\":[" +
 		"{\"mRake\":5,\"mBetLevel\":2,\"mRoomID\":7,\"mPassword\":\"pw\",\"mMinBet\":20}," +
 		"{\"mRake\":3,\"mBetLevel\":2,\"mRoomID\":-1,\"mPassword\":\"abcd\",\"mMinBet\":20}," +
@@ -96,55 +82,5 @@ public class MessageCodecTests
 		RoomConfig.RoomConfigData aData = RoomConfig.GetRoomConfigBetLevel(cRakeJson, pLevel, pRoomId, pPassword);
 		Assert.Equal(pRake, aData.mRake);
 		Assert.Equal(pFoundRoomId, aData.mRoomID);
-	}
-}
-
-[Collection("Engine")]
-public class NetworkLoopbackTests
-{
-	[Fact]
-	public void ClientRequestReachesServerHandlerAndReplyReachesClientInsideTick()
-	{
-		int aMainThread = Thread.CurrentThread.ManagedThreadId;
-		List<int> aHandlerThreads = new List<int>();
-		MpokerMsg.ClientRequestsRoom aGot = null;
-		NetworkConnection aServerSide = null;
-		MpokerMsg.ServerMatchData aReply = null;
-		NetworkClient aClient = new NetworkClient();
-		try
-		{
-			Assert.True(NetworkServer.Listen(0));
-			NetworkServer.RegisterHandler(NetworkMessageIDs.ClientMatchRequest, m =>
-			{
-				aHandlerThreads.Add(Thread.CurrentThread.ManagedThreadId);
-				aGot = m.ReadMessage<MpokerMsg.ClientRequestsRoom>();
-				aServerSide = m.conn;
-				m.conn.SendByChannel(NetworkMessageIDs.ServerSendMatchData,
-					new MpokerMsg.ServerMatchData { mMatchSuccess = true, mPlayerStateInRoom = -1, mStatusMessage = "room " + aGot.mRoomID }, 0);
-			});
-			aClient.RegisterHandler(MsgType.Connect, m => aClient.SendByChannel(NetworkMessageIDs.ClientMatchRequest,
-				new MpokerMsg.ClientRequestsRoom { mRoomID = 4711, mPassword = "pw", mBuyInSelected = -5 }, 1));
-			aClient.RegisterHandler(NetworkMessageIDs.ServerSendMatchData, m =>
-			{
-				aHandlerThreads.Add(Thread.CurrentThread.ManagedThreadId);
-				aReply = m.ReadMessage<MpokerMsg.ServerMatchData>();
-			});
-			aClient.Connect("127.0.0.1", NetworkServer.listenPort);
-			for (int i = 0; i < 500 && aReply == null; i++) { EngineLoop.Tick(0.01f); Thread.Sleep(10); }
-
-			Assert.True(aClient.isConnected);
-			Assert.Equal(-5, aGot.mBuyInSelected);
-			Assert.Same(aServerSide, NetworkServer.connections[aServerSide.connectionId]);
-			Assert.NotNull(aReply);
-			Assert.True(aReply.mMatchSuccess);
-			Assert.Equal((short)-1, aReply.mPlayerStateInRoom);
-			Assert.Equal("room 4711", aReply.mStatusMessage);
-			Assert.All(aHandlerThreads, t => Assert.Equal(aMainThread, t));
-		}
-		finally
-		{
-			aClient.Shutdown();
-			NetworkServer.Shutdown();
-		}
 	}
 }

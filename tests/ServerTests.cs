@@ -28,7 +28,7 @@ public class ServerTests : IDisposable
 	/// One client: records every server message (raw), acks the numbered ones, and folds (packs)
 	/// whenever it is asked to move.
 	/// </summary>
-	class Cl
+	internal class Cl
 	{
 		public NetworkClient mNet = new NetworkClient();
 		public List<KeyValuePair<short, byte[]>> mGot = new List<KeyValuePair<short, byte[]>>();
@@ -120,7 +120,7 @@ public class ServerTests : IDisposable
 		}
 	}
 
-	static int FreePort()
+	internal static int FreePort()
 	{
 		TcpListener aL = new TcpListener(IPAddress.Loopback, 0);
 		aL.Start();

@@ -458,7 +458,9 @@ public class GameClient : MonoBehaviour
 	{
 		MpokerMsg.ServerSendConnectionToken aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendConnectionToken>();
 		ClientMessageSender.UpdateToken(aMsg.mConnectionToken);
-		ClientMessageSender.SetLastMessageReceived(aMsg.mLastMessageSentByServerIndex);
+		// A reconnect goes on from the last message this client took; -1 is a new numbering.
+		if (!mReconnecting || aMsg.mLastMessageSentByServerIndex < 0)
+			ClientMessageSender.SetLastMessageReceived(aMsg.mLastMessageSentByServerIndex);
 		ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
 
 		GenericData aData = GenLocalDataCache.GetGenericData();

@@ -99,6 +99,8 @@ public class DbMySqlAdaptor
 					{
 						if (lRow[i] is DBNull)
 							lRow[i] = null;
+						else if (lRow[i] is byte[])
+							lRow[i] = System.Text.Encoding.UTF8.GetString((byte[])lRow[i]);
 					}
 					return lRow;
 				}

@@ -126,7 +126,7 @@ public class NetGameServer : MonoBehaviour
 			NetworkMessageIDs.ClientSendsVariationPick, NetworkMessageIDs.ClientSendsCardPickToDrop, NetworkMessageIDs.ClientSendsChatText,
 			NetworkMessageIDs.ClientSendsReBuyInfo, NetworkMessageIDs.ClientSendsLeaveRoom, NetworkMessageIDs.ClientSendsRoomStandUp,
 			NetworkMessageIDs.ClientSendsTeenPattiMove, NetworkMessageIDs.ClientSendsPlayerCardSeen, NetworkMessageIDs.ClientRequestsSideShow,
-			NetworkMessageIDs.ClientSendsSideShowResult };
+			NetworkMessageIDs.ClientSendsSideShowResult, NetworkMessageIDs.ClientRequestsAddFriend };
 		foreach (short aID in aClientIDs)
 		{
 			NetworkServer.RegisterHandler(aID, OnClientMessage);
@@ -514,6 +514,7 @@ public class NetGameServer : MonoBehaviour
 			case NetworkMessageIDs.ClientSendsRatholeRequest: SendRathole(aPlr, (MpokerMsg.GenMiscVec)aBody); break;
 			case NetworkMessageIDs.ClientRequestsPlayerPlayStats: SendPlayStats(aPlr, (MpokerMsg.GenIntData)aBody); break;
 			case NetworkMessageIDs.ClientSendsNewPassword: ChangePassword(aPlr, (MpokerMsg.GenStringVec)aBody); break;
+			case NetworkMessageIDs.ClientRequestsAddFriend: AddFriend(aPlr, (MpokerMsg.GenStringVec)aBody); break;
 			case NetworkMessageIDs.ClientRequestGameData: SendGameData(aPlr); break;
 			case NetworkMessageIDs.ClientMatchRequest: MatchRequest(aPlr, (MpokerMsg.ClientRequestsRoom)aBody); break;
 			default: ToRoom(aPlr, aID, aBody, pMsg.conn.connectionId); break;
@@ -526,6 +527,7 @@ public class NetGameServer : MonoBehaviour
 		{
 			case NetworkMessageIDs.ClientSendsAck: return pMsg.ReadMessage<MpokerMsg.GenShortVec>();
 			case NetworkMessageIDs.ClientSendsStateSync: return pMsg.ReadMessage<MpokerMsg.GenShortData>();
+			case NetworkMessageIDs.ClientRequestsAddFriend:
 			case NetworkMessageIDs.ClientSendsNewPassword: return pMsg.ReadMessage<MpokerMsg.GenStringVec>();
 			case NetworkMessageIDs.ClientRequestRoomStats:
 			case NetworkMessageIDs.ClientRequestRoomConfig:
@@ -762,6 +764,17 @@ public class NetGameServer : MonoBehaviour
 		ServerEvent aEvent = new ServerEvent(ServerEventIDs.ChangePassResponse, pPlr.mPlayerID);
 		aEvent.mParams.AddLast(aDone);
 		mEvManager.AddEvent(aEvent);
+	}
+
+	private void AddFriend(AuthenticatedPlayer pPlr, MpokerMsg.GenStringVec pReq)
+	{
+		PlrGameData aGameData = new PlrGameData();
+		if (!mDBManager.GetData(pPlr.mPlayerID, aGameData))
+			return;
+		List<string> aIds = new List<string>(aGameData.mBuddyIds ?? new string[0]);
+		aIds.Add(pReq.mStrVec[0]);
+		aGameData.mBuddyIds = aIds.ToArray();
+		mDBManager.UpdateData(pPlr.mPlayerID, aGameData);
 	}
 	#endregion LOBBY
 

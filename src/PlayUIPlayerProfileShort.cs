@@ -92,6 +92,7 @@ public class PlayUIPlayerProfileShort : MonoBehaviour
             // The status code goes out as -1 on every friend request.
             sndMsg.mStatusCode = -1;
             sndMsg.mMsgNumber = ClientMessageSender.GetNextMessageIndex();
+            sndMsg.mToken = ClientMessageSender.mSessionToken;
             ClientMessageSender.SendMessageUnReliable((int)MpoMesageType.message_wtoh_adding_friend, sndMsg,
                                                        sndMsg.mMsgNumber, true);
         }
@@ -167,7 +168,7 @@ public class PlayUIPlayerProfileShort : MonoBehaviour
             // The ratio comes as a fraction, 0.4567 shows as "45.7".
             PlayerStats[2].text = (ssf[0] * 100).ToString("F1"); // winning ratio
             PlayerStats[3].text = sl[1].ToString();               // net chips won
-            PlayerStats[4].text = mLangManager.GetTextValue(NetGameUtil.GetGameVariationStringID((int)ci[0])); // favorite variation is int8
+            PlayerStats[4].text = ci[0] < 0 ? "" : mLangManager.GetTextValue(NetGameUtil.GetGameVariationStringID((int)ci[0])); // favorite variation is int8, -1 none
             PlayerStats[4].resizeTextForBestFit = true;
             // mOwnPlayerIndex stays -1 in this class, so this test only matches a seat index of
             // -1.

@@ -318,16 +318,25 @@ public class ServerTests : IDisposable
 		return aCls;
 	}
 
-	/// <summary>S4, S9, S10, S13-S15, S18, S20: a Teen Patti hand to the winners, chat, stats, the rake
-	/// upload, stand up, reconnect and leave, the chips read back on the next log-in.</summary>
+	/// <summary>S4, S9, S10, S13-S15, S18, S20, C14: a Teen Patti hand to the winners, add friend,
+	/// chat, stats, the rake upload, stand up, reconnect and leave, the chips read back on the next log-in.</summary>
 	[Fact]
 	public void TeenPattiTablePlaysChatsLeavesAndSaves()
 	{
 		List<Cl> aCls = SeatTwo(TeenPattiRoom, "tp");
+		string aFriend = aCls[1].Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mPlayerID;
+		aCls[0].Send(NetworkMessageIDs.ClientRequestsAddFriend, new GenStringVec { mStrVec = new string[] { aFriend }, mStatusCode = -1 });
 		aCls[0].Send(NetworkMessageIDs.ClientSendsChatText, new GenText { mText = new string[] { "hello" }, mSenderName = "", mTimer = 5 });
 		Assert.Equal("hello", aCls[1].Wait<GenText>(NetworkMessageIDs.ServerSendsChatText).mText[0]);
+		DBManager aDB = new DBManager();
+		aDB.OpenDB(new DbMySqlAdaptor(), TestDb);
+		PlrGameData aData = new PlrGameData();
+		aDB.GetData(aCls[0].Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mPlayerID, aData);
+		Assert.Equal(new string[] { aFriend }, aData.mBuddyIds);
 		aCls[1].Send(NetworkMessageIDs.ClientRequestsPlayerPlayStats, new GenIntData { mVal = 0 });
-		Assert.Equal(0, aCls[1].Wait<GenMiscVec>(NetworkMessageIDs.ServerSendsPlayerPlayStats1).mInts[3]);
+		GenMiscVec aStats = aCls[1].Wait<GenMiscVec>(NetworkMessageIDs.ServerSendsPlayerPlayStats1);
+		Assert.Equal(0, aStats.mInts[3]);
+		Assert.Equal(0, aStats.mFloats[0]);	// no hand counted (Teen Patti's are not): ratio 0
 
 		for (int i = 0; i < 300 && mRakePosts.Count < 3; i++)
 			Tick(1);
@@ -355,12 +364,18 @@ public class ServerTests : IDisposable
 		Assert.NotEqual(0, aBack.Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mChipsMoney);
 	}
 
-	/// <summary>S11, S18: a Hold'em hand to the winners, the chips read back.</summary>
+	/// <summary>S11, S18: a Hold'em hand to the winners, the chips read back; th1, saved after the
+	/// hand and again on leaving, has one hand played.</summary>
 	[Fact]
 	public void HoldemTablePlaysToWinnersAndSaves()
 	{
 		List<Cl> aCls = SeatTwo(MpRoomTypes.MPRT01_TexasHoldem, "th");
-		Tick(5);
+		aCls[0].mFold = aCls[1].mFold = false;
+		aCls[0].Send(NetworkMessageIDs.ClientSendsLeaveRoom, new GenMiscVec { mShorts = new short[0], mInts = new int[0], mLongs = new long[0], mFloats = new float[0], mStrings = new string[0] });
+		aCls[0].Wait<GenIntData>(NetworkMessageIDs.ServerSendsPlayerLeftRoom);
+		ServerSendClientGameDataFull aData = Device("th1").Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull);
+		Assert.Equal(1, aData.mPlayerTotalPlays);
+		Assert.Equal(1, aData.mPlayerWins + aData.mPlayerLosses);
 		long aSum = 0;
 		foreach (string aName in new string[] { "th1", "th2" })
 			aSum += Math.Abs(Device(aName).Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mChipsMoney);

@@ -581,6 +581,8 @@ public static class NetGameUtil
                 pGameData.mWins += (short)stats.Value.mWins;
                 pGameData.mLosses += (short)stats.Value.mLosses;
                 pGameData.mTotalPlayed += (short)stats.Value.mPlayed;
+                // Saved after each hand and on leave: only what came since the last save is added.
+                stats.Value.mWins = stats.Value.mLosses = stats.Value.mPlayed = stats.Value.mChosen = 0;
                 pNewPlrGameStats.mWon = pPlrGameStats.mWon;
                 pNewPlrGameStats.mLost = pPlrGameStats.mLost;
                 pNewPlrGameStats.mChosen = pGameData.mTotalPlayed;

@@ -650,7 +650,8 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 	/// <summary>
 	/// One side pot per all-in level of the contenders, each with every player who put chips in
-	/// it; chips above the top level go to the top pot.
+	/// it; chips above the top level go to the top pot. What nobody called (above the second
+	/// largest bet) is a pot of the bettor alone: not raked, it goes back to him.
 	/// </summary>
 	void CreateSidePots()
 	{
@@ -663,6 +664,12 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			{
 				lLevels.Add(mPot.mPlayerBets[lIx]);
 			}
+		}
+		Int64[] lBets = (Int64[])mPot.mPlayerBets.Clone();
+		Array.Sort(lBets);
+		if (lBets[lBets.Length - 2] > 0 && lLevels.Contains(lBets[lBets.Length - 2]) == false)
+		{
+			lLevels.Add(lBets[lBets.Length - 2]);
 		}
 		lLevels.Sort();
 

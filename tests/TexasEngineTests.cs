@@ -142,10 +142,10 @@ public class TexasEngineTests
 		List<MpPotWinner> aWinners = Winners(1);
 		Assert.Equal(2, aWinners[0].mIx);
 		Assert.Equal(MpPokerHandRank5.Folded, aWinners[0].mHand.mHandType);
-		Assert.Equal(26, aWinners[0].mWinnings);		// 30 less 4 rake
+		Assert.Equal(27, aWinners[0].mWinnings);		// 20 less 3 rake, and the big blind's uncalled 10
 		Assert.Empty(Sent(MPEventID.MsgServerShowCards));
 		Assert.Empty(Sent(MPEventID.MsgServerShareVoluntaryShowCards));
-		Assert.Equal(1006, mRoom.mPlayers[2].mCashGame);
+		Assert.Equal(1007, mRoom.mPlayers[2].mCashGame);
 	}
 
 	[Fact]

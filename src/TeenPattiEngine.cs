@@ -3596,6 +3596,7 @@ public class TeenPattiEngine : IGameEngine
             
             object[] lTipResult = new object[3] { lPlayer.mPlayerID, lPlayer.mIx, lActualTipAmt};
             mMessageSender(MPEventID.MsgServerSendTipDealerResult, lTipResult);
+            mMessageSender(MPEventID.MsgServerWaitBeforeDeal, (int)lPlayer.mIx);
 
             
             if (lActualTipAmt <= 0)

@@ -304,6 +304,7 @@ public class TeenPattiEngineTests
 		lT.mE.PlayerRequest("p0", "ClientSendsTipsDealer", new object[] { new short[] { 0 }, new int[] { 0 }, new long[] { pTip }, new float[] { 0 }, new string[] { "" } });
 		Assert.Equal(cBuyIn - pTip, lT.mRoom.mPlayers[0].mCashGame);
 		Assert.Equal(pTip, (long)((object[])lT.Of(MPEventID.MsgServerSendTipDealerResult).Single())[2]);
+		Assert.Equal(0, (int)lT.Of(MPEventID.MsgServerWaitBeforeDeal).Single());   // the tipper's new stack to the table (156)
 		List<object[]> lRake = lT.Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().ToList();
 		Assert.Equal(pTip > 0 ? 1 : 0, lRake.Count);
 		if (pTip > 0) { Assert.Equal(pTip, ((MpRake)lRake[0][0]).mTotalRake); }

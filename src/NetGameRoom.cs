@@ -78,7 +78,9 @@ public class NetGameRoom : MonoBehaviour
       mGameEngine.Update(Time.deltaTime);
     }
 
-    ManageBots(Time.deltaTime);
+    // Bots play only the Texas family's messages.
+    if (mGameEngine is TexasVariantsEngine)
+      ManageBots(Time.deltaTime);
 
     lock (mMsgQueueLock)
     {

@@ -115,15 +115,14 @@ public class BotTests : IDisposable
 		Until(() => mRoom.mPlayersInRoom == 0, 300);
 	}
 
-	/// <summary>Teen Patti messages have no bot case: a bot seated there never moves, the engine
-	/// times it out, and after two time-outs drops it (the server removes the bot).</summary>
+	/// <summary>Bots play only the Texas family's messages: a Teen Patti table with one human gets
+	/// none (the first would come after 4 s).</summary>
 	[Fact]
-	public void TeenPattiBotTimesOutAndIsDropped()
+	public void TeenPattiTableGetsNoBot()
 	{
 		AskForTable(MpRoomTypes.MPRT10_RoyalTeenPatti);
-		Until(() => mRoom != null && Array.Exists(mRoom.mPlayers, p => p.mPlayerType == Player.COMPUTERPLAYER));
-		string aBot = Array.Find(mRoom.mPlayers, p => p.mPlayerType == Player.COMPUTERPLAYER).mPlayerID;
-		Until(() => !Array.Exists(mRoom.mPlayers, p => p.mPlayerID == aBot));
-		Assert.Empty(mBotMoves);
+		Until(() => mGot.Contains(NetworkMessageIDs.ServerSendMatchData));
+		Tick(100);
+		Assert.Null(mRoom);
 	}
 }

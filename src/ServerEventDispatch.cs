@@ -2824,8 +2824,8 @@ public class ServerEventDispatch
             aRecv.mInts[1] = aGameData.mTotalPlayed;
             aRecv.mInts[2] = aGameData.mWins;
             aRecv.mInts[3] = aPlrPosition;
-            // For humans this is the plain ratio. Example: 30 wins in 120 games gives 0.25.
-            aRecv.mFloats[0] = (float)aGameData.mWins / (float)aGameData.mTotalPlayed;
+            // For humans this is the plain ratio. Example: 30 wins in 120 games gives 0.25; none, 0.
+            aRecv.mFloats[0] = aGameData.mTotalPlayed == 0 ? 0 : (float)aGameData.mWins / (float)aGameData.mTotalPlayed;
             aRecv.mLongs[1] = aGameData.mBiggestWin;
 
             short MaxPlayForGameType = -1;

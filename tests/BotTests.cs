@@ -93,7 +93,7 @@ public class BotTests : IDisposable
 	public void TeenPattiTableGetsNoBot()
 	{
 		AskForTable(MpRoomTypes.MPRT10_RoyalTeenPatti);
-		Until(() => mGot.Contains(NetworkMessageIDs.ServerSendMatchData));
+		Until(() => mHuman.Has(NetworkMessageIDs.ServerSendMatchData));
 		Tick(100);
 		Assert.Null(mRoom);
 	}

@@ -227,6 +227,10 @@ public static class ClientScenes
 		aOptions.LanguageManagerObj = pRoot;
 		GameObject aNormal = Make("Panel_Normal", aObj);
 		aOptions.mBetSlider = Make("Slider_Bets", aNormal).AddComponent<Slider>();
+		// Laid out at its top, as Start sets it.
+		aOptions.mBetSlider.maxValue = 100;
+		aOptions.mBetSlider.value = 100;
+		aOptions.mBetSlider.onValueChanged.AddListener(delegate { aOptions.OnBettingScrollbarChanged(); });
 		aOptions.mBuyIn = MakeTextLabel("Text_BuyIn", aNormal);
 		aOptions.mBuyInMin = MakeTextLabel("Text_BuyInMin", aNormal);
 		aOptions.mBuyInMax = MakeTextLabel("Text_BuyInMax", aNormal);
@@ -392,7 +396,7 @@ public static class ClientScenes
 	static void BuildTexasLobbyUI()
 	{
 		GameObject aRoot = Make("TexasLobbyUI", null);
-		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n> then call TexasLobbyUI/TableOptions MainUITableOptionSimple OnBettingScrollbarChanged; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
+		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n>; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
 		MainUIRoomsHandler aRooms = BuildRooms("TexasRooms", aRoot, "Texas", 0);
 		aManager.RoomsHandler = aRooms;
 		aManager.RoomType = MpRoomTypes.MPRT01_TexasHoldem;

@@ -112,8 +112,6 @@ public class MainUITableOptionSimple: MonoBehaviour
 		mBetSlider.minValue = (int)(mMinBuyIn / mTableSettings.mBetMin);
 		mBetSlider.maxValue = (int)(mMaxBuyIn / mTableSettings.mBetMin);
 		mBetSlider.value    = (int)(mBetSlider.maxValue);
-		// The buy-in follows the slider from its start, also when the player never moves it.
-		OnBettingScrollbarChanged();
 	}
 
 	public void SetBuyInValue()
@@ -200,8 +198,8 @@ public class MainUITableOptionSimple: MonoBehaviour
 
 	public void UploadTableSettingsToDialog()
 	{
-		// The minimum buy-in that the slider allows
-		mBuyInMin.text = GenMiscHelpers.FormatMoney(mMinBuyIn, true, 9999);
+		//Upload the min amount Gonna take the % and show as the minimum
+		mBuyInMin.text = GenMiscHelpers.FormatMoney(mTableSettings.mBetMin * 100, true, 9999);
 		mBuyInMax.text = GenMiscHelpers.FormatMoney(mMaxBuyIn, true, 9999);
 		if(mRoomConfig.mBuyMaxMode == "totalplrcash")
 		{

@@ -108,14 +108,25 @@ namespace UnityEngine.UI
 		}
 	}
 
-	/// <summary>value is kept within minValue..maxValue when set.</summary>
+	/// <summary>value is kept within minValue..maxValue when set; a change fires onValueChanged.</summary>
 	public class Slider : Selectable
 	{
 		public float minValue = 0f;
 		public float maxValue = 1f;
 		[SerializeField] float mValue;
+		public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
-		public float value { get { return mValue; } set { mValue = Math.Max(minValue, Math.Min(maxValue, value)); } }
+		public float value
+		{
+			get { return mValue; }
+			set
+			{
+				float lValue = Math.Max(minValue, Math.Min(maxValue, value));
+				if (mValue == lValue) return;
+				mValue = lValue;
+				onValueChanged.Invoke(lValue);
+			}
+		}
 	}
 
 	public class Scrollbar : Selectable

@@ -182,11 +182,11 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Find("TexasLobbyUI/TexasRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(1);
 		WaitFor(() => Alpha("TexasLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("400", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Slider aSlider = Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>();
+		Assert.Equal("1,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMax"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));
-		Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>().value = 100;
-		Find("TexasLobbyUI/TableOptions").GetComponent<MainUITableOptionSimple>().OnBettingScrollbarChanged();
+		aSlider.value = 100;
 		Assert.Equal("1,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));
 
 		Find("TexasLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
@@ -205,7 +205,7 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Find("TeenPattiLobbyUI/VariationRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(0);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("80", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("200", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().HideTableOptions();
 
 		MainUIPrivateTables aPrivate = Find("TeenPattiLobbyUI/PrivateTables").GetComponent<MainUIPrivateTables>();
@@ -221,12 +221,12 @@ public class LobbyTests : IDisposable
 		Find("TeenPattiLobbyUI/PrivateTables/Chooser/Password").GetComponent<InputField>().text = "secret";
 		aPrivate.OnButtonClick(2);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("400", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("1,000", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2", Text("TeenPattiLobbyUI/TableOptions/Panel_Rules/Text_BlindRounds"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
 		WaitScene(GameClient.TeenPattiTableScene);
 		Assert.Equal(2, GenLocalDataCache.GetPlayerData().mPlayerBetSettings[MpRoomTypes.MPRT30_VariationTeenPatti].mRoomID);
-		Assert.Equal(2000, GenLocalDataCache.GetPlayParam().mBuyIn);
+		WaitFor(() => Text("PlayUI/Seats/Player/Cash") == "2K", "seated with the maximum");
 	}
 
 	/// <summary>C15: the profile's password change (656 → 179), a mismatch refused; name and avatar.</summary>

@@ -227,7 +227,7 @@ public static class ClientScenes
 		aOptions.LanguageManagerObj = pRoot;
 		GameObject aNormal = Make("Panel_Normal", aObj);
 		aOptions.mBetSlider = Make("Slider_Bets", aNormal).AddComponent<Slider>();
-		// Laid out at its top, as Start sets it.
+		// Laid out at its top, as Start sets it; the slider at its top buys in at the maximum.
 		aOptions.mBetSlider.maxValue = 100;
 		aOptions.mBetSlider.value = 100;
 		aOptions.mBetSlider.onValueChanged.AddListener(delegate { aOptions.OnBettingScrollbarChanged(); });
@@ -235,6 +235,7 @@ public static class ClientScenes
 		aOptions.mBuyInMin = MakeTextLabel("Text_BuyInMin", aNormal);
 		aOptions.mBuyInMax = MakeTextLabel("Text_BuyInMax", aNormal);
 		aOptions.aBuyInToggle = Make("Toggle_BuyInMax", aNormal).AddComponent<Toggle>();
+		aOptions.aBuyInToggle.isOn = true;
 		aOptions.AutoRefillToggle = Make("Toggle_AutoRefill", aObj).AddComponent<Toggle>();
 		GameObject aRules = Make("Panel_Rules", aObj);
 		aOptions.mRakePercentText = MakeTextLabel("Text_Rake", aRules);

@@ -146,6 +146,8 @@ public class MainUITableOptionSimple: MonoBehaviour
 	{
 		mBuyInValue = (int)(mTableSettings.mBetMin * mBetSlider.value);
 		mBuyIn.text = GenMiscHelpers.FormatMoney(mBuyInValue, true, 9999);
+		// The top of the slider buys in at the maximum.
+		aBuyInToggle.isOn = mBetSlider.value == mBetSlider.maxValue;
 
 		// At the top of the slider, a "totalplrcash" mode shows the no-limit text instead of a
 		// sum.
@@ -295,6 +297,7 @@ public class MainUITableOptionSimple: MonoBehaviour
 		mTableSettings.mDoFilterDistance = 0;
 		//Update buyIn Value
 		mTableSettings.mBuyIN = mBuyInValue;
+		mTableSettings.mBuyInMax = System.Convert.ToInt32(aBuyInToggle.isOn);
 		mTableSettings.mPlaySpeed = MpPlayingSpeed.MPPS01_Normal;
 	}
 

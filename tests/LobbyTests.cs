@@ -191,6 +191,7 @@ public class LobbyTests : IDisposable
 
 		Find("TexasLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
 		WaitScene(GameClient.TexasTableScene);
+		WaitFor(() => Text("PlayUI/Seats/Player/Cash") == "1,000", "seated with the buy-in");
 		Assert.Equal(1000, GenLocalDataCache.GetPlayParam().mBuyIn);
 		Assert.Equal(3, GenLocalDataCache.GetPlayerData().mPlayerBetSettings[MpRoomTypes.MPRT01_TexasHoldem].mBetRank);
 	}

@@ -24,6 +24,7 @@ public class MainUIManager : MonoBehaviour
 
 	private bool mIsDataShown;
 	private RoomDataForMatch mRoom;
+	private long mRatholeCash;
 	private MpEventManager mEventManager;
 
 	void Start()
@@ -34,6 +35,7 @@ public class MainUIManager : MonoBehaviour
 		}
 		mEventManager = GameObject.FindGameObjectWithTag("MpClientEventManager").GetComponent<MpEventManager>();
 		mEventManager.RegisterHandler(NetworkMessageIDs.ServerSendsTableOptions, OnTableOptionsReceived);
+		mEventManager.RegisterHandler(NetworkMessageIDs.ServerSendRatholeData, OnRatholeReceived);
 	}
 
 	void OnDestroy()
@@ -41,6 +43,7 @@ public class MainUIManager : MonoBehaviour
 		if (mEventManager != null)
 		{
 			mEventManager.UnRegisterHandler(NetworkMessageIDs.ServerSendsTableOptions, OnTableOptionsReceived);
+			mEventManager.UnRegisterHandler(NetworkMessageIDs.ServerSendRatholeData, OnRatholeReceived);
 		}
 	}
 
@@ -96,17 +99,20 @@ public class MainUIManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Asks the server for the room's table options (680); its reply (183) opens the buy-in dialog.
+	/// Asks the server for what the player left this room's tables with (676 → 180) and for the
+	/// room's table options (680); their reply (183) opens the buy-in dialog.
 	/// </summary>
 	public void RequestTableOptions(RoomDataForMatch pRoom)
 	{
 		mRoom = pRoom;
+		ClientMessageSender.RequestRatholeData((short)pRoom.mBetLevel, pRoom.mRoomType, (short)pRoom.mRoomSize);
 		ClientMessageSender.RequestTableOptions(pRoom.mBetLevel, (short)pRoom.mRoomType, (short)pRoom.mRoomSize, (short)pRoom.mRoomID, pRoom.mPassword);
 	}
 
 	/// <summary>
 	/// The room's config becomes the player's bet setting and play parameters; the buy-in dialog
-	/// opens with its slider between the config's minimum buy-in and the server's maximum. A room with no config (mBlindRounds 99) is not opened.
+	/// opens with its slider between the config's minimum buy-in (or, above it, what the player left
+	/// the room with) and the server's maximum. A room with no config (mBlindRounds 99) is not opened.
 	/// </summary>
 	private void OnTableOptionsReceived(ServerEvent pEvent)
 	{
@@ -129,6 +135,10 @@ public class MainUIManager : MonoBehaviour
 		aConfig.mBuyMaxMode = aOptions.mBuyMaxMode;
 		aConfig.mBlindRounds = aOptions.mBlindRounds;
 		aConfig.mBetLevel = aOptions.mBetLevel;
+		if (mRatholeCash > aConfig.mMinBuyInX * aConfig.mMinBet)
+		{
+			aConfig.mMinBuyInX = (short)(mRatholeCash / aConfig.mMinBet);
+		}
 
 		GenLocalDataCache.UpdateBetSettings((short)mRoom.mRoomType, aConfig.mMinBet, mRoom.mBetLevel, mRoom.mRoomSize);
 		GenLocalDataCache.UpdatePlayParam(mRoom);
@@ -136,6 +146,11 @@ public class MainUIManager : MonoBehaviour
 		MainUITableOptionSimple aDialog = TableOptionsObj.GetComponent<MainUITableOptionSimple>();
 		aDialog.Setup((short)mRoom.mRoomType, aOptions.mBuyInMax, aConfig);
 		TableOptionsObj.GetComponent<IcAlphaFader>().StartFadeAuto(TableOptionsObj.GetComponent<CanvasGroup>().alpha, 1.0f, 0.3f);
+	}
+
+	private void OnRatholeReceived(ServerEvent pEvent)
+	{
+		mRatholeCash = (int)pEvent.mParams.First.Value;
 	}
 
 	/// <summary>

@@ -51,6 +51,18 @@ public class LobbyTests : IDisposable
 			",\"mTPBetRaiseLimit\":-1,\"mTpBlindRoundMode\":1,\"mTpMaxSeenRounds\":-1,\"mSeenRoundMode\":1}";
 	}
 
+	/// <summary>The player's row in MariaDB, changed by pChange.</summary>
+	static void ChangeGameData(Action<PlrGameData> pChange)
+	{
+		DBManager aDB = new DBManager();
+		aDB.OpenDB(new DbMySqlAdaptor(), ServerTests.TestDb);
+		PlrGameData aData = new PlrGameData();
+		aDB.GetData(GenLocalDataCache.GetPlayerData().mPlayerID, aData);
+		pChange(aData);
+		aDB.UpdateData(aData.mPlayerID, aData);
+		aDB.CloseDB();
+	}
+
 	static int FreePort()
 	{
 		TcpListener aL = new TcpListener(IPAddress.Loopback, 0);
@@ -172,17 +184,21 @@ public class LobbyTests : IDisposable
 		Assert.Equal("400::10", Rows("TeenPattiLobbyUI/RoyalRooms/Container", "Text_Table_Size")[1]);
 	}
 
-	/// <summary>C8: a room button opens the buy-in dialog with the room's options (680 → 183), the
-	/// slider sets the buy-in, and play asks for a seat (754) and loads the table.</summary>
+	/// <summary>C8, S16: a room button opens the buy-in dialog with the room's options (680 → 183),
+	/// its least no lower than what the player left the stake with (676 → 180); the slider sets the
+	/// buy-in, and play asks for a seat (754), loads the table and seats the player with it.</summary>
 	[Fact]
 	public void RoomButtonBuyInAndPlaySeatThePlayer()
 	{
+		ChangeGameData(aData => aData.mRatholeData = NetGameUtil.RatholeToJson(new List<NetGameUtil.RatholeData> {
+			new NetGameUtil.RatholeData { mRoomType = MpRoomTypes.MPRT01_TexasHoldem, mTableSize = 7, mBetLevel = 3, mCashGame = 800 } }));
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
 		WaitScene("03main_screen");
 		Tick(10);
 		Find("TexasLobbyUI/TexasRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(1);
 		WaitFor(() => Alpha("TexasLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
 		Slider aSlider = Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>();
+		Assert.Equal(80, aSlider.minValue);
 		Assert.Equal("1,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMax"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));

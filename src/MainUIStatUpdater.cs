@@ -58,6 +58,8 @@ public class MainUIStatUpdater : MonoBehaviour
         // Handlers are registered here and removed in OnDestroy, so server replies stop once this
         // object is destroyed.
         mClient.RegisterDelegate((short)OperationCode.SendPlayerData, ReceivedPlayerStats);
+        // The header shows the server's chips and players online (152), also after a table.
+        ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientRequestGameData, 0);
 
         mEventManager = GameObject.FindGameObjectWithTag("MpClientEventManager").GetComponent<MpEventManager>();
         GenLog.Assert(null != mEventManager);

@@ -143,17 +143,17 @@ public class LobbyTests : IDisposable
 		return aTexts;
 	}
 
-	/// <summary>C6: the family lobby's header and the profile show the player the log-in brought, in
-	/// the language file's words.</summary>
+	/// <summary>C6, C15: 02Game_select's profile, and as the family lobby opens its header (753 → 152,
+	/// the player as MariaDB holds him) and profile, show the player in the language file's words.</summary>
 	[Fact]
 	public void LobbyHeaderShowsThePlayer()
 	{
 		Assert.Equal(GenLocalDataCache.GetPlayerData().mPlayerID, Text("GameSelectUI/Profile/Text_ID"));
 		Assert.NotEmpty(GenLocalDataCache.GetPlayerData().mPlayerID);
+		ChangeGameData(aData => aData.mAraMoney = 4321);
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
 		WaitScene("03main_screen");
-		Tick(2);
-		Assert.Equal(GenMiscHelpers.FormatMoney(MpDefaults.StartingCash, true, 1000000) + " Ara", Text("TexasLobbyUI/Header/Text_Ara"));
+		WaitFor(() => Text("TexasLobbyUI/Header/Text_Ara") == "4,321 Ara", "header from 152");
 		Assert.Equal("Beginner", Text("TexasLobbyUI/Header/Text_Rank"));
 		Assert.Equal("Beginner", Text("TexasLobbyUI/Profile/Text_Rank"));
 		Assert.Matches("^[1-9][0-9]* players online$", Text("TexasLobbyUI/Header/Text_PlayersOnline"));

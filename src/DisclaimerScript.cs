@@ -24,6 +24,13 @@ public class DisclaimerScript : MonoBehaviour
         // The key includes player ID and major.minor version, so a new version or another player
         // starts a fresh count.
         aGameVersion = "Diclaimer_" + pd.mPlayerID + "_v" + GameClient.mInstance.mMajorVersion + "." + GameClient.mInstance.mMinorVersion;
+        // Shown while mShowDisclaimer holds (a log-out clears it) and this player has not accepted
+        // this version.
+        if (!GameClient.mInstance.mShowDisclaimer || PlayerPrefs.GetInt(aGameVersion, 0) > 0)
+        {
+            Object.Destroy(this.gameObject);
+            return;
+        }
 
         SmartLocalization.LanguageManager langMan = LangManagerObj.GetComponent<LangLocalizationManager>().GetLangManager();
         mHeading.text = langMan.GetTextValue(HeadingKey);

@@ -298,6 +298,12 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Assert.Null(Find("GameSelectUI/Disclaimer"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Diclaimer_" + GenLocalDataCache.GetPlayerData().mPlayerID + "_v1.0", 0));
+		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
+		WaitScene("03main_screen");
+		Find("TexasLobbyUI/Profile").GetComponent<MainUIProfileDlg>().OnMainMenuClicked();
+		WaitScene("02Game_select");
+		Tick(2);
+		Assert.Null(Find("GameSelectUI/Disclaimer"));
 
 		MainUISettingsHandler aSettings = Find("GameSelectUI/Settings").GetComponent<MainUISettingsHandler>();
 		Animator aAnim = Find("GameSelectUI/Settings").GetComponent<Animator>();

@@ -122,6 +122,13 @@ public class MainUIProfileDlg : MonoBehaviour
         // "Game.Unknown" is stored as a localisation key and translated for display.
         if (aStr == "Game.Unknown")
             aStr								= mLangMan.GetTextValue(aStr);
+        // A new player's name and the rank, as the lobbies' header (MainUIStatUpdater) gives them.
+        if (aStr == "UI.Player")
+        {
+            aStr = aPlayerData.mPlayerName		= mLangMan.GetTextValue(aStr) + Random.Range(273, 9999);
+            GenLocalDataCache.SaveLocalData();
+        }
+        aPlayerData.mPlayerRankStr				= mLangMan.GetTextValue("GAME.PlayerRank" + aPlayerData.mPlayerRank);
         ProfileText.GetComponent<Text>().text	= aStr;
         IDText.GetComponent<Text>().text		= aPlayerData.mPlayerID;
 

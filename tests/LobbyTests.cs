@@ -150,6 +150,8 @@ public class LobbyTests : IDisposable
 	{
 		Assert.Equal(GenLocalDataCache.GetPlayerData().mPlayerID, Text("GameSelectUI/Profile/Text_ID"));
 		Assert.NotEmpty(GenLocalDataCache.GetPlayerData().mPlayerID);
+		Assert.Equal("Beginner", Text("GameSelectUI/Profile/Text_Rank"));
+		Assert.Matches("^Player[0-9]+$", Text("GameSelectUI/Profile/Text_Name"));
 		ChangeGameData(aData => aData.mAraMoney = 4321);
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
 		WaitScene("03main_screen");

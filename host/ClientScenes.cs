@@ -226,10 +226,15 @@ public static class ClientScenes
 		aOptions.LanguageManagerObj = pRoot;
 		GameObject aNormal = Make("Panel_Normal", aObj);
 		aOptions.mBetSlider = Make("Slider_Bets", aNormal).AddComponent<Slider>();
+		// Laid out at its top, as Start sets it; the slider at its top buys in at the maximum.
+		aOptions.mBetSlider.maxValue = 100;
+		aOptions.mBetSlider.value = 100;
+		aOptions.mBetSlider.onValueChanged.AddListener(delegate { aOptions.OnBettingScrollbarChanged(); });
 		aOptions.mBuyIn = MakeTextLabel("Text_BuyIn", aNormal);
 		aOptions.mBuyInMin = MakeTextLabel("Text_BuyInMin", aNormal);
 		aOptions.mBuyInMax = MakeTextLabel("Text_BuyInMax", aNormal);
 		aOptions.aBuyInToggle = Make("Toggle_BuyInMax", aNormal).AddComponent<Toggle>();
+		aOptions.aBuyInToggle.isOn = true;
 		aOptions.AutoRefillToggle = Make("Toggle_AutoRefill", aObj).AddComponent<Toggle>();
 		GameObject aRules = Make("Panel_Rules", aObj);
 		aOptions.mRakePercentText = MakeTextLabel("Text_Rake", aRules);
@@ -391,7 +396,7 @@ public static class ClientScenes
 	static void BuildTexasLobbyUI()
 	{
 		GameObject aRoot = Make("TexasLobbyUI", null);
-		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n> then call TexasLobbyUI/TableOptions MainUITableOptionSimple OnBettingScrollbarChanged; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
+		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n>; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
 		MainUIRoomsHandler aRooms = BuildRooms("TexasRooms", aRoot, "Texas", 0);
 		aManager.RoomsHandler = aRooms;
 		aManager.RoomType = MpRoomTypes.MPRT01_TexasHoldem;

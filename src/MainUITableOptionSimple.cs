@@ -112,8 +112,6 @@ public class MainUITableOptionSimple: MonoBehaviour
 		mBetSlider.minValue = (int)(mMinBuyIn / mTableSettings.mBetMin);
 		mBetSlider.maxValue = (int)(mMaxBuyIn / mTableSettings.mBetMin);
 		mBetSlider.value    = (int)(mBetSlider.maxValue);
-		// The buy-in follows the slider from its start, also when the player never moves it.
-		OnBettingScrollbarChanged();
 	}
 
 	public void SetBuyInValue()
@@ -148,6 +146,8 @@ public class MainUITableOptionSimple: MonoBehaviour
 	{
 		mBuyInValue = (int)(mTableSettings.mBetMin * mBetSlider.value);
 		mBuyIn.text = GenMiscHelpers.FormatMoney(mBuyInValue, true, 9999);
+		// The top of the slider buys in at the maximum.
+		aBuyInToggle.isOn = mBetSlider.value == mBetSlider.maxValue;
 
 		// At the top of the slider, a "totalplrcash" mode shows the no-limit text instead of a
 		// sum.
@@ -200,8 +200,8 @@ public class MainUITableOptionSimple: MonoBehaviour
 
 	public void UploadTableSettingsToDialog()
 	{
-		// The minimum buy-in that the slider allows
-		mBuyInMin.text = GenMiscHelpers.FormatMoney(mMinBuyIn, true, 9999);
+		//Upload the min amount Gonna take the % and show as the minimum
+		mBuyInMin.text = GenMiscHelpers.FormatMoney(mTableSettings.mBetMin * 100, true, 9999);
 		mBuyInMax.text = GenMiscHelpers.FormatMoney(mMaxBuyIn, true, 9999);
 		if(mRoomConfig.mBuyMaxMode == "totalplrcash")
 		{
@@ -297,6 +297,7 @@ public class MainUITableOptionSimple: MonoBehaviour
 		mTableSettings.mDoFilterDistance = 0;
 		//Update buyIn Value
 		mTableSettings.mBuyIN = mBuyInValue;
+		mTableSettings.mBuyInMax = System.Convert.ToInt32(aBuyInToggle.isOn);
 		mTableSettings.mPlaySpeed = MpPlayingSpeed.MPPS01_Normal;
 	}
 

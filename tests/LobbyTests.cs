@@ -49,6 +49,18 @@ public class LobbyTests : IDisposable
 			",\"mTPBetRaiseLimit\":-1,\"mTpBlindRoundMode\":1,\"mTpMaxSeenRounds\":-1,\"mSeenRoundMode\":1}";
 	}
 
+	/// <summary>The player's row in MariaDB, changed by pChange.</summary>
+	static void ChangeGameData(Action<PlrGameData> pChange)
+	{
+		DBManager aDB = new DBManager();
+		aDB.OpenDB(new DbMySqlAdaptor(), ServerTests.TestDb);
+		PlrGameData aData = new PlrGameData();
+		aDB.GetData(GenLocalDataCache.GetPlayerData().mPlayerID, aData);
+		pChange(aData);
+		aDB.UpdateData(aData.mPlayerID, aData);
+		aDB.CloseDB();
+	}
+
 	/// <summary>Server and client as the hosts start them; the client registers and reaches 02Game_select.</summary>
 	public LobbyTests()
 	{
@@ -111,17 +123,19 @@ public class LobbyTests : IDisposable
 		return aTexts;
 	}
 
-	/// <summary>C6: the family lobby's header and the profile show the player the log-in brought, in
-	/// the language file's words.</summary>
+	/// <summary>C6, C15: 02Game_select's profile, and as the family lobby opens its header (753 → 152,
+	/// the player as MariaDB holds him) and profile, show the player in the language file's words.</summary>
 	[Fact]
 	public void LobbyHeaderShowsThePlayer()
 	{
 		Assert.Equal(GenLocalDataCache.GetPlayerData().mPlayerID, Text("GameSelectUI/Profile/Text_ID"));
 		Assert.NotEmpty(GenLocalDataCache.GetPlayerData().mPlayerID);
+		Assert.Equal("Beginner", Text("GameSelectUI/Profile/Text_Rank"));
+		Assert.Matches("^Player[0-9]+$", Text("GameSelectUI/Profile/Text_Name"));
+		ChangeGameData(aData => aData.mAraMoney = 4321);
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
 		WaitScene("03main_screen");
-		Tick(2);
-		Assert.Equal(GenMiscHelpers.FormatMoney(MpDefaults.StartingCash, true, 1000000) + " Ara", Text("TexasLobbyUI/Header/Text_Ara"));
+		WaitFor(() => Text("TexasLobbyUI/Header/Text_Ara") == "4,321 Ara", "header from 152");
 		Assert.Equal("Beginner", Text("TexasLobbyUI/Header/Text_Rank"));
 		Assert.Equal("Beginner", Text("TexasLobbyUI/Profile/Text_Rank"));
 		Assert.Matches("^[1-9][0-9]* players online$", Text("TexasLobbyUI/Header/Text_PlayersOnline"));
@@ -152,25 +166,30 @@ public class LobbyTests : IDisposable
 		Assert.Equal("400::10", Rows("TeenPattiLobbyUI/RoyalRooms/Container", "Text_Table_Size")[1]);
 	}
 
-	/// <summary>C8: a room button opens the buy-in dialog with the room's options (680 → 183), the
-	/// slider sets the buy-in, and play asks for a seat (754) and loads the table.</summary>
+	/// <summary>C8, S16: a room button opens the buy-in dialog with the room's options (680 → 183),
+	/// its least no lower than what the player left the stake with (676 → 180); the slider sets the
+	/// buy-in, and play asks for a seat (754), loads the table and seats the player with it.</summary>
 	[Fact]
 	public void RoomButtonBuyInAndPlaySeatThePlayer()
 	{
+		ChangeGameData(aData => aData.mRatholeData = NetGameUtil.RatholeToJson(new List<NetGameUtil.RatholeData> {
+			new NetGameUtil.RatholeData { mRoomType = MpRoomTypes.MPRT01_TexasHoldem, mTableSize = 7, mBetLevel = 3, mCashGame = 800 } }));
 		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
 		WaitScene("03main_screen");
 		Tick(10);
 		Find("TexasLobbyUI/TexasRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(1);
 		WaitFor(() => Alpha("TexasLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("400", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Slider aSlider = Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>();
+		Assert.Equal(80, aSlider.minValue);
+		Assert.Equal("1,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMax"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));
-		Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>().value = 100;
-		Find("TexasLobbyUI/TableOptions").GetComponent<MainUITableOptionSimple>().OnBettingScrollbarChanged();
+		aSlider.value = 100;
 		Assert.Equal("1,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));
 
 		Find("TexasLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
 		WaitScene(GameClient.TexasTableScene);
+		WaitFor(() => Text("PlayUI/Seats/Player/Cash") == "1,000", "seated with the buy-in");
 		Assert.Equal(1000, GenLocalDataCache.GetPlayParam().mBuyIn);
 		Assert.Equal(3, GenLocalDataCache.GetPlayerData().mPlayerBetSettings[MpRoomTypes.MPRT01_TexasHoldem].mBetRank);
 	}
@@ -185,7 +204,7 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Find("TeenPattiLobbyUI/VariationRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(0);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("80", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("200", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().HideTableOptions();
 
 		MainUIPrivateTables aPrivate = Find("TeenPattiLobbyUI/PrivateTables").GetComponent<MainUIPrivateTables>();
@@ -201,12 +220,12 @@ public class LobbyTests : IDisposable
 		Find("TeenPattiLobbyUI/PrivateTables/Chooser/Password").GetComponent<InputField>().text = "secret";
 		aPrivate.OnButtonClick(2);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("400", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("1,000", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2", Text("TeenPattiLobbyUI/TableOptions/Panel_Rules/Text_BlindRounds"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
 		WaitScene(GameClient.TeenPattiTableScene);
 		Assert.Equal(2, GenLocalDataCache.GetPlayerData().mPlayerBetSettings[MpRoomTypes.MPRT30_VariationTeenPatti].mRoomID);
-		Assert.Equal(2000, GenLocalDataCache.GetPlayParam().mBuyIn);
+		WaitFor(() => Text("PlayUI/Seats/Player/Cash") == "2K", "seated with the maximum");
 	}
 
 	/// <summary>C15: the profile's password change (656 → 179), a mismatch refused; name and avatar.</summary>
@@ -261,6 +280,12 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Assert.Null(Find("GameSelectUI/Disclaimer"));
 		Assert.Equal(1, PlayerPrefs.GetInt("Diclaimer_" + GenLocalDataCache.GetPlayerData().mPlayerID + "_v1.0", 0));
+		Find("GameSelectUI").GetComponent<MainUIManager>().OnGameFamilyChosen(0);
+		WaitScene("03main_screen");
+		Find("TexasLobbyUI/Profile").GetComponent<MainUIProfileDlg>().OnMainMenuClicked();
+		WaitScene("02Game_select");
+		Tick(2);
+		Assert.Null(Find("GameSelectUI/Disclaimer"));
 
 		MainUISettingsHandler aSettings = Find("GameSelectUI/Settings").GetComponent<MainUISettingsHandler>();
 		Animator aAnim = Find("GameSelectUI/Settings").GetComponent<Animator>();

@@ -20,6 +20,7 @@ using UnityEngine.UI;
 ///   texts                                              every Text of the scene with its path
 ///   images                                             every Image with a sprite (cards: "cards_N", N = suit * 13 + rank)
 ///   scene                                              the scene's name
+///   tap                                                a tap on the screen for one frame
 ///   quit
 /// </summary>
 public static class ClientHost
@@ -122,6 +123,10 @@ public static class ClientHost
 			case "scene":
 				Console.WriteLine("scene: " + SceneManager.GetActiveScene().name);
 				break;
+			case "tap":
+				EngineLoop.Tap();
+				Console.WriteLine("tapped");
+				break;
 			case "texts":
 				foreach (GameObject aObj in EngineLoop.AllObjects)
 				{
@@ -156,7 +161,7 @@ public static class ClientHost
 				Call(Need(aWords[1]), aWords[2], aWords[3], aWords.GetRange(4, aWords.Count - 4));
 				break;
 			default:
-				Console.WriteLine("commands: call <objectPath> <Component> <Method> [args...] | set <objectPath> <text> | texts | images | scene | quit");
+				Console.WriteLine("commands: call <objectPath> <Component> <Method> [args...] | set <objectPath> <text> | texts | images | scene | tap | quit");
 				break;
 		}
 	}
@@ -178,17 +183,29 @@ public static class ClientHost
 		return aWords;
 	}
 
-	/// <summary>The live object at "root/child/...", null if none (the tests find objects so too).</summary>
+	/// <summary>The live object at "root/child/...", null if none (the tests find objects so too).
+	/// Of children that share a name (rows made from one prefab), "name#n" is the n-th from 0.</summary>
 	public static GameObject Find(string pPath)
 	{
-		string[] aParts = pPath.Split(new char[] { '/' }, 2);
+		string[] aParts = pPath.Split('/');
 		foreach (GameObject aObj in EngineLoop.AllObjects)
 		{
 			if (aObj.transform.parent != null || aObj.name != aParts[0])
 				continue;
-			if (aParts.Length == 1)
-				return aObj;
-			Transform aChild = aObj.transform.Find(aParts[1]);
+			Transform aChild = aObj.transform;
+			for (int i = 1; i < aParts.Length && aChild != null; i++)
+			{
+				string[] aName = aParts[i].Split('#');
+				int aNth = aName.Length > 1 ? int.Parse(aName[1]) : 0;
+				Transform aParent = aChild;
+				aChild = null;
+				foreach (Transform aSibling in aParent)
+					if (aSibling.gameObject.name == aName[0] && aNth-- == 0)
+					{
+						aChild = aSibling;
+						break;
+					}
+			}
 			if (aChild != null)
 				return aChild.gameObject;
 		}
@@ -203,11 +220,23 @@ public static class ClientHost
 		return aObj;
 	}
 
+	/// <summary>The object's path, "name#n" where it is the n-th (n &gt; 0) of children sharing a name.</summary>
 	static string PathOf(GameObject pObj)
 	{
-		string aPath = pObj.name;
-		for (Transform t = pObj.transform.parent; t != null; t = t.parent)
-			aPath = t.gameObject.name + "/" + aPath;
+		string aPath = null;
+		for (Transform t = pObj.transform; t != null; t = t.parent)
+		{
+			int aNth = 0;
+			if (t.parent != null)
+				foreach (Transform aSibling in t.parent)
+				{
+					if (aSibling == t)
+						break;
+					if (aSibling.gameObject.name == t.gameObject.name)
+						aNth++;
+				}
+			aPath = t.gameObject.name + (aNth > 0 ? "#" + aNth : "") + (aPath == null ? "" : "/" + aPath);
+		}
 		return aPath;
 	}
 

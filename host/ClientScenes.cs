@@ -136,7 +136,7 @@ public static class ClientScenes
 	}
 	// ---- The lobby and menu scenes (02Game_select's menu, 03main_screen, 05TeenPattiLobby) ----
 
-	/// <summary>The stakes (bet levels) of the lobbies' room buttons; from level 1, as MainUIManager.HandleInput takes 0 for log-out.</summary>
+	/// <summary>The stakes (bet levels) of the lobbies' room buttons.</summary>
 	static readonly int[] sLobbyBetLevels = new int[] { 1, 3, 5, 8 };
 
 	static Text MakeTextLabel(string pName, GameObject pParent)
@@ -392,13 +392,22 @@ public static class ClientScenes
 	static void BuildTexasLobbyUI()
 	{
 		GameObject aRoot = Make("TexasLobbyUI", null);
-		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n> then call TexasLobbyUI/TableOptions MainUITableOptionSimple OnBettingScrollbarChanged; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
-		MainUIRoomsHandler aRooms = BuildRooms("TexasRooms", aRoot, "Texas", 0);
-		aManager.RoomsHandler = aRooms;
-		aManager.RoomType = MpRoomTypes.MPRT01_TexasHoldem;
+		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms|PineappleRooms|OmahaRooms|OmahaHiLoRooms|MoreIrishRooms|KingsPlayRooms|StepPyramidRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n> then call TexasLobbyUI/TableOptions MainUITableOptionSimple OnBettingScrollbarChanged; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
+		// A room list per Texas room type (0-6), as the Teen Patti lobby has per its types.
+		string[] aNames = { "TexasRooms", "PineappleRooms", "OmahaRooms", "OmahaHiLoRooms", "MoreIrishRooms", "KingsPlayRooms", "StepPyramidRooms" };
+		MainUIManagerTP aManagerTP = aRoot.AddComponent<MainUIManagerTP>();
+		aManagerTP.MainUIManager = aManager;
+		aManagerTP.RoomsHandlers = new MainUIRoomsHandler[aNames.Length];
+		aManagerTP.RoomTypes = new short[aNames.Length];
 		MainUIStatUpdater aStats = BuildHeader(aRoot);
-		aStats.GameRooms = new GameObject[] { aRooms.gameObject };
-		aStats.mRequestStatsOfRoomType = new short[] { MpRoomTypes.MPRT01_TexasHoldem };
+		aStats.GameRooms = new GameObject[aNames.Length];
+		for (int i = 0; i < aNames.Length; i++)
+		{
+			aManagerTP.RoomsHandlers[i] = BuildRooms(aNames[i], aRoot, "Texas", i);
+			aManagerTP.RoomTypes[i] = (short)(MpRoomTypes.MPRT01_TexasHoldem + i);
+			aStats.GameRooms[i] = aManagerTP.RoomsHandlers[i].gameObject;
+		}
+		aStats.mRequestStatsOfRoomType = aManagerTP.RoomTypes;
 		aStats.RoomPlrsOnline = MakeRoomPlayerTexts(aRoot);
 		BuildTableOptions(aRoot, aManager);
 	}
@@ -583,7 +592,7 @@ public static class ClientScenes
 	}
 
 	/// <summary>The parts both tables share; the family's parts are added by its builder.</summary>
-	static PlayUIInitUI MakeTableCommon(GameObject pMenu, int pOwnCards, int pOppCards)
+	static PlayUIInitUI MakeTableCommon(GameObject pMenu, int pCards)
 	{
 		GameObject aRoot = Make("PlayUI", null);
 		aRoot.AddComponent<RectTransform>();
@@ -594,10 +603,10 @@ public static class ClientScenes
 
 		GameObject aChatBubble = MakeChatBubblePrefab();
 		GameObject aSeats = Make("Seats", aRoot);
-		aInit.PlayerPortrait = MakePlayerSeat(aSeats, pOwnCards, aChatBubble);
+		aInit.PlayerPortrait = MakePlayerSeat(aSeats, pCards, aChatBubble);
 		aInit.OpponentPortraits = new PlayPlayerOpponentPortrait[cTableOpponents];
 		for (int i = 0; i < cTableOpponents; i++)
-			aInit.OpponentPortraits[i] = MakeOpponentSeat(aSeats, i + 1, pOppCards, aChatBubble);
+			aInit.OpponentPortraits[i] = MakeOpponentSeat(aSeats, i + 1, pCards, aChatBubble);
 
 		GameObject aCommunity = MakeGroup("Community", aRoot, 1.0f).gameObject;
 		aInit.CommunityCards = aCommunity.AddComponent<PlayUITexasHoldemUI>();
@@ -697,7 +706,7 @@ public static class ClientScenes
 
 	static void BuildTexasTableUI(GameObject pMenu)
 	{
-		PlayUIInitUI aInit = MakeTableCommon(pMenu, 4, 2);
+		PlayUIInitUI aInit = MakeTableCommon(pMenu, 4);
 		GameObject aRoot = aInit.gameObject;
 
 		GameObject aAutoObj = MakeGroup("AutoPlay", aRoot, 0.0f).gameObject;
@@ -767,7 +776,7 @@ public static class ClientScenes
 		aChooser.ListScrollBar = MakeScrollbar("Scrollbar", aObj).GetComponent<Scrollbar>();
 		aChooser.TimerImage = Make("Timer", aObj).AddComponent<Image>();
 		aChooser.UIInteractionHandler = pHandler;
-		MakeText("Help", aObj, "Pick: call PlayUI/VariationChooser/List/Variation(Clone) Toggle set_isOn true (the n-th), then call PlayUI/VariationChooser PlayUIVariationChooser OnOkClicked");
+		MakeText("Help", aObj, "Pick: call PlayUI/VariationChooser/List/Variation(Clone)#<n> Toggle set_isOn true (#0 the first), then call PlayUI/VariationChooser PlayUIVariationChooser OnOkClicked");
 		return aChooser;
 	}
 
@@ -778,7 +787,7 @@ public static class ClientScenes
 
 	static void BuildTeenPattiTableUI(GameObject pMenu)
 	{
-		PlayUIInitUI aInit = MakeTableCommon(pMenu, 3, 3);
+		PlayUIInitUI aInit = MakeTableCommon(pMenu, 4);
 		GameObject aRoot = aInit.gameObject;
 
 		GameObject aAutoObj = MakeGroup("AutoPlay", aRoot, 0.0f).gameObject;

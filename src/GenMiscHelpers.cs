@@ -119,10 +119,10 @@ public static class GenMiscHelpers
 	}
 
 	/// <summary>
-	/// Whether the screen was tapped this frame. A headless run has no pointer, so never.
+	/// Whether the screen was tapped this frame (a touch comes as the mouse's first button).
 	/// </summary>
 	public static bool ScreenTap()
 	{
-		return false;
+		return Input.GetMouseButtonDown(0);
 	}
 }

@@ -1,10 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The lobby controller on the main UI of 02Game_select, 03main_screen and 05TeenPattiLobby. At
-/// start it sets up the room buttons of its family (one per stake in BetLevels; MainUIManagerTP does
-/// Teen Patti's through SetupRoomButtons) in time for MainUIStatUpdater, and, once every Start has
-/// run, fills the header and the profile from the local cache. A room press opens the buy-in dialog
+/// The lobby controller on the main UI of 02Game_select, 03main_screen and 05TeenPattiLobby. Its
+/// MainUIManagerTP sets up the family's room buttons (one per stake in BetLevels) through
+/// SetupRoomButtons in time for MainUIStatUpdater, and, once every Start has run, it fills the
+/// header and the profile from the local cache. A room press opens the buy-in dialog
 /// (MainUITableOptionSimple) with the room's table options from the server, and the dialog's play
 /// button asks the server for a seat; the game-family buttons open the family's lobby.
 /// </summary>
@@ -14,11 +14,8 @@ public class MainUIManager : MonoBehaviour
 	public GameObject TableOptionsObj;
 
 	/// <summary>
-	/// The family's room buttons (none in 02Game_select), their room type, the stakes (bet levels)
-	/// they offer and the table size.
+	/// The stakes (bet levels) the room buttons offer and the table size.
 	/// </summary>
-	public MainUIRoomsHandler RoomsHandler;
-	public short RoomType;
 	public int[] BetLevels;
 	public int RoomSize = 7;
 
@@ -28,10 +25,6 @@ public class MainUIManager : MonoBehaviour
 
 	void Start()
 	{
-		if (RoomsHandler != null)
-		{
-			SetupRoomButtons(RoomsHandler, RoomType);
-		}
 		mEventManager = GameObject.FindGameObjectWithTag("MpClientEventManager").GetComponent<MpEventManager>();
 		mEventManager.RegisterHandler(NetworkMessageIDs.ServerSendsTableOptions, OnTableOptionsReceived);
 	}
@@ -74,25 +67,14 @@ public class MainUIManager : MonoBehaviour
 
 	/// <summary>
 	/// 0 is the log-out input of MainUIProfileDlg, which then leaves for 00Logo: the buy-in dialog
-	/// closes. Any other input is the bet level of a pressed room button (the stakes start at level
-	/// 1 so that the two do not meet).
+	/// closes.
 	/// </summary>
 	public void HandleInput(int pInput)
 	{
 		if (pInput == 0)
 		{
 			HideTableOptions();
-			return;
 		}
-		foreach (RoomDataForMatch aRoom in RoomsHandler.GetRoomDataForMatch())
-		{
-			if (aRoom.mBetLevel == pInput)
-			{
-				RequestTableOptions(aRoom);
-				return;
-			}
-		}
-		GenLog.LogWarning("{0}: HandleInput(): no room at bet level {1}", GetType().Name, pInput);
 	}
 
 	/// <summary>

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The Teen Patti lobby's rooms (05TeenPattiLobby): sets up the room buttons of each Teen Patti
-/// room handler (Royal, Open, Variations: ButtonPrefix 0, 1, 2) with the stakes of the scene's
-/// MainUIManager, and takes a chosen room, public or private, to the buy-in dialog.
+/// A family lobby's rooms: sets up the room buttons of each room handler (03main_screen: the Texas
+/// room types 0-6; 05TeenPattiLobby: Royal, Open, Variations; ButtonPrefix 0, 1, ...) with the
+/// stakes of the scene's MainUIManager, and takes a chosen room, public or private, to the buy-in
+/// dialog.
 /// </summary>
 public class MainUIManagerTP : MonoBehaviour
 {

@@ -102,9 +102,8 @@ public class MainUIRoomsHandler : MonoBehaviour
 
         if (RoomType == "Texas")
         {
-            // Texas indexes with ButtonPrefix + pButton, while Teen Patti below uses pButton
-            // alone.
-            MainUIManagerObj.GetComponent<MainUIManager>().HandleInput(mButtonToBetLevelMap[ButtonPrefix + pButton]);
+            // The pressed row's room, of this list's room type.
+            MainUIManagerObj.GetComponent<MainUIManagerTP>().OnPlayerSelectedRoom(mRoomData[pButton], ButtonPrefix);
 
             string aEventtTag = "ModeSelected";
             Dictionary<string,object> aMetrics = new Dictionary<string, object>();

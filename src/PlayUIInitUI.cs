@@ -36,8 +36,17 @@ public class PlayUIInitUI : MonoBehaviour
 	/// <summary>
 	/// The table events this root shows (NetworkMessageIDs).
 	/// </summary>
-	private static readonly int[] mTableEvents = { 155, 156, 157, 158, 159, 160, 161, 162, 163, 164, 165, 166, 167, 168, 169, 170,
-		171, 172, 173, 174, 175, 176, 181, 184, 185, 187, 188, 189, 198, 199, 300, 301, 302, 303, 304, 306, 307, 308 };
+	private static readonly int[] mTableEvents = {
+		NetworkMessageIDs.ServerSendOppData, NetworkMessageIDs.ServerSendPerRoundData, NetworkMessageIDs.ServerSendPickGameType, NetworkMessageIDs.ServerSendRoundDataTexas,
+		NetworkMessageIDs.ServerSendDealCards, NetworkMessageIDs.ServerSendStartMove, NetworkMessageIDs.ServerSendMultipleMovesTexas, NetworkMessageIDs.ServerSendSingleMoveTexas,
+		NetworkMessageIDs.ServerSendsCommunityCards, NetworkMessageIDs.ServerSendsBettingRoundDone, NetworkMessageIDs.ServerSendsShowCards, NetworkMessageIDs.ServerSendsWinners,
+		NetworkMessageIDs.ServerSendsNewGameStart, NetworkMessageIDs.ServerSendsStopMove, NetworkMessageIDs.ServerSendsMovingPlrId, NetworkMessageIDs.ServerSendsPickCardsToDrop,
+		NetworkMessageIDs.ServerSendsWaitMsg, NetworkMessageIDs.ServerSendsStopWait, NetworkMessageIDs.ServerSendsCardsToDrop, NetworkMessageIDs.ServerSendsVariationText,
+		NetworkMessageIDs.ServerSendsChatText, NetworkMessageIDs.ServerSendsRebuyOptions, NetworkMessageIDs.ServerSendsMessageString, NetworkMessageIDs.ServerSendsTPGameStats,
+		NetworkMessageIDs.ServerSendsPlayerConnectedStatus, NetworkMessageIDs.ServerSendsGameOptionsRequest, NetworkMessageIDs.ServerSendsGameOptionsInfo, NetworkMessageIDs.ServerSendsDealerTip,
+		NetworkMessageIDs.ServerSendsPlayerStandsUP, NetworkMessageIDs.ServerSendsPlayerLeftRoom, NetworkMessageIDs.ServerSendsStartMoveTeenPatti, NetworkMessageIDs.ServerSendsMultipleMovesTeenPatti,
+		NetworkMessageIDs.ServerSendsSingleMoveTeenPatti, NetworkMessageIDs.ServerSendsBootAmountCollected, NetworkMessageIDs.ServerSendsPlayerSeenCards, NetworkMessageIDs.ServerSendsSideShowMessage,
+		NetworkMessageIDs.ServerSendsFoldPlayer, NetworkMessageIDs.ServerSendsBlindRoundsEnded };
 
 	private MpEventManager mEventManager;
 	private LanguageManager mLangManager;
@@ -45,11 +54,22 @@ public class PlayUIInitUI : MonoBehaviour
 	private MpPlayingCard[] mOwnCards;
 	private List<GameObject> mBetPanels = new List<GameObject>();
 	private float mSideShowTimer;
+	/// <summary>
+	/// Each seat's cash and, at Texas, its bet in the betting round (a move's bet is the round's total).
+	/// </summary>
+	private long[] mSeatCash;
+	private long[] mSeatBets;
+	/// <summary>
+	/// Opponents not playing this hand (seated after it began): they get no cards at its deal.
+	/// </summary>
+	private List<PlayPlayerOpponentPortrait> mSatOut = new List<PlayPlayerOpponentPortrait>();
 
 	void Start()
 	{
 		mLangManager = Localizer.GetLangManager();
 		CommunityCards.Init();
+		mSeatCash = new long[OpponentPortraits.Length + 1];
+		mSeatBets = new long[OpponentPortraits.Length + 1];
 		mEventManager = GameObject.FindGameObjectWithTag("MpClientEventManager").GetComponent<MpEventManager>();
 		foreach (int lID in mTableEvents)
 			mEventManager.RegisterHandler(lID, OnServerEvent);
@@ -107,6 +127,7 @@ public class PlayUIInitUI : MonoBehaviour
 
 	private void SetCash(int pSeat, long pCash)
 	{
+		mSeatCash[pSeat] = pCash;
 		if (pSeat == mOwnSeat)
 			PlayerPortrait.SetCashText(Money(pCash));
 		else if (Opponent(pSeat) != null)
@@ -138,8 +159,8 @@ public class PlayUIInitUI : MonoBehaviour
 
 		switch (pEvent.mID)
 		{
-			case 155: OnOpponentData((int)aParams[0], (short[])aParams[1], (string[])aParams[2], (long[])aParams[4]); break;
-			case 156:
+			case NetworkMessageIDs.ServerSendOppData: OnOpponentData((int)aParams[0], (short[])aParams[1], (string[])aParams[2], (long[])aParams[4], (short[])aParams[5]); break;
+			case NetworkMessageIDs.ServerSendPerRoundData:
 			{
 				short[] aIx = (short[])aParams[0];
 				long[] aCash = (long[])aParams[1];
@@ -147,10 +168,10 @@ public class PlayUIInitUI : MonoBehaviour
 					SetCash(aIx[i], aCash[i]);
 				break;
 			}
-			case 157: VariationChooser.AskUserForChoice((short[])aParams[0], (float)aParams[1]); break;
-			case 158: OnRoundStart(); break;
-			case 159: OnDeal((int)aParams[0]); break;
-			case 160:
+			case NetworkMessageIDs.ServerSendPickGameType: VariationChooser.AskUserForChoice((short[])aParams[0], (float)aParams[1]); break;
+			case NetworkMessageIDs.ServerSendRoundDataTexas: OnRoundStart(); break;
+			case NetworkMessageIDs.ServerSendDealCards: OnDeal((int)aParams[0]); break;
+			case NetworkMessageIDs.ServerSendStartMove:
 			{
 				MpAllowedMoveData aData = new MpAllowedMoveData();
 				aData.mAllowedMoves.AddRange((short[])aParams[0]);
@@ -163,41 +184,42 @@ public class PlayUIInitUI : MonoBehaviour
 				InteractionHandler.StartMoveTimer(aData.mMoveTime, aData);
 				break;
 			}
-			case 161:
-			case 162:
-			case 301:
-			case 302: OnMoves((short[])aParams[0], (short[])aParams[1], (long[])aParams[2]); if (aParams.Count > 3) ShowPot((long)aParams[3]); break;
-			case 163:
+			case NetworkMessageIDs.ServerSendMultipleMovesTexas:
+			case NetworkMessageIDs.ServerSendSingleMoveTexas:
+			case NetworkMessageIDs.ServerSendsMultipleMovesTeenPatti:
+			case NetworkMessageIDs.ServerSendsSingleMoveTeenPatti: OnMoves((short[])aParams[0], (short[])aParams[1], (long[])aParams[2]); if (aParams.Count > 3) ShowPot((long)aParams[3]); break;
+			case NetworkMessageIDs.ServerSendsCommunityCards:
 				CommunityCards.AddCards((MpPlayingCard[])aParams[0]);
 				CommunityCards.ShowCommunityCards();
 				break;
-			case 164:
+			case NetworkMessageIDs.ServerSendsBettingRoundDone:
 				ShowPot((long)aParams[0]);
 				foreach (GameObject lPanel in mBetPanels)
 					if (lPanel != null)
 						lPanel.GetComponent<PlayUIBetDisplayPanel>().MoveToPot(Pot.gameObject, 0.5f);
 				mBetPanels.Clear();
+				System.Array.Clear(mSeatBets, 0, mSeatBets.Length);
 				break;
-			case 303: ShowPot((long)aParams[0]); break;
-			case 165: OnShowCards((short[])aParams[0], (short[])aParams[1], (short[])aParams[2]); break;
-			case 166: OnWinner((short)aParams[0], (short)aParams[1], (MpPlayingCard[])aParams[3], (string)aParams[4], (long)aParams[5], (int[])aParams[6]); break;
-			case 167: OnNewGame(); break;
-			case 168:
+			case NetworkMessageIDs.ServerSendsBootAmountCollected: ShowPot((long)aParams[0]); break;
+			case NetworkMessageIDs.ServerSendsShowCards: OnShowCards((short[])aParams[0], (short[])aParams[1], (short[])aParams[2]); break;
+			case NetworkMessageIDs.ServerSendsWinners: OnWinner((short)aParams[0], (short)aParams[1], (MpPlayingCard[])aParams[3], (string)aParams[4], (long)aParams[5], (int[])aParams[6]); break;
+			case NetworkMessageIDs.ServerSendsNewGameStart: OnNewGame(); break;
+			case NetworkMessageIDs.ServerSendsStopMove:
 				if (IsTeenPatti()) InteractionHandlerTP.HidePlayUI(); else InteractionHandler.HidePlayUI();
 				PlayerPortrait.HideMoveTimer();
 				break;
-			case 169:
+			case NetworkMessageIDs.ServerSendsMovingPlrId:
 				if (Opponent((int)aParams[0]) != null)
 					Opponent((int)aParams[0]).ShowMoveTimer((float)aParams[1]);
 				break;
-			case 170: CardPick.Show((MpPlayingCard[])aParams[0], (int)aParams[1], (float)aParams[2]); break;
-			case 171: InfoBig.ShowInfo(mLangManager.GetTextValue((string)aParams[2]), (float)aParams[1]); break;
-			case 172: InfoBig.HideInfo(); break;
-			case 173: PlayerPortrait.RemoveCards((MpPlayingCard[])aParams[0]); break;
-			case 174: InfoBig.ShowInfo(mLangManager.GetTextValue(NetGameUtil.GetGameVariationStringID((int)aParams[0])), 3.0f); break;
-			case 175: OnChat((string[])aParams[0], (int)aParams[1], (string)aParams[2], (float)aParams[3]); break;
-			case 176: RebuyDialog.SetupBuyDialog((long)aParams[0], (long)aParams[1], (long)aParams[2]); break;
-			case 181:
+			case NetworkMessageIDs.ServerSendsPickCardsToDrop: CardPick.Show((MpPlayingCard[])aParams[0], (int)aParams[1], (float)aParams[2]); break;
+			case NetworkMessageIDs.ServerSendsWaitMsg: InfoBig.ShowInfo(mLangManager.GetTextValue((string)aParams[2]), (float)aParams[1]); break;
+			case NetworkMessageIDs.ServerSendsStopWait: InfoBig.HideInfo(); break;
+			case NetworkMessageIDs.ServerSendsCardsToDrop: PlayerPortrait.RemoveCards((MpPlayingCard[])aParams[0]); break;
+			case NetworkMessageIDs.ServerSendsVariationText: InfoBig.ShowInfo(mLangManager.GetTextValue(NetGameUtil.GetGameVariationStringID((int)aParams[0])), 3.0f); break;
+			case NetworkMessageIDs.ServerSendsChatText: OnChat((string[])aParams[0], (int)aParams[1], (string)aParams[2], (float)aParams[3]); break;
+			case NetworkMessageIDs.ServerSendsRebuyOptions: RebuyDialog.SetupBuyDialog((long)aParams[0], (long)aParams[1], (long)aParams[2]); break;
+			case NetworkMessageIDs.ServerSendsMessageString:
 			{
 				MpokerMsg.ServerSendsMessageString aMsg = (MpokerMsg.ServerSendsMessageString)aParams[0];
 				string aText = mLangManager.GetTextValue(aMsg.mMessage);
@@ -206,25 +228,25 @@ public class PlayUIInitUI : MonoBehaviour
 				InfoBig.ShowInfo(aText, aMsg.mTimer > 0.0f ? aMsg.mTimer : 3.0f);
 				break;
 			}
-			case 184: TeenPattiInfo.SetupStatsDisplay((MpokerMsg.ServerSendsTPGameStats)aParams[0], true, 0.3f); break;
-			case 185:
+			case NetworkMessageIDs.ServerSendsTPGameStats: TeenPattiInfo.SetupStatsDisplay((MpokerMsg.ServerSendsTPGameStats)aParams[0], true, 0.3f); break;
+			case NetworkMessageIDs.ServerSendsPlayerConnectedStatus:
 			{
 				short[] aVec = (short[])aParams[0];
 				if (Opponent(aVec[2]) != null)
 					Opponent(aVec[2]).SetConnectedStatus(aVec[0] == 1, aVec[1], mLangManager.GetTextValue("Game.Offline"));
 				break;
 			}
-			case 187:
+			case NetworkMessageIDs.ServerSendsGameOptionsRequest:
 			{
 				short[] aShorts = (short[])aParams[0];
 				VariationOptions.Setup(aShorts[0], aShorts, (int[])aParams[1], (long[])aParams[2], (float[])aParams[3], (string[])aParams[4]);
 				VariationOptions.Show();
 				break;
 			}
-			case 188: OnVariantOptionsInfo((short[])aParams[0], (int[])aParams[1], (long[])aParams[2]); break;
-			case 189: Dealer.SetTipTimer(0.5f); break;
-			case 198:
-			case 199:
+			case NetworkMessageIDs.ServerSendsGameOptionsInfo: OnVariantOptionsInfo((short[])aParams[0], (int[])aParams[1], (long[])aParams[2]); break;
+			case NetworkMessageIDs.ServerSendsDealerTip: Dealer.SetTipTimer(0.5f); break;
+			case NetworkMessageIDs.ServerSendsPlayerStandsUP:
+			case NetworkMessageIDs.ServerSendsPlayerLeftRoom:
 			{
 				PlayPlayerOpponentPortrait aOpp = Opponent((int)aParams[0]);
 				if (aOpp != null)
@@ -236,7 +258,7 @@ public class PlayUIInitUI : MonoBehaviour
 				}
 				break;
 			}
-			case 300:
+			case NetworkMessageIDs.ServerSendsStartMoveTeenPatti:
 			{
 				TPAllowedMoveData aData = new TPAllowedMoveData();
 				aData.mAllowedMoves.AddRange((short[])aParams[0]);
@@ -252,21 +274,21 @@ public class PlayUIInitUI : MonoBehaviour
 				InteractionHandlerTP.StartMoveTimerTeenPatti(aData.mMoveTime, aData);
 				break;
 			}
-			case 304: OnSeen((int)aParams[0]); break;
-			case 306:
+			case NetworkMessageIDs.ServerSendsPlayerSeenCards: OnSeen((int)aParams[0]); break;
+			case NetworkMessageIDs.ServerSendsSideShowMessage:
 				SideShowText.text = ((string[])aParams[0])[0] + ": " + mLangManager.GetTextValue("UI.TeenPatti.SideShowRequested");
 				SideShowDialog.alpha = 1.0f;
 				mSideShowTimer = (float)aParams[2];
 				break;
-			case 307:
+			case NetworkMessageIDs.ServerSendsFoldPlayer:
 				PlayerPortrait.DimAllCards();
 				InteractionHandlerTP.HidePlayUI();
 				break;
-			case 308: GenLog.Log("{0}: blind rounds ended", GetType().Name); break;
+			case NetworkMessageIDs.ServerSendsBlindRoundsEnded: GenLog.Log("{0}: blind rounds ended", GetType().Name); break;
 		}
 	}
 
-	private void OnOpponentData(int pOwnSeat, short[] pSeats, string[] pNames, long[] pCash)
+	private void OnOpponentData(int pOwnSeat, short[] pSeats, string[] pNames, long[] pCash, short[] pStatus)
 	{
 		if (pOwnSeat >= 0)
 			mOwnSeat = pOwnSeat;
@@ -282,7 +304,9 @@ public class PlayUIInitUI : MonoBehaviour
 			if (aOpp == null)
 				continue;
 			aOpp.SetStatusText(pNames[i]);
-			aOpp.SetCashText(Money(pCash[i]));
+			SetCash(pSeats[i], pCash[i]);
+			if (pStatus[i] != MpPlayerStateInRoom.MPPSR_Playing)
+				mSatOut.Add(aOpp);
 			if (IsTeenPatti())
 				aOpp.FadeBlindStatus(true, 0.3f);
 		}
@@ -296,7 +320,7 @@ public class PlayUIInitUI : MonoBehaviour
 		ServerPlayParam aParam = GenLocalDataCache.GetPlayParamServer();
 		PlayerPortrait.SetCashText(Money(aParam.mGameCash));
 		mOwnCards = null;
-		if (aParam.mCards == null || aParam.mCards.Length == 0 || aParam.mCards[0].mVal < 0)
+		if (aParam.mCards == null || aParam.mCards.Length == 0)
 			return;
 		mOwnCards = aParam.mCards;
 		PlayerPortrait.AddCards(mOwnCards);
@@ -313,9 +337,12 @@ public class PlayUIInitUI : MonoBehaviour
 			aTargets.Add(PlayerPortrait.gameObject);
 		foreach (PlayPlayerOpponentPortrait lOpp in OpponentPortraits)
 		{
-			if (lOpp.StatusText.text.Length == 0)
+			if (lOpp.StatusText.text.Length == 0 || mSatOut.Contains(lOpp))
 				continue;
 			lOpp.ShowCards();
+			// Dealt as many as the own seat; all the slots when it is not dealt in.
+			for (int i = mOwnCards != null ? mOwnCards.Length : lOpp.CardsHeld.Length; i < lOpp.CardsHeld.Length; i++)
+				lOpp.CardsHeld[i].GetComponent<Animator>().SetInteger("CardState", 0);
 			aTargets.Add(lOpp.gameObject);
 		}
 		if (aTargets.Count > 0)
@@ -335,6 +362,8 @@ public class PlayUIInitUI : MonoBehaviour
 			PlayPlayerOpponentPortrait aOpp = Opponent(aSeat);
 			if (aOpp != null)
 				aOpp.HideMoveTimer();
+			SetCash(aSeat, mSeatCash[aSeat] - pCash[i] + mSeatBets[aSeat]);
+			mSeatBets[aSeat] = IsTeenPatti() ? 0 : pCash[i];
 
 			GameObject aPanelObj = (GameObject)Instantiate(BetPanelPrefab, aSeatObj.transform.position, Quaternion.identity);
 			aPanelObj.transform.SetParent(aSeatObj.transform, false);
@@ -414,6 +443,7 @@ public class PlayUIInitUI : MonoBehaviour
 		Pot.SetText(string.Empty);
 		PlayerPortrait.HideAll();
 		mOwnCards = null;
+		mSatOut.Clear();
 		foreach (PlayPlayerOpponentPortrait lOpp in OpponentPortraits)
 		{
 			lOpp.HideAll();

@@ -59,6 +59,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
         this.mRaiseButtonID = -1;
         this.mIsMoving = false;
         this.mMoveTimer = 0.0f;
+        // The refill button shows only while the settings' auto-refill toggle is on.
+        this.mRefillButton.SetActive(GameClient.mInstance.mRefillButtonShow);
 
         // Sized 6 so it can be indexed by every button index from mIxRaise (0) to mIxFold (5).
         // Both all-in slots reuse the Call and Bet codes, and only the bet value differs.

@@ -62,6 +62,8 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         this.mIsMoving = false;
         this.mMoveTimer = 0.0f;
         this.mMove = -1;
+        // The refill button shows only while the settings' auto-refill toggle is on.
+        this.mRefillButton.SetActive(GameClient.mInstance.mRefillButtonShow);
 
         // Slot index to server move code. Bet is 1, See Cards 5, Sideshow 2, Show 4 and Fold 3,
         // which matches the slot mapping in StartMoveTimerTeenPatti.
@@ -216,6 +218,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
             this.mMoveData.mMinimumRaise = this.mMoveData.mMinimumRaiseSeen;
             this.mMoveData.mMaxRaise = this.mMoveData.mMaxRaiseSeen;
             this.mIsMoving = false;
+            this.mRaiseButtonPressed = false;
             this.HidePlayUI();
             this.PlayerPanel.GetComponent<PlayPlayerPortrait>().HideMoveTimer();
             ClientMessageSender.SendIntMessage(901, 1);
@@ -259,8 +262,9 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         this.mIsMoving = true;
         this.mMoveTimer = pMoveTimer;
         this.mMoveData = pMoveData;
-        // Clears any leftover bet amount from the previous turn.
+        // Clears any leftover bet amount from the previous turn; the chaal slider starts closed.
         this.mCashMove = 0L;
+        this.mRaiseButtonPressed = false;
 
         GenLog.Assert(this.mMoveTimer > 0.0f);
         GenLog.Assert(this.mMoveData != null);

@@ -20,7 +20,11 @@ namespace UnityEngine
 		static string sPendingScene;
 		internal static string sActiveScene = "";
 		static double sTime;
-		static long sFrame;
+		internal static long sFrame;
+		internal static long sTapFrame;
+
+		/// <summary>A tap on the screen in the next frame (Input.GetMouseButtonDown(0) answers true in it).</summary>
+		public static void Tap() { sTapFrame = sFrame + 1; }
 
 		/// <summary>Every live GameObject of the scene and of DontDestroyOnLoad (prefabs excluded).</summary>
 		public static IReadOnlyList<GameObject> AllObjects { get { return sObjects.ToArray(); } }
@@ -78,6 +82,7 @@ namespace UnityEngine
 			FramePump = null;
 			sTime = 0;
 			sFrame = 0;
+			sTapFrame = 0;
 			Time.deltaTime = 0;
 		}
 

@@ -299,6 +299,12 @@ namespace UnityEngine
 		public void Reset() { }
 	}
 
+	/// <summary>The pointer: mouse button 0 is down in the frame that EngineLoop.Tap chose.</summary>
+	public static class Input
+	{
+		public static bool GetMouseButtonDown(int button) { return button == 0 && EngineLoop.sTapFrame == EngineLoop.sFrame; }
+	}
+
 	public static class Time
 	{
 		/// <summary>The time of the current frame, as given to EngineLoop.Tick.</summary>

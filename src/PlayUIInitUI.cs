@@ -318,7 +318,7 @@ public class PlayUIInitUI : MonoBehaviour
 	private void OnRoundStart()
 	{
 		ServerPlayParam aParam = GenLocalDataCache.GetPlayParamServer();
-		PlayerPortrait.SetCashText(Money(aParam.mGameCash));
+		SetCash(mOwnSeat, aParam.mGameCash);
 		mOwnCards = null;
 		if (aParam.mCards == null || aParam.mCards.Length == 0)
 			return;

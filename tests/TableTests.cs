@@ -95,6 +95,12 @@ public class TableTests : IDisposable
 		Assert.Equal("400", Text("PlayUI/Seats/Player/Cash"));
 		Assert.Equal("cards_12", Get<Image>("PlayUI/Seats/Player/Cards/Card0").sprite.name);
 		Assert.Equal(1, Get<Animator>("PlayUI/Seats/Player/Cards/Card1").GetInteger("CardState"));
+		// Bob sat down after the hand began: no cards; Cy plays: as many as the own seat.
+		Event(155, 2, new short[] { 4 }, new string[] { "Cy" }, new string[] { "" }, new long[] { 500 }, new short[] { 4 });
+		Event(159, 2);
+		Assert.Equal(0, Get<Animator>("PlayUI/Seats/Opponent1/Cards/Card0").GetInteger("CardState"));
+		Assert.Equal(1, Get<Animator>("PlayUI/Seats/Opponent2/Cards/Card1").GetInteger("CardState"));
+		Assert.Equal(0, Get<Animator>("PlayUI/Seats/Opponent2/Cards/Card2").GetInteger("CardState"));
 
 		Event(163, (object)Cards(2, 0, 3, 5, 0, 9));
 		Assert.Equal("cards_26", Get<Image>("PlayUI/Community/Deal1/Card0").sprite.name);
@@ -128,6 +134,7 @@ public class TableTests : IDisposable
 		// An opponent's move puts its bet by the seat; the winner is named with the hand.
 		Event(162, new short[] { 3 }, new short[] { MpBetType.MPBT_Call }, new long[] { 42L });
 		Assert.Equal("42", Text("PlayUI/Seats/Opponent1/BetPanel(Clone)/Panel_BG/Text_ChipAmount"));
+		Assert.Equal("458", Text("PlayUI/Seats/Opponent1/Cash"));
 		Event(166, (short)3, MpPokerHandRank5.OnePair, 144L, Cards(0, 9, 3, 9), "Bob", 644L, new int[] { -1 });
 		Tick(12);
 		Assert.Equal("Bob", Text("PlayUI/WinText/Name"));
@@ -146,6 +153,11 @@ public class TableTests : IDisposable
 
 		// Allowed: bet, pack, show, see cards (no side show). Each button is the move it shows.
 		object[] aTurn = { new short[] { TPBetType.TPBT_BET, TPBetType.TPBT_PACK, TPBetType.TPBT_SHOW, TPBetType.TPBT_SEECARDS }, 10.0f, 8L, 2L, 2L, 400L, 16L, 4L, (short)1, 4L };
+		// 1 Discard: four cards, played blind until seen.
+		GenLocalDataCache.GetPlayParamServer().mCards = Cards(0, 1, 1, 2, 2, 3, 3, 4);
+		Event(158);
+		Event(304, 0);
+		Assert.Equal("cards_43", Get<Image>("PlayUI/Seats/Player/Cards/Card3").sprite.name);
 		Event(300, aTurn);
 		Assert.False(Get<CanvasGroup>("PlayUI/PlayButtons/Button2").interactable);
 		Assert.True(Get<CanvasGroup>("PlayUI/PlayButtons/Button3").interactable);
@@ -162,6 +174,17 @@ public class TableTests : IDisposable
 		aHandler.OnPlayButtonPress(4);
 		Tick();
 		Assert.Equal(TPBetType.TPBT_PACK, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mMoveType);
+
+		// Slider opened, then a side show asked: the next turn's chaal opens the slider anew, at this turn's (seen) range.
+		Event(300, aTurn);
+		aHandler.OnPlayButtonPress(0);
+		aHandler.OnPlayButtonPress(2);
+		aTurn[8] = (short)0;
+		Event(300, aTurn);
+		aHandler.OnPlayButtonPress(0);
+		aHandler.OnPlayButtonPress(0);
+		Tick();
+		Assert.Equal(4L, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mBetValue);
 
 		Event(306, new string[] { "Ann" }, (short)0, 5.0f);
 		Assert.StartsWith("Ann", Text("PlayUI/SideShow/Text"));
@@ -211,7 +234,9 @@ public class TableTests : IDisposable
 	[Fact]
 	public void RebuyDialogBuysBackIn()
 	{
+		Find("NetworkClient").GetComponent<GameClient>().mRefillButtonShow = false;
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
+		Assert.False(Find("PlayUI/Refill").activeInHierarchy);
 		Event(176, 200L, 400L, 10000L);
 		Assert.Equal("200", Text("PlayUI/Rebuy/Min"));
 		Assert.Equal("400", Text("PlayUI/Rebuy/Max"));
@@ -234,6 +259,9 @@ public class TableTests : IDisposable
 		Event(175, new string[] { "hi" }, 1, "Ann", 5.0f);
 		Assert.Contains("Ann: hi", Text("PlayUI/Chat/Log"));
 		Assert.Equal("hi", Text("PlayUI/Seats/Opponent1/ChatBubble(Clone)/Text_Chat"));
+		EngineLoop.Tap();
+		Tick();
+		Assert.Equal(0, Get<Animator>("PlayUI/Seats/Opponent1/ChatBubble(Clone)").GetInteger("Animstate"));
 	}
 
 	[Fact]

@@ -271,8 +271,8 @@ public static class ClientHost
 					aFits = Convert(pArgs[i], aParams[i].ParameterType, out aValues[i]);
 				if (!aFits)
 					continue;
-				aMethod.Invoke(aComp, aValues);
-				Console.WriteLine("called: " + pComponent + "." + pMethod);
+				object aResult = aMethod.Invoke(aComp, aValues);
+				Console.WriteLine("called: " + pComponent + "." + pMethod + (aResult != null ? " = " + aResult : ""));
 				return;
 			}
 			throw new ArgumentException("no public " + pMethod + " taking " + pArgs.Count + " such arguments on " + pComponent);

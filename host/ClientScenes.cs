@@ -701,6 +701,7 @@ public static class ClientScenes
 
 		GameObject aRefill = MakeGroup("Refill", aRoot, 1.0f).gameObject;
 		aRefill.AddComponent<Button>();
+		MakeText("Text", aRefill, "Refill: call PlayUI/Interaction PlayUIInteractionHandler|PlayUIInteractionHandlerTeenPatti OnRefillClicked");
 		return aInit;
 	}
 

@@ -172,11 +172,11 @@ public static class ClientHost
 		List<string> aWords = new List<string>();
 		StringBuilder aWord = null;
 		bool aQuoted = false;
-		foreach (char c in pLine)
+		foreach (char aChar in pLine)
 		{
-			if (c == '"') { aQuoted = !aQuoted; if (aWord == null) aWord = new StringBuilder(); }
-			else if (c == ' ' && !aQuoted) { if (aWord != null) aWords.Add(aWord.ToString()); aWord = null; }
-			else { if (aWord == null) aWord = new StringBuilder(); aWord.Append(c); }
+			if (aChar == '"') { aQuoted = !aQuoted; if (aWord == null) aWord = new StringBuilder(); }
+			else if (aChar == ' ' && !aQuoted) { if (aWord != null) aWords.Add(aWord.ToString()); aWord = null; }
+			else { if (aWord == null) aWord = new StringBuilder(); aWord.Append(aChar); }
 		}
 		if (aWord != null)
 			aWords.Add(aWord.ToString());
@@ -224,18 +224,18 @@ public static class ClientHost
 	static string PathOf(GameObject pObj)
 	{
 		string aPath = null;
-		for (Transform t = pObj.transform; t != null; t = t.parent)
+		for (Transform aTrans = pObj.transform; aTrans != null; aTrans = aTrans.parent)
 		{
 			int aNth = 0;
-			if (t.parent != null)
-				foreach (Transform aSibling in t.parent)
+			if (aTrans.parent != null)
+				foreach (Transform aSibling in aTrans.parent)
 				{
-					if (aSibling == t)
+					if (aSibling == aTrans)
 						break;
-					if (aSibling.gameObject.name == t.gameObject.name)
+					if (aSibling.gameObject.name == aTrans.gameObject.name)
 						aNth++;
 				}
-			aPath = t.gameObject.name + (aNth > 0 ? "#" + aNth : "") + (aPath == null ? "" : "/" + aPath);
+			aPath = aTrans.gameObject.name + (aNth > 0 ? "#" + aNth : "") + (aPath == null ? "" : "/" + aPath);
 		}
 		return aPath;
 	}
@@ -243,9 +243,9 @@ public static class ClientHost
 	/// <summary>True under a CanvasGroup faded out to nothing.</summary>
 	static bool IsHidden(GameObject pObj)
 	{
-		for (Transform t = pObj.transform; t != null; t = t.parent)
+		for (Transform aTrans = pObj.transform; aTrans != null; aTrans = aTrans.parent)
 		{
-			CanvasGroup aGroup = t.gameObject.GetComponent<CanvasGroup>();
+			CanvasGroup aGroup = aTrans.gameObject.GetComponent<CanvasGroup>();
 			if (aGroup != null && aGroup.alpha <= 0.0f)
 				return true;
 		}
@@ -285,11 +285,11 @@ public static class ClientHost
 		pValue = null;
 		CultureInfo aInv = CultureInfo.InvariantCulture;
 		if (pType == typeof(string)) { pValue = pWord; return true; }
-		if (pType == typeof(int)) { int v; bool ok = int.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
-		if (pType == typeof(short)) { short v; bool ok = short.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
-		if (pType == typeof(long)) { long v; bool ok = long.TryParse(pWord, NumberStyles.Integer, aInv, out v); pValue = v; return ok; }
-		if (pType == typeof(float)) { float v; bool ok = float.TryParse(pWord, NumberStyles.Float, aInv, out v); pValue = v; return ok; }
-		if (pType == typeof(bool)) { bool v; bool ok = bool.TryParse(pWord, out v); pValue = v; return ok; }
+		if (pType == typeof(int)) { int aVal; bool aOk = int.TryParse(pWord, NumberStyles.Integer, aInv, out aVal); pValue = aVal; return aOk; }
+		if (pType == typeof(short)) { short aVal; bool aOk = short.TryParse(pWord, NumberStyles.Integer, aInv, out aVal); pValue = aVal; return aOk; }
+		if (pType == typeof(long)) { long aVal; bool aOk = long.TryParse(pWord, NumberStyles.Integer, aInv, out aVal); pValue = aVal; return aOk; }
+		if (pType == typeof(float)) { float aVal; bool aOk = float.TryParse(pWord, NumberStyles.Float, aInv, out aVal); pValue = aVal; return aOk; }
+		if (pType == typeof(bool)) { bool aVal; bool aOk = bool.TryParse(pWord, out aVal); pValue = aVal; return aOk; }
 		if (pType == typeof(GameObject)) { pValue = Need(pWord); return true; }
 		return false;
 	}

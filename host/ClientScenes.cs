@@ -136,7 +136,7 @@ public static class ClientScenes
 	// ---- The lobby and menu scenes (02Game_select's menu, 03main_screen, 05TeenPattiLobby) ----
 
 	/// <summary>The stakes (bet levels) of the lobbies' room buttons.</summary>
-	static readonly int[] sLobbyBetLevels = new int[] { 1, 3, 5, 8 };
+	static readonly int[] mLobbyBetLevels = new int[] { 1, 3, 5, 8 };
 
 	static Text MakeTextLabel(string pName, GameObject pParent)
 	{
@@ -160,7 +160,7 @@ public static class ClientScenes
 		Canvas aCanvas = pRoot.AddComponent<Canvas>();
 		MakeText("Help", pRoot, pHelp);
 		MainUIManager aManager = pRoot.AddComponent<MainUIManager>();
-		aManager.BetLevels = sLobbyBetLevels;
+		aManager.BetLevels = mLobbyBetLevels;
 		MainUIUIDataManager aData = pRoot.AddComponent<MainUIUIDataManager>();
 		aManager.UIDataManager = aData;
 
@@ -457,7 +457,7 @@ public static class ClientScenes
 	/// <summary>Opponent seats at a table (the own seat makes nine).</summary>
 	const int cTableOpponents = 8;
 
-	static Sprite sCardBack = GenMiscHelpers.GetCardSprite(new MpPlayingCard(0, 0), true);
+	static Sprite mCardBack = GenMiscHelpers.GetCardSprite(new MpPlayingCard(0, 0), true);
 
 	/// <summary>A card slot: Image (its sprite is the card) with an Animator ("CardState") and a PlayUICard.</summary>
 	static GameObject MakeCardSlot(string pName, GameObject pParent)
@@ -512,7 +512,7 @@ public static class ClientScenes
 		// The portrait ticks its spin changer by hand.
 		aObj.AddComponent<IcNumberChanger>().enabled = false;
 		PlayPlayerPortrait aSeat = aObj.AddComponent<PlayPlayerPortrait>();
-		aSeat.CardBack = sCardBack;
+		aSeat.CardBack = mCardBack;
 		aSeat.CardsHeld = MakeCardSlots("Cards", aObj, pCards);
 		aSeat.CashText = MakeText("Cash", aObj, string.Empty);
 		aSeat.Portrait = MakePortraitButton(aObj);
@@ -533,7 +533,7 @@ public static class ClientScenes
 		PlayPlayerOpponentPortrait aSeat = aObj.AddComponent<PlayPlayerOpponentPortrait>();
 		aSeat.CardsHeld = MakeCardSlots("Cards", aObj, pCards);
 		foreach (GameObject lCard in aSeat.CardsHeld)
-			lCard.GetComponent<Image>().sprite = sCardBack;
+			lCard.GetComponent<Image>().sprite = mCardBack;
 		aSeat.CardsDisplay = MakeCardSlots("FinalHand", aObj, 5);
 		aSeat.StatusText = MakeText("Name", aObj, string.Empty);
 		aSeat.CashText = MakeText("Cash", aObj, string.Empty);
@@ -617,7 +617,7 @@ public static class ClientScenes
 		aInit.CommunityCards.Deal1 = MakeCardSlots("Deal1", aCommunity, 3);
 		aInit.CommunityCards.Deal2 = MakeCardSlots("Deal2", aCommunity, 1);
 		aInit.CommunityCards.Deal3 = MakeCardSlots("Deal3", aCommunity, 1);
-		aInit.CommunityCards.CardBack = sCardBack;
+		aInit.CommunityCards.CardBack = mCardBack;
 
 		GameObject aPot = MakeFader("Pot", aRoot, 0.0f);
 		aInit.Pot = aPot.AddComponent<PlayUIPOT>();
@@ -638,7 +638,7 @@ public static class ClientScenes
 		PlayUIDealerHandler aDealer = aDealerObj.AddComponent<PlayUIDealerHandler>();
 		GameObject aFlyingCard = Make("FlyingCard", null);
 		aFlyingCard.AddComponent<RectTransform>();
-		aFlyingCard.AddComponent<Image>().sprite = sCardBack;
+		aFlyingCard.AddComponent<Image>().sprite = mCardBack;
 		EngineLoop.MakePrefab(aFlyingCard);
 		aDealer.CardPrefab = aFlyingCard;
 		aDealer.AnimateTimer = 0.1f;

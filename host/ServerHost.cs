@@ -53,7 +53,7 @@ public static class ServerHost
 		}
 
 		bool aStop = false;
-		Console.CancelKeyPress += (s, e) => { e.Cancel = true; aStop = true; };
+		Console.CancelKeyPress += (aSender, aArgs) => { aArgs.Cancel = true; aStop = true; };
 		Thread aInput = new Thread(() =>
 		{
 			string aLine;

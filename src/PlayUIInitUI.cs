@@ -444,6 +444,7 @@ public class PlayUIInitUI : MonoBehaviour
 		PlayerPortrait.HideAll();
 		mOwnCards = null;
 		mSatOut.Clear();
+		System.Array.Clear(mSeatBets, 0, mSeatBets.Length);
 		foreach (PlayPlayerOpponentPortrait lOpp in OpponentPortraits)
 		{
 			lOpp.HideAll();

@@ -180,8 +180,15 @@ public class ClientTests : IDisposable
 			if (aConn != null)
 				aConn.Disconnect();
 		Tick(() => !GameClient.mInstance.IsConnected());
+		// A numbered message the server sends while the client is away shows once after the reconnect.
+		int aRathole = 0;
+		aEvents.RegisterHandler(NetworkMessageIDs.ServerSendRatholeData, pEvent => aRathole++);
+		ServerEvent aAway = new ServerEvent(ServerEventIDs.ServerSendsRatholeData, GenLocalDataCache.GetPlayerData().mPlayerID);
+		aAway.mParams.AddLast(5L);
+		ClientHost.Find("MpEventManager").GetComponent<MpEventManager>().AddEvent(aAway);
 		Tick(() => GameClient.mInstance.IsConnected());
 		TickFor(1.0f);
+		Assert.Equal(1, aRathole);
 
 		ClientMessageSender.RequestRoomStats(new long[] { 0 }, new short[] { MpRoomTypes.MPRT01_TexasHoldem }, new short[] { 5 });
 		Assert.Equal(aNext + 1, ClientMessageSender.mMessageIndex);

@@ -398,22 +398,28 @@ public static class ClientScenes
 		GameObject aRoot = Make("TexasLobbyUI", null);
 		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TexasLobbyUI/TexasRooms|PineappleRooms|OmahaRooms|OmahaHiLoRooms|MoreIrishRooms|KingsPlayRooms|StepPyramidRooms MainUIRoomsHandler OnButtonPress <row>; buy-in: call TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets Slider set_value <n>; play: call TexasLobbyUI MainUIManager OnPlayButtonPressed; back: call TexasLobbyUI/Profile MainUIProfileDlg OnMainMenuClicked");
 		// A room list per Texas room type (0-6), as the Teen Patti lobby has per its types.
-		string[] aNames = { "TexasRooms", "PineappleRooms", "OmahaRooms", "OmahaHiLoRooms", "MoreIrishRooms", "KingsPlayRooms", "StepPyramidRooms" };
-		MainUIManagerTP aManagerTP = aRoot.AddComponent<MainUIManagerTP>();
-		aManagerTP.MainUIManager = aManager;
-		aManagerTP.RoomsHandlers = new MainUIRoomsHandler[aNames.Length];
-		aManagerTP.RoomTypes = new short[aNames.Length];
-		MainUIStatUpdater aStats = BuildHeader(aRoot);
-		aStats.GameRooms = new GameObject[aNames.Length];
-		for (int i = 0; i < aNames.Length; i++)
-		{
-			aManagerTP.RoomsHandlers[i] = BuildRooms(aNames[i], aRoot, "Texas", i);
-			aManagerTP.RoomTypes[i] = (short)(MpRoomTypes.MPRT01_TexasHoldem + i);
-			aStats.GameRooms[i] = aManagerTP.RoomsHandlers[i].gameObject;
-		}
-		aStats.mRequestStatsOfRoomType = aManagerTP.RoomTypes;
-		aStats.RoomPlrsOnline = MakeRoomPlayerTexts(aRoot);
+		BuildRoomLists(aRoot, aManager, "Texas", new string[] { "TexasRooms", "PineappleRooms", "OmahaRooms", "OmahaHiLoRooms", "MoreIrishRooms", "KingsPlayRooms", "StepPyramidRooms" },
+			new short[] { MpRoomTypes.MPRT01_TexasHoldem, MpRoomTypes.MPRT01_TexasCrazyPineApple, MpRoomTypes.MPRT02_FourCardOmaha, MpRoomTypes.MPRT03_OmahaHiLo,
+				MpRoomTypes.MPRT030_MoreIrish, MpRoomTypes.MPRT04_KingsPlay, MpRoomTypes.MPRT05_StepPyramid });
 		BuildTableOptions(aRoot, aManager);
+	}
+
+	/// <summary>A family lobby's room lists (MainUIManagerTP; ButtonPrefix 0, 1, ... of pTypes) and the
+	/// header that counts their players.</summary>
+	static void BuildRoomLists(GameObject pRoot, MainUIManager pManager, string pFamily, string[] pNames, short[] pTypes)
+	{
+		MainUIManagerTP aManagerTP = pRoot.AddComponent<MainUIManagerTP>();
+		aManagerTP.MainUIManager = pManager;
+		aManagerTP.RoomsHandlers = new MainUIRoomsHandler[pNames.Length];
+		for (int i = 0; i < pNames.Length; i++)
+			aManagerTP.RoomsHandlers[i] = BuildRooms(pNames[i], pRoot, pFamily, i);
+		aManagerTP.RoomTypes = pTypes;
+		MainUIStatUpdater aStats = BuildHeader(pRoot);
+		aStats.GameRooms = new GameObject[pNames.Length];
+		for (int i = 0; i < pNames.Length; i++)
+			aStats.GameRooms[i] = aManagerTP.RoomsHandlers[i].gameObject;
+		aStats.mRequestStatsOfRoomType = pTypes;
+		aStats.RoomPlrsOnline = MakeRoomPlayerTexts(pRoot);
 	}
 
 	/// <summary>05TeenPattiLobby: the Teen Patti lobby with its Royal, Open (Muflis) and Variations
@@ -422,16 +428,8 @@ public static class ClientScenes
 	{
 		GameObject aRoot = Make("TeenPattiLobbyUI", null);
 		MainUIManager aManager = BuildLobbyMain(aRoot, "Rooms: call TeenPattiLobbyUI/RoyalRooms|OpenRooms|VariationRooms MainUIRoomsHandler OnButtonPress <row>; private: call TeenPattiLobbyUI/PrivateTables MainUIPrivateTables OnButtonClick 0, set TeenPattiLobbyUI/PrivateTables/Chooser/Password <pwd>, OnButtonClick 2; play: call TeenPattiLobbyUI MainUIManager OnPlayButtonPressed");
-		MainUIManagerTP aManagerTP = aRoot.AddComponent<MainUIManagerTP>();
-		aManagerTP.MainUIManager = aManager;
-		aManagerTP.RoomsHandlers = new MainUIRoomsHandler[] { BuildRooms("RoyalRooms", aRoot, "TeenPatti", 0), BuildRooms("OpenRooms", aRoot, "TeenPatti", 1), BuildRooms("VariationRooms", aRoot, "TeenPatti", 2) };
-		aManagerTP.RoomTypes = new short[] { MpRoomTypes.MPRT10_RoyalTeenPatti, MpRoomTypes.MPRT11_Muflis, MpRoomTypes.MPRT30_VariationTeenPatti };
-		MainUIStatUpdater aStats = BuildHeader(aRoot);
-		aStats.GameRooms = new GameObject[aManagerTP.RoomsHandlers.Length];
-		for (int i = 0; i < aStats.GameRooms.Length; i++)
-			aStats.GameRooms[i] = aManagerTP.RoomsHandlers[i].gameObject;
-		aStats.mRequestStatsOfRoomType = aManagerTP.RoomTypes;
-		aStats.RoomPlrsOnline = MakeRoomPlayerTexts(aRoot);
+		BuildRoomLists(aRoot, aManager, "TeenPatti", new string[] { "RoyalRooms", "OpenRooms", "VariationRooms" },
+			new short[] { MpRoomTypes.MPRT10_RoyalTeenPatti, MpRoomTypes.MPRT11_Muflis, MpRoomTypes.MPRT30_VariationTeenPatti });
 		GameObject aOptions = BuildTableOptions(aRoot, aManager);
 
 		GameObject aPrivateObj = Make("PrivateTables", aRoot);

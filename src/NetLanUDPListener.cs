@@ -36,8 +36,7 @@ public class NetLanUDPListener
         }
         try
         {
-            // On failure mClient stays null, and a later Listen call throws outside its
-            // SocketException catch.
+            // On failure mClient stays null, and a later Listen call does nothing.
             mClient = new UdpClient(mPortListen);
         }
         catch (Exception err)
@@ -55,6 +54,11 @@ public class NetLanUDPListener
 
     public void Listen()
     {
+        // Init could not bind the port (and logged it): there is no socket to listen on.
+        if(mClient==null)
+        {
+            return;
+        }
         try
         {
             mClient.BeginReceive(ReceiveData, null);

@@ -141,6 +141,19 @@ public class ClientTests : IDisposable
 		Assert.Equal("127.0.0.1", GameClient.mInstance.GetCurrentServerIP());
 	}
 
+	/// <summary>A second client on the machine waiting for the announce finds the LAN port taken:
+	/// its listener, called as GameClient.Start calls it, logs that and listens to nothing.</summary>
+	[Fact]
+	public void ATakenLanPortLeavesTheListenerIdle()
+	{
+		using (System.Net.Sockets.UdpClient aFirst = new System.Net.Sockets.UdpClient(mLanPort))
+		{
+			NetLanUDPListener aLan = new NetLanUDPListener(mLanPort);
+			aLan.Init(new NetLanUDPDataRecived(pText => true));
+			aLan.Listen();
+		}
+	}
+
 	/// <summary>C4: the guest button logs the device in; the same device gets the same player.</summary>
 	[Fact]
 	public void DeviceLogInGivesTheSamePlayerTwice()

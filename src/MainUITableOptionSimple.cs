@@ -200,8 +200,8 @@ public class MainUITableOptionSimple: MonoBehaviour
 
 	public void UploadTableSettingsToDialog()
 	{
-		//Upload the min amount Gonna take the % and show as the minimum
-		mBuyInMin.text = GenMiscHelpers.FormatMoney(mTableSettings.mBetMin * 100, true, 9999);
+		// The minimum buy-in that the slider allows
+		mBuyInMin.text = GenMiscHelpers.FormatMoney(mMinBuyIn, true, 9999);
 		mBuyInMax.text = GenMiscHelpers.FormatMoney(mMaxBuyIn, true, 9999);
 		if(mRoomConfig.mBuyMaxMode == "totalplrcash")
 		{

@@ -181,7 +181,7 @@ public class LobbyTests : IDisposable
 		WaitFor(() => Alpha("TexasLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
 		Slider aSlider = Find("TexasLobbyUI/TableOptions/Panel_Normal/Slider_Bets").GetComponent<Slider>();
 		Assert.Equal(80, aSlider.minValue);
-		Assert.Equal("1,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("800", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyInMax"));
 		Assert.Equal("2,000", Text("TexasLobbyUI/TableOptions/Panel_Normal/Text_BuyIn"));
 		aSlider.value = 100;
@@ -204,7 +204,7 @@ public class LobbyTests : IDisposable
 		Tick(10);
 		Find("TeenPattiLobbyUI/VariationRooms").GetComponent<MainUIRoomsHandler>().OnButtonPress(0);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("200", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("80", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().HideTableOptions();
 
 		MainUIPrivateTables aPrivate = Find("TeenPattiLobbyUI/PrivateTables").GetComponent<MainUIPrivateTables>();

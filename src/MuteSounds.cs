@@ -28,11 +28,11 @@ public class MuteSounds : MonoBehaviour {
 		// Keeps the flag and sprite in step when the volume is changed elsewhere.
 		if (AudioListener.volume < 0.01f && ! mIsMuted)
 		{
-			Mute(false);
+			Mute(true);
 		}
 		else if (AudioListener.volume > 0.1f && mIsMuted)
 		{
-			Mute(true);
+			Mute(false);
 		}
 	}
 

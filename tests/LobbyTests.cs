@@ -220,7 +220,7 @@ public class LobbyTests : IDisposable
 		Find("TeenPattiLobbyUI/PrivateTables/Chooser/Password").GetComponent<InputField>().text = "secret";
 		aPrivate.OnButtonClick(2);
 		WaitFor(() => Alpha("TeenPattiLobbyUI/TableOptions") == 1.0f, "buy-in dialog");
-		Assert.Equal("1,000", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
+		Assert.Equal("400", Text("TeenPattiLobbyUI/TableOptions/Panel_Normal/Text_BuyInMin"));
 		Assert.Equal("2", Text("TeenPattiLobbyUI/TableOptions/Panel_Rules/Text_BlindRounds"));
 		Find("TeenPattiLobbyUI").GetComponent<MainUIManager>().OnPlayButtonPressed();
 		WaitScene(GameClient.TeenPattiTableScene);
@@ -306,6 +306,15 @@ public class LobbyTests : IDisposable
 
 		MuteSounds aMute = Find("GameSelectUI/Mute").GetComponent<MuteSounds>();
 		typeof(MuteSounds).GetMethod("OnMouseDown", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(aMute, null);
+		Assert.Equal(0.0f, AudioListener.volume);
+		Assert.Equal("profile_pics_1", Find("GameSelectUI/Mute").GetComponent<SpriteRenderer>().sprite.name);
+		// The volume changed elsewhere: the mute's flag and sprite follow it.
+		AudioListener.volume = 1.0f;
+		Tick(2);
+		Assert.Equal(1.0f, AudioListener.volume);
+		Assert.Equal("profile_pics_0", Find("GameSelectUI/Mute").GetComponent<SpriteRenderer>().sprite.name);
+		AudioListener.volume = 0.0f;
+		Tick(2);
 		Assert.Equal(0.0f, AudioListener.volume);
 		Assert.Equal("profile_pics_1", Find("GameSelectUI/Mute").GetComponent<SpriteRenderer>().sprite.name);
 

@@ -41,9 +41,8 @@ public class GenGetLocFromIPAddr :  MonoBehaviour
            		break;
 			}
 			
-			// Yielding the WWW object makes the coroutine wait for the request to finish, so the
-			// timeout is checked only once per resume.
-			yield return www;
+			// One frame at a time, so the timeout is checked each frame while the request runs.
+			yield return null;
 		}
  	
         GenLog.Log("www.text: [{0}] ", www.text);
@@ -394,10 +393,8 @@ public class GenLocalDataCache
         mPlayParam.mPlaySpeed = aLocalPBSettings.mPlaySpeed;
         mPlayParam.mRestrictByDistance = Convert.ToBoolean(aLocalPBSettings.mDoFilterDistance);
         mPlayParam.mShoudBuyInAtMax = Convert.ToBoolean(aLocalPBSettings.mBuyInMax);
-        // The km radius is passed where GetCountriesInRange expects a range index. Every entry in
-        // the table is at least the number of ranges, so this branch yields only the player's own
-        // country.
-        mPlayParam.mAllowedCountries = GetCountriesInRange(mPlayParam.mKmRadius).ToArray();
+        // The range index, not its km; null while the distance table is not built yet.
+        mPlayParam.mAllowedCountries = GetCountriesInRange(aLocalPBSettings.mDistanceIndex)?.ToArray();
     }
     
     //***************************
@@ -418,7 +415,7 @@ public class GenLocalDataCache
         mPlayParam.mPlaySpeed = aLocalPBSettings.mPlaySpeed;
         mPlayParam.mRestrictByDistance = Convert.ToBoolean(aLocalPBSettings.mDoFilterDistance);
         mPlayParam.mShoudBuyInAtMax = Convert.ToBoolean(aLocalPBSettings.mBuyInMax);
-        mPlayParam.mAllowedCountries = GetCountriesInRange(mPlayParam.mKmRadius).ToArray();
+        mPlayParam.mAllowedCountries = GetCountriesInRange(aLocalPBSettings.mDistanceIndex)?.ToArray();
         // Writes the computed minimum back so the stored setting matches the active parameters.
         aLocalPBSettings.mBetMin = mPlayParam.mBetMin;
     }
@@ -443,7 +440,7 @@ public class GenLocalDataCache
         mPlayParam.mPlaySpeed = aLocalPBSettings.mPlaySpeed;
         mPlayParam.mRestrictByDistance = Convert.ToBoolean(aLocalPBSettings.mDoFilterDistance);
         mPlayParam.mShoudBuyInAtMax = Convert.ToBoolean(aLocalPBSettings.mBuyInMax);
-        mPlayParam.mAllowedCountries = GetCountriesInRange(mPlayParam.mKmRadius).ToArray();
+        mPlayParam.mAllowedCountries = GetCountriesInRange(aLocalPBSettings.mDistanceIndex)?.ToArray();
     }
 
     //***************************
@@ -516,8 +513,8 @@ public class GenLocalDataCache
             }
             
             string aCountry     = iRow[2];
-            float  aLatitude    = (float) Convert.ToDouble(iRow[0]);
-            float  aLongitude   = (float) Convert.ToDouble(iRow[1]);
+            float  aLatitude    = (float) Convert.ToDouble(iRow[0], System.Globalization.CultureInfo.InvariantCulture);
+            float  aLongitude   = (float) Convert.ToDouble(iRow[1], System.Globalization.CultureInfo.InvariantCulture);
 
             float  aDist = GenMiscHelpers.CalculateDistanceOnSphere(mPlayerData.mLocLongIp, mPlayerData.mLocLatIp, aLongitude, aLatitude, 6371); //mean radius of Earth - 6371 km
 

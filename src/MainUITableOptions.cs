@@ -164,12 +164,11 @@ public class MainUITableOptions: MonoBehaviour
 	private void UploadSettingsDataToDialog()
 	{
 		// Get relevant data
-		PlayParam          localPlayParam       = GenLocalDataCache.GetPlayParam();
+		PlayParam          localPlayParam       = GenLocalDataCache.CalculateBetValues(mTableSettings.mBetRank);
 
 		// Buying details
 		string buyingLimitStr;
-		// Shown as "min/max"; the bet range comes from the current play parameters, not from the
-		// slider's rank.
+		// Shown as "min/max", for the loaded rank that the slider shows.
 		buyingLimitStr = GenMiscHelpers.FormatMoney(localPlayParam.mBetMin, true, 9999);
 		buyingLimitStr += "/" + GenMiscHelpers.FormatMoney(localPlayParam.mBetMax, true, 9999);
 		transform.Find("Panel_Normal/Text_Bets/Text_BetVal").GetComponent<Text>().text = buyingLimitStr;
@@ -210,11 +209,10 @@ public class MainUITableOptions: MonoBehaviour
 		// adv settings
 		transform.Find("Panel_Advanced/Toggle_Distance").GetComponent<Toggle>().isOn  = System.Convert.ToBoolean(mTableSettings.mDoFilterDistance);
 		Slider distSlider = transform.Find("Panel_Advanced/Slider_Dist").GetComponent<Slider>();
-		// Value is set before the range here, so Unity may clamp it against the old min and max
-		// before the new range is applied.
-		distSlider.value = mTableSettings.mDistanceIndex;
+		// The range goes first, so the value is not clamped against an older one.
 		distSlider.minValue = 0;
 		distSlider.maxValue = GenLocalDataCache.GetNoTotalDistances()-1;
+		distSlider.value = mTableSettings.mDistanceIndex;
 		buyingLimitStr = GenLocalDataCache.GetDistanceFromIndex(mTableSettings.mDistanceIndex).ToString()+" KM";
 		transform.Find("Panel_Advanced/Toggle_Distance/Text_Dist").GetComponent<Text>().text = buyingLimitStr;
 

@@ -32,13 +32,14 @@ public class AlphaModulate : MonoBehaviour
 		{
 			mFadeTimer -= Time.deltaTime;
 
-			// The fade stops once the timer drops below zero.
+			// The fade stops once the timer drops below zero, after a last step at the end colour.
 			if( mFadeTimer >= 0 )
 			{
 				DoFade();
 			}
 			else
 			{
+				DoFade();
 				mIsFading = false;
 			}
 		}
@@ -90,8 +91,8 @@ public class AlphaModulate : MonoBehaviour
 			}
 			else
 			{
-				// With neither property, this returns before the children are faded.
-				return;
+				// With neither property nothing of its own fades (DoFade sets neither); the children still do.
+				tmpColor = Color.white;
 			}
 			
 			// Only alpha changes; RGB keep the material's current values.
@@ -107,7 +108,11 @@ public class AlphaModulate : MonoBehaviour
 		for( int i = 0; i < gameObject.transform.childCount; ++i )
 		{
 			AlphaModulate	tAlphaMod = gameObject.transform.GetChild(i).gameObject.GetComponent<AlphaModulate>();
-			tAlphaMod.StartFade( pStartAlpha, pTargetAlpha, pTimer );
+			// A child whose component is not added yet (added after Start, or its parent's Start not run) is skipped.
+			if( tAlphaMod != null )
+			{
+				tAlphaMod.StartFade( pStartAlpha, pTargetAlpha, pTimer );
+			}
 		}
 	}
 

@@ -29,14 +29,15 @@ internal static class PlayWinTextFromHand
     else if (pWinStr.Contains("four of a kind"))
     {
       // Counts neighbouring cards of equal value, so the result depends on the order pWinCards
-      // arrives in. The text is set only when the count reaches 4; otherwise null is returned.
+      // arrives in. Four equal cards side by side make 3 such pairs, which sets the text;
+      // otherwise null is returned.
       int lCount = 0;
       for (int loop = 0; (loop < pWinCards.Length - 1); loop++)
       {
         if (pWinCards[loop].mVal == pWinCards[loop + 1].mVal)
         {
           lCount++;
-          if (lCount == 4)
+          if (lCount == 3)
           {
             lWinText = pLangManager.GetTextValue(MpPokerHandRank5.ToString(pHandType)) + ", " + CardTypeFromHand(pWinCards[loop].mVal) + "'s";
             break;
@@ -160,9 +161,9 @@ internal static class PlayWinTextFromHand
           lValArr[loop] = pWinCards[loop].mVal;
         }
         Array.Sort(lValArr);
-        // Same ace-high rule as the poker straight, with the result appended directly to pWinStr.
+        // Same ace-high rule as the poker straight, with the result appended to pWinStr after a space.
         if (lValArr[0] == 0 && lValArr[lValArr.Length - 1] == 12)
-          lWinText = pWinStr + CardTypeFromHand(lValArr[0]) + "-High";
+          lWinText = pWinStr + " " + CardTypeFromHand(lValArr[0]) + "-High";
         else
           lWinText = pWinStr + " " + CardTypeFromHand(lValArr[lValArr.Length - 1]);
         // Reads the first three cards, so the hand needs at least three. Equal suits on all three
@@ -292,9 +293,9 @@ public class ProfanityFilter
     // resource is missing.
     TextAsset profanetexts = Resources.Load("profanetexts") as TextAsset;
 
-    string[] lines = profanetexts.text.Split('\n');
+    string[] lines = profanetexts.text.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
 
-    // Each line becomes one alternative in a word-bounded group: lines "foo","bar" give
+    // Each non-empty line becomes one alternative in a word-bounded group: lines "foo","bar" give
     // \b(foo|bar)\b. Lines go in as regex syntax, unescaped.
     string pattern = "\\b(";
     for (int i = 0; i < lines.Length; i++)

@@ -90,9 +90,8 @@ public class GenLog : MonoBehaviour
 		
 		mStartTime = DateTime.Now;
 		
-		// The name uses year and day-of-month only, so the same day in different months appends to
-		// the same file.
-		mLogFilePath = LogFile + string.Format("_{0}_{1}.txt", mStartTime.Year, mStartTime.Day);
+		// The name holds year, month and day, one file a day.
+		mLogFilePath = LogFile + string.Format("_{0}_{1}_{2}.txt", mStartTime.Year, mStartTime.Month, mStartTime.Day);
 		
 		// Opened in append mode, so reopening on the same day continues the existing file.
 		OutputStream = new StreamWriter(mLogFilePath, true);

@@ -321,6 +321,8 @@ public class LoginScreenScroller : MonoBehaviour {
 	private void OnClientConnectDisconnect(bool pSuccessful) {
 		if (pSuccessful) {
 			if(mAutoLogin) {
+				// Armed for this connect only.
+				mAutoLogin = false;
 				BeginLogin();
 			}
 		}

@@ -66,8 +66,8 @@ public class MainUILeaderboardHandler : MonoBehaviour {
 			Destroy(child.gameObject);
 		}
 		
-		// Gives 1 to 49 entries. Rows still waiting in mDataList from an earlier batch are kept
-		// and appear after the counter resets.
+		// Gives 1 to 49 entries. Rows still waiting in mDataList from an earlier batch go.
+		mDataList.Clear();
 		mTmpItems = Random.Range(1,50);
 		mTmpItemAddCounter = Random.Range(0.1f,0.3f);
 		
@@ -82,6 +82,7 @@ public class MainUILeaderboardHandler : MonoBehaviour {
 			Destroy(child.gameObject);
 		}
 		
+		mDataList.Clear();
 		mTmpItems = Random.Range(1,50);
 		mTmpItemAddCounter = Random.Range(0.1f,0.3f);
 		

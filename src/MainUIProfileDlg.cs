@@ -140,9 +140,8 @@ public class MainUIProfileDlg : MonoBehaviour
             aLocation							= mLangMan.GetTextValue(aLocation);
         LocationText.GetComponent<Text>().text	= aLocation;
         WinsText.GetComponent<Text>().text		= aPlayerData.mPlayerWins.ToString();
-        // Adding 1 to total plays avoids division by zero with no games; e.g. 3 wins out of 9
-        // plays gives 300 / 10 = 30.
-        WinsPercentText.GetComponent<Text>().text = ((aPlayerData.mPlayerWins*100)/(aPlayerData.mPlayerTotalPlays+1)).ToString("0.#");
+        // 0 with no games; e.g. 3 wins out of 9 plays gives 33.3.
+        WinsPercentText.GetComponent<Text>().text = (aPlayerData.mPlayerTotalPlays == 0 ? 0 : (aPlayerData.mPlayerWins*100f)/aPlayerData.mPlayerTotalPlays).ToString("0.#");
         GamesPlayedText.GetComponent<Text>().text = aPlayerData.mPlayerTotalPlays.ToString();
         BestHandText.GetComponent<Text>().text	= aPlayerData.mBestHand;
     }

@@ -315,8 +315,8 @@ public class MainUISettingsHandler : MonoBehaviour
         }
         else if (pButtonID == (int)ButtonId.AutoRefill)
         {
-            // Reads the toggle's state after it changes; whether the refill button shows is stored
-            // only on the client object, not in PlayerPrefs.
+            // Reads the toggle's state after it changes; whether the refill button shows goes to
+            // the client object and to the PlayerPrefs key that SetupAutoRefill reads.
             GameObject MyNetworkingObj = GameObject.FindGameObjectWithTag("NetworkClient");
             GameClient pClient = MyNetworkingObj.GetComponent<GameClient>();
 
@@ -324,6 +324,7 @@ public class MainUISettingsHandler : MonoBehaviour
             if (mRefillToggle != null)
             {
                 pClient.mRefillButtonShow = mRefillToggle.isOn;
+                PlayerPrefs.SetInt("PlayerAutoRefill", mRefillToggle.isOn ? 1 : 0);
             }
         }
     }

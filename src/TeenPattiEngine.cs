@@ -1218,7 +1218,7 @@ public class TeenPattiEngine : IGameEngine
     {
         GenLog.Assert((pPlr.mCashGame <= mRoomConfig.mMinBet), "pPlr.mCashGame ({0}) <= mRoomConfig.mMinBet ({1})", pPlr.mCashGame, mRoomConfig.mMinBet);
 
-		long lTmp = pPlr.mCashTotal;
+		long lTmp = pPlr.mCashTotal + pPlr.mCashGame;
         if (lTmp <= mRoomConfig.mMinBet)
         {
             return false;
@@ -2162,7 +2162,7 @@ public class TeenPattiEngine : IGameEngine
             GenLog.LogError("{0}: Playerbet [{1}] > CashGame [{2}] For Player {3}!", GetType().FullName, pPlayerBet, mRoom.mPlayers[mMoverIx].mCashGame, mMoverIx);
             return false;
         }
-        if (pMoveType == 1)//Bet
+        if (pMoveType == 1 || pMoveType == 4)//Bet, Show
         {
             if (mRoom.mPlayers[mMoverIx].mSeenStatus == 1)//Unseen
             {
@@ -3068,7 +3068,7 @@ public class TeenPattiEngine : IGameEngine
     
     protected void CalculateSidePotRake()
     {
-        mEffectiveRakePercent = mRoom.mRoomRake;
+        mEffectiveRakePercent = mRakeFraction;
 
         if (mGameState.mTotalPotCash > 10)
         {
@@ -3501,6 +3501,10 @@ public class TeenPattiEngine : IGameEngine
     {
         if (pRequestType == "SideShow")
         {
+            if (mState != 7 || pPlayerID != mRoom.mPlayers[mMoverIx].mPlayerID)
+            {
+                return;
+            }
             mState = 18;
             mGameState.mSideShowTarget = PreviousValidPlayer(mMoverIx);
 
@@ -3541,6 +3545,10 @@ public class TeenPattiEngine : IGameEngine
         }
         else if(pRequestType == "SideShowResult")
         {
+            if (mState != 19 || pPlayerID != mRoom.mPlayers[mGameState.mSideShowTarget].mPlayerID)
+            {
+                return;
+            }
             int lSideShowResult = (int)pData;
             mGameState.mSideShowInitiator = mMoverIx;
             mGameState.mSideShowTarget = PreviousValidPlayer(mMoverIx);
@@ -3568,6 +3576,10 @@ public class TeenPattiEngine : IGameEngine
         else if(pRequestType == "ClientSendsGameOptions")
         {
             GenLog.Log("{0}, Client {1} Sent Game Options", GetType().FullName, pPlayerID);
+            if (mState != 22 || pPlayerID != mRoom.mPlayers[mGameState.mDealerIx].mPlayerID)
+            {
+                return;
+            }
             object[] lOptions = (object[])pData;
             
             short[] lOption = (short[])lOptions[0];
@@ -3590,6 +3602,10 @@ public class TeenPattiEngine : IGameEngine
             if (lActualTipAmt > lPlayer.mCashGame)
             {
                 lActualTipAmt = lPlayer.mCashGame;
+            }
+            if (lActualTipAmt < 0)
+            {
+                lActualTipAmt = 0;
             }
             lPlayer.mCashGame -= lActualTipAmt;
 

@@ -121,7 +121,8 @@ public class TeenPattiEngineTests
 		public void CheckPaid(int pWinner, List<MpPotWinner> pWinners)
 		{
 			long lPot = mBets.Sum();
-			long lRake = (long)Math.Ceiling(lPot * (double)mRoom.mRoomRake);   // rounded up, as the engine does
+			double lRate = mRoom.mRoomRake > -1 ? mRoom.mRoomRake : 0.04;   // -1: the engine's default
+			long lRake = (long)Math.Ceiling(lPot * lRate);   // rounded up, as the engine does
 			MpRake lRakeData = (MpRake)Of(MPEventID.MsgServerUpdateRakeStats).Cast<object[]>().Single(r => !(bool)r[1])[0];
 			Assert.Equal(lRake, lRakeData.mTotalRake);
 			MpPotWinner lWin = pWinners.Single(w => w.mHand.mHandType != TPHandRanks.Royalties);
@@ -234,6 +235,21 @@ public class TeenPattiEngineTests
 		lT.CheckPaid(lOther, lWinners);
 	}
 
+	[Fact]
+	public void AutoRefillKeepsTheChipsLeftAtTheTable()
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		int lMover = lT.Next();
+		Player lPlr = lT.mRoom.mPlayers[lMover];
+		lPlr.mAutoRefill = true;
+		lPlr.mCashGame = cBoot / 2;   // below the minimum bet: refilled before the next hand
+		long lOwned = lPlr.mCashTotal + lPlr.mCashGame;
+		lT.Move(lMover, 3, 0);
+		lT.Finish();
+		Assert.Equal(cBuyIn, lPlr.mCashGame);
+		Assert.Equal(lOwned, lPlr.mCashTotal + lPlr.mCashGame);
+	}
+
 	[Theory]
 	[InlineData(MpRoomTypes.MPRT10_RoyalTeenPatti, true, false)]
 	[InlineData(MpRoomTypes.MPRT10_RoyalTeenPatti, false, false)]
@@ -295,13 +311,35 @@ public class TeenPattiEngineTests
 		}
 	}
 
+	[Fact]
+	public void SideShowAskedOrAnsweredOutOfTurnIsIgnored()
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 3);
+		int lFirst = lT.Next();
+		lT.See(lFirst);
+		lT.Move(lFirst, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+		int lMover = lT.Next();
+		// The player before the mover asks for a side show, then answers one that nobody asked.
+		lT.mE.PlayerRequest(lT.Id(lFirst), "SideShow", null);
+		lT.Run(() => false, 1);
+		lT.mE.PlayerRequest(lT.Id(lFirst), "SideShowResult", 0);
+		lT.Run(() => false, 1);
+		Assert.Empty(lT.Of(MPEventID.MsgServerSideShowRequest));
+		lT.See(lMover);
+		lT.Move(lMover, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+		Assert.NotEqual(lMover, lT.Next());
+		for (int i = 0; i < 3; i++) { Assert.Equal(lT.mStart[i] - lT.mBets[i], lT.mRoom.mPlayers[i].mCashGame); }
+	}
+
 	[Theory]
 	[InlineData(50L)]
 	[InlineData(0L)]   // nothing to tip: no rake data (it had no arrays)
+	[InlineData(-50L)]   // a negative tip is none
 	public void TipToDealer(long pTip)
 	{
 		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
 		lT.mE.PlayerRequest("p0", "ClientSendsTipsDealer", new object[] { new short[] { 0 }, new int[] { 0 }, new long[] { pTip }, new float[] { 0 }, new string[] { "" } });
+		pTip = Math.Max(pTip, 0);   // what is tipped
 		Assert.Equal(cBuyIn - pTip, lT.mRoom.mPlayers[0].mCashGame);
 		Assert.Equal(pTip, (long)((object[])lT.Of(MPEventID.MsgServerSendTipDealerResult).Single())[2]);
 		Assert.Equal(0, (int)lT.Of(MPEventID.MsgServerWaitBeforeDeal).Single());   // the tipper's new stack to the table (156)
@@ -311,11 +349,13 @@ public class TeenPattiEngineTests
 	}
 
 	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]   // equal hands: the player who asked for the show loses
-	public void ShowBetweenTwo(bool pCallerBetter)
+	[InlineData(true, cRake)]
+	[InlineData(false, cRake)]   // equal hands: the player who asked for the show loses
+	[InlineData(true, -1.0)]   // a room without a rake: the engine's default, as when the other packs
+	public void ShowBetweenTwo(bool pCallerBetter, double pRake)
 	{
 		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		lT.mRoom.mRoomRake = pRake;
 		int lCaller = lT.Next();
 		int lOther = 1 - lCaller;
 		lT.mRoom.mPlayers[lCaller].mCards = Cards(0, 0, 1, 12, 2, 8);   // A K 9
@@ -327,7 +367,24 @@ public class TeenPattiEngineTests
 	}
 
 	[Fact]
-	public void DealersChoiceDealerPicksCloseToAndItsTarget()
+	public void ShowWithANegativeBetPacks()
+	{
+		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 2);
+		int lCaller = lT.Next();
+		lT.mRoom.mPlayers[lCaller].mCards = Cards(0, 0, 1, 0, 2, 0);   // A A A
+		lT.mRoom.mPlayers[1 - lCaller].mCards = Cards(0, 1, 1, 3, 2, 5);
+		lT.See(lCaller);
+		lT.mE.HandleMove(4, -cBoot, lCaller, false);
+		List<MpPotWinner> lWinners = lT.Finish();
+		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
+		lT.CheckPaid(1 - lCaller, lWinners);
+	}
+
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]   // the other player's options while the dealer chooses: not taken
+	[InlineData(2)]   // the dealer's options again, the hand under way: not taken
+	public void DealersChoiceDealerPicksCloseToAndItsTarget(int pStray)
 	{
 		Table lT = new Table(MpRoomTypes.MPRT30_VariationTeenPatti, 2);
 		Assert.True(lT.Run(() => lT.Of(MPEventID.MsgServerDealerChoosesVariation).Count > 0));
@@ -335,8 +392,11 @@ public class TeenPattiEngineTests
 		Assert.True(lT.Run(() => lT.Of(MPEventID.MsgServerSendGameVariationOptions).Count > 0));
 		object[] lOptions = { new short[] { (short)MPGameTypes.GT36_CloseTo }, new int[] { 250 }, new long[] { -1 }, new float[] { -1 }, new string[] { "" } };
 		int lDealer = (int)((object[])lT.Of(MPEventID.MsgServerDealerChoosesVariation)[0])[1];
+		object[] lStray = { new short[] { (short)MPGameTypes.GT36_CloseTo }, new int[] { 999 }, new long[] { -1 }, new float[] { -1 }, new string[] { "" } };
+		if (pStray == 1) { lT.mE.PlayerRequest(lT.Id(1 - lDealer), "ClientSendsGameOptions", lStray); lT.Run(() => false, 1); }
 		lT.mE.PlayerRequest(lT.Id(lDealer), "ClientSendsGameOptions", lOptions);
 		int lMover = lT.Next();
+		if (pStray == 2) { lT.mE.PlayerRequest(lT.Id(lDealer), "ClientSendsGameOptions", lStray); lT.Run(() => false, 1); }
 		Assert.Equal(MPGameTypes.GT36_CloseTo, lT.mE.mGameType);
 		Assert.Equal(250, (int)((object[])((object[])lT.Of(MPEventID.MsgServerAllGameVariationOptions).Single())[2])[0]);
 		lT.mRoom.mPlayers[lMover].mCards = Cards(0, 1, 1, 4, 2, 9);   // 2 5 10: 250

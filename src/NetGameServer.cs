@@ -323,11 +323,13 @@ public class NetGameServer : MonoBehaviour
 				SendAuthFailure(aConnID, "EmailNotRegistered");
 				return;
 			}
-			if (aStored.mPasswordHash != aNew.mPasswordHash)
+			if (!NetGameUtil.PasswordHashCheck(aMsg.mPassword, aStored.mPasswordHash))
 			{
 				SendAuthFailure(aConnID, "InvalidPassword");
 				return;
 			}
+			// Stored again with a new salt: an older unsalted MD5 hash is replaced.
+			aStored.mPasswordHash = aNew.mPasswordHash;
 			aStored.mMachineUUID = aNew.mMachineUUID;
 			aStored.mMachineData = aNew.mMachineData;
 			aStored.mLastLoginTime = aNew.mLastLoginTime;
@@ -757,7 +759,7 @@ public class NetGameServer : MonoBehaviour
 		bool aDone = false;
 		if (pReq.mStrVec != null && pReq.mStrVec.Length > 0 && !string.IsNullOrEmpty(pReq.mStrVec[0]))
 		{
-			pPlr.mAuthData.mPasswordHash = GenMiscHelpers.Md5(pReq.mStrVec[0]);
+			pPlr.mAuthData.mPasswordHash = NetGameUtil.PasswordHashCreate(pReq.mStrVec[0]);
 			mDBManager.UpdateData(pPlr.mPlayerID, pPlr.mAuthData);
 			aDone = true;
 		}

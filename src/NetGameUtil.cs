@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.Networking;
 using System;
 using System.Collections.Generic;
+using System.Security.Cryptography;
 
 /// <summary>
 /// Utilities for Game logic in MPoker
@@ -15,6 +16,34 @@ public static class NetGameUtil
     {
         string fixedLength = GenMiscHelpers.Md5(pString);
         return fixedLength.Substring(0, 8);
+    }
+
+    const int PasswordHashIterations = 100000;
+
+    /// <summary>
+    /// A password's hash: PBKDF2 (SHA-256) with a random salt of its own, stored as
+    /// "pbkdf2$iterations$salt$hash" (Base64).
+    /// </summary>
+    public static string PasswordHashCreate(string pPassword)
+    {
+        byte[] aSalt = RandomNumberGenerator.GetBytes(16);
+        byte[] aHash = Rfc2898DeriveBytes.Pbkdf2(pPassword ?? string.Empty, aSalt, PasswordHashIterations, HashAlgorithmName.SHA256, 32);
+        return string.Format("pbkdf2${0}${1}${2}", PasswordHashIterations, Convert.ToBase64String(aSalt), Convert.ToBase64String(aHash));
+    }
+
+    /// <summary>
+    /// True when the password gives the stored hash; a stored hash of another form is the older
+    /// unsalted MD5.
+    /// </summary>
+    public static bool PasswordHashCheck(string pPassword, string pStoredHash)
+    {
+        string[] aParts = (pStoredHash ?? string.Empty).Split('$');
+        if (aParts.Length != 4 || aParts[0] != "pbkdf2")
+        {
+            return pStoredHash == GenMiscHelpers.Md5(pPassword);
+        }
+        byte[] aHash = Rfc2898DeriveBytes.Pbkdf2(pPassword ?? string.Empty, Convert.FromBase64String(aParts[2]), int.Parse(aParts[1]), HashAlgorithmName.SHA256, 32);
+        return CryptographicOperations.FixedTimeEquals(aHash, Convert.FromBase64String(aParts[3]));
     }
 
     /// <summary>
@@ -38,7 +67,7 @@ public static class NetGameUtil
             mPlayerID = PlayerIDCreate(pAuthMsg.mEmail, pUserIDSalt),
             mPlayerType = 0,
             mEmail = pAuthMsg.mEmail,
-            mPasswordHash = GenMiscHelpers.Md5(pAuthMsg.mPassword),
+            mPasswordHash = PasswordHashCreate(pAuthMsg.mPassword),
             mMachineUUID = pAuthMsg.mMachineUUID,
             mMachineData = pAuthMsg.mMachineInfo,
             mLastLoginTime = System.DateTime.Now,

@@ -205,8 +205,8 @@ public class PlrAuthData : IDBStorable
 
         if (mMachineData != null && mMachineData.Length > 0 || pEverything) { pColumns.Add("mMachineData"); pVals.Add(mMachineData); }
 
-        // ToLongDateString drops the time of day, so after a reload only the date is left.
-        if (mLastLoginTime != DateTime.MinValue || pEverything) { pColumns.Add("mLastLoginTime"); pVals.Add(mLastLoginTime.ToLongDateString()); }
+        // The round-trip form keeps the time of day and reads back in any culture.
+        if (mLastLoginTime != DateTime.MinValue || pEverything) { pColumns.Add("mLastLoginTime"); pVals.Add(mLastLoginTime.ToString("o")); }
 
         if (mAuthToken != null && mAuthToken.Length > 0 || pEverything) { pColumns.Add("mAuthToken"); pVals.Add(mAuthToken); }
 

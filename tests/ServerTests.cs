@@ -252,6 +252,29 @@ public class ServerTests : IDisposable
 			aD2.Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mPlayerID);
 	}
 
+	/// <summary>S2, S18: the stored log-in of a registration: its own salted password hash (two
+	/// players with one password differ, neither is the password's MD5) and the time of day.</summary>
+	[Fact]
+	public void RegistrationStoresASaltedPasswordHashAndTheLogInTime()
+	{
+		List<PlrAuthData> aRows = new List<PlrAuthData>();
+		DBManager aDB = new DBManager();
+		aDB.OpenDB(new DbMySqlAdaptor(), TestDb);
+		foreach (string aName in new string[] { "salt1", "salt2" })
+		{
+			Cl aCl = new Cl(mPort);
+			aCl.Wait<ServerRequestClientForAuthInfo>(NetworkMessageIDs.ServerRequestsAuthInfo);
+			aCl.LogIn(NetworkMessageIDs.ClientSendsAuthUsernamePwd, Email(aName + sRun + "@test.example", "same", true));
+			PlrAuthData aRow = new PlrAuthData();
+			Assert.True(aDB.GetData(aCl.Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mPlayerID, aRow));
+			aRows.Add(aRow);
+		}
+		aDB.CloseDB();
+		Assert.NotEqual(aRows[0].mPasswordHash, aRows[1].mPasswordHash);
+		Assert.DoesNotContain(aRows, r => r.mPasswordHash == GenMiscHelpers.Md5("same"));
+		Assert.InRange(aRows[0].mLastLoginTime, DateTime.Now.AddMinutes(-5), DateTime.Now);
+	}
+
 	/// <summary>S6-S8, S16, S21: occupancy, configs from the operator's row, table options, private
 	/// table found and not found, rathole; the LAN announce.</summary>
 	[Fact]

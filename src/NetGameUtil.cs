@@ -614,7 +614,7 @@ public static class NetGameUtil
                 stats.Value.mWins = stats.Value.mLosses = stats.Value.mPlayed = stats.Value.mChosen = 0;
                 pNewPlrGameStats.mWon = pPlrGameStats.mWon;
                 pNewPlrGameStats.mLost = pPlrGameStats.mLost;
-                pNewPlrGameStats.mChosen = pGameData.mTotalPlayed;
+                pNewPlrGameStats.mChosen = pPlrGameStats.mChosen;
                 pNewPlrGameStats.mRoomType = pRoom == null ? (short)0 : pRoom.mRoomType;
 
                 List<PlrGameData.PlrGameStats> statsListJson = new List<PlrGameData.PlrGameStats>();
@@ -767,7 +767,7 @@ public static class NetGameUtil
             }
             catch (Exception e)
             {
-                GenLog.LogError("Error while converting Json string to Room Data : ", e.Message);
+                GenLog.LogError("Error while converting Json string to Room Data : {0}, JSON String: {1}", e.Message, pJsonData);
             }
         }
 

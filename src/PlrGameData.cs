@@ -114,7 +114,7 @@ public class PlrGameData : IDBStorable
 
         // mChipsMoney
         pCols.Add("mChipsMoney");
-        pTypes.Add("INT");            pSize.Add(11);
+        pTypes.Add("BIGINT");         pSize.Add(20);
 
         pCols.Add("mAraMoney");
         pTypes.Add("INT");
@@ -208,11 +208,9 @@ public class PlrGameData : IDBStorable
         // too.
         pVals.Add(mChipsMoney.ToString());
 
-        if (mAraMoney > 0 || pEverything)
-        {
-            pCols.Add("mAraMoney");
-            pVals.Add(mAraMoney.ToString());
-        }
+        // Always written too, so a balance that drops to zero is saved.
+        pCols.Add("mAraMoney");
+        pVals.Add(mAraMoney.ToString());
 
         if (!string.IsNullOrEmpty(user_type) || pEverything)
         {
@@ -260,9 +258,9 @@ public class PlrGameData : IDBStorable
 
         if (mLastLoginDayTime > DateTime.MinValue || pEverything) { pCols.Add("mLastLoginDayTime"); pVals.Add(mLastLoginDayTime.ToString()); }
 
-        // A null buddy list is never written, even on a full write. Ids are joined with ", " and
-        // are trimmed again when read back.
-        if(mBuddyIds != null && mBuddyIds.Length > 0 || (mBuddyIds != null && pEverything)) { pCols.Add("mBuddyIds"); pVals.Add(string.Join(", ",mBuddyIds)); }
+        // A null buddy list is never written, even on a full write; an empty one is, so removed
+        // buddies stay removed. Ids are joined with ", " and are trimmed again when read back.
+        if(mBuddyIds != null) { pCols.Add("mBuddyIds"); pVals.Add(string.Join(", ",mBuddyIds)); }
 
         if (mRatholeData != null || pEverything) {
             pCols.Add("mRatholeData");
@@ -324,9 +322,7 @@ public class PlrGameData : IDBStorable
             PlrGameStats rGS = new PlrGameStats();
             rGS.mWon = NetGameUtil.ConvertToInt16(pVals[rCount++], 0);
             rGS.mLost = NetGameUtil.ConvertToInt16(pVals[rCount++], 0);
-            // mChosen is an int but is read through the 16-bit converter, so it is limited to the
-            // short range.
-            rGS.mChosen = NetGameUtil.ConvertToInt16(pVals[rCount++], 0);
+            rGS.mChosen = NetGameUtil.ConvertToInt32(pVals[rCount++], 0);
 
             // Game types whose counts are all zero are left out of the dictionary, so they are not
             // written on the next save.

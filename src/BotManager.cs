@@ -765,7 +765,7 @@ public class BotManager : MonoBehaviour
         BotMove actualMove = MakeMove(pBotData, winChance, potOddsChance, moneyPotRatio, gameState, pAllowedMoves.mAllowedMoves.ToArray());
         long actualBetting = 0;
 
-        if (actualMove.mMoveType == MpBetType.MPBT_Check)
+        if (actualMove.mMoveType == MpBetType.MPBT_Call)
         {
             actualBetting = pAllowedMoves.mCallBetValue;
         }
@@ -782,7 +782,7 @@ public class BotManager : MonoBehaviour
 
         if (actualBetting <= 0)
         {
-            if (actualMove.mMoveType == MpBetType.MPBT_Check || actualMove.mMoveType == MpBetType.MPBT_Raise)
+            if (actualMove.mMoveType == MpBetType.MPBT_Call || actualMove.mMoveType == MpBetType.MPBT_Raise)
             {
                 GenLog.LogError("**<==== Error!: Bot ID {0}, Bot Bet: {1}, Move {2}, BetUptoNow: {3} ====>**",
                     pBotData.mIDNum, actualBetting, actualMove.mMoveType, pBotData.mLastBet);

@@ -87,6 +87,23 @@ public class BotTests : IDisposable
 		Until(() => mRoom.mPlayersInRoom == 0, 300);
 	}
 
+	/// <summary>A bot that calls a bet sends the call value with its move (the engine's move data:
+	/// 900 to call, a pot of 30); a weak hand and a cautious bot call rather than raise.</summary>
+	[Fact]
+	public void BotCallSendsTheCallValue()
+	{
+		BotManager aBots = null;
+		foreach (GameObject aObj in EngineLoop.AllObjects)
+			if (aObj.GetComponent<BotManager>() != null)
+				aBots = aObj.GetComponent<BotManager>();
+		BotData aBot = new BotData { mIDNum = 1, mPersona = BotPersonality.Cautious, mCashGame = 1000, mPotCash = 30, mGameType = (short)MPGameTypes.GT01_Texas_Holdem };
+		aBot.mHandCards.Add(new MpPlayingCard(0, 6));
+		aBot.mHandCards.Add(new MpPlayingCard(1, 1));
+		MpAllowedMoveData aMoves = new MpAllowedMoveData { mNumOpponents = 1, mCallBetValue = 900, mMinimumRaise = 1000, mMaxRaise = 1000, mRaiseIncrement = 20, mGameCashLeft = 1000 };
+		aMoves.mAllowedMoves.AddRange(new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Fold });
+		Assert.Equal(new KeyValuePair<short, long>(MpBetType.MPBT_Call, 900), aBots.Think(aBot, aMoves));
+	}
+
 	/// <summary>Bots play only the Texas family's messages: a Teen Patti table with one human gets
 	/// none (the first would come after 4 s).</summary>
 	[Fact]

@@ -613,7 +613,6 @@ public class ServerEventDispatch
                 aCache.mAckData.mMsgNo.RemoveRange(0, lMaxSend);
             }
             SendEnqueueMessageToClient(iter.Key, InternalMsgIDs.MsgAckID, aAckMsg, aAckMsg.mMsgNumber, true);
-            aCache.mAckData.mMsgNo.Clear();
         }
 
         foreach( String aPlrIter in aRemoveList )
@@ -2483,7 +2482,7 @@ public class ServerEventDispatch
 
     /// <summary>
     /// Parameters: the seat array. Each receiver's dropped cards are written into suit and rank
-    /// arrays that are created only for the first receiver and sized from its dropped cards.
+    /// arrays of its own, sized from its dropped cards.
     /// </summary>
     private void SendCardsToDrop(ServerEvent pEvent)
     {
@@ -2494,16 +2493,11 @@ public class ServerEventDispatch
             aReceiverList = (Player[])lIter.Current;
         }
 
-        short[] aSuites = null;
-        short[] aRanks = null;
         foreach (Player aPlayerInGame in aReceiverList)
         {
             GenDualShortVec lMsg = new GenDualShortVec();
-            if (aSuites == null)
-            {
-                aSuites = new short[aPlayerInGame.mDroppedCards.Length];
-                aRanks = new short[aPlayerInGame.mDroppedCards.Length];
-            }
+            short[] aSuites = new short[aPlayerInGame.mDroppedCards.Length];
+            short[] aRanks = new short[aPlayerInGame.mDroppedCards.Length];
             for (int i = 0; i < aPlayerInGame.mDroppedCards.Length; i++)
             {
                 aSuites[i] = aPlayerInGame.mDroppedCards[i].mSuite;

@@ -104,6 +104,29 @@ public class BotTests : IDisposable
 		Assert.Equal(new KeyValuePair<short, long>(MpBetType.MPBT_Call, 900), aBots.Think(aBot, aMoves));
 	}
 
+	/// <summary>S11 card drops: the room's showdown event with two bots that each dropped a card;
+	/// each bot is told its own dropped card.</summary>
+	[Fact]
+	public void EachBotIsToldItsOwnDroppedCards()
+	{
+		List<object[]> aNotices = new List<object[]>();
+		MpEventManager aEvents = null;
+		foreach (GameObject aObj in EngineLoop.AllObjects)
+			if (aObj.GetComponent<MpEventManager>() != null)
+				aEvents = aObj.GetComponent<MpEventManager>();
+		aEvents.RegisterHandler(InternalMsgIDs.MsgNoticeServerProtocol, e => aNotices.Add(new List<object>(e.mParams).ToArray()));
+		Player[] aSeats = new Player[] { new Player { mPlayerID = "drop1", mPlayerType = Player.COMPUTERPLAYER, mDroppedCards = new MpPlayingCard[] { new MpPlayingCard(0, 5) } },
+			new Player { mPlayerID = "drop2", mPlayerType = Player.COMPUTERPLAYER, mDroppedCards = new MpPlayingCard[] { new MpPlayingCard(3, 9) } } };
+		aEvents.AddEvent(new ServerEvent(NetworkMessageIDs.SERVERMSG_SHOWDOWN, aSeats));
+		Until(() => aNotices.Count >= 2, 100);
+		foreach (Player aSeat in aSeats)
+		{
+			object[] aNotice = aNotices.Find(n => (string)n[1] == aSeat.mPlayerID);
+			Assert.Equal(new short[] { aSeat.mDroppedCards[0].mSuite }, (short[])aNotice[2]);
+			Assert.Equal(new short[] { aSeat.mDroppedCards[0].mVal }, (short[])aNotice[3]);
+		}
+	}
+
 	/// <summary>Bots play only the Texas family's messages: a Teen Patti table with one human gets
 	/// none (the first would come after 4 s).</summary>
 	[Fact]

@@ -95,6 +95,8 @@ public class NetGameRoom : MonoBehaviour
       LinkedListNode<WWW> next = cur.Next;
       if (cur.Value.isDone)
       {
+        if (!string.IsNullOrEmpty(cur.Value.error))
+          GenLog.LogError("{0}: Failed to upload data to server: {1}", this.GetType().Name, cur.Value.error);
         mWWWObjs.Remove(cur);
       }
       cur = next;
@@ -1182,6 +1184,9 @@ public class NetGameRoom : MonoBehaviour
       if (pMsg.mMsgID == (int)NetworkMessageIDs.Client.ClientWantsToSendBubbleText)
       {
         int plrIx = GetPlayerIndexFromID(pMsg.mPlayerID);
+        // An observer (stood up, not seated) has no seat to show the bubble at.
+        if (plrIx < 0)
+          return;
 
         ServerEvent pEvent = new ServerEvent(NetworkMessageIDs.SERVERMSG_SENDBUBBLETEXT, GetRecipientPlayerIDs(string.Empty, false).ToArray());
         pEvent.mParams.AddLast(GetObservers().ToArray());

@@ -630,7 +630,7 @@ public class GenTeenPattiEval {
 		if((999 - pCloseTo) > high) {
 			high = 999 - pCloseTo;
 		}
-		int highestAbsSum = 0;
+		int highestAbsSum = -1;
 		int[] bestIx = new int[cards.Length];
 		List<int[]> combi3 = NetGameUtil.GetPermutations3(cards);
 		foreach(int[] comb in combi3) {
@@ -642,8 +642,8 @@ public class GenTeenPattiEval {
 				}
 			}
 			int closeVal = high - Mathf.Abs(pCloseTo - abs);
-			// Strict comparison keeps the first permutation among ties; a permutation with
-			// closeVal 0 never replaces the starting bestIx of zeros.
+			// Strict comparison keeps the first permutation among ties; starting below 0, even a
+			// permutation with closeVal 0 is taken.
 			if(closeVal > highestAbsSum) {
 				highestAbsSum = closeVal;
 				bestIx = comb;

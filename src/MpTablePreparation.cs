@@ -79,7 +79,7 @@ public struct MpPlayingCard
         mSuite = pSuite;
         mVal   = pVal;
         // mBits holds one suit bit and one rank bit. Suit must be 0..3 and value 0..12, or the
-        // array index throws; this includes the (-1, -1) sentinel built by the deck.
+        // array index throws; the deck's (-1, -1) end marker is therefore built without it.
         mBits  = ((UInt64) 1 << (int) MpCardShifts.SuiteShifts[pSuite]) | ((UInt64) 1 << (int) MpCardShifts.RankShifts[pVal]);
     }
     
@@ -154,11 +154,10 @@ public struct MpPlayingCardDeck
     
     public MpPlayingCard GetNextCard() 
     {
-        // Once 52 cards are dealt this returns a card built from -1, -1. That construction indexes
-        // the shift tables with -1 and throws instead of returning a marker.
+        // Once 52 cards are dealt this returns the marker card -1, -1 (no bits).
         if(mIx >= 52)
         {
-            return new MpPlayingCard(-1, -1);
+            return new MpPlayingCard { mSuite = -1, mVal = -1 };
         }
         return(mCards[mIx++]);
     }
@@ -172,7 +171,7 @@ public struct MpPlayingCardDeck
     {
         if(mRandomIx < 0)
         {
-            return new MpPlayingCard(-1, -1);
+            return new MpPlayingCard { mSuite = -1, mVal = -1 };
         }
         
         // The upper bound has to be inclusive for the last undrawn slot to be reachable.

@@ -431,11 +431,15 @@ public class ServerRoomManager : MonoBehaviour
 								}
 								else
 								{
-										mTotalPlayers += lNode.Value.mPlayersInRoom;
+										// A room about to move to a later slot is counted in that slot's pass.
+										if (lNode.Value.mPlayersInRoom <= lInd5)
+										{
+											mTotalPlayers += lNode.Value.mPlayersInRoom;
 				
-										// Update the GameStats based on this room's stats
-										lThisGameStats.mNumPlayers += lNode.Value.mPlayersInRoom;
-										lThisGameStats.mRooms++;
+											// Update the GameStats based on this room's stats
+											lThisGameStats.mNumPlayers += lNode.Value.mPlayersInRoom;
+											lThisGameStats.mRooms++;
+										}
 				
 				
 										int lNewVal = lNode.Value.mPlayersInRoom;

@@ -87,6 +87,46 @@ public class BotTests : IDisposable
 		Until(() => mRoom.mPlayersInRoom == 0, 300);
 	}
 
+	/// <summary>A bot that calls a bet sends the call value with its move (the engine's move data:
+	/// 900 to call, a pot of 30); a weak hand and a cautious bot call rather than raise.</summary>
+	[Fact]
+	public void BotCallSendsTheCallValue()
+	{
+		BotManager aBots = null;
+		foreach (GameObject aObj in EngineLoop.AllObjects)
+			if (aObj.GetComponent<BotManager>() != null)
+				aBots = aObj.GetComponent<BotManager>();
+		BotData aBot = new BotData { mIDNum = 1, mPersona = BotPersonality.Cautious, mCashGame = 1000, mPotCash = 30, mGameType = (short)MPGameTypes.GT01_Texas_Holdem };
+		aBot.mHandCards.Add(new MpPlayingCard(0, 6));
+		aBot.mHandCards.Add(new MpPlayingCard(1, 1));
+		MpAllowedMoveData aMoves = new MpAllowedMoveData { mNumOpponents = 1, mCallBetValue = 900, mMinimumRaise = 1000, mMaxRaise = 1000, mRaiseIncrement = 20, mGameCashLeft = 1000 };
+		aMoves.mAllowedMoves.AddRange(new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Fold });
+		Assert.Equal(new KeyValuePair<short, long>(MpBetType.MPBT_Call, 900), aBots.Think(aBot, aMoves));
+	}
+
+	/// <summary>S11 card drops: the room's showdown event with two bots that each dropped a card;
+	/// each bot is told its own dropped card.</summary>
+	[Fact]
+	public void EachBotIsToldItsOwnDroppedCards()
+	{
+		List<object[]> aNotices = new List<object[]>();
+		MpEventManager aEvents = null;
+		foreach (GameObject aObj in EngineLoop.AllObjects)
+			if (aObj.GetComponent<MpEventManager>() != null)
+				aEvents = aObj.GetComponent<MpEventManager>();
+		aEvents.RegisterHandler(InternalMsgIDs.MsgNoticeServerProtocol, e => aNotices.Add(new List<object>(e.mParams).ToArray()));
+		Player[] aSeats = new Player[] { new Player { mPlayerID = "drop1", mPlayerType = Player.COMPUTERPLAYER, mDroppedCards = new MpPlayingCard[] { new MpPlayingCard(0, 5) } },
+			new Player { mPlayerID = "drop2", mPlayerType = Player.COMPUTERPLAYER, mDroppedCards = new MpPlayingCard[] { new MpPlayingCard(3, 9) } } };
+		aEvents.AddEvent(new ServerEvent(NetworkMessageIDs.SERVERMSG_SHOWDOWN, aSeats));
+		Until(() => aNotices.Count >= 2, 100);
+		foreach (Player aSeat in aSeats)
+		{
+			object[] aNotice = aNotices.Find(n => (string)n[1] == aSeat.mPlayerID);
+			Assert.Equal(new short[] { aSeat.mDroppedCards[0].mSuite }, (short[])aNotice[2]);
+			Assert.Equal(new short[] { aSeat.mDroppedCards[0].mVal }, (short[])aNotice[3]);
+		}
+	}
+
 	/// <summary>Bots play only the Texas family's messages: a Teen Patti table with one human gets
 	/// none (the first would come after 4 s).</summary>
 	[Fact]

@@ -770,6 +770,12 @@ public static class ClientScenes
 		aPanel.HighLight = Make("HighLight", aItem).AddComponent<Image>();
 		aPanel.ButtonInfoText = MakeText("Info", aItem, string.Empty).gameObject;
 		aPanel.ButtonInfoText.AddComponent<LangObjectNamer>().LabelKey = "UI.Info";
+		GameObject aInfo = Make("VariationInfo", null);
+		aInfo.AddComponent<RectTransform>();
+		aInfo.AddComponent<Animator>();
+		MakeText("Text_VarInfo", aInfo, string.Empty);
+		EngineLoop.MakePrefab(aInfo);
+		aPanel.AnimInfoPrefab = aInfo;
 		EngineLoop.MakePrefab(aItem);
 		aChooser.ListItemPrefab = aItem;
 		aChooser.ItemListObj = Make("List", aObj);
@@ -779,7 +785,7 @@ public static class ClientScenes
 		aChooser.ListScrollBar = MakeScrollbar("Scrollbar", aObj).GetComponent<Scrollbar>();
 		aChooser.TimerImage = Make("Timer", aObj).AddComponent<Image>();
 		aChooser.UIInteractionHandler = pHandler;
-		MakeText("Help", aObj, "Pick: call PlayUI/VariationChooser/List/Variation(Clone)#<n> Toggle set_isOn true (#0 the first), then call PlayUI/VariationChooser PlayUIVariationChooser OnOkClicked");
+		MakeText("Help", aObj, "Pick: call PlayUI/VariationChooser/List/Variation(Clone)#<n> Toggle set_isOn true (#0 the first), then call PlayUI/VariationChooser PlayUIVariationChooser OnOkClicked; a variant's info: call PlayUI/VariationChooser/List/Variation(Clone)#<n> PlayUIVariationInfoPanel ToggleVariationInfo 1 (again, or tap, closes it)");
 		return aChooser;
 	}
 

@@ -74,7 +74,7 @@ public class PlayUIBetSlider : MonoBehaviour
 			}
 			this.mBetValues[i] = curVal;
 			curVal += curIncr;
-			if((i > 0) && (i % 3 == 0)){
+			if((i + 1) % 3 == 0){
 				curIncr *= 2;
 			}
 		}

@@ -134,7 +134,7 @@ public class PlayUICardPickHandler : MonoBehaviour
                         i++;
                     }
                     mSelected[i] = -1;
-                    mSelIx = i;
+                    mSelIx--;
                     return;
                 }
             }
@@ -196,6 +196,7 @@ public class PlayUICardPickHandler : MonoBehaviour
         }
         else
         {
+            mTimer = 0.0f;
             InteractionHandler.OnCardPick(GetChosenCards());
             Hide();
         }

@@ -147,10 +147,10 @@ public class PlayUIInteractionHandler : MonoBehaviour
                     }
                 }
             }
-            else
+            if (this.mSelectedAutoMove == -1)
             {
-                // The timer only runs while no auto-play toggle fired. When it expires, an open
-                // raise is turned into a call and anything else into a fold.
+                // The timer runs while no move is chosen, also when a toggle's move is not allowed.
+                // When it expires, an open raise is turned into a call and anything else into a fold.
                 this.mMoveTimer -= Time.deltaTime;
                 if (this.mMoveTimer <= 0.0f)
                 {

@@ -384,9 +384,8 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
             ServerPlayParam p = GenLocalDataCache.GetPlayParamServer();
 
             DealerTipHandler h = this.mDealerTipUIObj.GetComponent<DealerTipHandler>();
-            // The second Setup call replaces the value from the first.
+            // The tip on offer is the table's bet.
             h.Setup(p.mBet);
-            h.Setup(100);
             h.Show();
     }
     public void OnPlayerTipsDealer()

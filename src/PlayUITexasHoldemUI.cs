@@ -238,7 +238,7 @@ public class PlayUITexasHoldemUI : MonoBehaviour
         for (i = 0; i < mDealtCards.Count; i++)
         {
             MpPlayingCard[] cards = mDealtCards[i];
-            for (j = 0; j < cards.Length; j++)
+            for (j = 0; j < cards.Length && j < mAnimatorList[i].Length; j++)
             {
                 bool foundCard = false;
                 foreach (MpPlayingCard c in pCardVec)

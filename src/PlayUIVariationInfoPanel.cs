@@ -50,6 +50,14 @@ public class PlayUIVariationInfoPanel : MonoBehaviour {
 		}
 	}
 
+	// The info object lives under PositionParent, not under this item, so it goes with the item.
+	void OnDestroy () {
+		if (mAnimInfoObj != null)
+		{
+			Destroy(mAnimInfoObj);
+		}
+	}
+
 	public void ToggleState(bool pToggleState)
 	{
 		HighLight.enabled = pToggleState;;

@@ -144,6 +144,29 @@ public class TableTests : IDisposable
 	}
 
 	[Fact]
+	public void TexasCheckToggleFoldsWhenCheckIsNotAllowedAndTimeRunsOut()
+	{
+		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
+		Get<Toggle>("PlayUI/AutoPlay/Toggle2").isOn = true;
+		Event(160, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 1.0f, 20L, 500L, 40L, 20L, 500L);
+		Tick(30);
+		Assert.Equal(MpBetType.MPBT_Fold, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mMoveType);
+	}
+
+	[Fact]
+	public void TexasWinnerIsHighlightedWhenADealHoldsMoreCardsThanItsSlots()
+	{
+		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
+		GenLocalDataCache.GetPlayParamServer().mCards = Cards(0, 12, 1, 12);
+		Event(158);
+		Event(163, (object)Cards(2, 0, 3, 5, 0, 9));
+		// Two cards for the turn's one slot.
+		Event(163, (object)Cards(2, 12, 3, 12));
+		Event(166, (short)0, MpPokerHandRank5.Quads, 144L, Cards(0, 12, 1, 12, 2, 12, 3, 12), "Me", 644L, new int[] { -1 });
+		Assert.Equal((int)IcAnimState.IC_ANIM_WIN, Get<Animator>("PlayUI/Seats/Player/Cards/Card0").GetInteger("CardState"));
+	}
+
+	[Fact]
 	public void TeenPattiButtonsSendTheirMovesAndSideShowIsAnswered()
 	{
 		Sit(GameClient.TeenPattiTableScene, 0, 1, "Ann");
@@ -153,8 +176,9 @@ public class TableTests : IDisposable
 
 		// Allowed: bet, pack, show, see cards (no side show). Each button is the move it shows.
 		object[] aTurn = { new short[] { TPBetType.TPBT_BET, TPBetType.TPBT_PACK, TPBetType.TPBT_SHOW, TPBetType.TPBT_SEECARDS }, 10.0f, 8L, 2L, 2L, 400L, 16L, 4L, (short)1, 4L };
-		// 1 Discard: four cards, played blind until seen.
+		// 1 Discard: four cards, played blind until seen; the table's bet is 10.
 		GenLocalDataCache.GetPlayParamServer().mCards = Cards(0, 1, 1, 2, 2, 3, 3, 4);
+		GenLocalDataCache.GetPlayParamServer().mBet = 10;
 		Event(158);
 		Event(304, 0);
 		Assert.Equal("cards_43", Get<Image>("PlayUI/Seats/Player/Cards/Card3").sprite.name);
@@ -192,12 +216,12 @@ public class TableTests : IDisposable
 		aHandler.OnSideShowAcceptedOrDeclined(true);
 		Assert.Equal(1, Sent<MpokerMsg.GenIntData>(NetworkMessageIDs.ClientSendsSideShowResult).mVal);
 
-		// Dealer tip: the offered tip goes out (658); the tip's echo (189) has the dealer thank.
+		// Dealer tip: the table's bet is offered and goes out (658); the tip's echo (189) has the dealer thank.
 		aHandler.OnDealerClicked();
-		Assert.Equal("100", Text("PlayUI/DealerTip/Tip"));
+		Assert.Equal("10", Text("PlayUI/DealerTip/Tip"));
 		aHandler.OnPlayerTipsDealer();
-		Assert.Equal(100L, Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsTipsDealer).mLongs[0]);
-		Event(189, new short[] { 0 }, new int[1], new long[] { 100L }, new float[1], new string[1]);
+		Assert.Equal(10L, Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsTipsDealer).mLongs[0]);
+		Event(189, new short[] { 0 }, new int[1], new long[] { 10L }, new float[1], new string[1]);
 		Tick(12);
 		Assert.NotEqual(string.Empty, Text("PlayUI/Dealer/Bubble/Text_Chat"));
 
@@ -208,6 +232,22 @@ public class TableTests : IDisposable
 		MpokerMsg.GenMiscVec aOptions = Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsGameOptions);
 		Assert.Equal((short)MPGameTypes.GT35_LittiJoker, aOptions.mShorts[0]);
 		Assert.Equal(500L, aOptions.mLongs[0]);
+	}
+
+	[Fact]
+	public void TeenPattiChaalSliderDoublesItsStepAfterEveryThirdStep()
+	{
+		Sit(GameClient.TeenPattiTableScene, 0, 1, "Ann");
+		// Blind: chaal 10 to 100 in steps of 10, doubled after steps 3 and 6: 10, 20, 30, 40, 60, 80, 100.
+		Event(300, new short[] { TPBetType.TPBT_BET, TPBetType.TPBT_PACK }, 10.0f, 100L, 10L, 10L, 400L, 200L, 20L, (short)1, 20L);
+		PlayUIInteractionHandlerTeenPatti aHandler = Get<PlayUIInteractionHandlerTeenPatti>("PlayUI/Interaction");
+		aHandler.OnPlayButtonPress(0);
+		Get<Slider>("PlayUI/BetSlider/Slider").value = 4;
+		Get<PlayUIBetSlider>("PlayUI/BetSlider").OnSliderValChanged();
+		Assert.Equal("60", Text("PlayUI/BetSlider/Value"));
+		aHandler.OnPlayButtonPress(0);
+		Tick();
+		Assert.Equal(60L, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mBetValue);
 	}
 
 	[Fact]
@@ -229,6 +269,38 @@ public class TableTests : IDisposable
 		MpokerMsg.GenDualShortVec aDrop = Sent<MpokerMsg.GenDualShortVec>(NetworkMessageIDs.ClientSendsCardPickToDrop);
 		Assert.Equal(new short[] { 2 }, aDrop.mShortVec1);
 		Assert.Equal(new short[] { 3 }, aDrop.mShortVec2);
+	}
+
+	[Fact]
+	public void VariationInfoGoesWithTheListAtTheNextChoice()
+	{
+		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
+		short[] aVariants = { (short)MPGameTypes.GT01_Texas_Holdem, (short)MPGameTypes.GT05_StepPyramid };
+		Event(157, aVariants, 5.0f);
+		Tick();
+		Get<PlayUIVariationInfoPanel>("PlayUI/VariationChooser/List/Variation(Clone)#1").ToggleVariationInfo(1);
+		Assert.NotNull(Find("PlayUI/VariationChooser/VariationInfo(Clone)"));
+		Event(157, aVariants, 5.0f);
+		Tick(2);
+		Assert.Null(Find("PlayUI/VariationChooser/VariationInfo(Clone)"));
+	}
+
+	[Fact]
+	public void CardDropUnselectLeavesNoGapAndOkSendsOnce()
+	{
+		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
+		Event(170, Cards(0, 1, 1, 2, 2, 3, 3, 4), 3, 1.0f, new short[] { 0, 1 });
+		PlayUICardPickHandler aPick = Get<PlayUICardPickHandler>("PlayUI/CardPick");
+		aPick.OnClick(0);
+		aPick.OnClick(1);
+		aPick.OnClick(0);
+		aPick.OnClick(2);
+		aPick.OnClick(3);
+		aPick.OnOk();
+		Assert.Equal(new short[] { 1, 2, 3 }, Sent<MpokerMsg.GenDualShortVec>(NetworkMessageIDs.ClientSendsCardPickToDrop).mShortVec1);
+		// Past the pick's time: no second pick goes out.
+		Tick(30);
+		Assert.Single(ClientMessageSender.mMessagesAwaitingAck.Values, m => m.mMessageID == NetworkMessageIDs.ClientSendsCardPickToDrop);
 	}
 
 	[Fact]

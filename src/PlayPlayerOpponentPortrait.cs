@@ -342,7 +342,10 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
 
     string typeName = GetType().Name + ": HighlightWinningCards()";
     if (pCardVec == null)
+    {
       GenLog.LogError(string.Format("{0}: pCardVec is null!", typeName));
+      return;
+    }
     if( pCardVec.Length == 0 )
       GenLog.LogError(string.Format("{0}: pCardVec is empty!", typeName));
 
@@ -398,15 +401,15 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
     chat.transform.localScale = new Vector3(orivec.x, orivec.y * ChatLocalScaleY, orivec.z);
     chat.transform.Find("Text_Chat").transform.localScale = new Vector3(orivec2.x, orivec2.y * ChatLocalScaleY, orivec2.z);
 
-    // Optionally moved onto the main canvas, keeping its world position, 40 units lower when a
-    // canvas is set.
+    // Optionally moved onto the main canvas, when one is set, 40 units lower and keeping its world
+    // position.
     if (m_MakeChildOfCanvas == true)
     {
       if (m_MainCanvas != null)
       {
         chat.transform.position = new Vector3(chat.transform.position.x, chat.transform.position.y - 40.0f, chat.transform.position.z);
+        chat.transform.SetParent( m_MainCanvas.transform, true);
       }
-      chat.transform.SetParent( m_MainCanvas.transform, true);
     }
 
     mChatAnimator = chat.GetComponent<Animator>();
@@ -553,7 +556,7 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
   //--| Function to update the profile pic in the background |--
   private IEnumerator UpdateProfilePicInBackground()
   {
-    // Downloads fresh each time, unlike the local portrait, which uses the cache.
+    // Downloads fresh each time, as the local portrait does.
     WWW www = new WWW(mProfilePicURL);
 
     yield return www;
@@ -561,9 +564,13 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
     if (www.error != null && www.error.Length > 0)
     {
       GenLog.LogError("{0}: UpdateProfilePicInBackground(): {1}", GetType().Name, www.error);
+      www.Dispose();
+      yield break;
     }
 
-    // Set even after an error; pivot is the centre and 1 pixel per unit.
-    Portrait.image.overrideSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 1f);
+    // Read once, as each read makes a new texture; pivot is the centre and 1 pixel per unit.
+    Texture2D aTexture = www.texture;
+    www.Dispose();
+    Portrait.image.overrideSprite = Sprite.Create(aTexture, new Rect(0, 0, aTexture.width, aTexture.height), new Vector2(0.5f, 0.5f), 1f);
   }
 }

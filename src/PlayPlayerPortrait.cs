@@ -301,8 +301,7 @@ public class PlayPlayerPortrait : MonoBehaviour
             if (cardAnimState == (int)IcAnimState.IC_ANIM_WIN ||
                 cardAnimState == (int)IcAnimState.IC_ANIM_SHOW)
             {
-              // Copies a show or win state onto slot j, not slot k.
-              mCardAnimators[j].SetInteger("CardState", cardAnimState);
+              mCardAnimators[k].SetInteger("CardState", cardAnimState);
             }
           }
 
@@ -378,10 +377,13 @@ public class PlayPlayerPortrait : MonoBehaviour
   public void HighlightWinningCards(MpPlayingCard[] pCardVec)
   {
     string typeName = GetType().Name + ": HighlightWinningCards()";
-    // Null and empty only log; a null pCardVec still fails in the loop below, and an empty one
-    // sets every card to show.
+    // Null and empty only log; a null pCardVec ends here, and an empty one sets every card to
+    // show.
     if( pCardVec == null )
+    {
       GenLog.LogError(string.Format("{0}: pCardVec is null!", typeName));
+      return;
+    }
     if( pCardVec.Length == 0 )
       GenLog.LogError(string.Format("{0}: pCardVec is empty!", typeName));
 
@@ -498,18 +500,20 @@ public class PlayPlayerPortrait : MonoBehaviour
   //--| Function to update the profile pic in the background |--
   private IEnumerator UpdateProfilePicInBackground()
   {
-    // Cached by URL with version 1, so a changed image behind the same URL can still come from the
-    // cache.
-    WWW www = WWW.LoadFromCacheOrDownload(mProfilePicURL, 1);
+    WWW www = new WWW(mProfilePicURL);
 
     yield return www;
 
     if (www.error != null && www.error.Length > 0)
     {
       GenLog.LogError("{0}: UpdateProfilePicInBackground(): {1}", GetType().Name, www.error);
+      www.Dispose();
+      yield break;
     }
 
-    // The sprite is made even after an error; pivot is the centre and 1 pixel per unit.
-    Portrait.image.overrideSprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f), 1f);
+    // Read once, as each read makes a new texture; pivot is the centre and 1 pixel per unit.
+    Texture2D aTexture = www.texture;
+    www.Dispose();
+    Portrait.image.overrideSprite = Sprite.Create(aTexture, new Rect(0, 0, aTexture.width, aTexture.height), new Vector2(0.5f, 0.5f), 1f);
   }
 }

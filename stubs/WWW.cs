@@ -17,7 +17,7 @@ namespace UnityEngine
 	}
 
 	/// <summary>GET, or POST of the form's fields url-encoded; yielded from a coroutine it waits until done.</summary>
-	public class WWW : CustomYieldInstruction
+	public class WWW : CustomYieldInstruction, IDisposable
 	{
 		static readonly HttpClient sClient = new HttpClient();
 
@@ -43,8 +43,8 @@ namespace UnityEngine
 			});
 		}
 
-		/// <summary>No cache here: a plain download.</summary>
-		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+		/// <summary>Drops the downloaded data.</summary>
+		public void Dispose() { mBytes = null; }
 
 		public bool isDone { get { return mDone; } }
 

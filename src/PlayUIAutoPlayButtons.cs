@@ -62,8 +62,12 @@ public class PlayUIAutoPlayButtons : MonoBehaviour
 		if(mCanvasGroup == null){
 			mCanvasGroup = this.gameObject.GetComponent<CanvasGroup>();
 		}
-		// Skips the fade when already fully hidden, but interaction is always cut off at once,
-		// even while alpha is still fading out.
+		if(mAlphaChanger == null){
+			mAlphaChanger = this.gameObject.GetComponent<IcNumberChanger>();
+		}
+		// Skips the fade when already fully hidden, but stops a fade-in still running; interaction
+		// is always cut off at once, even while alpha is still fading out.
+		mIsAlphaChanging = false;
 		if( mCanvasGroup.alpha > 0f){
 			mIsAlphaChanging = true;
 			mAlphaChanger.IcEndChange();

@@ -60,7 +60,12 @@ public class PlayUIAutoPlayButtonsTP : MonoBehaviour
 		if(mCanvasGroup == null){
 			mCanvasGroup = this.gameObject.GetComponent<CanvasGroup>();
 		}
-		// Uses 0.01 instead of 0 so a nearly invisible group does not start another fade.
+		if(mAlphaChanger == null){
+			mAlphaChanger = this.gameObject.GetComponent<IcNumberChanger>();
+		}
+		// Uses 0.01 instead of 0 so a nearly invisible group does not start another fade; a
+		// fade-in still running is stopped.
+		mIsAlphaChanging = false;
 		if( mCanvasGroup.alpha > 0.01f){
 			mIsAlphaChanging = true;
 			mAlphaChanger.IcEndChange();

@@ -118,15 +118,15 @@ public class PlayUIDealerHandler : MonoBehaviour
                             mAnimTimer   = AnimateTimer;
 
                             // After the swap, index i holds a pending entry that is not counted
-                            // down again this frame. finalIx is not moved, so a later hit in the
-                            // same frame can swap a dealt entry back to the front and end the loop
-                            // early for that frame.
+                            // down again this frame. finalIx moves back past the dealt entry, so a
+                            // later hit in the same frame swaps with the last pending one.
                             if (i < finalIx)
                             {
                                 CardDealData holdCarDealData = mCarDealData[finalIx];
                                 mCarDealData[finalIx]        = mCarDealData[i];
                                 mCarDealData[i]              = holdCarDealData;
                             }
+                            finalIx--;
                         }
                     }
                 }
@@ -211,7 +211,7 @@ public class PlayUIDealerHandler : MonoBehaviour
         // The null camera matches a screen-space overlay canvas.
         Vector2 currentPosition = RectTransformUtility.WorldToScreenPoint(null, transform.position);
 
-        return currentPosition + CardStartOffset;
+        return currentPosition + TipOffset;
     }
 
     public void SetTipTimer(float pTipTimer)

@@ -103,6 +103,8 @@ public class PlayUIPlayButtons : MonoBehaviour
         this.mAlphaChanger.IcEndChange();
         this.mAlphaChanger.SetupChange(this.mCanvasGroup.alpha, 1.0f, pTimer, IcNumberChanger.IcNumberChangeMode.ICNCM_Linear);
 
+        this.mCanvasGroup.interactable = true;
+        this.mCanvasGroup.blocksRaycasts = true;
     }
     public void Enable(float pTimer, bool[] pEnableVec, short[] pButtonModes, string[] pButtonLabels)
     {

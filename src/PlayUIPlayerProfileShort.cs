@@ -56,6 +56,7 @@ public class PlayUIPlayerProfileShort : MonoBehaviour
         // Resets every field to the localized loading text so stale data from a previous player is
         // not shown while the new request is pending.
         string loadingStr = mLangManager.GetTextValue("UI.Loading");
+        mThePlayerID = string.Empty;
         PlayerProfileImg.overrideSprite = DefaultPlayerSprite;
         PlayerName.text = loadingStr;
         PlayerMoney.text = loadingStr;

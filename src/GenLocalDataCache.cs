@@ -27,7 +27,7 @@ public class GenGetLocFromIPAddr :  MonoBehaviour
   	 /// </summary>
   	 IEnumerator GetLocation()
     {
-       	WWW www = new WWW ("https://freegeoip.net/json/");
+       	using WWW www = new WWW ("https://freegeoip.net/json/");
         
         float elapsedTime = 0.0f;
  

@@ -1976,7 +1976,7 @@ public class TeenPattiEngine : IGameEngine
         
         Player lMover = mRoom.mPlayers[mMoverIx];
         Player lPrevPlr = null;
-        bool lMoverIsSeen = false;
+        bool lPrevPlrIsSeen = false;
 
         Int64 lBootAmt = 0;
         if (mGameState.mLastIx >= 0)
@@ -1985,7 +1985,7 @@ public class TeenPattiEngine : IGameEngine
             lBootAmt = mGameState.mLastRaiseRound / 2;
 	        if (lPrevPlr.mSeenStatus == 0)//Previous Player was Seen
 	        {
-		        lMoverIsSeen = true;
+		        lPrevPlrIsSeen = true;
 	        }
         }
         else
@@ -2084,7 +2084,7 @@ public class TeenPattiEngine : IGameEngine
 	        {
 		        lIsSideShowRequestValid = false;
 	        }
-	        else if (mGameState.mActivePlayerNum > 2 && lMoverIsSeen == true)
+	        else if (mGameState.mActivePlayerNum > 2 && lPrevPlrIsSeen == true)
 	        {
 		        lIsSideShowRequestValid = true;
 		        if ((mConfig.mDealJokersOnPotValue == true) && (mGameState.mCommunityCards.Count != mConfig.mJokerSeeds))

@@ -2392,17 +2392,17 @@ public class TeenPattiEngine : IGameEngine
         }
         
         		
-		bool lFound = true;
+		bool lNotFound = true;
         
         foreach (int lPIx in lSidePot.mPlrs)
         {
             if (lPIx == pMoverIX)
             {
-                lFound = false;
+                lNotFound = false;
                 break;
             }
         }
-        if(lFound == true)
+        if(lNotFound == true)
         {
             lSidePot.mPlrs.Add(pMoverIX);
         }

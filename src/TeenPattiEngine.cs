@@ -835,22 +835,22 @@ public class TeenPattiEngine : IGameEngine
 
             if (mStateTimer <= 0)
             {
-                List<short> lCrds = new List<short>();
-                for (short lCardIx = 0; lCardIx < mRoom.mPlayers.Length; lCardIx++)
+                List<short> lShowPlrs = new List<short>();
+                for (short lPlrIx = 0; lPlrIx < mRoom.mPlayers.Length; lPlrIx++)
                 {
-                    if (PlayerIsAPotContender(lCardIx) == true)
+                    if (PlayerIsAPotContender(lPlrIx) == true)
                     {
-                        lCrds.Add((short)lCardIx);
+                        lShowPlrs.Add((short)lPlrIx);
 
                         if (mGameType == MPGameTypes.GT36_CloseTo)
                         {
                             /*needed to send back the merged hand after game end for close to variant,
-                             * mPot.mResults[lCardIx][0].mBestHand contains the merged hand, hence replacing the cards w/ correct one*/
-                            mRoom.mPlayers[lCardIx].mCards = mPot.mResults[lCardIx][0].mBestHand;
+                             * mPot.mResults[lPlrIx][0].mBestHand contains the merged hand, hence replacing the cards w/ correct one*/
+                            mRoom.mPlayers[lPlrIx].mCards = mPot.mResults[lPlrIx][0].mBestHand;
                         }
                     }
                 }
-                mMessageSender(MPEventID.MsgServerShowCards, lCrds.ToArray());
+                mMessageSender(MPEventID.MsgServerShowCards, lShowPlrs.ToArray());
 
 
                 mState = 12;
@@ -2854,14 +2854,14 @@ public class TeenPattiEngine : IGameEngine
 
                 if (lLastPlrIx >= 0)
                 {
-                    UInt64 lWinings = mPot.mResults[lLastPlrIx][0].mHandScore;
+                    UInt64 lWinScore = mPot.mResults[lLastPlrIx][0].mHandScore;
                     lWinPlrIx.Clear();
 
                     //Lets Look for all hands which can share this pot equally
                     for (int lPIx = 0; lPIx < lSidePot.mPlrs.Count; lPIx++)
                     {
                         int lPIx2 = lSidePot.mPlrs[lPIx];
-                        if (mPot.mResults[lPIx2][0].mHandScore == lWinings)
+                        if (mPot.mResults[lPIx2][0].mHandScore == lWinScore)
                         {
                             lWinPlrIx.Add(lPIx2);
                         }
@@ -2886,7 +2886,7 @@ public class TeenPattiEngine : IGameEngine
 					}
 
 
-                    UInt64 lDevdSPRake = lSidePot.mPotAccuMinusRake / (UInt64)lWinPlrIx.Count;
+                    UInt64 lDevdSPWinnings = lSidePot.mPotAccuMinusRake / (UInt64)lWinPlrIx.Count;
                     Int64 lDevdSPRakeOnlyForCounter = lSidePot.mPotRake / lWinPlrIx.Count;
 
 
@@ -2894,11 +2894,11 @@ public class TeenPattiEngine : IGameEngine
 
                     foreach (int lPIx in lWinPlrIx)
                     {
-                        GenLog.Log("HandleGameEndTeenPatti(): Winner: Ix: {0} ({1}), HandType: {2}, Winnings: {3}, Rakeforall: {4}", lPIx, mRoom.mPlayers[lPIx].mDisplayName, TPHandRanks.ToString(mPot.mResults[lPIx][0].mHandType), lDevdSPRake, lDevdSPRakeOnlyForCounter);
+                        GenLog.Log("HandleGameEndTeenPatti(): Winner: Ix: {0} ({1}), HandType: {2}, Winnings: {3}, Rakeforall: {4}", lPIx, mRoom.mPlayers[lPIx].mDisplayName, TPHandRanks.ToString(mPot.mResults[lPIx][0].mHandType), lDevdSPWinnings, lDevdSPRakeOnlyForCounter);
 
                         MpPotWinner lWinner = new MpPotWinner();
                         lWinner.mIx = (short)lPIx;
-                        lWinner.mWinnings = (Int64)lDevdSPRake;
+                        lWinner.mWinnings = (Int64)lDevdSPWinnings;
                         lWinner.mHand = mPot.mResults[lPIx][0];
                         lWinner.mJokers = null;
 
@@ -3681,16 +3681,16 @@ public class TeenPattiEngine : IGameEngine
             GenLog.LogError("HandleSideShow(): {0}\n{1}", e.Message, e.StackTrace);
         }
 
-        Player lselectedPlayer = null;
+        Player lLosingPlayer = null;
         if ((lAscending == true && lHandRes[0].mHandScore <= lHandRes[1].mHandScore) || (lAscending == false && lHandRes[0].mHandScore >= lHandRes[1].mHandScore))
         {
             pMover.mBlindStatus = 5;
-            lselectedPlayer = pMover;
+            lLosingPlayer = pMover;
         }
         else
         {
             pTarget.mBlindStatus = 5;
-            lselectedPlayer = pTarget;
+            lLosingPlayer = pTarget;
         }
 
 
@@ -3704,22 +3704,22 @@ public class TeenPattiEngine : IGameEngine
         mPot.mPlayerIDs[mMoverIx] = pMover.mPlayerID;
         mGameState.mTotalPotCash += (UInt64)lBet;
 
-        lselectedPlayer.mBettype = 3;//Fold
+        lLosingPlayer.mBettype = 3;//Fold
         mGameState.mBets[mMoverIx].Add(new PlayerBetData(lBet, 1));
 
 
         UpdateSidepot(mMoverIx, lBet, pMover.mBettype);
 
-        if (pMover.mCashGame <= 0 && (pMover.mPlayerID != lselectedPlayer.mPlayerID))
+        if (pMover.mCashGame <= 0 && (pMover.mPlayerID != lLosingPlayer.mPlayerID))
         {
             pMover.mBlindStatus = 4;
         }
-        if (lselectedPlayer.mPlayerID != pMover.mPlayerID)
+        if (lLosingPlayer.mPlayerID != pMover.mPlayerID)
         {
-            mMessageSender(MPEventID.MsgServerShowLooserFromSideShow, lselectedPlayer.mPlayerID);
+            mMessageSender(MPEventID.MsgServerShowLooserFromSideShow, lLosingPlayer.mPlayerID);
         }
 
-        return lselectedPlayer;
+        return lLosingPlayer;
     }
 
     private void HandlePlayerSendsGameVariationOptions(short pGameType, object pGameOptions)

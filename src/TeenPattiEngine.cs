@@ -495,13 +495,13 @@ public class TeenPattiEngine : IGameEngine
 			}
 
 			//Set Game Type		
-			object[] lRoomData2 = new object[3];
+			object[] lRoomData = new object[3];
 
-			lRoomData2[0] = (short)mGameType;
-			lRoomData2[1] = (short)mGameState.mDealerIx;
-			lRoomData2[2] = lPlayerData;
+			lRoomData[0] = (short)mGameType;
+			lRoomData[1] = (short)mGameState.mDealerIx;
+			lRoomData[2] = lPlayerData;
 
-			mMessageSender(MPEventID.MsgServerAllGameVariationOptions, lRoomData2);
+			mMessageSender(MPEventID.MsgServerAllGameVariationOptions, lRoomData);
 
 	        mState = 4;
         }
@@ -525,11 +525,11 @@ public class TeenPattiEngine : IGameEngine
             List<short> lPplData = new List<short>();
 
             //In Room For Declaring Dealer
-            for (short lhi = 0; lhi < mRoom.mPlayers.Length; ++lhi)
+            for (short lPIx = 0; lPIx < mRoom.mPlayers.Length; ++lPIx)
             {
-                if (mRoom.mPlayers[lhi].mIsInitialized == true)
+                if (mRoom.mPlayers[lPIx].mIsInitialized == true)
                 {
-                    lPplData.Add(lhi);
+                    lPplData.Add(lPIx);
                 }
             }
             object[] lData = new object[2] { lPplData.ToArray(), (long)mGameState.mTotalPotCash };
@@ -1218,8 +1218,8 @@ public class TeenPattiEngine : IGameEngine
     {
         GenLog.Assert((pPlr.mCashGame <= mRoomConfig.mMinBet), "pPlr.mCashGame ({0}) <= mRoomConfig.mMinBet ({1})", pPlr.mCashGame, mRoomConfig.mMinBet);
 
-		long lTmp = pPlr.mCashTotal + pPlr.mCashGame;
-        if (lTmp <= mRoomConfig.mMinBet)
+		long lCashAll = pPlr.mCashTotal + pPlr.mCashGame;
+        if (lCashAll <= mRoomConfig.mMinBet)
         {
             return false;
         }
@@ -1228,18 +1228,18 @@ public class TeenPattiEngine : IGameEngine
             if (pMatchData.mRefilCash > pMatchData.mFirstTimeRefill)
             {
                 pPlr.mCashGame = pMatchData.mRefilCash;
-                pPlr.mCashTotal = lTmp - pMatchData.mRefilCash;
+                pPlr.mCashTotal = lCashAll - pMatchData.mRefilCash;
             }
             else if(pMatchData.mFirstTimeRefill > 0)
             {
                 pPlr.mCashGame = pMatchData.mFirstTimeRefill;
-                pPlr.mCashTotal = lTmp - pMatchData.mFirstTimeRefill;
+                pPlr.mCashTotal = lCashAll - pMatchData.mFirstTimeRefill;
             }
         }
         else if(pPlr.mRefillMax == false)
         {
             long lAmount = mRoomConfig.mMinBet * mRoomConfig.mMinBuyInX;
-            pPlr.mCashTotal = lTmp - lAmount;
+            pPlr.mCashTotal = lCashAll - lAmount;
             pPlr.mCashGame = lAmount;
 	        
         }
@@ -1261,23 +1261,23 @@ public class TeenPattiEngine : IGameEngine
 					GenLog.LogWarning("{0}: FillCashFromPlayer(): {1}", GetType().FullName, e.Message);
 				}
 			}
-			pPlr.mCashTotal = lTmp - lAmount;
+			pPlr.mCashTotal = lCashAll - lAmount;
 			pPlr.mCashGame = lAmount;
 		}
 
 		if (pMatchData.mFirstTimeRefill > pPlr.mCashGame)
 		{
 			pPlr.mCashGame = pMatchData.mFirstTimeRefill;
-			pPlr.mCashTotal = lTmp - pPlr.mCashGame;
+			pPlr.mCashTotal = lCashAll - pPlr.mCashGame;
 		}
 
 		if(pPlr.mCashTotal < 0)
 		{
 			pPlr.mCashTotal = 0;
 		}
-		if (pPlr.mCashGame > lTmp)
+		if (pPlr.mCashGame > lCashAll)
 		{
-			pPlr.mCashGame = lTmp;
+			pPlr.mCashGame = lCashAll;
 		}
 		pPlr.mCashRefill = pPlr.mCashGame;
 
@@ -1907,11 +1907,11 @@ public class TeenPattiEngine : IGameEngine
 
         GenLog.LogDebug("{0}: GenerateFoldingJokers(): Mover: [{1}] Cards: [{2}]", GetType().FullName, lPlayer.mPlayerID, NetGameUtil.DumpToString(lPlayer.mCards));
         
-        MpPlayingCard[] lBCrd = lPlayer.mCards;
+        MpPlayingCard[] lPlrCards = lPlayer.mCards;
         
         mGameState.mCommunityCards.Clear();
 		
-        foreach (MpPlayingCard lC in lBCrd)
+        foreach (MpPlayingCard lC in lPlrCards)
         {
 	        MpPlayingCard[] lCSet = new MpPlayingCard[1] { lC };
 
@@ -3090,7 +3090,7 @@ public class TeenPattiEngine : IGameEngine
 
 
 
-            UInt64 lsum1 = 0;
+            UInt64 lRakedPotsAcc = 0;
             UInt64 lsumRake = 0;
             if (mGameState.mBettingRound >= 0)
             {
@@ -3101,13 +3101,13 @@ public class TeenPattiEngine : IGameEngine
                         continue;
                     }
                     lsumRake = (UInt64)Math.Ceiling(mPot.mSidePots[i].mPotAccuMinusRake * mEffectiveRakePercent);
-                    lsum1 += mPot.mSidePots[i].mTotalPotAcc;
+                    lRakedPotsAcc += mPot.mSidePots[i].mTotalPotAcc;
                     mRake.mTotalRake += (Int64)lsumRake;
                 }
                 mRake.mTotalRakeUncap = mRake.mTotalRake;
                 if (mRoom.mRakeMax >= 0 && mRake.mTotalRake > mRoom.mRakeMax)
                 {
-                    mEffectiveRakePercent = (double)mRoom.mRakeMax / (double)lsum1;
+                    mEffectiveRakePercent = (double)mRoom.mRakeMax / (double)lRakedPotsAcc;
                 }
                 mRake.mTotalRake = 0;
 
@@ -3460,12 +3460,12 @@ public class TeenPattiEngine : IGameEngine
 
     void CollectBootAmount()
     {
-        UInt64 lLTotal = 0;
+        UInt64 lBootTotal = 0;
         for (int lPIx = 0; lPIx < mRoom.mPlayers.Length; lPIx++)
         {
             if (PlayerAllowedMove(lPIx) == true)
             {
-                lLTotal += (UInt64)mRoom.mBootAmt;
+                lBootTotal += (UInt64)mRoom.mBootAmt;
                 Player lPlr = mRoom.mPlayers[lPIx];
                 lPlr.mBetAccu += mRoom.mBootAmt;
                 lPlr.mCashGame -= mRoom.mBootAmt;
@@ -3483,9 +3483,9 @@ public class TeenPattiEngine : IGameEngine
                 UpdateSidepot(lPIx, mRoom.mBootAmt, 6);
             }
         }
-        if (lLTotal > 0)
+        if (lBootTotal > 0)
         {
-            mGameState.mTotalPotCash = lLTotal;
+            mGameState.mTotalPotCash = lBootTotal;
             mGameState.mLastRaiseRound = mRoom.mBootAmt * 2;
         }
         else
@@ -3558,10 +3558,10 @@ public class TeenPattiEngine : IGameEngine
 
             if (lSideShowResult == 1)//Accept
             {
-                short[] lSSI = new short[]{lSSInitator.mIx, lSSTarget.mIx};
+                short[] lSideShowPlrs = new short[]{lSSInitator.mIx, lSSTarget.mIx};
                 object[] lParam = new object[2];
-                lParam[0] = lSSI;
-                lParam[1] = lSSI;
+                lParam[0] = lSideShowPlrs;
+                lParam[1] = lSideShowPlrs;
                 mMessageSender(MPEventID.MsgServerShowCards, lParam);
                 mState = 20;
                 mStateTimer = 5.0f;
@@ -3746,41 +3746,41 @@ public class TeenPattiEngine : IGameEngine
             {
                 object[] lOptions = (object[])pGameOptions;
                 
-			    short[] lOptions2 = (short[])lOptions[0];
-			    long[] lOptions3 = (long[])lOptions[2];
+			    short[] lShortOptions = (short[])lOptions[0];
+			    long[] lLongOptions = (long[])lOptions[2];
 
 
 
-				mConfig.mFixAlterCardsShowAtShow = lOptions2[1] == 1 ? true : false;
+				mConfig.mFixAlterCardsShowAtShow = lShortOptions[1] == 1 ? true : false;
 				mConfig.mComnCardShowPotVal = new long[2];
-				mConfig.mJokerSeeds = lOptions3.Length;
+				mConfig.mJokerSeeds = lLongOptions.Length;
 
 			    if (pGameType == (short)MPGameTypes.GT32_Fix_Alter)
 			    {
-				    if (lOptions3[1] > lOptions3[0])
+				    if (lLongOptions[1] > lLongOptions[0])
 				    {
-					    mConfig.mComnCardShowPotVal[0] = lOptions3[0];
-					    mConfig.mComnCardShowPotVal[1] = lOptions3[1];
+					    mConfig.mComnCardShowPotVal[0] = lLongOptions[0];
+					    mConfig.mComnCardShowPotVal[1] = lLongOptions[1];
 				    }
 				    else
 				    {
-					    mConfig.mComnCardShowPotVal[0] = lOptions3[1];
-					    mConfig.mComnCardShowPotVal[1] = lOptions3[0];
+					    mConfig.mComnCardShowPotVal[0] = lLongOptions[1];
+					    mConfig.mComnCardShowPotVal[1] = lLongOptions[0];
 				    }
 			    }
 			    else if (pGameType == (short)MPGameTypes.GT35_LittiJoker)
 			    {
-				    mConfig.mComnCardShowPotVal[0] = lOptions3[0];
-				    mConfig.mComnCardShowPotVal[1] = lOptions3[0];
+				    mConfig.mComnCardShowPotVal[0] = lLongOptions[0];
+				    mConfig.mComnCardShowPotVal[1] = lLongOptions[0];
 			    }
 			    else if (pGameType == (short)MPGameTypes.GT37_FixedJoker)
 			    {
 				    mConfig.mComnCardShowPotVal = new long[mConfig.mJokerSeeds];
-				    Array.Sort(lOptions3);
+				    Array.Sort(lLongOptions);
 				    int lDupCount = 0;
 				    for (int i = 0; i < mConfig.mComnCardShowPotVal.Length; i++)
 				    {
-					    mConfig.mComnCardShowPotVal[i] = lOptions3[lDupCount];
+					    mConfig.mComnCardShowPotVal[i] = lLongOptions[lDupCount];
 
 					    if (lDupCount < mConfig.mJokerSeeds - 1)
 					    {
@@ -3794,7 +3794,7 @@ public class TeenPattiEngine : IGameEngine
 				    mConfig.mComnCardShowPotVal[0] = 0;
 				    mConfig.mComnCardShowPotVal[1] = 0;
 
-				    mConfig.mSeenRoundsMax = (short)lOptions3[0];
+				    mConfig.mSeenRoundsMax = (short)lLongOptions[0];
 			    }
             }
             string lDbg = string.Empty;
@@ -3816,9 +3816,9 @@ public class TeenPattiEngine : IGameEngine
             else
             {
                 object[] lOptions = (object[])pGameOptions;
-                int[] lOptions2 = (int[])lOptions[1];
+                int[] lIntOptions = (int[])lOptions[1];
 
-                mConfig.mCloseTo = lOptions2[0];
+                mConfig.mCloseTo = lIntOptions[0];
             }
         }
 

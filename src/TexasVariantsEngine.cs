@@ -88,11 +88,11 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			mMessageSender(NetworkMessageIDs.SERVERMSG_ADDPLAYERCARDSCOMMANDREQUEST, lBlinds);
 
 			List<short> lPplData = new List<short>();
-			for (short lhi = 0; lhi < mRoom.mPlayers.Length; ++lhi)
+			for (short lPIx = 0; lPIx < mRoom.mPlayers.Length; ++lPIx)
 			{
-				if (mRoom.mPlayers[lhi].mIsInitialized == true)
+				if (mRoom.mPlayers[lPIx].mIsInitialized == true)
 				{
-					lPplData.Add(lhi);
+					lPplData.Add(lPIx);
 				}
 			}
 			mMessageSender(MPEventID.MsgServerWaitBeforeDeal, lPplData.ToArray());

@@ -133,8 +133,8 @@ public class GenTeenPattiEval {
 
 	public static PokerEvalResult Eval3(List<MpPlayingCard[]> pCardsList, bool pEvalHigh) {
 		short highHandType = 0;
+		ulong score = 0;
 		ulong highScore = 0;
-		ulong highScore5 = 0;
 		int highCardIx = 0;
 
 		short lowHandType = 0;
@@ -153,22 +153,22 @@ public class GenTeenPattiEval {
 				throw new System.ArgumentException(msg);
 			}
 			handtype = FindHandTypeTeenPatti3(pCardsList[i]);
-			highScore = HandScore3(handtype, pCardsList[i]);
+			score = HandScore3(handtype, pCardsList[i]);
 			// Strict comparisons keep the earliest hand among equal scores, for both high and low.
-			if(highScore > highScore5) {
-				highScore5 = highScore;
+			if(score > highScore) {
+				highScore = score;
 				highCardIx = i;
 				highHandType = handtype;
 			}
-			if(highScore < lowScore) {
-				lowScore = highScore;
+			if(score < lowScore) {
+				lowScore = score;
 				lowCardIx = i;
 				lowHandType = handtype;
 			}
 		}
 		PokerEvalResult res = new PokerEvalResult();
 		if(pEvalHigh) {
-			res.mHandScore = highScore5;
+			res.mHandScore = highScore;
 			res.mHandType = highHandType;
 			res.mBestHand = pCardsList[highCardIx];
 		}
@@ -630,22 +630,22 @@ public class GenTeenPattiEval {
 		if((999 - pCloseTo) > high) {
 			high = 999 - pCloseTo;
 		}
-		int highestAbsSum = -1;
+		int highestCloseVal = -1;
 		int[] bestIx = new int[cards.Length];
 		List<int[]> combi3 = NetGameUtil.GetPermutations3(cards);
 		foreach(int[] comb in combi3) {
-			int abs = 0;
+			int number = 0;
 			for(int i = 0; i < comb.Length; i++) {
-				abs += comb[i];
+				number += comb[i];
 				if(i < (comb.Length - 1)) {
-					abs *= 10;
+					number *= 10;
 				}
 			}
-			int closeVal = high - Mathf.Abs(pCloseTo - abs);
+			int closeVal = high - Mathf.Abs(pCloseTo - number);
 			// Strict comparison keeps the first permutation among ties; starting below 0, even a
 			// permutation with closeVal 0 is taken.
-			if(closeVal > highestAbsSum) {
-				highestAbsSum = closeVal;
+			if(closeVal > highestCloseVal) {
+				highestCloseVal = closeVal;
 				bestIx = comb;
 			}
 		}
@@ -681,7 +681,7 @@ public class GenTeenPattiEval {
 			matchIx[i] = cards[matchIx[i]];
 		}
  		PokerEvalResult res = new PokerEvalResult();
- 		res.mHandScore = (ulong)highestAbsSum;
+ 		res.mHandScore = (ulong)highestCloseVal;
  		res.mBestHand = matchCards;
  		res.mHandType = 33;
  		TpWinnerData result = new TpWinnerData();

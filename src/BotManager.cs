@@ -799,14 +799,14 @@ public class BotManager : MonoBehaviour
     {
         // A 52-card deck minus every card the bot can see. The assert needs at least one unknown
         // card to be left.
-        int miDeckCardNum = 52 - pBotData.mHandCards.Count;
+        int deckCardNum = 52 - pBotData.mHandCards.Count;
 
         foreach (MpPlayingCard[] cardCollection in pBotData.mCommunityCards)
         {
-            miDeckCardNum -= cardCollection.Length;
+            deckCardNum -= cardCollection.Length;
         }
 
-        GenLog.Assert(miDeckCardNum > 0, "GetMonteCarloDeck(): aDeckCardNum > 0");
+        GenLog.Assert(deckCardNum > 0, "GetMonteCarloDeck(): aDeckCardNum > 0");
 
         LinkedList<MpPlayingCard> availableCards = new LinkedList<MpPlayingCard>(pBotData.mHandCards);
 
@@ -819,7 +819,7 @@ public class BotManager : MonoBehaviour
         }
 
         MpPlayingCardDeck deck = new MpPlayingCardDeck();
-        deck.mCards = new MpPlayingCard[miDeckCardNum];
+        deck.mCards = new MpPlayingCard[deckCardNum];
 
         // populate deck list.
         int currentIndex = 0;
@@ -851,7 +851,7 @@ public class BotManager : MonoBehaviour
 
         // If this check fails, a seen card was not matched, for example a duplicate or an
         // out-of-range card.
-        GenLog.Assert(currentIndex == miDeckCardNum, "aCIx == aDeckCardNum");
+        GenLog.Assert(currentIndex == deckCardNum, "aCIx == aDeckCardNum");
         return deck;
     }
 

@@ -175,7 +175,7 @@ public struct MpPlayingCardDeck
         }
         
         // The upper bound has to be inclusive for the last undrawn slot to be reachable.
-        int Ix = (int) UtilRNG.Rand(0, mRandomIx);
+        int Ix = UtilRNG.Rand(0, mRandomIx);
         
         if(Ix == mRandomIx)
         {

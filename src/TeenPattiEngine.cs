@@ -195,7 +195,7 @@ public class TeenPattiEngine : IGameEngine
         
         mAllowedMoveTime = GenLocalDataCache.GetMoveTime(pGameType, pRoom.mPlaySpeed);
 
-        mBet = (long)mPlayParam.mBetMin;
+        mBet = mPlayParam.mBetMin;
         
         InitPlayers();
         InitPlayerPlayStats();
@@ -291,7 +291,7 @@ public class TeenPattiEngine : IGameEngine
             mMessageSender(MPEventID.MsgServerDealerChoosesVariation, lRoomData);
 
             mState = 3;
-            mStateTimer = (float)lMoveTime;
+            mStateTimer = lMoveTime;
         }
 
         else if (mState == 3)
@@ -390,7 +390,7 @@ public class TeenPattiEngine : IGameEngine
 				//Set Game Type		
 				lRoomData[0] = (short)mGameType;
 				lRoomData[1] = (short)mGameState.mDealerIx;
-				lRoomData[2] = (object)lOptions;
+				lRoomData[2] = lOptions;
 
 				mMessageSender(MPEventID.MsgServerSendGameVariationOptions, lRoomData);
 
@@ -609,7 +609,7 @@ public class TeenPattiEngine : IGameEngine
                 }
                 else
                 {
-                    mMessageSender(MPEventID.MsgServerGameStateSeenCard, (int)-1);
+                    mMessageSender(MPEventID.MsgServerGameStateSeenCard, -1);
                 }
                 
                 mState = 7;
@@ -792,7 +792,7 @@ public class TeenPattiEngine : IGameEngine
 				lRakeData[0] = mRake;
 				lRakeData[1] = false;
 				mMessageSender(MPEventID.MsgServerUpdateRakeStats, lRakeData);
-				mMessageSender(MPEventID.MsgServerHRPEvalResult, (object)(-1));
+				mMessageSender(MPEventID.MsgServerHRPEvalResult, -1);
 
                 if (mRoom.mPotMax > 0)
                 {
@@ -1475,7 +1475,7 @@ public class TeenPattiEngine : IGameEngine
         mRake.mPlayerPotWins = new Int64[mRoom.mPlayers.Length];
         mRake.mTotalRake = 0;
         mRake.mTotalMatched = 0;
-        mRake.mPreflop = (short)0;
+        mRake.mPreflop = 0;
         mRake.mGameType = (short)mGameType;
         mRake.mGameSpecificData = null;
 
@@ -2689,7 +2689,7 @@ public class TeenPattiEngine : IGameEngine
                     mRake.mTotalRakeUncap = lCutOut;
                     if (mRoom.mRakeMax >= 0 && lCutOut > mRoom.mRakeMax)
                     {
-                        lCutOut = (Int64)mRoom.mRakeMax;
+                        lCutOut = mRoom.mRakeMax;
                     }
                 }
 
@@ -3220,7 +3220,7 @@ public class TeenPattiEngine : IGameEngine
                 if (lGameFinished == true)
                 {
                     mState = 8;//Game will be finished in next iteration of update, after executing whatever that is required
-                    mMessageSender(MPEventID.MsgSendShowCardRequest, (object)mMoverIx);
+                    mMessageSender(MPEventID.MsgSendShowCardRequest, mMoverIx);
                 }
                 else
                 {
@@ -3531,7 +3531,7 @@ public class TeenPattiEngine : IGameEngine
 
             mMessageSender(MPEventID.MsgServerSendTextMessageToClients, lParam);
 
-            mMessageSender(MPEventID.MsgServerVaryingCardGame, (object)(-1));//Display Side Show Message
+            mMessageSender(MPEventID.MsgServerVaryingCardGame, -1);//Display Side Show Message
         }
         else if (pRequestType == "SeeCards")
         {
@@ -3541,7 +3541,7 @@ public class TeenPattiEngine : IGameEngine
             int lPlrIx = (int)pData;
             mRoom.mPlayers[lPlrIx].mSeenStatus = 0;
 
-            mMessageSender(MPEventID.MsgServerPlayerChangedSeenStatus, (object)lPlrIx);
+            mMessageSender(MPEventID.MsgServerPlayerChangedSeenStatus, lPlrIx);
         }
         else if(pRequestType == "SideShowResult")
         {

@@ -215,7 +215,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 				lRakeData[0] = mRake;
 				lRakeData[1] = false;
 				mMessageSender(MPEventID.MsgServerUpdateRakeStats, lRakeData);
-				mMessageSender(MPEventID.MsgServerHRPEvalResult, (object)(-1));
+				mMessageSender(MPEventID.MsgServerHRPEvalResult, -1);
 
 				if (mGameState.mPotContenders >= 2)
 				{
@@ -508,7 +508,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 		lData.mGameCashLeft = lMover.mCashGame;
 		lData.mCallBetValue = lToCall;
 
-		short lLimitType = (short)mRoom.mBetLimitType;
+		short lLimitType = mRoom.mBetLimitType;
 		long lUnit = BigBlind();
 		bool lCanRaise = lMover.mCashGame > lToCall && mGameState.mActivePlayerNum > 1 && mActed[mMoverIx] == false;
 

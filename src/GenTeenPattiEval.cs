@@ -45,7 +45,7 @@ public class GenTeenPattiEval {
 		// ranks; a break in the run resets the count unless three in a row have already been seen.
 		for(int i = 0; i < mRanks.Length; i++) {
 			mCounters5[mRanks[i]]++;
-			if(mRanks[i] != (short)1) {
+			if(mRanks[i] != 1) {
 				if(mCounters5[1] < 3) { mCounters5[1] = 0; }
 			}
 			// After the last rank, a run of two ending at rank 12 plus a single rank 0 completes a
@@ -80,8 +80,8 @@ public class GenTeenPattiEval {
 		ulong score = 0;
 		for(int i = 0; i < mCardRanksArr3.Length; i++) {
 			mCardRanksArr3[i] = pCards[i].mVal;
-			if(mCardRanksArr3[i] == (short)0) {
-				mCardRanksArr3[i] = (short)13;
+			if(mCardRanksArr3[i] == 0) {
+				mCardRanksArr3[i] = 13;
 			}
 		}
 		System.Array.Sort<short>(mCardRanksArr3);
@@ -140,7 +140,7 @@ public class GenTeenPattiEval {
 		short lowHandType = 0;
 		// Seed for the low search; it is above every score from HandScore3 (highest is type 31
 		// with 13,13,13, about 311314134), so the first hand always replaces it.
-		ulong lowScore = (ulong)3100000000u; // Max possible value.
+		ulong lowScore = 3100000000u; // Max possible value.
 		int lowCardIx = 0;
 
 		short handtype = 0;
@@ -210,13 +210,13 @@ public class GenTeenPattiEval {
 
 		MpPlayingCard[] cards = new MpPlayingCard[2];
 		// Rank 0 wraps downward to 12, e.g. rank 0 gives neighbours 12 and 1.
-		if(pCard.mVal == (short)0) {
-			cards[0] = new MpPlayingCard(pCard.mSuite, (short)12);
+		if(pCard.mVal == 0) {
+			cards[0] = new MpPlayingCard(pCard.mSuite, 12);
 			cards[1] = new MpPlayingCard(pCard.mSuite, (short)(pCard.mVal + 1));
 		}
-		else if(pCard.mVal == (short)12) {
+		else if(pCard.mVal == 12) {
 			cards[0] = new MpPlayingCard(pCard.mSuite, (short)(pCard.mVal - 1));
-			cards[1] = new MpPlayingCard(pCard.mSuite, (short)0);
+			cards[1] = new MpPlayingCard(pCard.mSuite, 0);
 		}
 		else {
 			cards[0] = new MpPlayingCard(pCard.mSuite, (short)(pCard.mVal - 1));
@@ -247,12 +247,12 @@ public class GenTeenPattiEval {
 			if(pJokerGenerators.Count >= 1) {
 				MpPlayingCard[] cards = GetJokers(pJokerGenerators[0], TpJokerTypes.Fixed);
 				jokers.AddRange(cards);
-				cardIx.AddRange( new short[] { (short)0 });
+				cardIx.AddRange( new short[] { 0 });
 			}
 			if(pJokerGenerators.Count >= 2) {
 				MpPlayingCard[] cards = GetJokers(pJokerGenerators[1], TpJokerTypes.Alter);
 				jokers.AddRange(cards);
-				cardIx.AddRange( new short[] { (short)1 });
+				cardIx.AddRange( new short[] { 1 });
 			}
 			data.mJokers.Add(jokers.ToArray());
 			data.mJokerCardIx.Add(cardIx.ToArray());
@@ -263,12 +263,12 @@ public class GenTeenPattiEval {
 			if(pJokerGenerators.Count >= 1) {
 				MpPlayingCard[] cards = GetJokers(pJokerGenerators[0], TpJokerTypes.Alter);
 				jokers.AddRange(cards);
-				cardIx.AddRange( new short[] { (short)0 });
+				cardIx.AddRange( new short[] { 0 });
 			}
 			if(pJokerGenerators.Count >= 2) {
 				MpPlayingCard[] cards = GetJokers(pJokerGenerators[1], TpJokerTypes.Fixed);
 				jokers.AddRange(cards);
-				cardIx.AddRange( new short[] { (short)1 });
+				cardIx.AddRange( new short[] { 1 });
 			}
 			data.mJokers.Add(jokers.ToArray());
 			data.mJokerCardIx.Add(cardIx.ToArray());
@@ -280,7 +280,7 @@ public class GenTeenPattiEval {
 			if(pJokerGenerators.Count >= 1) {
 				MpPlayingCard[] cards = GetJokers(pJokerGenerators[0], TpJokerTypes.Litti);
 				jokers.AddRange(cards);
-				cardIx.AddRange( new short[] { (short)0 });
+				cardIx.AddRange( new short[] { 0 });
 			}
 			data.mJokers.Add(jokers.ToArray());
 			data.mJokerCardIx.Add(cardIx.ToArray());
@@ -400,10 +400,10 @@ public class GenTeenPattiEval {
 
 			// The second candidate keeps the remaining card and sets the two wild cards to other
 			// low ranks in the copied suits.
-			if(hand2[singleIx].mVal > (short)1) {
-				hand2[secondIx].mVal = (short)1;
-				if(hand2[singleIx].mVal > (short)3) {
-					hand2[thirdIx].mVal = (short)2;
+			if(hand2[singleIx].mVal > 1) {
+				hand2[secondIx].mVal = 1;
+				if(hand2[singleIx].mVal > 3) {
+					hand2[thirdIx].mVal = 2;
 				}
 				else {
 					hand2[thirdIx].mVal = (short)(hand2[thirdIx].mVal + 2);

@@ -563,7 +563,6 @@ public class GenTeenPattiEval {
 	/// </summary>
 	public static TpWinnerData Eval2(MpPlayingCard[] pPlrCards, bool pHigherScoreWins) {
 		GenLog.Assert(pPlrCards.Length == 2, "pPlrCards.Length {0} == 2 : Cards: {1} ", pPlrCards.Length, NetGameUtil.DumpToString(pPlrCards));
-		TpWinnerData result = new TpWinnerData();
 		MpPlayingCard[] npc = new MpPlayingCard[] { pPlrCards[0], pPlrCards[1], pPlrCards[0] };
 
 		int suitIx = -1;
@@ -595,8 +594,7 @@ public class GenTeenPattiEval {
 		npc[2] = new MpPlayingCard((short)suitIx, (short)rankIx);
 		List<MpPlayingCard[]> jokers = new List<MpPlayingCard[]>();
 		jokers.Add(new MpPlayingCard[] { npc[2] });
-		result = Eval3WithJokers( npc, jokers, pHigherScoreWins);
-		return result;
+		return Eval3WithJokers( npc, jokers, pHigherScoreWins);
 	}
 
 	/// <summary>

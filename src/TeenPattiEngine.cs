@@ -259,7 +259,7 @@ public class TeenPattiEngine : IGameEngine
             
             mMessageSender(MPEventID.MsgServerWaitBeforeDeal, -1);
 
-            if (mRoom.mRoomType == 40)
+            if (mRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
             {
                 mState = 2;//Send Out Cards
             }
@@ -332,7 +332,7 @@ public class TeenPattiEngine : IGameEngine
 		        mConfig.mNeedExtraOptions = true;
 	        }
 
-	        if(mConfig.mNeedExtraOptions && mRoom.mRoomType != 40)
+	        if(mConfig.mNeedExtraOptions && mRoom.mRoomType != MpRoomTypes.MPRT30_VariationTeenPatti)
 	        {
 		        HandlePlayerSendsGameVariationOptions((short)mGameType, -1);//Fixed Variant Room: The Time-Out Defaults
 	        }

@@ -65,15 +65,15 @@ public class GenTeenPattiEval {
 		// Hand types run 26 (high card) to 31; the type number is the most significant part of the
 		// score, so a higher type always outranks a lower one.
 		if(mCounters5[1] == 3) {
-			if(flushFlag) { return 30; } 
-			return 29;
+			if(flushFlag) { return TPHandRanks.PureSequence; } 
+			return TPHandRanks.Sequence;
 		}
-		if(flushFlag) { return 28; }
+		if(flushFlag) { return TPHandRanks.Color; }
 		// Type 31 (three of a kind) is tested after the sequence and flush checks; a three of a
 		// kind can be neither, so the order does not change the result.
-		if(mCounters5[3] == 1) { return 31; }
-		if(mCounters5[2] == 1) { return 27; }
-		return 26;
+		if(mCounters5[3] == 1) { return TPHandRanks.ThreeOfAKind; }
+		if(mCounters5[2] == 1) { return TPHandRanks.Pair; }
+		return TPHandRanks.HighCard;
 	}
 
 	private static ulong HandScore3(short pHandType, MpPlayingCard[] pCards) {
@@ -89,23 +89,23 @@ public class GenTeenPattiEval {
 		// Rank 0 was remapped to 13 above, so it sorts and scores as the highest card; the weights
 		// 100000/1000/10 keep each card's rank in its own digits, so the highest card decides
 		// first.
-		if(pHandType == 31) {
+		if(pHandType == TPHandRanks.ThreeOfAKind) {
 			// Card ranks in descending order: A > K > Q > J > 10
 			score = (ulong)((pHandType * 10000000) + (mCardRanksArr3[2] * 100000) + (mCardRanksArr3[1] * 1000) + (mCardRanksArr3[0] * 10));
 		}
-		else if(pHandType == 30) {
+		else if(pHandType == TPHandRanks.PureSequence) {
 			// Card ranks in descending order: A > K > Q > J > 10
 			score = (ulong)((pHandType * 10000000) + (mCardRanksArr3[2] * 100000) + (mCardRanksArr3[1] * 1000) + (mCardRanksArr3[0] * 10) + mSuiteScores[pCards[0].mSuite]);
 		}
-		else if(pHandType == 29) {
+		else if(pHandType == TPHandRanks.Sequence) {
 			// Card ranks in descending order: A > K > Q > J > 10
 			score = (ulong)((pHandType * 10000000) + (mCardRanksArr3[2] * 100000) + (mCardRanksArr3[1] * 1000) + (mCardRanksArr3[0] * 10));
 		}
-		else if(pHandType == 28) {
+		else if(pHandType == TPHandRanks.Color) {
 			// Card ranks in descending order: A > K > Q > J > 10
 			score = (ulong)((pHandType * 10000000) + (mCardRanksArr3[2] * 100000) + (mCardRanksArr3[1] * 1000) + (mCardRanksArr3[0] * 10) + mSuiteScores[pCards[0].mSuite]);
 		}
-		else if(pHandType == 27) {
+		else if(pHandType == TPHandRanks.Pair) {
 			// The pair rank is weighted by 100000 and the kicker by 10; e.g. ranks 5,5,9 give
 			// 27*10000000 + 5*100000 + 9*10 = 270500090.
 			if(mCardRanksArr3[0] == mCardRanksArr3[1]) {
@@ -115,7 +115,7 @@ public class GenTeenPattiEval {
 				score = (ulong)((pHandType * 10000000) + (mCardRanksArr3[1] * 100000) + (mCardRanksArr3[0] * 10));
 			}
 		}
-		else if(pHandType == 26) {
+		else if(pHandType == TPHandRanks.HighCard) {
 			// Card ranks in descending order: A > K > Q > J > 10
 			score = (ulong)((pHandType * 10000000) + (mCardRanksArr3[2] * 100000) + (mCardRanksArr3[1] * 1000) + (mCardRanksArr3[0] * 10));
 		}
@@ -516,12 +516,12 @@ public class GenTeenPattiEval {
  			// low play gets a flat type-26 score.
  			if(handData.mJokerMatches == 3) {
  				if(pHigherScoreWins) {
-					evalRes.mHandType = 32;
+					evalRes.mHandType = TPHandRanks.ThreeJokers;
  					evalRes.mHandScore = 320000000;
  					evalRes.mBestHand = handData.mHands[0];
  				}
  				else {
- 					evalRes.mHandType = 26;
+ 					evalRes.mHandType = TPHandRanks.HighCard;
  					evalRes.mHandScore = 260000000;
  					evalRes.mBestHand = handData.mHands[1];
  				}
@@ -681,7 +681,7 @@ public class GenTeenPattiEval {
  		PokerEvalResult res = new PokerEvalResult();
  		res.mHandScore = (ulong)highestCloseVal;
  		res.mBestHand = matchCards;
- 		res.mHandType = 33;
+ 		res.mHandType = TPHandRanks.CloseTo;
  		TpWinnerData result = new TpWinnerData();
  		result.mResult = res;
  		result.mHandData = new TpExtendedHandData();

@@ -2700,7 +2700,7 @@ public class TeenPattiEngine : IGameEngine
             }
             GenLog.Log("TeenPatti: Winner: {2}, Winning CASH {0}, RAKE {1}\n", mGameState.mTotalPotCash, lCutOut, mRoom.mPlayers[lLastPlrIx].mPlayerID);
             
-			lEvalResult.mHandType = 25;//Win
+			lEvalResult.mHandType = TPHandRanks.Folded;//Win
 			lEvalResult.mHandScore = 100;
 			lEvalResult.mBestHand = new MpPlayingCard[1];
             
@@ -2931,7 +2931,7 @@ public class TeenPattiEngine : IGameEngine
                         }
                         else
                         {
-                            lWinner.mHand.mHandType = 24;//Null Hand
+                            lWinner.mHand.mHandType = TPHandRanks.UnmatchedBet;//Null Hand
                         }
                         
                         mGameState.mWinners.Enqueue(lWinner);
@@ -2974,7 +2974,7 @@ public class TeenPattiEngine : IGameEngine
         
         foreach (MpPotWinner lWinner in mGameState.mWinners)
         {
-            if(lWinner.mHand.mHandType != 31)//Three Of A Kind
+            if(lWinner.mHand.mHandType != TPHandRanks.ThreeOfAKind)//Three Of A Kind
             {
                 continue;
             }
@@ -3032,7 +3032,7 @@ public class TeenPattiEngine : IGameEngine
             if (lTotalDebit > 0)
             {
                 PokerEvalResult lEvalResult = new PokerEvalResult();
-                lEvalResult.mHandType = 23;
+                lEvalResult.mHandType = TPHandRanks.Royalties;
                 lEvalResult.mHandScore = 100;
                 lEvalResult.mBestHand = lWinner.mHand.mBestHand;
 
@@ -3286,7 +3286,7 @@ public class TeenPattiEngine : IGameEngine
             {
                 Player lPlr = mRoom.mPlayers[lWinner.mIx];
                 
-                if (lPlr.mIsInitialized == false || lPlr.mStateInGame != 4 || lWinner.mHand.mHandType == 24)//Null Hand
+                if (lPlr.mIsInitialized == false || lPlr.mStateInGame != 4 || lWinner.mHand.mHandType == TPHandRanks.UnmatchedBet)//Null Hand
                 {
                     continue;
                 }

@@ -997,7 +997,7 @@ public class TeenPattiEngine : IGameEngine
         lNewPlayer.mPlayerID        = pPlayerID;
         lNewPlayer.mPlayerType      = pPlayerType;
         lNewPlayer.mDisplayName     = pDisplayName;
-        lNewPlayer.mStateInGame     = 1;//Created
+        lNewPlayer.mStateInGame     = MpPlayerStateInRoom.MPPSR_ObserverSeated;//Created
 
         lNewPlayer.mConnected       = true;
 
@@ -1028,14 +1028,14 @@ public class TeenPattiEngine : IGameEngine
                 continue;
             }
             bool lRemovePlayer = false;
-            if (lPlayer.mStateInGame == 2 && lPlayer.mCashTotal <= 0 && lPlayer.mCashGame <= 0)
+            if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverNoCash && lPlayer.mCashTotal <= 0 && lPlayer.mCashGame <= 0)
             {
                 lRemovePlayer = true;
             }
             else if (lPlayer.mTimeOuts >= 2)
             {
                 lRemovePlayer = true;
-                if (lPlayer.mStateInGame == 4)//Playing
+                if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)//Playing
                 {
                     mGameState.mActivePlayerNum--;
                 }
@@ -1561,7 +1561,7 @@ public class TeenPattiEngine : IGameEngine
     
     public bool PlayerAllowedMove(int pIx)
     {
-        if (mRoom.mPlayers[pIx].mIsInitialized == false || mRoom.mPlayers[pIx].mStateInGame != 4//Playing
+        if (mRoom.mPlayers[pIx].mIsInitialized == false || mRoom.mPlayers[pIx].mStateInGame != MpPlayerStateInRoom.MPPSR_Playing//Playing
             || mRoom.mPlayers[pIx].mBlindStatus == 5 || mRoom.mPlayers[pIx].mBlindStatus == 4)//5 Folded, 4 All in
         {
             return false;
@@ -1575,7 +1575,7 @@ public class TeenPattiEngine : IGameEngine
         {
             return false;
         }
-        if(mRoom.mPlayers[pIx].mIsInitialized == false || mRoom.mPlayers[pIx].mStateInGame != 4//Playing
+        if(mRoom.mPlayers[pIx].mIsInitialized == false || mRoom.mPlayers[pIx].mStateInGame != MpPlayerStateInRoom.MPPSR_Playing//Playing
             || mRoom.mPlayers[pIx].mBlindStatus == 5)//Folded
         {
             return false;
@@ -1589,7 +1589,7 @@ public class TeenPattiEngine : IGameEngine
         {
             return false;
         }
-        if (aPlr.mStateInGame == 2 || aPlr.mStateInGame == 3)
+        if (aPlr.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverNoCash || aPlr.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverRefilling)
         {
             if (aPlr.mCashTotal >= mRoomConfig.mMinBet)
             {
@@ -1679,26 +1679,26 @@ public class TeenPattiEngine : IGameEngine
                 continue;
             }
             
-            if (lPlayer.mStateInGame == 1 || lPlayer.mStateInGame == 2)//Created, Zero Cash
+            if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverSeated || lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverNoCash)//Created, Zero Cash
             {
                 if (lPlayer.mCashGame > 0)
                 {
-                    lPlayer.mStateInGame = 4;//Playing
+                    lPlayer.mStateInGame = MpPlayerStateInRoom.MPPSR_Playing;//Playing
                 }
                 else if (PlayerCanRebuyIntoGame(lPlayer) == true)
                 {
-                    lPlayer.mStateInGame = 3;//Re-Playing
+                    lPlayer.mStateInGame = MpPlayerStateInRoom.MPPSR_ObserverRefilling;//Re-Playing
                     mGameState.mAskPlayersForRefill = true;
                 }
             }
-            else if (lPlayer.mStateInGame == 3)//Re-Playing
+            else if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverRefilling)//Re-Playing
             {
                 if (lPlayer.mCashGame > 0)
                 {
-                    lPlayer.mStateInGame = 4;
+                    lPlayer.mStateInGame = MpPlayerStateInRoom.MPPSR_Playing;
                 }
             }
-            else if (lPlayer.mStateInGame == 4)//Playing
+            else if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)//Playing
             {
                 //Do These Even Before First DEAL
                 if (lPlayer.mCashGame < mRoomConfig.mMinBet)
@@ -1711,17 +1711,17 @@ public class TeenPattiEngine : IGameEngine
 						lMatchData.mRefilCash = -1;
                         if(FillCashFromPlayer(lPlayer, lMatchData) == false)
                         {
-                            lPlayer.mStateInGame = 2;
+                            lPlayer.mStateInGame = MpPlayerStateInRoom.MPPSR_ObserverNoCash;
                         }
                     }
                     else
                     {
-                        lPlayer.mStateInGame = 2;
+                        lPlayer.mStateInGame = MpPlayerStateInRoom.MPPSR_ObserverNoCash;
                     }
 
-                    if (lPlayer.mStateInGame == 2 && PlayerCanRebuyIntoGame(lPlayer) == true)
+                    if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_ObserverNoCash && PlayerCanRebuyIntoGame(lPlayer) == true)
                     {
-                        lPlayer.mStateInGame = 3;//Re-Playing
+                        lPlayer.mStateInGame = MpPlayerStateInRoom.MPPSR_ObserverRefilling;//Re-Playing
                         mGameState.mAskPlayersForRefill = true;
                     }
                 }
@@ -1746,7 +1746,7 @@ public class TeenPattiEngine : IGameEngine
             }
 
 			//Common Checks for 3(refill), 4(playing)
-            if (lPlayer.mStateInGame == 4)//4 playing
+            if (lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)//4 playing
             {
 	            mGameState.mActivePlayerNum += 1;
             }
@@ -2458,7 +2458,7 @@ public class TeenPattiEngine : IGameEngine
     {
         foreach (Player lPlayer in mRoom.mPlayers)
         {
-            if (lPlayer.mIsInitialized == true && lPlayer.mStateInGame == 4)
+            if (lPlayer.mIsInitialized == true && lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)
             {
                 if(lPlayer.mBlindStatus == 4 || lPlayer.mBlindStatus == 5)//4 all in, 5 Folded
                 {
@@ -2513,7 +2513,7 @@ public class TeenPattiEngine : IGameEngine
         //Check For Show
         foreach (Player lPlayer in mRoom.mPlayers)
         {
-            if (lPlayer.mIsInitialized == true && lPlayer.mStateInGame == 4)
+            if (lPlayer.mIsInitialized == true && lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)
             {
 	            if (lPlayer.mBlindStatus == 5)//Folded
 	            {
@@ -2539,7 +2539,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mSeenPlayers				= 0;
         foreach (Player lPlayer in mRoom.mPlayers)
         {
-            if (lPlayer.mIsInitialized == false || lPlayer.mStateInGame != 4)
+            if (lPlayer.mIsInitialized == false || lPlayer.mStateInGame != MpPlayerStateInRoom.MPPSR_Playing)
             {
                 continue;
             }
@@ -3000,7 +3000,7 @@ public class TeenPattiEngine : IGameEngine
             for (int lM = 0; lM < mRoom.mPlayers.Length; lM++)
             {
                 Player lPlr = mRoom.mPlayers[lM];
-                if (lPlr.mIsInitialized == false || lPlr.mStateInGame != 4)
+                if (lPlr.mIsInitialized == false || lPlr.mStateInGame != MpPlayerStateInRoom.MPPSR_Playing)
                 {
                     continue;
                 }
@@ -3253,7 +3253,7 @@ public class TeenPattiEngine : IGameEngine
     {
         foreach (Player lPlr in mRoom.mPlayers)
         {
-            if (lPlr.mIsInitialized == false || lPlr.mStateInGame != 4)
+            if (lPlr.mIsInitialized == false || lPlr.mStateInGame != MpPlayerStateInRoom.MPPSR_Playing)
             {
                 continue;
             }
@@ -3286,7 +3286,7 @@ public class TeenPattiEngine : IGameEngine
             {
                 Player lPlr = mRoom.mPlayers[lWinner.mIx];
                 
-                if (lPlr.mIsInitialized == false || lPlr.mStateInGame != 4 || lWinner.mHand.mHandType == TPHandRanks.UnmatchedBet)//Null Hand
+                if (lPlr.mIsInitialized == false || lPlr.mStateInGame != MpPlayerStateInRoom.MPPSR_Playing || lWinner.mHand.mHandType == TPHandRanks.UnmatchedBet)//Null Hand
                 {
                     continue;
                 }
@@ -3437,10 +3437,10 @@ public class TeenPattiEngine : IGameEngine
                     GenLog.LogError("{0}.RefillPlayerCash(): Error: Player {1} is uninitialized", GetType().FullName, pPlayerID);
                     break;
                 }
-                if ((lPlr.mStateInGame != 3//Refilling Cash
+                if ((lPlr.mStateInGame != MpPlayerStateInRoom.MPPSR_ObserverRefilling//Refilling Cash
                     && lPlr.mConfigFlag == 0))
                 {
-                    GenLog.LogError("{0}.RefillPlayerCash(): aPlr.mStateInGame ({1}) != MpPlayerStateInRoom.MPPSR_ObserverRefilling ({2})", GetType().FullName, lPlr.mStateInGame, (short)3);
+                    GenLog.LogError("{0}.RefillPlayerCash(): aPlr.mStateInGame ({1}) != MpPlayerStateInRoom.MPPSR_ObserverRefilling ({2})", GetType().FullName, lPlr.mStateInGame, MpPlayerStateInRoom.MPPSR_ObserverRefilling);
                     break;
                 }
                 if (lPlr.mCashTotal < pCashValue)

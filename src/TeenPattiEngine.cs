@@ -721,7 +721,7 @@ public class TeenPattiEngine : IGameEngine
                 if (mGameType == MPGameTypes.GT38_FoldingJokers)
                 {
                     Player lPlrFolded = mRoom.mPlayers[mMoverIx];
-                    if (lPlrFolded.mBlindStatus == 5)
+                    if (lPlrFolded.mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded)
                     {
                         GenerateFoldingJokers(null, mMoverIx);
                     }
@@ -1464,7 +1464,7 @@ public class TeenPattiEngine : IGameEngine
             mRoom.mPlayers[ir].mWinAccu   = 0;
             mRoom.mPlayers[ir].mLastBet   = 0;
             mRoom.mPlayers[ir].mDroppedCards = null;
-            mRoom.mPlayers[ir].mBlindStatus = 0;
+            mRoom.mPlayers[ir].mBlindStatus = MpPlayerBlindStatus.MPPBS_Normal;
             mRoom.mPlayers[ir].mSeenStatus = 1;
         }
 
@@ -1562,7 +1562,7 @@ public class TeenPattiEngine : IGameEngine
     public bool PlayerAllowedMove(int pIx)
     {
         if (mRoom.mPlayers[pIx].mIsInitialized == false || mRoom.mPlayers[pIx].mStateInGame != MpPlayerStateInRoom.MPPSR_Playing//Playing
-            || mRoom.mPlayers[pIx].mBlindStatus == 5 || mRoom.mPlayers[pIx].mBlindStatus == 4)//5 Folded, 4 All in
+            || mRoom.mPlayers[pIx].mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded || mRoom.mPlayers[pIx].mBlindStatus == MpPlayerBlindStatus.MPPBS_AllIn)//5 Folded, 4 All in
         {
             return false;
         }
@@ -1576,7 +1576,7 @@ public class TeenPattiEngine : IGameEngine
             return false;
         }
         if(mRoom.mPlayers[pIx].mIsInitialized == false || mRoom.mPlayers[pIx].mStateInGame != MpPlayerStateInRoom.MPPSR_Playing//Playing
-            || mRoom.mPlayers[pIx].mBlindStatus == 5)//Folded
+            || mRoom.mPlayers[pIx].mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded)//Folded
         {
             return false;
         }
@@ -1899,7 +1899,7 @@ public class TeenPattiEngine : IGameEngine
         if (lPlayer == null)
         {
             lPlayer = mRoom.mPlayers[aPlrIx];
-	        if (lPlayer.mBlindStatus != 5)
+	        if (lPlayer.mBlindStatus != MpPlayerBlindStatus.MPPBS_Folded)
 	        {
 		        return;
 	        }
@@ -2226,7 +2226,7 @@ public class TeenPattiEngine : IGameEngine
 
         if (pMoveType == 3)//Fold
         {
-	        lMover.mBlindStatus = 5;
+	        lMover.mBlindStatus = MpPlayerBlindStatus.MPPBS_Folded;
             if (mGameType == MPGameTypes.GT38_FoldingJokers)
 	        {
 		        ResetSeenCounter(mGameType, mMoverIx);
@@ -2257,7 +2257,7 @@ public class TeenPattiEngine : IGameEngine
             short lBetType = pMoveType;
             if (lMover.mCashGame <= 0)
             {
-                lMover.mBlindStatus = 4;
+                lMover.mBlindStatus = MpPlayerBlindStatus.MPPBS_AllIn;
                 lBetType = 7;//All in
             }
 
@@ -2460,7 +2460,7 @@ public class TeenPattiEngine : IGameEngine
         {
             if (lPlayer.mIsInitialized == true && lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)
             {
-                if(lPlayer.mBlindStatus == 4 || lPlayer.mBlindStatus == 5)//4 all in, 5 Folded
+                if(lPlayer.mBlindStatus == MpPlayerBlindStatus.MPPBS_AllIn || lPlayer.mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded)//4 all in, 5 Folded
                 {
                     continue;
                 }
@@ -2515,7 +2515,7 @@ public class TeenPattiEngine : IGameEngine
         {
             if (lPlayer.mIsInitialized == true && lPlayer.mStateInGame == MpPlayerStateInRoom.MPPSR_Playing)
             {
-	            if (lPlayer.mBlindStatus == 5)//Folded
+	            if (lPlayer.mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded)//Folded
 	            {
 		            continue;
 	            }
@@ -2544,11 +2544,11 @@ public class TeenPattiEngine : IGameEngine
                 continue;
             }
 
-            if (lPlayer.mBlindStatus == 5)//5 folded
+            if (lPlayer.mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded)//5 folded
             {
                 mGameState.mFoldedPlayerNum++;
             }
-            else if (lPlayer.mBlindStatus == 4)//4 all in
+            else if (lPlayer.mBlindStatus == MpPlayerBlindStatus.MPPBS_AllIn)//4 all in
             {
                 mGameState.mAllInPlayerNum += 1;
                 mGameState.mPotContenders += 1;
@@ -3006,7 +3006,7 @@ public class TeenPattiEngine : IGameEngine
                 }
                 
                 
-                if (lPlr.mBlindStatus == 5)//Folded
+                if (lPlr.mBlindStatus == MpPlayerBlindStatus.MPPBS_Folded)//Folded
                 {
                     lRake.mPlayerIDs[lM] = lPlr.mPlayerID;
                     
@@ -3477,7 +3477,7 @@ public class TeenPattiEngine : IGameEngine
 
                 if (lPlr.mCashGame <= 0)
                 {
-                    lPlr.mBlindStatus = 4;//All in
+                    lPlr.mBlindStatus = MpPlayerBlindStatus.MPPBS_AllIn;//All in
                 }
 
                 UpdateSidepot(lPIx, mRoom.mBootAmt, 6);
@@ -3684,12 +3684,12 @@ public class TeenPattiEngine : IGameEngine
         Player lLosingPlayer = null;
         if ((lAscending == true && lHandRes[0].mHandScore <= lHandRes[1].mHandScore) || (lAscending == false && lHandRes[0].mHandScore >= lHandRes[1].mHandScore))
         {
-            pMover.mBlindStatus = 5;
+            pMover.mBlindStatus = MpPlayerBlindStatus.MPPBS_Folded;
             lLosingPlayer = pMover;
         }
         else
         {
-            pTarget.mBlindStatus = 5;
+            pTarget.mBlindStatus = MpPlayerBlindStatus.MPPBS_Folded;
             lLosingPlayer = pTarget;
         }
 
@@ -3712,7 +3712,7 @@ public class TeenPattiEngine : IGameEngine
 
         if (pMover.mCashGame <= 0 && (pMover.mPlayerID != lLosingPlayer.mPlayerID))
         {
-            pMover.mBlindStatus = 4;
+            pMover.mBlindStatus = MpPlayerBlindStatus.MPPBS_AllIn;
         }
         if (lLosingPlayer.mPlayerID != pMover.mPlayerID)
         {

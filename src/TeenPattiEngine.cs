@@ -1465,7 +1465,7 @@ public class TeenPattiEngine : IGameEngine
             mRoom.mPlayers[ir].mLastBet   = 0;
             mRoom.mPlayers[ir].mDroppedCards = null;
             mRoom.mPlayers[ir].mBlindStatus = MpPlayerBlindStatus.MPPBS_Normal;
-            mRoom.mPlayers[ir].mSeenStatus = 1;
+            mRoom.mPlayers[ir].mSeenStatus = TPPlayerStatus.TPBT_BLIND;
         }
 
         mRake = new MpRake();
@@ -1983,7 +1983,7 @@ public class TeenPattiEngine : IGameEngine
         {
             lPrevPlr = mRoom.mPlayers[mGameState.mLastIx];
             lBootAmt = mGameState.mLastRaiseRound / 2;
-	        if (lPrevPlr.mSeenStatus == 0)//Previous Player was Seen
+	        if (lPrevPlr.mSeenStatus == TPPlayerStatus.TPBT_SEEN)//Previous Player was Seen
 	        {
 		        lPrevPlrIsSeen = true;
 	        }
@@ -2033,7 +2033,7 @@ public class TeenPattiEngine : IGameEngine
         
 
         //Consider The Player
-        if (lMover.mSeenStatus == 1)//Unseen Status
+        if (lMover.mSeenStatus == TPPlayerStatus.TPBT_BLIND)//Unseen Status
         {
             lData.mMinimumRaise = lBootAmt;
             lData.mMaxRaise = 2 * lBootAmt;
@@ -2073,7 +2073,7 @@ public class TeenPattiEngine : IGameEngine
         lData.mGameCashLeft = lMover.mCashGame;
         if (lMover.mCashGame > 0)
         {
-            if (lMover.mSeenStatus == 1)
+            if (lMover.mSeenStatus == TPPlayerStatus.TPBT_BLIND)
             {
                 lData.mAllowedMoves.Add((short)5);//Seen
             }
@@ -2164,7 +2164,7 @@ public class TeenPattiEngine : IGameEngine
         }
         if (pMoveType == 1 || pMoveType == 4)//Bet, Show
         {
-            if (mRoom.mPlayers[mMoverIx].mSeenStatus == 1)//Unseen
+            if (mRoom.mPlayers[mMoverIx].mSeenStatus == TPPlayerStatus.TPBT_BLIND)//Unseen
             {
                 if (pPlayerBet > mAllowedMoves.mMaxRaise)
                 {
@@ -2178,7 +2178,7 @@ public class TeenPattiEngine : IGameEngine
                     return false;
                 }
             }
-            else if (mRoom.mPlayers[mMoverIx].mSeenStatus == 0)//Seen
+            else if (mRoom.mPlayers[mMoverIx].mSeenStatus == TPPlayerStatus.TPBT_SEEN)//Seen
             {
                 if (pPlayerBet > mAllowedMoves.mMaxRaiseSeen)
                 {
@@ -2264,7 +2264,7 @@ public class TeenPattiEngine : IGameEngine
             mGameState.mBets[mMoverIx].Add(new PlayerBetData(pPlayerBet, lBetType));
 
             bool lResetCounter = false;
-            if(lMover.mSeenStatus == 1)
+            if(lMover.mSeenStatus == TPPlayerStatus.TPBT_BLIND)
             {
                 //Raise will be Understood by if value greater than previously set value
                 if (pPlayerBet * 2 > mGameState.mLastRaiseRound)
@@ -2295,7 +2295,7 @@ public class TeenPattiEngine : IGameEngine
             }
         }
         
-        if(lMover.mSeenStatus == 0)
+        if(lMover.mSeenStatus == TPPlayerStatus.TPBT_SEEN)
         {
 	        mGameState.mPlayerMovedAfterSeen[pMoverIx] = true;
 	        mGameState.mLastSeenMover = pMoverIx;
@@ -2555,7 +2555,7 @@ public class TeenPattiEngine : IGameEngine
             }
             else
             {
-                if (lPlayer.mSeenStatus == 0)
+                if (lPlayer.mSeenStatus == TPPlayerStatus.TPBT_SEEN)
                 {
                     mGameState.mSeenPlayers++;
                 }
@@ -3539,7 +3539,7 @@ public class TeenPattiEngine : IGameEngine
             GenLog.Assert(pData is int);
 
             int lPlrIx = (int)pData;
-            mRoom.mPlayers[lPlrIx].mSeenStatus = 0;
+            mRoom.mPlayers[lPlrIx].mSeenStatus = TPPlayerStatus.TPBT_SEEN;
 
             mMessageSender(MPEventID.MsgServerPlayerChangedSeenStatus, lPlrIx);
         }
@@ -4018,9 +4018,9 @@ public class TeenPattiEngine : IGameEngine
         {
             if (mRoom.mPlayers[i].mIsInitialized == true)
             {
-                if (mRoom.mPlayers[i].mSeenStatus == 1 && PlayerAllowedMove(i) == true)
+                if (mRoom.mPlayers[i].mSeenStatus == TPPlayerStatus.TPBT_BLIND && PlayerAllowedMove(i) == true)
                 {
-                    mRoom.mPlayers[i].mSeenStatus = 0;
+                    mRoom.mPlayers[i].mSeenStatus = TPPlayerStatus.TPBT_SEEN;
                 }
 
                 try

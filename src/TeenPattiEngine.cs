@@ -625,8 +625,8 @@ public class TeenPattiEngine : IGameEngine
             {
                 if (PlayerIsAPotContender(mMoverIx) == true)
                 {
-                    mRoom.mPlayers[mMoverIx].mBettype = 3;//Fold
-                    HandleMove(3, 0, mMoverIx, true);
+                    mRoom.mPlayers[mMoverIx].mBettype = TPBetType.TPBT_PACK;//Fold
+                    HandleMove(TPBetType.TPBT_PACK, 0, mMoverIx, true);
                 }
                 else
                 {
@@ -654,7 +654,7 @@ public class TeenPattiEngine : IGameEngine
             {
                 //Target Player Has TimedOut
                 mRoom.mPlayers[mGameState.mSideShowTarget].mTimeOuts++;
-                HandleMove(1, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
+                HandleMove(TPBetType.TPBT_BET, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
             }
         }
         else if (mState == 20)
@@ -1501,7 +1501,7 @@ public class TeenPattiEngine : IGameEngine
         mGameState.mNumCardsToDrop = 0;//Resolved Before Each Round
         for (int lIx = 0; lIx < mRoom.mPlayers.Length; lIx++)
         {
-            mRoom.mPlayers[lIx].mBettype = 0;//No Bet Type Yet
+            mRoom.mPlayers[lIx].mBettype = TPBetType.TPBT_NONE;//No Bet Type Yet
             mRoom.mPlayers[lIx].mHasRaisedThisRound = false;
         }
         
@@ -2075,7 +2075,7 @@ public class TeenPattiEngine : IGameEngine
         {
             if (lMover.mSeenStatus == TPPlayerStatus.TPBT_BLIND)
             {
-                lData.mAllowedMoves.Add((short)5);//Seen
+                lData.mAllowedMoves.Add(TPBetType.TPBT_SEECARDS);//Seen
             }
 
             bool lIsSideShowRequestValid = false;
@@ -2099,21 +2099,21 @@ public class TeenPattiEngine : IGameEngine
                 //Consider SideShow, if the previous player is Seen and there are more than 2 players left in round
                 if (lMover.mCashGame >= lSeenMinimumRaise)
                 {
-                    lData.mAllowedMoves.Add((short)2);//Side Show Request
+                    lData.mAllowedMoves.Add(TPBetType.TPBT_SIDESHOW);//Side Show Request
                 }
             }
             else if (mGameState.mActivePlayerNum == 2)
             {
 	            if (lMover.mCashGame >= lSeenMinimumRaise)
 	            {
-		            lData.mAllowedMoves.Add((short)4);//Show
+		            lData.mAllowedMoves.Add(TPBetType.TPBT_SHOW);//Show
 	            }
             }
 	        
 	        
 	        if (lMover.mCashGame > 0)
             {
-                lData.mAllowedMoves.Add((short)1);//Bet
+                lData.mAllowedMoves.Add(TPBetType.TPBT_BET);//Bet
 
                 if (lMover.mCashGame < lData.mMaxRaise)
                 {
@@ -2123,7 +2123,7 @@ public class TeenPattiEngine : IGameEngine
             }
         }
 
-        lData.mAllowedMoves.Add((short)3);//Fold
+        lData.mAllowedMoves.Add(TPBetType.TPBT_PACK);//Fold
 
         if(lData.mMinimumRaise > lMover.mCashGame)
         {
@@ -2162,7 +2162,7 @@ public class TeenPattiEngine : IGameEngine
             GenLog.LogError("{0}: Playerbet [{1}] > CashGame [{2}] For Player {3}!", GetType().FullName, pPlayerBet, mRoom.mPlayers[mMoverIx].mCashGame, mMoverIx);
             return false;
         }
-        if (pMoveType == 1 || pMoveType == 4)//Bet, Show
+        if (pMoveType == TPBetType.TPBT_BET || pMoveType == TPBetType.TPBT_SHOW)//Bet, Show
         {
             if (mRoom.mPlayers[mMoverIx].mSeenStatus == TPPlayerStatus.TPBT_BLIND)//Unseen
             {
@@ -2207,12 +2207,12 @@ public class TeenPattiEngine : IGameEngine
         GenLog.LogDebug("TeenPattiEnging: HandleMove(): MoveType: {0}, Bet {1}, Mover {2}, Timed Out {3}", pMoveType, pPlayerBet, pMoverIx, pTimedOut);
         mGameState.mLastIx = mMoverIx;
         
-        if(pMoveType != 2)//Side Show Request is Treated as Separate and (Validated Elsewhere)
+        if(pMoveType != TPBetType.TPBT_SIDESHOW)//Side Show Request is Treated as Separate and (Validated Elsewhere)
         {
             if (IsValidMove(pMoveType, pPlayerBet) == false)
             {
                 GenLog.LogWarning("HandleMove(): INVALID Move [{0}] Made, setting to FOLD: Cash: [{1}] PlrID: {2}", TPBetType.ToStr(pMoveType), pPlayerBet, pMoverIx);
-                pMoveType = 3;//Fold
+                pMoveType = TPBetType.TPBT_PACK;//Fold
             }   
         }
         
@@ -2224,7 +2224,7 @@ public class TeenPattiEngine : IGameEngine
         
         
 
-        if (pMoveType == 3)//Fold
+        if (pMoveType == TPBetType.TPBT_PACK)//Fold
         {
 	        lMover.mBlindStatus = MpPlayerBlindStatus.MPPBS_Folded;
             if (mGameType == MPGameTypes.GT38_FoldingJokers)
@@ -2236,7 +2236,7 @@ public class TeenPattiEngine : IGameEngine
 		        ResetRoundCounters(NextValidPlayer(mMoverIx), 0, 1);
 	        }
         }
-        else if (pMoveType == 1 || pMoveType == 4)//Bet, Show
+        else if (pMoveType == TPBetType.TPBT_BET || pMoveType == TPBetType.TPBT_SHOW)//Bet, Show
         {
             //Revert It Back
             if (mRoomConfig.mTPBetRaiseLimit > 0 && pPlayerBet > mRoomConfig.mTPBetRaiseLimit)
@@ -2258,7 +2258,7 @@ public class TeenPattiEngine : IGameEngine
             if (lMover.mCashGame <= 0)
             {
                 lMover.mBlindStatus = MpPlayerBlindStatus.MPPBS_AllIn;
-                lBetType = 7;//All in
+                lBetType = TPBetType.TPBT_ALLIN;//All in
             }
 
             mGameState.mBets[mMoverIx].Add(new PlayerBetData(pPlayerBet, lBetType));
@@ -2321,7 +2321,7 @@ public class TeenPattiEngine : IGameEngine
         MpSidePot lSidePot = mPot.mSidePots[lSidepotIx];
 
         bool lPlrsAdjusted = false;
-        if (pMoveType == 1 || pMoveType == 6)//Bet, Boot
+        if (pMoveType == TPBetType.TPBT_BET || pMoveType == TPBetType.TPBT_BOOTAMT)//Bet, Boot
         {
             if (lMover.mCashGame <= 0)
             {
@@ -2465,7 +2465,7 @@ public class TeenPattiEngine : IGameEngine
                     continue;
                 }
 
-                if (lPlayer.mBettype == 0 || lPlayer.mBettype == 6)//Nothing, Boot
+                if (lPlayer.mBettype == TPBetType.TPBT_NONE || lPlayer.mBettype == TPBetType.TPBT_BOOTAMT)//Nothing, Boot
                 {
                     return false;
                 }
@@ -2519,7 +2519,7 @@ public class TeenPattiEngine : IGameEngine
 	            {
 		            continue;
 	            }
-                if (lPlayer.mBettype == 4)//Show
+                if (lPlayer.mBettype == TPBetType.TPBT_SHOW)//Show
                 {
                     return true;
                 }
@@ -2875,11 +2875,11 @@ public class TeenPattiEngine : IGameEngine
 						int lWIx2 = lWinPlrIx[1];
 
 
-						if (mRoom.mPlayers[lWIx1].mBettype == 4)
+						if (mRoom.mPlayers[lWIx1].mBettype == TPBetType.TPBT_SHOW)
 						{
 							lWinPlrIx.RemoveAt(0);
 						}
-						else if (mRoom.mPlayers[lWIx2].mBettype == 4)
+						else if (mRoom.mPlayers[lWIx2].mBettype == TPBetType.TPBT_SHOW)
 						{
 							lWinPlrIx.RemoveAt(1);
 						}
@@ -3469,7 +3469,7 @@ public class TeenPattiEngine : IGameEngine
                 Player lPlr = mRoom.mPlayers[lPIx];
                 lPlr.mBetAccu += mRoom.mBootAmt;
                 lPlr.mCashGame -= mRoom.mBootAmt;
-                lPlr.mBettype = 6;//Boot
+                lPlr.mBettype = TPBetType.TPBT_BOOTAMT;//Boot
                 lPlr.mLastBet = mRoom.mBootAmt;
 
                 mPot.mPlayerBets[lPIx] = mRoom.mBootAmt;
@@ -3480,7 +3480,7 @@ public class TeenPattiEngine : IGameEngine
                     lPlr.mBlindStatus = MpPlayerBlindStatus.MPPBS_AllIn;//All in
                 }
 
-                UpdateSidepot(lPIx, mRoom.mBootAmt, 6);
+                UpdateSidepot(lPIx, mRoom.mBootAmt, TPBetType.TPBT_BOOTAMT);
             }
         }
         if (lBootTotal > 0)
@@ -3569,7 +3569,7 @@ public class TeenPattiEngine : IGameEngine
             else
             {
                 SendTextToPlayers("UI.SideshowDecline", -1, null, 5.0f, 0);
-                HandleMove(1, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
+                HandleMove(TPBetType.TPBT_BET, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
                 mState = 8;
             }
         }
@@ -3696,7 +3696,7 @@ public class TeenPattiEngine : IGameEngine
 
         pMover.mLastBet = lBet;
 
-        pMover.mBettype = 1;//Bet
+        pMover.mBettype = TPBetType.TPBT_BET;//Bet
         pMover.mCashGame -= lBet;
         pMover.mBetAccu += lBet;
 
@@ -3704,8 +3704,8 @@ public class TeenPattiEngine : IGameEngine
         mPot.mPlayerIDs[mMoverIx] = pMover.mPlayerID;
         mGameState.mTotalPotCash += (UInt64)lBet;
 
-        lLosingPlayer.mBettype = 3;//Fold
-        mGameState.mBets[mMoverIx].Add(new PlayerBetData(lBet, 1));
+        lLosingPlayer.mBettype = TPBetType.TPBT_PACK;//Fold
+        mGameState.mBets[mMoverIx].Add(new PlayerBetData(lBet, TPBetType.TPBT_BET));
 
 
         UpdateSidepot(mMoverIx, lBet, pMover.mBettype);

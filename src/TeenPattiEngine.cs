@@ -211,7 +211,7 @@ public class TeenPattiEngine : IGameEngine
             return;
         }
 
-        if (mState == 0)
+        if (mState == MpGamePlayState.MPGPS_Waiting)
         {
             if (mRoom.mPlayersInRoom >= 2)
             {
@@ -232,11 +232,11 @@ public class TeenPattiEngine : IGameEngine
                     mMessageSender(MPEventID.MsgStartGame, null);
 
                     mStateTimer = 10;
-                    mState = 1;
+                    mState = MpGamePlayState.MPGPS_MsgRoundStart;
                 }
             }
         }
-        else if(mState == 1)
+        else if(mState == MpGamePlayState.MPGPS_MsgRoundStart)
         {
             //Wait Before Sending Out Cards
             mStateTimer -= pDt;
@@ -253,7 +253,7 @@ public class TeenPattiEngine : IGameEngine
 
             if (mGameState.mActivePlayerNum < 2)
             {
-                mState = 8;
+                mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
                 return;
             }
             
@@ -261,21 +261,21 @@ public class TeenPattiEngine : IGameEngine
 
             if (mRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
             {
-                mState = 2;//Send Out Cards
+                mState = MpGamePlayState.MPGPS_RequestGameSelection;//Send Out Cards
             }
             else
             {
                 //Send GameVariation Options
-                mState = 14;//Then Send Out Cards
+                mState = MpGamePlayState.MPGPS_GameVariationPicked;//Then Send Out Cards
             }
         }
-        else if (mState == 2)
+        else if (mState == MpGamePlayState.MPGPS_RequestGameSelection)
         {
             CollectPlayerStats();
 
             if (mGameState.mActivePlayerNum < 2)
             {
-                mState = 0;
+                mState = MpGamePlayState.MPGPS_Waiting;
                 return;
             }
 
@@ -290,17 +290,17 @@ public class TeenPattiEngine : IGameEngine
 
             mMessageSender(MPEventID.MsgServerDealerChoosesVariation, lRoomData);
 
-            mState = 3;
+            mState = MpGamePlayState.MPGPS_WaitGameSelection;
             mStateTimer = lMoveTime;
         }
 
-        else if (mState == 3)
+        else if (mState == MpGamePlayState.MPGPS_WaitGameSelection)
         {
             CollectPlayerStats();
 
             if (mGameState.mActivePlayerNum < 2)
             {
-                mState = 0;
+                mState = MpGamePlayState.MPGPS_Waiting;
                 return;
             }
 
@@ -313,7 +313,7 @@ public class TeenPattiEngine : IGameEngine
             }
         }
 
-        else if (mState == 14)
+        else if (mState == MpGamePlayState.MPGPS_GameVariationPicked)
         {
             mMessageSender(MPEventID.MsgServerVaryingCardGame, mGameState.mDealerIx);
 
@@ -338,22 +338,22 @@ public class TeenPattiEngine : IGameEngine
 	        }
 	        else if(mConfig.mNeedExtraOptions)
 	        {
-		        mState = 21;
+		        mState = MpGamePlayState.MPGPS_RequestVariationOptions;
 	        }
 	        else
 	        {
-		        mState = 4;
+		        mState = MpGamePlayState.MPGPS_MsgGameData;
 	        }
         }
 
 
-        else if (mState == 21)
+        else if (mState == MpGamePlayState.MPGPS_RequestVariationOptions)
         {
 	        CollectPlayerStats();
 
             if (mGameState.mActivePlayerNum < 2)
             {
-                mState = 0;
+                mState = MpGamePlayState.MPGPS_Waiting;
             }
             else
             {
@@ -394,19 +394,19 @@ public class TeenPattiEngine : IGameEngine
 
 				mMessageSender(MPEventID.MsgServerSendGameVariationOptions, lRoomData);
 
-				mState = 22;
+				mState = MpGamePlayState.MPGPS_WaitVariationOptions;
 				mStateTimer = lMoveTime;
 		    }
 
         }
 
-        else if (mState == 22)
+        else if (mState == MpGamePlayState.MPGPS_WaitVariationOptions)
         {
 	        CollectPlayerStats();
 
             if (mGameState.mActivePlayerNum < 2)
             {
-                mState = 0;
+                mState = MpGamePlayState.MPGPS_Waiting;
                 return;
             }
 
@@ -417,7 +417,7 @@ public class TeenPattiEngine : IGameEngine
 		        HandlePlayerSendsGameVariationOptions((short)mGameType, -1);//Do Not Ignore for Variants that Need Options
 	        }
         }
-        else if(mState == 23)
+        else if(mState == MpGamePlayState.MPGPS_ReceivedVariationOptions)
         {
 	        mMessageSender(MPEventID.MsgServerVaryingCardGame, mGameState.mDealerIx);
 
@@ -503,11 +503,11 @@ public class TeenPattiEngine : IGameEngine
 
 			mMessageSender(MPEventID.MsgServerAllGameVariationOptions, lRoomData);
 
-	        mState = 4;
+	        mState = MpGamePlayState.MPGPS_MsgGameData;
         }
 
 
-        else if (mState == 4)
+        else if (mState == MpGamePlayState.MPGPS_MsgGameData)
         {
             //Shuffle Cards
 	        DealCardsToPlayers();
@@ -545,11 +545,11 @@ public class TeenPattiEngine : IGameEngine
 	            GenerateRandomJokers(false);
             }
             
-            mState = 5;
+            mState = MpGamePlayState.MPGPS_WaitCardDeal;
             mStateTimer = 0.5f;
         }
 
-        else if (mState == 5)
+        else if (mState == MpGamePlayState.MPGPS_WaitCardDeal)
         {
             mStateTimer -= pDt;
 
@@ -575,19 +575,19 @@ public class TeenPattiEngine : IGameEngine
 
                 SendTpGameStats();
 
-                mState = 6;
+                mState = MpGamePlayState.MPGPS_WaitGameStart;
                 mStateTimer = 0.5f;
             }
         }
 
-        else if (mState == 6)
+        else if (mState == MpGamePlayState.MPGPS_WaitGameStart)
         {
             //Bet Wait
             CollectPlayerStats();
 
             if (mGameState.mActivePlayerNum + mGameState.mFoldedPlayerNum < 2)
             {
-                mState = 8;//ButCheck For Blind Shows
+                mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;//ButCheck For Blind Shows
                 return;
             }
             
@@ -612,11 +612,11 @@ public class TeenPattiEngine : IGameEngine
                     mMessageSender(MPEventID.MsgServerGameStateSeenCard, -1);
                 }
                 
-                mState = 7;
+                mState = MpGamePlayState.MPGPS_WaitPlrMove;
                 mMoveTimer = mAllowedMoves.mMoveTime;
             }
         }
-        else if (mState == 7)
+        else if (mState == MpGamePlayState.MPGPS_WaitPlrMove)
         {
             //Resolve move or wait
             mMoveTimer -= pDt;
@@ -630,13 +630,13 @@ public class TeenPattiEngine : IGameEngine
                 }
                 else
                 {
-                    mState = 8;
+                    mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
                 }
             }
         }
-        else if (mState == 18)
+        else if (mState == MpGamePlayState.MPGPS_RequestSideShow)
         {
-            mState = 19;
+            mState = MpGamePlayState.MPGPS_WaitSideShowResponse;
             mStateTimer = mAllowedMoveTime;
 
             object[] lData2 = new object[2];
@@ -646,7 +646,7 @@ public class TeenPattiEngine : IGameEngine
             //Send Request To Target Player
             mMessageSender(MPEventID.MsgServerGameStateSeenCard, mGameState.mSideShowTarget);
         }
-        else if (mState == 19)
+        else if (mState == MpGamePlayState.MPGPS_WaitSideShowResponse)
         {
             mStateTimer -= pDt;
 
@@ -657,7 +657,7 @@ public class TeenPattiEngine : IGameEngine
                 HandleMove(TPBetType.TPBT_BET, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
             }
         }
-        else if (mState == 20)
+        else if (mState == MpGamePlayState.MPGPS_CardShowSideShowPlrs)
         {
             mStateTimer -= pDt;
 
@@ -676,10 +676,10 @@ public class TeenPattiEngine : IGameEngine
 
                 mMessageSender(MPEventID.MsgServerHandValueAdjustment, lData);
                 SendTextToPlayers("UI.Tp.LostTheSideshow", -1, new string[] { lLosingPlayer.mDisplayName }, 5.0f, 2);
-                mState = 8;
+                mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
             }
         }
-        else if (mState == 8)
+        else if (mState == MpGamePlayState.MPGPS_CheckBettingRoundEnded)
         {
             if (mRoom.mPlayers[mMoverIx].mIsInitialized == true)
             {
@@ -705,7 +705,7 @@ public class TeenPattiEngine : IGameEngine
                 GenLog.Log("{0}: Game Finished. [{1}]", GetType().FullName, mRoom.mPlayers[mMoverIx].mPlayerID);
                 mMessageSender(MPEventID.MsgServerPotSize, mGameState.mTotalPotCash);
                 mStateTimer = 0.2f;
-                mState = 10;
+                mState = MpGamePlayState.MPGPS_HandleGameEnd;
 
 
                 if (mRoom.mPotMax > 0)
@@ -734,7 +734,7 @@ public class TeenPattiEngine : IGameEngine
                     mGameState.mBettingRound++;
                     mMessageSender(MPEventID.MsgServerPotSize, mGameState.mTotalPotCash);
                     mStateTimer = 0.4f;
-                    mState = 9;
+                    mState = MpGamePlayState.MPGPS_SetupNextRound;
                 }
                 else
                 {
@@ -742,13 +742,13 @@ public class TeenPattiEngine : IGameEngine
                     GenLog.Assert(lNextMover != mMoverIx);
                     mGameState.mLastIx = mMoverIx;
                     mMoverIx = lNextMover;
-                    mState = 6;
+                    mState = MpGamePlayState.MPGPS_WaitGameStart;
                     mStateTimer = 0.1f;
                 }
             }
         }
 
-        else if (mState == 9)
+        else if (mState == MpGamePlayState.MPGPS_SetupNextRound)
         {
             mStateTimer -= pDt;
 
@@ -757,13 +757,13 @@ public class TeenPattiEngine : IGameEngine
                 CollectPlayerStats();
 
                 StartNextBettingRound();
-                mState = 6;
+                mState = MpGamePlayState.MPGPS_WaitGameStart;
 
                 mStateTimer = 0.3f;
             }
         }
 
-        else if (mState == 10)
+        else if (mState == MpGamePlayState.MPGPS_HandleGameEnd)
         {
 
             mStateTimer -= pDt;
@@ -798,17 +798,17 @@ public class TeenPattiEngine : IGameEngine
                 {
                     if (mGameState.mTotalPotCash >= mRoom.mPotMax)
                     {
-                        mState = 11;
+                        mState = MpGamePlayState.MPGPS_Show;
                     }
                     else
                     {
                         if (mGameState.mActivePlayerNum + mGameState.mAllInPlayerNum >= 2)
                         {
-                            mState = 11;
+                            mState = MpGamePlayState.MPGPS_Show;
                         }
                         else
                         {
-                            mState = 12;
+                            mState = MpGamePlayState.MPGPS_GameEnded;
                             mGameState.mTmpTimer = 0.1f;
                         }
                     }
@@ -817,11 +817,11 @@ public class TeenPattiEngine : IGameEngine
                 {
                     if (mGameState.mActivePlayerNum + mGameState.mAllInPlayerNum >= 2)
                     {
-                        mState = 11;
+                        mState = MpGamePlayState.MPGPS_Show;
 					}
 					else
 					{
-						mState = 12;
+						mState = MpGamePlayState.MPGPS_GameEnded;
 						mGameState.mTmpTimer = 0.1f;
                     }
                 }
@@ -829,7 +829,7 @@ public class TeenPattiEngine : IGameEngine
 				mStateTimer += 0.1f;
             }
         }
-        else if (mState == 11)
+        else if (mState == MpGamePlayState.MPGPS_Show)
         {
             mStateTimer -= pDt;
 
@@ -853,11 +853,11 @@ public class TeenPattiEngine : IGameEngine
                 mMessageSender(MPEventID.MsgServerShowCards, lShowPlrs.ToArray());
 
 
-                mState = 12;
+                mState = MpGamePlayState.MPGPS_GameEnded;
                 mGameState.mTmpTimer = 2;
             }
         }
-        else if (mState == 12)
+        else if (mState == MpGamePlayState.MPGPS_GameEnded)
         {
             mGameState.mTmpTimer -= pDt;
             if (mGameState.mTmpTimer <= 0)
@@ -873,13 +873,13 @@ public class TeenPattiEngine : IGameEngine
                 if (mGameState.mWinners.Count <= 0)
                 {
                     mStateTimer = 8;
-                    mState = 13;
+                    mState = MpGamePlayState.MPGPS_StartNewGame;
 
                 }
             }
         }
 
-        else if (mState == 13)
+        else if (mState == MpGamePlayState.MPGPS_StartNewGame)
         {
             mStateTimer -= pDt;
 
@@ -887,7 +887,7 @@ public class TeenPattiEngine : IGameEngine
             {
                 CollectPlayerStats();
 
-                mState = 0;
+                mState = MpGamePlayState.MPGPS_Waiting;
                 VariableInitRound();
                 if (mGameState.mActivePlayerNum + mGameState.mFoldedPlayerNum <= 2)
 				{
@@ -1165,7 +1165,7 @@ public class TeenPattiEngine : IGameEngine
             {
                 mRoom.mPlayers[lIx].mConnected = false;
                 //Add Move Time By Extra Amount
-                if (mState == 7)
+                if (mState == MpGamePlayState.MPGPS_WaitPlrMove)
                 {
                     float lMoveMoreTime = 1.0f;
                     if (lIx == mMoverIx)
@@ -1177,7 +1177,7 @@ public class TeenPattiEngine : IGameEngine
                     lNewTime = mMoveTimer;
                     GenLog.Log("{0}: Player {1} disconnected. Extra time: {2}, {3}", GetType().FullName, lIx, lMoveMoreTime, lIx == mMoverIx ? "MOVING" : "not moving");
                 }
-                else if (mState == 3)
+                else if (mState == MpGamePlayState.MPGPS_WaitGameSelection)
                 {
                     float lWaitMoreTime = 1.0f;
                     if (lIx == mGameState.mDealerIx)
@@ -1189,7 +1189,7 @@ public class TeenPattiEngine : IGameEngine
                     lNewTime = mStateTimer;
                     GenLog.Log("{0}: Player {1} disconnected. Extra time: {2}, {3}", GetType().FullName, lIx, lWaitMoreTime, lIx == mGameState.mDealerIx ? "PICKING VARIATION" : "not moving");
                 }
-                else if (mState == 16)
+                else if (mState == MpGamePlayState.MPGPS_WaitCardDrop)
                 {
                     mStateTimer += 1.0f;
                     GenLog.Log("{0}: Player {1} disconnected. Extra time: {2}, {3}", GetType().FullName, lIx, cExtraTime, "Maybe Dropping Card");
@@ -1416,7 +1416,7 @@ public class TeenPattiEngine : IGameEngine
 		
 	private void VariableInitGame()
 	{
-        mState = 0;
+        mState = MpGamePlayState.MPGPS_Waiting;
         mStateTimer = 0;
 		mGameState.mBettingRound  = 0;        //Round 1 , Preflop
 		mGameState.mActivePlayerNum = 0;		//players left in round
@@ -2198,7 +2198,7 @@ public class TeenPattiEngine : IGameEngine
 
     public void HandleMove(short pMoveType, Int64 pPlayerBet, int pMoverIx, bool pTimedOut)
     {
-        if ((mState != 7 && mState != 19) || pMoverIx != mMoverIx)
+        if ((mState != MpGamePlayState.MPGPS_WaitPlrMove && mState != MpGamePlayState.MPGPS_WaitSideShowResponse) || pMoverIx != mMoverIx)
         {
             return;
         }
@@ -2310,7 +2310,7 @@ public class TeenPattiEngine : IGameEngine
             lMover.mTimeOuts = 0;
         }
 
-        mState = 8;
+        mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
     }
 
     private void UpdateSidepot(int pMoverIX, Int64 pPlayerBet, Int16 pMoveType)
@@ -2414,7 +2414,7 @@ public class TeenPattiEngine : IGameEngine
 
 	public virtual void PickVariation(int pVarID, bool pTimedOut)
 	{
-		if (mState != 3)
+		if (mState != MpGamePlayState.MPGPS_WaitGameSelection)
 		{
 			return;
 		}
@@ -2430,7 +2430,7 @@ public class TeenPattiEngine : IGameEngine
 
 		//Finally
 		mGameType = lGameType;
-		mState = 14;
+		mState = MpGamePlayState.MPGPS_GameVariationPicked;
 
 
         Player lPlr = mRoom.mPlayers[mGameState.mDealerIx];
@@ -3202,7 +3202,7 @@ public class TeenPattiEngine : IGameEngine
 
     private void HandlePlayerQuit(int pIx)
     {
-        if (mState == 7)
+        if (mState == MpGamePlayState.MPGPS_WaitPlrMove)
         {
             bool lUpdateRoundCounter = false;
 
@@ -3219,7 +3219,7 @@ public class TeenPattiEngine : IGameEngine
                 bool lGameFinished = IsGameFinished();
                 if (lGameFinished == true)
                 {
-                    mState = 8;//Game will be finished in next iteration of update, after executing whatever that is required
+                    mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;//Game will be finished in next iteration of update, after executing whatever that is required
                     mMessageSender(MPEventID.MsgSendShowCardRequest, mMoverIx);
                 }
                 else
@@ -3237,7 +3237,7 @@ public class TeenPattiEngine : IGameEngine
 	            }
             }
         }
-        else if (mState == 3)
+        else if (mState == MpGamePlayState.MPGPS_WaitGameSelection)
         {
             //Let All Other Players Know to not wait for this User to pick the game..
             if (pIx == mGameState.mDealerIx)
@@ -3303,7 +3303,7 @@ public class TeenPattiEngine : IGameEngine
     }
     public void HandleCardDrop(string pPlayerID, short[] pCardSuite, short[] pCardRank)
     {
-        if (mState != 16)
+        if (mState != MpGamePlayState.MPGPS_WaitCardDrop)
         {
             return;
         }
@@ -3501,11 +3501,11 @@ public class TeenPattiEngine : IGameEngine
     {
         if (pRequestType == "SideShow")
         {
-            if (mState != 7 || pPlayerID != mRoom.mPlayers[mMoverIx].mPlayerID)
+            if (mState != MpGamePlayState.MPGPS_WaitPlrMove || pPlayerID != mRoom.mPlayers[mMoverIx].mPlayerID)
             {
                 return;
             }
-            mState = 18;
+            mState = MpGamePlayState.MPGPS_RequestSideShow;
             mGameState.mSideShowTarget = PreviousValidPlayer(mMoverIx);
 
             string[] lArgs = new string[1];
@@ -3545,7 +3545,7 @@ public class TeenPattiEngine : IGameEngine
         }
         else if(pRequestType == "SideShowResult")
         {
-            if (mState != 19 || pPlayerID != mRoom.mPlayers[mGameState.mSideShowTarget].mPlayerID)
+            if (mState != MpGamePlayState.MPGPS_WaitSideShowResponse || pPlayerID != mRoom.mPlayers[mGameState.mSideShowTarget].mPlayerID)
             {
                 return;
             }
@@ -3563,20 +3563,20 @@ public class TeenPattiEngine : IGameEngine
                 lParam[0] = lSideShowPlrs;
                 lParam[1] = lSideShowPlrs;
                 mMessageSender(MPEventID.MsgServerShowCards, lParam);
-                mState = 20;
+                mState = MpGamePlayState.MPGPS_CardShowSideShowPlrs;
                 mStateTimer = 5.0f;
             }
             else
             {
                 SendTextToPlayers("UI.SideshowDecline", -1, null, 5.0f, 0);
                 HandleMove(TPBetType.TPBT_BET, mAllowedMoves.mMinimumRaiseSeen, mMoverIx, false);
-                mState = 8;
+                mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
             }
         }
         else if(pRequestType == "ClientSendsGameOptions")
         {
             GenLog.Log("{0}, Client {1} Sent Game Options", GetType().FullName, pPlayerID);
-            if (mState != 22 || pPlayerID != mRoom.mPlayers[mGameState.mDealerIx].mPlayerID)
+            if (mState != MpGamePlayState.MPGPS_WaitVariationOptions || pPlayerID != mRoom.mPlayers[mGameState.mDealerIx].mPlayerID)
             {
                 return;
             }
@@ -3824,7 +3824,7 @@ public class TeenPattiEngine : IGameEngine
 
 
 
-        mState = 23;
+        mState = MpGamePlayState.MPGPS_ReceivedVariationOptions;
     }
 
     private void UpdateMiscCountersPerMove()

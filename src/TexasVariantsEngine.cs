@@ -40,12 +40,12 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			return;
 		}
 
-		if (mState == 0 || mState == 2 || mState == 3 || mState == 14 || (mState >= 11 && mState <= 13))
+		if (mState == MpGamePlayState.MPGPS_Waiting || mState == MpGamePlayState.MPGPS_RequestGameSelection || mState == MpGamePlayState.MPGPS_WaitGameSelection || mState == MpGamePlayState.MPGPS_GameVariationPicked || (mState >= MpGamePlayState.MPGPS_Show && mState <= MpGamePlayState.MPGPS_StartNewGame))
 		{
 			//Game Start, Variation Request, Variation Pick (PickVariation is virtual), Variation Picked, Show Cards, Winners, Game Ended
 			base.Update(pDt);
 		}
-		else if (mState == 1)
+		else if (mState == MpGamePlayState.MPGPS_MsgRoundStart)
 		{
 			//Wait Before Sending Out Cards
 			mStateTimer -= pDt;
@@ -59,7 +59,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 			if (mGameState.mActivePlayerNum < 2)
 			{
-				mState = 0;
+				mState = MpGamePlayState.MPGPS_Waiting;
 				return;
 			}
 
@@ -67,14 +67,14 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 			if (mRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
 			{
-				mState = 2;//Dealer Picks The Game
+				mState = MpGamePlayState.MPGPS_RequestGameSelection;//Dealer Picks The Game
 			}
 			else
 			{
-				mState = 14;//Then Send Out Cards
+				mState = MpGamePlayState.MPGPS_GameVariationPicked;//Then Send Out Cards
 			}
 		}
-		else if (mState == 4)
+		else if (mState == MpGamePlayState.MPGPS_MsgGameData)
 		{
 			InitPlayerPlayStats();
 
@@ -97,28 +97,28 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			}
 			mMessageSender(MPEventID.MsgServerWaitBeforeDeal, lPplData.ToArray());
 
-			mState = 5;
+			mState = MpGamePlayState.MPGPS_WaitCardDeal;
 			mStateTimer = 0.5f;
 		}
-		else if (mState == 5)
+		else if (mState == MpGamePlayState.MPGPS_WaitCardDeal)
 		{
 			mStateTimer -= pDt;
 
 			if (mStateTimer <= 0.0f)
 			{
 				mMessageSender(MPEventID.MsgServerDealerDecided, mGameState.mDealerIx);
-				mState = 6;
+				mState = MpGamePlayState.MPGPS_WaitGameStart;
 				mStateTimer = 0.5f;
 			}
 		}
-		else if (mState == 6)
+		else if (mState == MpGamePlayState.MPGPS_WaitGameStart)
 		{
 			//Bet Wait
 			CollectPlayerStats();
 
 			if (mGameState.mPotContenders < 2 || PlayerAllowedMove(mMoverIx) == false)
 			{
-				mState = 8;
+				mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
 				return;
 			}
 
@@ -131,11 +131,11 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 				mMessageSender(NetworkMessageIDs.SERVERMSG_YOURANTEBETREQUEST, mAllowedMoves);
 				mMessageSender(MPEventID.MsgServerGameStateSeenCard, mMoverIx);
 
-				mState = 7;
+				mState = MpGamePlayState.MPGPS_WaitPlrMove;
 				mMoveTimer = mAllowedMoves.mMoveTime;
 			}
 		}
-		else if (mState == 7)
+		else if (mState == MpGamePlayState.MPGPS_WaitPlrMove)
 		{
 			//Resolve move or wait
 			mMoveTimer -= pDt;
@@ -151,11 +151,11 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 				}
 				else
 				{
-					mState = 8;
+					mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
 				}
 			}
 		}
-		else if (mState == 8)
+		else if (mState == MpGamePlayState.MPGPS_CheckBettingRoundEnded)
 		{
 			CollectPlayerStats();
 
@@ -164,7 +164,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 				GenLog.Log("{0}: Game Finished. [{1}]", GetType().FullName, mMoverIx);
 				mMessageSender(MPEventID.MsgServerPotSize, mGameState.mTotalPotCash);
 				mStateTimer = 0.2f;
-				mState = 10;
+				mState = MpGamePlayState.MPGPS_HandleGameEnd;
 			}
 			else if (IsBettingRoundFinished() == true)
 			{
@@ -172,17 +172,17 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 				mGameState.mBettingRound++;
 				mMessageSender(MPEventID.MsgServerPotSize, mGameState.mTotalPotCash);
 				mStateTimer = 0.4f;
-				mState = mGameState.mBettingRound >= 4 ? 10 : 9;
+				mState = mGameState.mBettingRound >= 4 ? MpGamePlayState.MPGPS_HandleGameEnd : MpGamePlayState.MPGPS_SetupNextRound;
 			}
 			else
 			{
 				mGameState.mLastIx = mMoverIx;
 				mMoverIx = NextToAct(mMoverIx);
-				mState = 6;
+				mState = MpGamePlayState.MPGPS_WaitGameStart;
 				mStateTimer = 0.1f;
 			}
 		}
-		else if (mState == 9)
+		else if (mState == MpGamePlayState.MPGPS_SetupNextRound)
 		{
 			mStateTimer -= pDt;
 
@@ -191,7 +191,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 				StartStreet();
 			}
 		}
-		else if (mState == 10)
+		else if (mState == MpGamePlayState.MPGPS_HandleGameEnd)
 		{
 			mStateTimer -= pDt;
 
@@ -219,24 +219,24 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 				if (mGameState.mPotContenders >= 2)
 				{
-					mState = 11;
+					mState = MpGamePlayState.MPGPS_Show;
 				}
 				else
 				{
-					mState = 12;
+					mState = MpGamePlayState.MPGPS_GameEnded;
 					mGameState.mTmpTimer = 0.1f;
 				}
 
 				mStateTimer += 0.1f;
 			}
 		}
-		else if (mState == 15)
+		else if (mState == MpGamePlayState.MPGPS_RequestCardDrop)
 		{
 			mMessageSender(NetworkMessageIDs.SERVERMSG_YOURTURN, mGameState.mNumCardsToDrop);
-			mState = 16;
+			mState = MpGamePlayState.MPGPS_WaitCardDrop;
 			mStateTimer = mAllowedMoveTime;
 		}
-		else if (mState == 16)
+		else if (mState == MpGamePlayState.MPGPS_WaitCardDrop)
 		{
 			mStateTimer -= pDt;
 
@@ -253,10 +253,10 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 			if (lAllDropped == true || mStateTimer <= 0)
 			{
 				AutoCardDrop();
-				mState = 17;
+				mState = MpGamePlayState.MPGPS_CardDropDone;
 			}
 		}
-		else if (mState == 17)
+		else if (mState == MpGamePlayState.MPGPS_CardDropDone)
 		{
 			mMessageSender(NetworkMessageIDs.SERVERMSG_SHOWDOWN, null);
 			StartBettingRound();
@@ -265,7 +265,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 	public override void PickVariation(int pVarID, bool pTimedOut)
 	{
-		if (mState != 3)
+		if (mState != MpGamePlayState.MPGPS_WaitGameSelection)
 		{
 			return;
 		}
@@ -278,7 +278,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 		mGameType = MPGameTypes.GT01_Texas_Holdem + pVarID;
 		GenLog.Log("{0}: PickVariation(): Picking {1}, Timed out: {2}", GetType().FullName, mGameType, pTimedOut);
-		mState = 14;
+		mState = MpGamePlayState.MPGPS_GameVariationPicked;
 
 		Player lPlr = mRoom.mPlayers[mGameState.mDealerIx];
 		if (lPlr.mGameStats.ContainsKey((short)mGameType) == false)
@@ -405,7 +405,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 		if (SetupCardDrop() == true)
 		{
-			mState = 15;
+			mState = MpGamePlayState.MPGPS_RequestCardDrop;
 			return;
 		}
 		StartBettingRound();
@@ -422,13 +422,13 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 		if (mGameState.mActivePlayerNum < 2)
 		{
 			mGameState.mBettingRound++;
-			mState = mGameState.mBettingRound >= 4 ? 10 : 9;
+			mState = mGameState.mBettingRound >= 4 ? MpGamePlayState.MPGPS_HandleGameEnd : MpGamePlayState.MPGPS_SetupNextRound;
 			mStateTimer = 1.0f;
 			return;
 		}
 
 		mMoverIx = NextValidPlayer(mGameState.mDealerIx);
-		mState = 6;
+		mState = MpGamePlayState.MPGPS_WaitGameStart;
 		mStateTimer = 0.3f;
 	}
 
@@ -584,7 +584,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 	public new void HandleMove(short pMoveType, Int64 pPlayerBet, int pMoverIx, bool pTimedOut)
 	{
-		if (mState != 7 || pMoverIx != mMoverIx)
+		if (mState != MpGamePlayState.MPGPS_WaitPlrMove || pMoverIx != mMoverIx)
 		{
 			return;
 		}
@@ -645,7 +645,7 @@ public class TexasVariantsEngine : TeenPattiEngine, IGameEngine
 
 		mMessageSender(NetworkMessageIDs.SERVERMSG_ADDPLAYERCARDREQUEST, (short)mMoverIx);
 
-		mState = 8;
+		mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
 	}
 
 	/// <summary>

@@ -185,7 +185,7 @@ public class BotManager : MonoBehaviour
         // for the next one.
         retVal.mIDNum = ConnectionIdStart++;
         retVal.mIDStr = Convert.ToString(retVal.mIDNum);
-        retVal.mPlayerType = 1;
+        retVal.mPlayerType = Player.COMPUTERPLAYER;
         retVal.mDisplayName = "Player" + retVal.mIDStr;
         // The personality is chosen at random when the bot is created and kept for the bot's whole
         // life.
@@ -722,7 +722,7 @@ public class BotManager : MonoBehaviour
             GenPokerEval.PokerWinnerData winner;
             // Game type 0, Crazy Pineapple and MoreIrish use the Texas evaluator. All other types
             // go to the variant evaluator with the game type.
-            if ((int)aGameType == 0 || aGameType == MPGameTypes.GT01_Texas_Holdem_CrazyPineapple || aGameType == MPGameTypes.GT030_MoreIrish)
+            if (aGameType == MPGameTypes.GT01_Texas_Holdem || aGameType == MPGameTypes.GT01_Texas_Holdem_CrazyPineapple || aGameType == MPGameTypes.GT030_MoreIrish)
                 winner = GenPokerEval.EvalTexasSim(handCards, studCardsForSim);
             else
                 winner = GenPokerEval.EvalTexasVariantsSim(handCards, studCardsForSim, pBotData.mGameType);

@@ -8,7 +8,7 @@ using static MpokerMsg;
 using static ServerTests;
 
 /// <summary>
-/// S19 through the server as `host server` starts it: one human (a test client over loopback) asks
+/// Bots through the server as `host server` starts it: one human (a test client over loopback) asks
 /// for a table; the room's ManageBots asks for bots, NetGameServer seats them, BotManager plays them.
 /// </summary>
 [Collection("Engine")]
@@ -104,7 +104,7 @@ public class BotTests : IDisposable
 		Assert.Equal(new KeyValuePair<short, long>(MpBetType.MPBT_Call, 900), aBots.Think(aBot, aMoves));
 	}
 
-	/// <summary>S11 card drops: the room's showdown event with two bots that each dropped a card;
+	/// <summary>Card drops: the room's showdown event with two bots that each dropped a card;
 	/// each bot is told its own dropped card.</summary>
 	[Fact]
 	public void EachBotIsToldItsOwnDroppedCards()

@@ -102,7 +102,7 @@ public class TeenPattiEngineTests
 		public string Id(int pIx) { return mRoom.mPlayers[pIx].mPlayerID; }
 
 		// The mover looks at the cards (if blind) and makes a move of the seen player's size.
-		public void See(int pIx) { if (mRoom.mPlayers[pIx].mSeenStatus == 1) { mE.PlayerRequest(Id(pIx), "SeeCards", pIx); } }
+		public void See(int pIx) { if (mRoom.mPlayers[pIx].mSeenStatus == TPPlayerStatus.TPBT_BLIND) { mE.PlayerRequest(Id(pIx), "SeeCards", pIx); } }
 		public void Move(int pIx, short pType, long pBet)
 		{
 			mE.HandleMove(pType, pBet, pIx, false);
@@ -172,7 +172,7 @@ public class TeenPattiEngineTests
 		for (int lMoves = 0; lMoves < 2 || (lJokers && lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).Count < lJokersNeeded); lMoves++)
 		{
 			lT.See(lMover);
-			lT.Move(lMover, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+			lT.Move(lMover, TPBetType.TPBT_BET, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 			lMover = lT.Next();
 		}
 		int lOther = 1 - lMover;
@@ -193,8 +193,8 @@ public class TeenPattiEngineTests
 			lT.mRoom.mPlayers[lOther].mCards = Cards(pLose);
 		}
 		lT.See(lMover);
-		Assert.Contains((short)4, lT.mE.mAllowedMoves.mAllowedMoves);
-		lT.Move(lMover, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		Assert.Contains(TPBetType.TPBT_SHOW, lT.mE.mAllowedMoves.mAllowedMoves);
+		lT.Move(lMover, TPBetType.TPBT_SHOW, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 		List<MpPotWinner> lWinners = lT.Finish();
 		Assert.NotEmpty(lT.Of(MPEventID.MsgServerShowCards));
 		lT.CheckPaid(lMover, lWinners);
@@ -215,7 +215,7 @@ public class TeenPattiEngineTests
 		while ((lM = lT.NextOrEnd()) >= 0)
 		{
 			lT.See(lM);
-			if (++lMoves == 5) { lT.Move(lM, 3, 0); } else { lT.Move(lM, 1, lT.mE.mAllowedMoves.mMinimumRaiseSeen); }
+			if (++lMoves == 5) { lT.Move(lM, TPBetType.TPBT_PACK, 0); } else { lT.Move(lM, TPBetType.TPBT_BET, lT.mE.mAllowedMoves.mMinimumRaiseSeen); }
 			lAfter += lMoves > 5 ? 1 : 0;
 		}
 		Assert.Equal(3 * 2, lAfter);
@@ -228,7 +228,7 @@ public class TeenPattiEngineTests
 		int lMover = lT.Next();
 		int lOther = 1 - lMover;
 		Assert.Equal(-1, (int)lT.Of(MPEventID.MsgServerGameStateSeenCard).Single());   // raise limit 0: none, not reached
-		lT.Move(lMover, 3, 0);
+		lT.Move(lMover, TPBetType.TPBT_PACK, 0);
 		List<MpPotWinner> lWinners = lT.Finish();
 		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
 		Assert.Equal(TPHandRanks.Folded, lWinners.Single().mHand.mHandType);
@@ -244,7 +244,7 @@ public class TeenPattiEngineTests
 		lPlr.mAutoRefill = true;
 		lPlr.mCashGame = cBoot / 2;   // below the minimum bet: refilled before the next hand
 		long lOwned = lPlr.mCashTotal + lPlr.mCashGame;
-		lT.Move(lMover, 3, 0);
+		lT.Move(lMover, TPBetType.TPBT_PACK, 0);
 		lT.Finish();
 		Assert.Equal(cBuyIn, lPlr.mCashGame);
 		Assert.Equal(lOwned, lPlr.mCashTotal + lPlr.mCashGame);
@@ -260,13 +260,13 @@ public class TeenPattiEngineTests
 		Table lT = new Table(pRoomType, 3);
 		int lThird = lT.Next();
 		lT.See(lThird);
-		lT.Move(lThird, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+		lT.Move(lThird, TPBetType.TPBT_BET, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 		int lTarget = lT.Next();
 		lT.See(lTarget);
-		lT.Move(lTarget, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+		lT.Move(lTarget, TPBetType.TPBT_BET, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 		int lAsker = lT.Next();
 		lT.See(lAsker);
-		Assert.Contains((short)2, lT.mE.mAllowedMoves.mAllowedMoves);
+		Assert.Contains(TPBetType.TPBT_SIDESHOW, lT.mE.mAllowedMoves.mAllowedMoves);
 		long lCost = lT.mE.mAllowedMoves.mMinimumRaiseSeen;
 		// The target holds J J J; the others high cards of ranks no joker makes wild.
 		List<MpPlayingCard> lCommunity = lT.Of(MPEventID.MsgServerShareVoluntaryShowCards).SelectMany(c => (MpPlayingCard[])c).ToList();
@@ -290,7 +290,7 @@ public class TeenPattiEngineTests
 		if (pAccept)
 		{
 			// The asker lost the side show and packed; the target shows against the third and wins.
-			lT.Move(lThird, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+			lT.Move(lThird, TPBetType.TPBT_SHOW, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 			List<MpPotWinner> lWinners = lT.Finish();
 			if (pRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
 			{
@@ -305,8 +305,8 @@ public class TeenPattiEngineTests
 		}
 		else
 		{
-			lT.Move(lThird, 3, 0);
-			lT.Move(lT.Next(), 3, 0);
+			lT.Move(lThird, TPBetType.TPBT_PACK, 0);
+			lT.Move(lT.Next(), TPBetType.TPBT_PACK, 0);
 			lT.CheckPaid(lAsker, lT.Finish());
 		}
 	}
@@ -317,7 +317,7 @@ public class TeenPattiEngineTests
 		Table lT = new Table(MpRoomTypes.MPRT10_RoyalTeenPatti, 3);
 		int lFirst = lT.Next();
 		lT.See(lFirst);
-		lT.Move(lFirst, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+		lT.Move(lFirst, TPBetType.TPBT_BET, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 		int lMover = lT.Next();
 		// The player before the mover asks for a side show, then answers one that nobody asked.
 		lT.mE.PlayerRequest(lT.Id(lFirst), "SideShow", null);
@@ -326,7 +326,7 @@ public class TeenPattiEngineTests
 		lT.Run(() => false, 1);
 		Assert.Empty(lT.Of(MPEventID.MsgServerSideShowRequest));
 		lT.See(lMover);
-		lT.Move(lMover, 1, lT.mE.mAllowedMoves.mMaxRaiseSeen);
+		lT.Move(lMover, TPBetType.TPBT_BET, lT.mE.mAllowedMoves.mMaxRaiseSeen);
 		Assert.NotEqual(lMover, lT.Next());
 		for (int i = 0; i < 3; i++) { Assert.Equal(lT.mStart[i] - lT.mBets[i], lT.mRoom.mPlayers[i].mCashGame); }
 	}
@@ -361,7 +361,7 @@ public class TeenPattiEngineTests
 		lT.mRoom.mPlayers[lCaller].mCards = Cards(0, 0, 1, 12, 2, 8);   // A K 9
 		lT.mRoom.mPlayers[lOther].mCards = pCallerBetter ? Cards(3, 0, 0, 12, 1, 7) : Cards(3, 0, 0, 12, 1, 8);
 		lT.See(lCaller);
-		lT.Move(lCaller, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		lT.Move(lCaller, TPBetType.TPBT_SHOW, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 		lT.CheckPaid(pCallerBetter ? lCaller : lOther, lT.Finish());
 		Assert.Equal(new short[] { 0, 1 }, (short[])lT.Of(MPEventID.MsgServerShowCards).Single());
 	}
@@ -374,7 +374,7 @@ public class TeenPattiEngineTests
 		lT.mRoom.mPlayers[lCaller].mCards = Cards(0, 0, 1, 0, 2, 0);   // A A A
 		lT.mRoom.mPlayers[1 - lCaller].mCards = Cards(0, 1, 1, 3, 2, 5);
 		lT.See(lCaller);
-		lT.mE.HandleMove(4, -cBoot, lCaller, false);
+		lT.mE.HandleMove(TPBetType.TPBT_SHOW, -cBoot, lCaller, false);
 		List<MpPotWinner> lWinners = lT.Finish();
 		Assert.Empty(lT.Of(MPEventID.MsgServerShowCards));
 		lT.CheckPaid(1 - lCaller, lWinners);
@@ -402,7 +402,7 @@ public class TeenPattiEngineTests
 		lT.mRoom.mPlayers[lMover].mCards = Cards(0, 1, 1, 4, 2, 9);   // 2 5 10: 250
 		lT.mRoom.mPlayers[1 - lMover].mCards = Cards(0, 6, 1, 6, 2, 6);   // 777
 		lT.See(lMover);
-		lT.Move(lMover, 4, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
+		lT.Move(lMover, TPBetType.TPBT_SHOW, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 		lT.CheckPaid(lMover, lT.Finish());
 	}
 }

@@ -274,7 +274,7 @@ public class TexasEngineTests
 	{
 		string[] aHands = { "Kd Qs 9c 5h 3d", "Kd Ks 9c 5h 3d", "Kd Ks 9c 9h 3d", "Kd Ks Kc 5h 3d", "5d 4s 3c 2h Ad",
 			"6d 5s 4c 3h 2d", "Kd Qd 9d 5d 3d", "Kd Ks Kc 3h 3d", "Kd Ks Kc Kh 3d", "9h 8h 7h 6h 5h", "Ah Kh Qh Jh Th" };
-		short[] aTypes = { 26, 27, 28, 29, 30, 30, 31, 32, 33, 34, 35 };
+		short[] aTypes = { MpPokerHandRank5.HighCard, MpPokerHandRank5.OnePair, MpPokerHandRank5.TwoPair, MpPokerHandRank5.ThreeOfAKind, MpPokerHandRank5.Straight, MpPokerHandRank5.Straight, MpPokerHandRank5.Flush, MpPokerHandRank5.FullHouse, MpPokerHandRank5.Quads, MpPokerHandRank5.StraightFlush, MpPokerHandRank5.RoyalFlush };
 		List<PokerEvalResult> aResults = aHands.Select(h => GenPokerEval.Eval5(Cards(h))).ToList();
 		Assert.Equal(aTypes, aResults.Select(r => r.mHandType));
 		for (int i = 1; i < aResults.Count; i++)

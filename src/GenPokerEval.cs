@@ -84,7 +84,7 @@ public class GenPokerEval {
 				if(first == 0) { first = c; }
 				else if(second == 0) { second = c; }
 				for(int k = 0; k < c && used < 5; k++, used++) {
-					ranks = (ranks << 4) | (ulong)r;
+					ranks = (ranks << 4) | (uint)r;
 				}
 			}
 		}
@@ -155,7 +155,7 @@ public class GenPokerEval {
 		System.Array.Sort<MpPlayingCard>(order, delegate(MpPlayingCard a, MpPlayingCard b) { return b.mVal - a.mVal; });
 		ulong packed = 0;
 		for(int i = 0; i < order.Length; i++) {
-			packed = (packed << 4) | (ulong)(order[i].mVal + 1);
+			packed = (packed << 4) | (uint)(order[i].mVal + 1);
 		}
 
 		res.mHandType = MpPokerHandRank5.HighCard;

@@ -12,7 +12,7 @@ public class BotManager : MonoBehaviour
     /// <summary>
     /// Our connection ID generator. We increment this each time a new bot is created.
     /// </summary>
-    private int ConnectionIdStart = 0;
+    private int mNextConnectionID = 0;
 
     /// <summary>
     /// The main object of EventManager.
@@ -116,7 +116,7 @@ public class BotManager : MonoBehaviour
     void Start()
     {
         // Bot connection IDs count up from this start value, one per CreateNewBot call.
-        ConnectionIdStart = MpDefaults.StartingClientIDBot;
+        mNextConnectionID = MpDefaults.StartingClientIDBot;
 
         mEventManager =  EventManagerObj.GetComponent<MpEventManager>();
         mMessageQueue = new LinkedList<BotMessage>();
@@ -183,7 +183,7 @@ public class BotManager : MonoBehaviour
         BotData retVal = new BotData();
         // Post-increment, so the first bot gets exactly the start value and the counter moves on
         // for the next one.
-        retVal.mIDNum = ConnectionIdStart++;
+        retVal.mIDNum = mNextConnectionID++;
         retVal.mIDStr = Convert.ToString(retVal.mIDNum);
         retVal.mPlayerType = Player.COMPUTERPLAYER;
         retVal.mDisplayName = "Player" + retVal.mIDStr;

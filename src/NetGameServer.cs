@@ -480,7 +480,7 @@ public class NetGameServer : MonoBehaviour
 
 	#region CLIENT_MESSAGES
 	/// <summary>
-	/// Every message after the log-in: token to player, order check and ack, then the job.
+	/// Every message after the log-in: token to player, order check and ack, then its handling.
 	/// </summary>
 	private void OnClientMessage(NetworkMessage pMsg)
 	{

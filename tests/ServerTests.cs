@@ -200,7 +200,7 @@ public class ServerTests : IDisposable
 		return new ClientAuthInfoEmailPWD { mMsgNumber = -1, mEmail = pEmail, mPassword = pPwd, mMachineUUID = "m", mMachineInfo = "test", mNewLogin = pNew ? 1 : 0 };
 	}
 
-	/// <summary>S1-S4, S17: 150; register, log in, wrong password; token; same device, same player;
+	/// <summary>150 on connect; register, log in, wrong password; token; same device, same player;
 	/// password change.</summary>
 	[Fact]
 	public void LogInsRegistrationTokenDeviceAndPasswordChange()
@@ -252,8 +252,8 @@ public class ServerTests : IDisposable
 			aD2.Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mPlayerID);
 	}
 
-	/// <summary>S2, S18: the stored log-in of a registration: its own salted password hash (two
-	/// players with one password differ, neither is the password's MD5) and the time of day.</summary>
+	/// <summary>The stored log-in of a registration: its own salted password hash (two players with
+	/// one password differ, neither is the password's MD5) and the time of day.</summary>
 	[Fact]
 	public void RegistrationStoresASaltedPasswordHashAndTheLogInTime()
 	{
@@ -275,8 +275,8 @@ public class ServerTests : IDisposable
 		Assert.InRange(aRows[0].mLastLoginTime, DateTime.Now.AddMinutes(-5), DateTime.Now);
 	}
 
-	/// <summary>S6-S8, S16, S21: occupancy, configs from the operator's row, table options, private
-	/// table found and not found, rathole; the LAN announce.</summary>
+	/// <summary>Occupancy, configs from the operator's row, table options, private table found and
+	/// not found, rathole; the LAN announce.</summary>
 	[Fact]
 	public void LobbyAnswersAndLanAnnounce()
 	{
@@ -341,8 +341,8 @@ public class ServerTests : IDisposable
 		return aCls;
 	}
 
-	/// <summary>S4, S9, S10, S13-S15, S18, S20, C14: a Teen Patti hand to the winners, add friend,
-	/// chat, stats, the rake upload, stand up, reconnect and leave, the chips read back on the next log-in.</summary>
+	/// <summary>A Teen Patti hand to the winners, add friend, chat, stats, the rake upload, stand up,
+	/// reconnect and leave, the chips read back on the next log-in.</summary>
 	[Fact]
 	public void TeenPattiTablePlaysChatsLeavesAndSaves()
 	{
@@ -387,8 +387,8 @@ public class ServerTests : IDisposable
 		Assert.NotEqual(0, aBack.Wait<ServerSendClientGameDataFull>(NetworkMessageIDs.ServerSendPlayerDataFull).mChipsMoney);
 	}
 
-	/// <summary>S11, S18: a Hold'em hand to the winners, the chips read back; th1, saved after the
-	/// hand and again on leaving, has one hand played.</summary>
+	/// <summary>A Hold'em hand to the winners, the chips read back; th1, saved after the hand and
+	/// again on leaving, has one hand played.</summary>
 	[Fact]
 	public void HoldemTablePlaysToWinnersAndSaves()
 	{
@@ -405,8 +405,8 @@ public class ServerTests : IDisposable
 		Assert.NotEqual(0, aSum);
 	}
 
-	/// <summary>S12: after an all-in hand the player left without table cash is offered a rebuy
-	/// (176); 760 buys him back in from his total and the next hand deals him in with it.</summary>
+	/// <summary>After an all-in hand the player left without table cash is offered a rebuy (176);
+	/// 760 buys him back in from his total and the next hand deals him in with it.</summary>
 	[Fact]
 	public void RebuyAfterAllInBuysBackIn()
 	{

@@ -65,7 +65,7 @@ public static class NetGameUtil
         PlrAuthData pP = new PlrAuthData
         {
             mPlayerID = PlayerIDCreate(pAuthMsg.mEmail, pUserIDSalt),
-            mPlayerType = 0,
+            mPlayerType = Player.HUMANPLAYER,
             mEmail = pAuthMsg.mEmail,
             mPasswordHash = PasswordHashCreate(pAuthMsg.mPassword),
             mMachineUUID = pAuthMsg.mMachineUUID,
@@ -95,7 +95,7 @@ public static class NetGameUtil
         PlrAuthData pP = new PlrAuthData();
 
         pP.mPlayerID = PlayerIDCreate(pAuthMsg.mThirdPartyID, pUserIDSalt);
-        pP.mPlayerType = 0;
+        pP.mPlayerType = Player.HUMANPLAYER;
         pP.mMachineUUID = pAuthMsg.mMachineUUID;
         pP.mMachineData = pAuthMsg.mMachineInfo;
         pP.mLastLoginTime = System.DateTime.Now;

@@ -1116,7 +1116,7 @@ public class ServerEventDispatch
 
         // Only a human receiver gets the opponent list. A bot in that seat gets only the per-round
         // part below.
-        if (aPlayerData[aCurPlayer].mPlayerType == 0 /*human */)
+        if (aPlayerData[aCurPlayer].mPlayerType == Player.HUMANPLAYER)
         {
             if (lPlayerCount > 0)
             {
@@ -1140,7 +1140,7 @@ public class ServerEventDispatch
                         aMsg.mPlayingStatus[aRefPlyaerCount] = aPlayer.mStateInGame;
                         // Humans' names and pictures come from their authenticated session, and
                         // their cash from the seat. For bots all three come from BotManager.
-                        if (aPlayer.mPlayerType == 0 /* human */)
+                        if (aPlayer.mPlayerType == Player.HUMANPLAYER)
                         {
                             NetGameServer.AuthenticatedPlayer aPlrData = mServer.GetAuthPlayer(aPlayer.mPlayerID);
                             aMsg.mName[aRefPlyaerCount] = aPlrData.mName;
@@ -1191,7 +1191,7 @@ public class ServerEventDispatch
             {
                 lPerRoundInfo.mIx = new short[] { (short)aCurPlayer };
                 lPerRoundInfo.mPlayingStatus = new short[] { aPlayer.mStateInGame };
-                if (aPlayerData[aCurPlayer].mPlayerType == 0 /*human */)
+                if (aPlayerData[aCurPlayer].mPlayerType == Player.HUMANPLAYER)
                 {
                     NetGameServer.AuthenticatedPlayer aPlrData = mServer.GetAuthPlayer(aPlayer.mPlayerID);
                     lPerRoundInfo.mName = new string[] { aPlrData.mName };
@@ -1212,7 +1212,7 @@ public class ServerEventDispatch
             {
                 if (aRefPlayer.mIsInitialized == true &&
                     aRefPlayer.mPlayerID != aPlayerID &&
-                    aRefPlayer.mPlayerType == 0)
+                    aRefPlayer.mPlayerType == Player.HUMANPLAYER)
                 {
                     ServerSendsOpponentData lPerRoundInfoOther = new ServerSendsOpponentData();
                     // The arrays are shared across these copies, not cloned. Changing one copy's
@@ -1306,7 +1306,7 @@ public class ServerEventDispatch
         // are sent a message only when initialized.
         foreach (Player aPlayer in aPlayerData)
         {
-            if (aPlayer.mPlayerType == 1 /*bot*/)
+            if (aPlayer.mPlayerType == Player.COMPUTERPLAYER)
             {
                 ServerEvent aAddEvent = new ServerEvent(InternalMsgIDs.MsgNoticeServerProtocol, ServerEventIDs.ServerSendsPerRoundData);
                 aAddEvent.mParams.AddLast(aPlayer.mPlayerID);
@@ -1380,7 +1380,7 @@ public class ServerEventDispatch
         GenLog.Assert(aOtherRecieverIDs != null);
         GenLog.Assert(aGameOptions != null);
 
-        if (aRecieverID.mPlayerType == 0 /* human */)
+        if (aRecieverID.mPlayerType == Player.HUMANPLAYER)
         {
             ServerSendClientGamePickRequest aMsg = new ServerSendClientGamePickRequest();
             aMsg.mGameOptions = aGameOptions;
@@ -1492,7 +1492,7 @@ public class ServerEventDispatch
                 lMessage.mSuite[0] = -1;
             }
 
-            if (aPlayerData.mPlayerType == 0)
+            if (aPlayerData.mPlayerType == Player.HUMANPLAYER)
             {
                 lMessage.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerData.mPlayerID, ServerEventIDs.ServerSendsGameDataTexasRoundStart, lMessage, lMessage.mMsgNumber, true);
@@ -1613,7 +1613,7 @@ public class ServerEventDispatch
             aMoveData = (TPAllowedMoveData)lIter.Current;
         }
 
-        if (aReceiverID.mPlayerType == 0)
+        if (aReceiverID.mPlayerType == Player.HUMANPLAYER)
         {
             ServerSendsMoveDataTeenPatti lMessage = new ServerSendsMoveDataTeenPatti();
             lMessage.mMoveTime = aMoveData.mMoveTime;
@@ -1707,7 +1707,7 @@ public class ServerEventDispatch
                 // The message is built before this check, but only initialized seats get anything.
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1736,7 +1736,7 @@ public class ServerEventDispatch
                 lMsg.mPotCash = aPotCash;
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1773,7 +1773,7 @@ public class ServerEventDispatch
             aMoveData = (MpAllowedMoveData)lIter.Current;
         }
 
-        if (aReceiverID.mPlayerType == 0)
+        if (aReceiverID.mPlayerType == Player.HUMANPLAYER)
         {
             ServerSendsMoveDataTexas lMessage = new ServerSendsMoveDataTexas();
             lMessage.mMoveTime = aMoveData.mMoveTime;
@@ -1851,7 +1851,7 @@ public class ServerEventDispatch
                 lMsg.mMoverId = aMoverList;
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1877,7 +1877,7 @@ public class ServerEventDispatch
                 lMsg.mMoverId = aMoverList[0];
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1932,7 +1932,7 @@ public class ServerEventDispatch
         {
             if (aPlayer.mIsInitialized == false)
                 continue;
-            if (aPlayer.mPlayerType == 0)
+            if (aPlayer.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsCommunityCards lMsg = new ServerSendsCommunityCards();
                 lMsg.mSuite = aSuites;
@@ -1973,7 +1973,7 @@ public class ServerEventDispatch
         {
             if (aPlayer.mIsInitialized == false)
                 continue;
-            if (aPlayer.mPlayerType == 0 /* human */)
+            if (aPlayer.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsBettingRoundDone lMessage = new ServerSendsBettingRoundDone();
                 lMessage.mPotCash = aPotCash;
@@ -2012,7 +2012,7 @@ public class ServerEventDispatch
         {
             if (aPlayer.mIsInitialized == false)
                 continue;
-            if (aPlayer.mPlayerType == 0)
+            if (aPlayer.mPlayerType == Player.HUMANPLAYER)
                 // human 
             {
                 ServerSendsBettingRoundDone lMessage = new ServerSendsBettingRoundDone();
@@ -2201,7 +2201,7 @@ public class ServerEventDispatch
         {
             // Only initialized human seats get this message. Bots (type 1) are skipped and are not
             // sent an event.
-            if (aPlayerData.mIsInitialized == false || aPlayerData.mPlayerType == 1)
+            if (aPlayerData.mIsInitialized == false || aPlayerData.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             ServerSendsWinners aMsg = new ServerSendsWinners();
             aMsg.mPlrIx = lSendersPlrIx;
@@ -2219,7 +2219,7 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerData in aShownAll)
         {
             // Spectators with no id, or bot spectators, are skipped.
-            if (aPlayerData.mPlayerID == null || aPlayerData.mPlayerID == string.Empty || aPlayerData.mPlayerType == 1)
+            if (aPlayerData.mPlayerID == null || aPlayerData.mPlayerID == string.Empty || aPlayerData.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             ServerSendsWinners aMsg = new ServerSendsWinners();
             aMsg.mPlrIx = lSendersPlrIx;
@@ -2271,7 +2271,7 @@ public class ServerEventDispatch
 
         foreach (PlrMsgData aPlayerData in lReceiverList)
         {
-            if (aPlayerData.mPlayerType == 0 /* human */)
+            if (aPlayerData.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsNewGameStart aMsg = new ServerSendsNewGameStart();
                 aMsg.mPlrIx = lSendersPlrIx;
@@ -2426,7 +2426,7 @@ public class ServerEventDispatch
             }
             lMsg.mSuite = aSuites;
             lMsg.mRanks = aRanks;
-            if (aPlayerInGame.mPlayerType == 0)
+            if (aPlayerInGame.mPlayerType == Player.HUMANPLAYER)
             {
                 lMsg.mMsgNumber = GetMessageIndex(aPlayerInGame.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerInGame.mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -2505,7 +2505,7 @@ public class ServerEventDispatch
             }
             lMsg.mShortVec1 = aSuites;
             lMsg.mShortVec2 = aRanks;
-            if (aPlayerInGame.mPlayerType == 0)
+            if (aPlayerInGame.mPlayerType == Player.HUMANPLAYER)
             {
                 lMsg.mMsgNumber = GetMessageIndex(aPlayerInGame.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerInGame.mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -2557,7 +2557,7 @@ public class ServerEventDispatch
         lTxtSpecMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
         foreach (PlrMsgData aSpectatorData in aSpectatorList)
         {
-            if (aSpectatorData.mPlayerType == 0 /* Human*/)
+            if (aSpectatorData.mPlayerType == Player.HUMANPLAYER)
             {
                 SendEnqueueMessageToClient(aSpectatorData.mPlayerID, pEvent.mID, lTxtSpecMsg, lTxtSpecMsg.mMsgNumber, true);
             }
@@ -2590,7 +2590,7 @@ public class ServerEventDispatch
             lMsg.mBetMax = lReceiverDataList[i].mMaxCash;
             lMsg.mBetMin = lReceiverDataList[i].mMinCash;
             lMsg.mTotalCash = lReceiverDataList[i].mTotalCash;
-            if (lReceiverDataList[i].mPlayerType == 0)
+            if (lReceiverDataList[i].mPlayerType == Player.HUMANPLAYER)
             {
                 lMsg.mMsgNumber = GetMessageIndex(lReceiverDataList[i].mPlayerID);
                 SendEnqueueMessageToClient(lReceiverDataList[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -2809,7 +2809,7 @@ public class ServerEventDispatch
             aPlrPosition = (int)lIter.Current;
         }
 
-        if (aPlayer.mPlayerType == 0 /* human */)
+        if (aPlayer.mPlayerType == Player.HUMANPLAYER)
         {
             aRecv.mStrings[0] = aPlayer.mDisplayName;
             aRecv.mStrings[1] = aPlayer.mPlayerID;
@@ -2889,7 +2889,7 @@ public class ServerEventDispatch
         }
         foreach (Player lPlayer in aPlayerList)
         {
-            if (lPlayer.mIsInitialized == false || lPlayer.mPlayerType == 1/* bot */)
+            if (lPlayer.mIsInitialized == false || lPlayer.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             mServer.UpdatePlayerData(lPlayer);
         }

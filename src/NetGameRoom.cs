@@ -110,77 +110,77 @@ public class NetGameRoom : MonoBehaviour
 
     mGameEngine = null;
     MPGameTypes gam1Type = MPGameTypes.GT01_Texas_Holdem;
-    if (pRoom.mRoomType < (int)MpRoomTypes.MPRT05_StepPyramid)
+    if (pRoom.mRoomType < MpRoomTypes.MPRT05_StepPyramid)
     {
       gam1Type += pRoom.mRoomType;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT05_StepPyramid)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
     {
       gam1Type = MPGameTypes.GT05_StepPyramid;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT07_OFCP || pRoom.mRoomType == (int)MpRoomTypes.MPRT09_OFCPVariation)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT07_OFCP || pRoom.mRoomType == MpRoomTypes.MPRT09_OFCPVariation)
     {
       gam1Type = MPGameTypes.GT20_OFCP;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT08_OFCPPineapple)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT08_OFCPPineapple)
     {
       gam1Type = MPGameTypes.GT20_OFCPPineApple;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT10_RoyalTeenPatti)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
       gam1Type = MPGameTypes.GT30_Royal;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT11_Muflis)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT11_Muflis)
     {
       gam1Type = MPGameTypes.GT31_Muflis;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT12_Fix_Alter)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT12_Fix_Alter)
     {
       gam1Type = MPGameTypes.GT32_Fix_Alter;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT13_1Assume)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT13_1Assume)
     {
       gam1Type = MPGameTypes.GT33_1Assume;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT14_1Discard)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT14_1Discard)
     {
       gam1Type = MPGameTypes.GT34_1Discard;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT15_Litti)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT15_Litti)
     {
       gam1Type = MPGameTypes.GT35_LittiJoker;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT16_CloseTo)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT16_CloseTo)
     {
       gam1Type = MPGameTypes.GT36_CloseTo;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT17_FixedJoker)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT17_FixedJoker)
     {
       gam1Type = MPGameTypes.GT37_FixedJoker;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT18_FoldingJokers)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT18_FoldingJokers)
     {
       gam1Type = MPGameTypes.GT38_FoldingJokers;
     }
-    else if( pRoom.mRoomType == (int)MpRoomTypes.MPRT30_VariationTeenPatti)
+    else if( pRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
     {
       gam1Type = MPGameTypes.GT30_Royal;
     }
 
-    if (pRoom.mRoomType <= (int)MpRoomTypes.MPRT05_StepPyramid)
+    if (pRoom.mRoomType <= MpRoomTypes.MPRT05_StepPyramid)
     {
       mGameEngine = new TexasVariantsEngine();
       mGameEngine.Init(pRoom, gam1Type);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
-    else if (pRoom.mRoomType >= (int)MpRoomTypes.MPRT10_RoyalTeenPatti)
+    else if (pRoom.mRoomType >= MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
       mGameEngine = new TeenPattiEngine();
       mGameEngine.Init(pRoom, gam1Type);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
 
-    mMaxBotNum = 1 + (int)UtilRNG.Rand(1, mMaxBotNum - 1);
+    mMaxBotNum = 1 + UtilRNG.Rand(1, mMaxBotNum - 1);
   }
 
   public bool AddPlayer(NetGameServer.AuthenticatedPlayer pPlayer, PlrGameData pGameData, MpokerMsg.ClientRequestsRoom pMatchRequest, MPMatchDataExtra pMatchData)
@@ -481,18 +481,18 @@ public class NetGameRoom : MonoBehaviour
 
       short[] variationTypes = null;
 
-      if (mRoom.mRoomType == (int)MpRoomTypes.MPRT05_StepPyramid)
+      if (mRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
       {
         variationTypes = new short[5];
         int v = 0;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT01_TexasHoldem;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT02_FourCardOmaha;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT03_OmahaHiLo;
+        variationTypes[v++] = MpRoomTypes.MPRT01_TexasHoldem;
+        variationTypes[v++] = MpRoomTypes.MPRT02_FourCardOmaha;
+        variationTypes[v++] = MpRoomTypes.MPRT03_OmahaHiLo;
 
-        variationTypes[v++] = (short)MpRoomTypes.MPRT030_MoreIrish;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT01_TexasCrazyPineApple;
+        variationTypes[v++] = MpRoomTypes.MPRT030_MoreIrish;
+        variationTypes[v++] = MpRoomTypes.MPRT01_TexasCrazyPineApple;
       }
-      else if (mRoom.mRoomType == (int)MpRoomTypes.MPRT30_VariationTeenPatti)
+      else if (mRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
       {
         variationTypes = new short[9];
         int v = 0;

@@ -603,13 +603,13 @@ public static class NetGameUtil
 
             if (stats.Key < (short)MPGameTypes.GT30_Royal)
             {
-                pPlrGameStats.mWon += (short)stats.Value.mWins;
-                pPlrGameStats.mLost += (short)stats.Value.mLosses;
-                pPlrGameStats.mChosen += (short)stats.Value.mChosen;
+                pPlrGameStats.mWon += stats.Value.mWins;
+                pPlrGameStats.mLost += stats.Value.mLosses;
+                pPlrGameStats.mChosen += stats.Value.mChosen;
                 PlrGameData.PlrGameStats pNewPlrGameStats = new PlrGameData.PlrGameStats();
-                pGameData.mWins += (short)stats.Value.mWins;
-                pGameData.mLosses += (short)stats.Value.mLosses;
-                pGameData.mTotalPlayed += (short)stats.Value.mPlayed;
+                pGameData.mWins += stats.Value.mWins;
+                pGameData.mLosses += stats.Value.mLosses;
+                pGameData.mTotalPlayed += stats.Value.mPlayed;
                 // Saved after each hand and on leave: only what came since the last save is added.
                 stats.Value.mWins = stats.Value.mLosses = stats.Value.mPlayed = stats.Value.mChosen = 0;
                 pNewPlrGameStats.mWon = pPlrGameStats.mWon;
@@ -629,7 +629,7 @@ public static class NetGameUtil
 
                 if (pGameData.mBestHandInt < stats.Value.mBestHandType)
                 {
-                    pGameData.mBestHandInt = (int)stats.Value.mBestHandType;
+                    pGameData.mBestHandInt = stats.Value.mBestHandType;
                 }
 
                 if (stats.Value.mBiggestCashWin > pGameData.mBiggestWin)
@@ -864,7 +864,7 @@ public static class NetGameUtil
 
     public static bool IsTeenPattiVariants(short pRoomType)
     {
-        if (pRoomType >= (short)MpRoomTypes.MPRT10_RoyalTeenPatti && pRoomType <= (short)MpRoomTypes.MPRT30_VariationTeenPatti)
+        if (pRoomType >= MpRoomTypes.MPRT10_RoyalTeenPatti && pRoomType <= MpRoomTypes.MPRT30_VariationTeenPatti)
         {
             return true;
         }
@@ -874,14 +874,14 @@ public static class NetGameUtil
 
     public static bool IsTexasHoldemVariants(short pRoomType)
     {
-        if (pRoomType == (short)MpRoomTypes.MPRT01_TexasHoldem 
-            || pRoomType == (short)MpRoomTypes.MPRT02_FourCardOmaha 
-            || pRoomType == (short)MpRoomTypes.MPRT030_MoreIrish
-            || pRoomType == (short)MpRoomTypes.MPRT03_OmahaHiLo
-            || pRoomType == (short)MpRoomTypes.MPRT04_KingsPlay
-            || pRoomType == (short)MpRoomTypes.MPRT05_StepPyramid
-            || pRoomType == (short)MpRoomTypes.MPRT06_Variation_Poker
-            || pRoomType == (short)MpRoomTypes.MPRT01_TexasCrazyPineApple)
+        if (pRoomType == MpRoomTypes.MPRT01_TexasHoldem 
+            || pRoomType == MpRoomTypes.MPRT02_FourCardOmaha 
+            || pRoomType == MpRoomTypes.MPRT030_MoreIrish
+            || pRoomType == MpRoomTypes.MPRT03_OmahaHiLo
+            || pRoomType == MpRoomTypes.MPRT04_KingsPlay
+            || pRoomType == MpRoomTypes.MPRT05_StepPyramid
+            || pRoomType == MpRoomTypes.MPRT06_Variation_Poker
+            || pRoomType == MpRoomTypes.MPRT01_TexasCrazyPineApple)
         {
             return true;
         }
@@ -891,7 +891,7 @@ public static class NetGameUtil
 
     public static bool IsOFCPVariants(short pRoomType)
     {
-        if (pRoomType == (short)MpRoomTypes.MPRT07_OFCP)
+        if (pRoomType == MpRoomTypes.MPRT07_OFCP)
         {
             return true;
         }
@@ -902,27 +902,27 @@ public static class NetGameUtil
 
     public static int RoomtypeToGameVariant(short pRoomType)
     {
-        if (pRoomType < (short)MpRoomTypes.MPRT06_Variation_Poker)
+        if (pRoomType < MpRoomTypes.MPRT06_Variation_Poker)
         {
             return pRoomType;
         }
-        else if (pRoomType == (short)MpRoomTypes.MPRT06_Variation_Poker)
+        else if (pRoomType == MpRoomTypes.MPRT06_Variation_Poker)
         {
             return (short)MPGameTypes.GT01_Texas_Holdem;
         }
-        else if (pRoomType < (short)MpRoomTypes.MPRT07_OFCP)
+        else if (pRoomType < MpRoomTypes.MPRT07_OFCP)
         {
-            return (short)(MPGameTypes.GT20_OFCP + (pRoomType - (short)MpRoomTypes.MPRT07_OFCP));
+            return (short)(MPGameTypes.GT20_OFCP + (pRoomType - MpRoomTypes.MPRT07_OFCP));
         }
-        else if (pRoomType == (short)MpRoomTypes.MPRT07_OFCP)
+        else if (pRoomType == MpRoomTypes.MPRT07_OFCP)
         {
             return (short)MPGameTypes.GT20_OFCP;
         }
-        else if (pRoomType <= (short)MpRoomTypes.MPRT18_FoldingJokers)
+        else if (pRoomType <= MpRoomTypes.MPRT18_FoldingJokers)
         {
-            return (short)(MPGameTypes.GT30_Royal + (pRoomType - (short)MpRoomTypes.MPRT10_RoyalTeenPatti));
+            return (short)(MPGameTypes.GT30_Royal + (pRoomType - MpRoomTypes.MPRT10_RoyalTeenPatti));
         }
-        else if (pRoomType == (short)MpRoomTypes.MPRT30_VariationTeenPatti)
+        else if (pRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
         {
             return (short)MPGameTypes.GT30_Royal;
         }

@@ -113,7 +113,7 @@ public class ServerRoomManager : MonoBehaviour
 			for (int lBetLevel = pBetLevelStart; lBetLevel <= pBetLevelEnd; lBetLevel++)
 			{
 				bool lRoomFound = false;
-				RoomBase[] lRoomBase = GetRoomBases(mRTArr[lRT], lBetLevel, (int)MpPlayingSpeed.MPPS01_Normal, mRoomSzIndex);
+				RoomBase[] lRoomBase = GetRoomBases(mRTArr[lRT], lBetLevel, MpPlayingSpeed.MPPS01_Normal, mRoomSzIndex);
 				for (int lRoom = 0; lRoomBase != null && lRoom < lRoomBase.Length; lRoom++)
 				{
 					RoomBase lBase = lRoomBase[lRoom];
@@ -149,7 +149,7 @@ public class ServerRoomManager : MonoBehaviour
 		{
 			bool lRoomFound = false;
 			int lRoomSzIndex = MpRoomSizes.RoomSizeToIndex(pRoomSizes[lInd]);
-			RoomBase[] lRoomBase = GetRoomBases(pRTypes[lInd], pBetLevels[lInd], (int)MpPlayingSpeed.MPPS01_Normal, lRoomSzIndex);
+			RoomBase[] lRoomBase = GetRoomBases(pRTypes[lInd], pBetLevels[lInd], MpPlayingSpeed.MPPS01_Normal, lRoomSzIndex);
 			for (int lRoom = 0; lRoomBase != null && lRoom < lRoomBase.Length; lRoom++)
 			{
 				RoomBase lBase = lRoomBase[lRoom];

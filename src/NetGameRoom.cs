@@ -496,15 +496,15 @@ public class NetGameRoom : MonoBehaviour
       {
         variationTypes = new short[9];
         int v = 0;
-        variationTypes[v++] = 9;
-        variationTypes[v++] = 10;
-        variationTypes[v++] = 11;
-        variationTypes[v++] = 12;
-        variationTypes[v++] = 13;
-        variationTypes[v++] = 14;
-        variationTypes[v++] = 15;
-        variationTypes[v++] = 16;
-        variationTypes[v++] = 17;
+        variationTypes[v++] = (short)MPGameTypes.GT30_Royal;
+        variationTypes[v++] = (short)MPGameTypes.GT31_Muflis;
+        variationTypes[v++] = (short)MPGameTypes.GT32_Fix_Alter;
+        variationTypes[v++] = (short)MPGameTypes.GT33_1Assume;
+        variationTypes[v++] = (short)MPGameTypes.GT34_1Discard;
+        variationTypes[v++] = (short)MPGameTypes.GT35_LittiJoker;
+        variationTypes[v++] = (short)MPGameTypes.GT36_CloseTo;
+        variationTypes[v++] = (short)MPGameTypes.GT37_FixedJoker;
+        variationTypes[v++] = (short)MPGameTypes.GT38_FoldingJokers;
       }
 
       GenLog.Assert(variationTypes != null);

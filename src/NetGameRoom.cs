@@ -196,9 +196,7 @@ public class NetGameRoom : MonoBehaviour
     matchData.mFirstTimeRefill = -1;
     matchData.mRefilCash = pBotData.mCashTotal/10;
     
-    bool isSuccess = mGameEngine.AddPlayer(pBotData.mIDStr, pBotData.mCashTotal, 0, pBotData.mDisplayName, pBotData.mIDNum, pBotData.mPlayerType, true, true, matchData);
-
-    return isSuccess;
+    return mGameEngine.AddPlayer(pBotData.mIDStr, pBotData.mCashTotal, 0, pBotData.mDisplayName, pBotData.mIDNum, pBotData.mPlayerType, true, true, matchData);
   }
 
   public void PlayerDisconnected(string pPlayerID)

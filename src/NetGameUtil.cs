@@ -14,8 +14,7 @@ public static class NetGameUtil
     /// </summary>
     public static string PlayerIDCreate(string pString, string pSalt)
     {
-        string fixedLength = GenMiscHelpers.Md5(pString);
-        return fixedLength.Substring(0, 8);
+        return GenMiscHelpers.Md5(pString).Substring(0, 8);
     }
 
     const int PasswordHashIterations = 100000;
@@ -148,12 +147,10 @@ public static class NetGameUtil
 
     public static string DumpToString(PokerEvalResult pResult)
     {
-        string dumpString = string.Format("Hand Type: {0}, Score {2}, Cards{1}",
+        return string.Format("Hand Type: {0}, Score {2}, Cards{1}",
             MpPokerHandRank5.ToString(pResult.mHandType),
             DumpToString(pResult.mBestHand),
             pResult.mHandScore);
-
-        return dumpString;
     }
 
     public static string DumpToString(MpSidePot pSidePot)
@@ -166,35 +163,28 @@ public static class NetGameUtil
 
         whom += "]";
 
-        string dumpString = string.Format("NumPlayers: {4}, mTotalPotAcc: {0}, mPotAccuMinusRake: {1}, mPotRake: {2}, Players {3}",
+        return string.Format("NumPlayers: {4}, mTotalPotAcc: {0}, mPotAccuMinusRake: {1}, mPotRake: {2}, Players {3}",
             pSidePot.mTotalPotAcc,
             pSidePot.mPotAccuMinusRake,
             pSidePot.mPotRake,
             whom, pSidePot.mPlrs.Count);
-
-        return dumpString;
     }
 
     public static string DumpToString(MpokerMsg.ClientRequestsRoom pRequest)
     {
-        string reqString = string.Format("RoomType: {0}, Bet Rank: {1}, BuyIn: {2}, TableSize: {3}, Player Name: {4}, Autorebuy {5}, Play Speed {6}, Msg No. {7}"
+        return string.Format("RoomType: {0}, Bet Rank: {1}, BuyIn: {2}, TableSize: {3}, Player Name: {4}, Autorebuy {5}, Play Speed {6}, Msg No. {7}"
             , pRequest.mRoomType, pRequest.mBetRank, pRequest.mBuyInSelected, pRequest.mTableSize, pRequest.mName, pRequest.mAutoReBuy, pRequest.mPlaySpeed, pRequest.mMsgNumber);
-
-        return reqString;
     }
 
     public static string DumpToString(RoomConfig.RoomConfigData pRconfig)
     {
-        string reqString = string.Format("RoomConfig: BetLevel: {0}, MinBet: {1}, RoomID {2}, Password [{3}], BlindRoundType {4}, Seen Round Type {5}"
+        return string.Format("RoomConfig: BetLevel: {0}, MinBet: {1}, RoomID {2}, Password [{3}], BlindRoundType {4}, Seen Round Type {5}"
             , pRconfig.mBetLevel, pRconfig.mMinBet, pRconfig.mRoomID, pRconfig.mPassword, pRconfig.mTpBlindRoundMode, pRconfig.mSeenRoundMode);
-
-        return reqString;
     }
 
     public static string DumpToString(MpPlayingCard pCard)
     {
-        string cardStr = mSuites[pCard.mSuite] + " " + mRanks[pCard.mVal];
-        return cardStr;
+        return mSuites[pCard.mSuite] + " " + mRanks[pCard.mVal];
     }
 
     public static string[] mSuites = new string[] { "<>", "SP", "CL", "<3" };
@@ -533,8 +523,7 @@ public static class NetGameUtil
 
     public static string GetGameVariationStringID(MPGameTypes pGameVariation)
     {
-        int pGameInt = (int)pGameVariation;
-        return string.Format("Game.Variant{0}", pGameInt);
+        return string.Format("Game.Variant{0}", (int)pGameVariation);
     }
 
     public static string GetGameVariationString(int pGameVariation)
@@ -682,12 +671,10 @@ public static class NetGameUtil
     {
         if (pRData != null)
         {
-            string ratholeStringJson = JsonUtility.ToJson(new RatholeDataToJson()
+            return JsonUtility.ToJson(new RatholeDataToJson()
             {
                 mRatholeDataArr = pRData.ToArray()
             }, true);
-
-            return ratholeStringJson;
         }
 
         return JsonUtility.ToJson(new RatholeData()
@@ -783,12 +770,10 @@ public static class NetGameUtil
     {
         if (pTPData != null)
         {
-            string gameStatsStringJson = JsonUtility.ToJson(new PlayerStatsDataToJson()
+            return JsonUtility.ToJson(new PlayerStatsDataToJson()
             {
                 mPlayerStatsDataArr = pTPData.ToArray()
             }, true);
-
-            return gameStatsStringJson;
         }
 
         return JsonUtility.ToJson(new PlayerGameTypeStats()

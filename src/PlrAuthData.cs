@@ -220,8 +220,7 @@ public class PlrAuthData : IDBStorable
         GenLog.Assert(pVals != null);
         // An empty row leaves every field untouched; any shorter but non-empty row throws
         // IndexOutOfRange.
-        int rL = pVals.Length;
-        if (rL <= 0) return;
+        if (pVals.Length <= 0) return;
 
         int rCount = 0;
 

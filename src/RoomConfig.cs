@@ -192,8 +192,7 @@ public static class RoomConfig
             RoomConfigDataToJson rJs = new RoomConfigDataToJson();
 
             rJs.RakeData = pRData.ToArray();
-            string rJson = JsonUtility.ToJson(rJs, true);
-            return rJson;
+            return JsonUtility.ToJson(rJs, true);
         }
 
         // With a null list, a single sample entry is serialised on its own, without the RakeData

@@ -2189,12 +2189,10 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            object temp = lIter.Current;
-            jokerSubstitute = (int[])(temp);
+            jokerSubstitute = (int[])lIter.Current;
             if (lIter.MoveNext())
             {
-                temp = lIter.Current;
-                jokerCards = (MpPlayingCard[])(temp);
+                jokerCards = (MpPlayingCard[])lIter.Current;
             }
         }
         foreach (Player aPlayerData in lReceiverList)
@@ -2746,11 +2744,10 @@ public class ServerEventDispatch
             aTimer = (float)lIter.Current;
         }
 
-        string[] lTxtMsg = aTxtLst;
         foreach (PlrMsgData aPlayerData in aReceiverList)
         {
             GenText aMsg = new GenText();
-            aMsg.mText = lTxtMsg;
+            aMsg.mText = aTxtLst;
             aMsg.mSender = aSender;
             aMsg.mSenderName = aSenderName;
             aMsg.mTimer = aTimer;
@@ -2758,7 +2755,7 @@ public class ServerEventDispatch
             SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
         }
         GenText aMsgSpect = new GenText();
-        aMsgSpect.mText = lTxtMsg;
+        aMsgSpect.mText = aTxtLst;
         aMsgSpect.mSender = aSender;
         aMsgSpect.mSenderName = aSenderName;
         aMsgSpect.mTimer = aTimer;

@@ -109,74 +109,74 @@ public class NetGameRoom : MonoBehaviour
     mRoom = pRoom;
 
     mGameEngine = null;
-    MPGameTypes gam1Type = MPGameTypes.GT01_Texas_Holdem;
+    MPGameTypes gameType = MPGameTypes.GT01_Texas_Holdem;
     if (pRoom.mRoomType < MpRoomTypes.MPRT05_StepPyramid)
     {
-      gam1Type += pRoom.mRoomType;
+      gameType += pRoom.mRoomType;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
     {
-      gam1Type = MPGameTypes.GT05_StepPyramid;
+      gameType = MPGameTypes.GT05_StepPyramid;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT07_OFCP || pRoom.mRoomType == MpRoomTypes.MPRT09_OFCPVariation)
     {
-      gam1Type = MPGameTypes.GT20_OFCP;
+      gameType = MPGameTypes.GT20_OFCP;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT08_OFCPPineapple)
     {
-      gam1Type = MPGameTypes.GT20_OFCPPineApple;
+      gameType = MPGameTypes.GT20_OFCPPineApple;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
-      gam1Type = MPGameTypes.GT30_Royal;
+      gameType = MPGameTypes.GT30_Royal;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT11_Muflis)
     {
-      gam1Type = MPGameTypes.GT31_Muflis;
+      gameType = MPGameTypes.GT31_Muflis;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT12_Fix_Alter)
     {
-      gam1Type = MPGameTypes.GT32_Fix_Alter;
+      gameType = MPGameTypes.GT32_Fix_Alter;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT13_1Assume)
     {
-      gam1Type = MPGameTypes.GT33_1Assume;
+      gameType = MPGameTypes.GT33_1Assume;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT14_1Discard)
     {
-      gam1Type = MPGameTypes.GT34_1Discard;
+      gameType = MPGameTypes.GT34_1Discard;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT15_Litti)
     {
-      gam1Type = MPGameTypes.GT35_LittiJoker;
+      gameType = MPGameTypes.GT35_LittiJoker;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT16_CloseTo)
     {
-      gam1Type = MPGameTypes.GT36_CloseTo;
+      gameType = MPGameTypes.GT36_CloseTo;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT17_FixedJoker)
     {
-      gam1Type = MPGameTypes.GT37_FixedJoker;
+      gameType = MPGameTypes.GT37_FixedJoker;
     }
     else if (pRoom.mRoomType == MpRoomTypes.MPRT18_FoldingJokers)
     {
-      gam1Type = MPGameTypes.GT38_FoldingJokers;
+      gameType = MPGameTypes.GT38_FoldingJokers;
     }
     else if( pRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
     {
-      gam1Type = MPGameTypes.GT30_Royal;
+      gameType = MPGameTypes.GT30_Royal;
     }
 
     if (pRoom.mRoomType <= MpRoomTypes.MPRT05_StepPyramid)
     {
       mGameEngine = new TexasVariantsEngine();
-      mGameEngine.Init(pRoom, gam1Type);
+      mGameEngine.Init(pRoom, gameType);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
     else if (pRoom.mRoomType >= MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
       mGameEngine = new TeenPattiEngine();
-      mGameEngine.Init(pRoom, gam1Type);
+      mGameEngine.Init(pRoom, gameType);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
 

@@ -387,14 +387,14 @@ public class NetGameRoom : MonoBehaviour
       return;
     }
 
-    int botCount = 0;
+    int humanCount = 0;
     foreach (Player p in mRoom.mPlayers)
     {
       if (p.mPlayerType == Player.HUMANPLAYER)
-        ++botCount;
+        ++humanCount;
     }
     //Room with only bots
-    if (botCount == 0)
+    if (humanCount == 0)
     {
       if (mRoom.mPlayersInRoom > 0)
       {
@@ -420,7 +420,7 @@ public class NetGameRoom : MonoBehaviour
     //!If more than 4 players only allow bot to be removed
     //!if not all players are human.
     else if (mRoom.mPlayersInRoom > 4
-        && botCount < mRoom.mPlayersInRoom)
+        && humanCount < mRoom.mPlayersInRoom)
     {
       SendMessage(NetworkMessageIDs.SERVERMSG_REMOVEBOT, -1);
     }

@@ -1256,16 +1256,16 @@ public class NetGameRoom : MonoBehaviour
       {
         string playerID = string.Empty;
         short pMoveType = -1;
-        long tmp = -1;
+        long betValue = -1;
         if (paramIter.MoveNext()) { playerID = (string)paramIter.Current; }
         if (paramIter.MoveNext()) { pMoveType = (short)(paramIter.Current); }
-        if (paramIter.MoveNext()) { tmp = (long)(paramIter.Current); }
+        if (paramIter.MoveNext()) { betValue = (long)(paramIter.Current); }
 
         for (int i = 0; i < mRoom.mPlayers.Length; ++i)
         {
           if (playerID == mRoom.mPlayers[i].mPlayerID)
           {
-            mGameEngine.HandleMove(pMoveType, tmp, i, false);
+            mGameEngine.HandleMove(pMoveType, betValue, i, false);
             break;
           }
         }

@@ -433,11 +433,11 @@ public class NetGameRoom : MonoBehaviour
     {
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = NetworkMessageIDs.SERVERMSG_SENDBLINDINFO;
-      int newDealerIx = (int)pObjData;
+      int newPlayerIx = (int)pObjData;
 
       pEvent.mParams.AddLast(mRoom.mPlayers);
       pEvent.mParams.AddLast(mRoom.mObservers);
-      pEvent.mParams.AddLast(newDealerIx);
+      pEvent.mParams.AddLast(newPlayerIx);
       pEvent.mParams.AddLast(true);
 
       mEvManager.AddEvent(pEvent);
@@ -446,14 +446,14 @@ public class NetGameRoom : MonoBehaviour
     {
       ServerEvent pEvent = new ServerEvent();
       short[] newPlayerOrder = null;
-      int newDealerIx = -1;
+      int playerIx = -1;
       if (pObjData is short[])
       {
         newPlayerOrder = (short[])pObjData;
       }
       else
       {
-        newDealerIx = (int)pObjData;
+        playerIx = (int)pObjData;
       }
 
       pEvent.mID = NetworkMessageIDs.SERVERMSG_PLAYERPOS;
@@ -461,9 +461,9 @@ public class NetGameRoom : MonoBehaviour
       pEvent.mParams.AddLast(mRoom.mPlayers);
       pEvent.mParams.AddLast(mRoom.mObservers.ToArray());
 
-      if (newDealerIx >= 0)
+      if (playerIx >= 0)
       {
-        pEvent.mParams.AddLast((short)newDealerIx);
+        pEvent.mParams.AddLast((short)playerIx);
       }
       else if (newPlayerOrder != null)
       {
@@ -595,11 +595,11 @@ public class NetGameRoom : MonoBehaviour
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_SHOWBUTTONS)
     {
-      int pButtonSet = (int)pObjData;
+      int pDealerIx = (int)pObjData;
       ServerEvent pEvent = new ServerEvent(pMsgType);
 
       pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, string.Empty).ToArray());
-      pEvent.mParams.AddLast(pButtonSet);
+      pEvent.mParams.AddLast(pDealerIx);
 
       mEvManager.AddEvent(pEvent);
     }
@@ -650,25 +650,25 @@ public class NetGameRoom : MonoBehaviour
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDCOMMCARDREQUEST)
     {
       object[] pair = (object[])pObjData;
-      short[] pTypes = (short[])pair[0];
+      short[] pMoverIxs = (short[])pair[0];
 
 
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = pMsgType;
       pEvent.mParams.AddLast(mRoom.mPlayers);
-      pEvent.mParams.AddLast(pTypes);
+      pEvent.mParams.AddLast(pMoverIxs);
       pEvent.mParams.AddLast((long)pair[1]);
       mEvManager.AddEvent(pEvent);
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDCARDREQUEST)
     {
       object[] pair = (object[])pObjData;
-      short pType = (short)pair[0];
+      short pMoverIx = (short)pair[0];
 
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = pMsgType;
       pEvent.mParams.AddLast(mRoom.mPlayers);
-      pEvent.mParams.AddLast(pType);
+      pEvent.mParams.AddLast(pMoverIx);
       pEvent.mParams.AddLast((long)pair[1]);
       mEvManager.AddEvent(pEvent);
     }
@@ -706,20 +706,20 @@ public class NetGameRoom : MonoBehaviour
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDBESTCARDSREQUEST)
     {
-      MpPlayingCard[] pBestHand = (MpPlayingCard[])pObjData;
+      MpPlayingCard[] pCommCards = (MpPlayingCard[])pObjData;
 
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = pMsgType;
       pEvent.mParams.AddLast(mRoom.mPlayers);
-      pEvent.mParams.AddLast(pBestHand);
+      pEvent.mParams.AddLast(pCommCards);
       mEvManager.AddEvent(pEvent);
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_SENDMINRAISE)
     {
-      ulong pMinRaiseAmt = (ulong)pObjData;
+      ulong pPotCash = (ulong)pObjData;
 
       ServerEvent pEvent = new ServerEvent(pMsgType, mRoom.mPlayers);
-      pEvent.mParams.AddLast(pMinRaiseAmt);
+      pEvent.mParams.AddLast(pPotCash);
       mEvManager.AddEvent(pEvent);
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDPLAYERCARDS)
@@ -1031,15 +1031,15 @@ public class NetGameRoom : MonoBehaviour
     {
       object[] pData = (object[])pObjData;
 
-      short plrIx1 = (short)pData[0];
-      short plrIx2 = (short)pData[1];
+      short gameType = (short)pData[0];
+      short dealerIx = (short)pData[1];
       object[] pVar = (object[])pData[2];
 
-      ServerEvent pEvent = new ServerEvent(pMsgType, plrIx1);
-      pEvent.mParams.AddLast(plrIx2);
+      ServerEvent pEvent = new ServerEvent(pMsgType, gameType);
+      pEvent.mParams.AddLast(dealerIx);
       pEvent.mParams.AddLast(pVar);
-      pEvent.mParams.AddLast(new PlrMsgData(mRoom.mPlayers[plrIx2].mPlayerID, mRoom.mPlayers[plrIx2].mPlayerType));
-      pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, mRoom.mPlayers[plrIx2].mPlayerID).ToArray());
+      pEvent.mParams.AddLast(new PlrMsgData(mRoom.mPlayers[dealerIx].mPlayerID, mRoom.mPlayers[dealerIx].mPlayerType));
+      pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, mRoom.mPlayers[dealerIx].mPlayerID).ToArray());
 
       mEvManager.AddEvent(pEvent);
 
@@ -1048,12 +1048,12 @@ public class NetGameRoom : MonoBehaviour
     {
       object[] pData = (object[])pObjData;
 
-      short plrIx1 = (short)pData[0];
-      short plrIx2 = (short)pData[1];
+      short gameType = (short)pData[0];
+      short dealerIx = (short)pData[1];
       object[] pVar = (object[])pData[2];
 
-      ServerEvent pEvent = new ServerEvent(pMsgType, plrIx1);
-      pEvent.mParams.AddLast(plrIx2);
+      ServerEvent pEvent = new ServerEvent(pMsgType, gameType);
+      pEvent.mParams.AddLast(dealerIx);
       pEvent.mParams.AddLast(pVar);
       pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, string.Empty).ToArray());
 
@@ -1062,13 +1062,13 @@ public class NetGameRoom : MonoBehaviour
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_REMOVECOMMUNITYCARDSONCE)
     {
       object[] pData = (object[])pObjData;
-      string pName = (string)pData[0];
-      short pCardType = (short)pData[1];
-      long pDelay = (long)pData[2];
+      string pPlayerID = (string)pData[0];
+      short pPlrIx = (short)pData[1];
+      long pTipAmount = (long)pData[2];
 
-      ServerEvent pEvent = new ServerEvent(pMsgType, pName);
-      pEvent.mParams.AddLast(pCardType);
-      pEvent.mParams.AddLast(pDelay);
+      ServerEvent pEvent = new ServerEvent(pMsgType, pPlayerID);
+      pEvent.mParams.AddLast(pPlrIx);
+      pEvent.mParams.AddLast(pTipAmount);
       pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, string.Empty).ToArray());
 
       mEvManager.AddEvent(pEvent);

@@ -1128,7 +1128,7 @@ public class ServerEventDispatch
                 aMsg.mPlayingStatus = new short[lPlayerCount];
 
                 aRefPlyaerCount = 0;
-                int aMsgIx = 0;
+                int aSeatIx = 0;
                 foreach (Player aPlayer in aPlayerData)
                 {
                     if ((aPlayer.mIsInitialized == true) && (aPlayer.mPlayerID != aPlayerID))
@@ -1136,7 +1136,7 @@ public class ServerEventDispatch
                         // mIx holds each opponent's seat index, not its position in the packed
                         // arrays. Example: opponents in seats 0 and 3 give mIx {0, 3} at array
                         // positions 0 and 1.
-                        aMsg.mIx[aRefPlyaerCount] = (short)aMsgIx;
+                        aMsg.mIx[aRefPlyaerCount] = (short)aSeatIx;
                         aMsg.mPlayingStatus[aRefPlyaerCount] = aPlayer.mStateInGame;
                         // Humans' names and pictures come from their authenticated session, and
                         // their cash from the seat. For bots all three come from BotManager.
@@ -1156,7 +1156,7 @@ public class ServerEventDispatch
                         }
                         ++aRefPlyaerCount;
                     }
-                    ++aMsgIx;
+                    ++aSeatIx;
                 }
             }
             else
@@ -1401,14 +1401,14 @@ public class ServerEventDispatch
         {
             // Seated players each get a numbered wait message with the picker's seat and time.
             // Spectators share one message with the broadcast number.
-            foreach (PlrMsgData aPlayerName in aOtherRecieverIDs)
+            foreach (PlrMsgData aReceiver in aOtherRecieverIDs)
             {
                 ServerSendsWaitMsg aMsg = new ServerSendsWaitMsg();
                 aMsg.mPlrIx = aPlrIndex;
                 aMsg.mMoveTime = aTime;
                 aMsg.mMessage = "Game.PickingAVariant";
-                aMsg.mMsgNumber = GetMessageIndex(aPlayerName.mPlayerID);
-                SendEnqueueMessageToClient(aPlayerName.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
+                aMsg.mMsgNumber = GetMessageIndex(aReceiver.mPlayerID);
+                SendEnqueueMessageToClient(aReceiver.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
             }
 
             if (aSpectators != null
@@ -1419,9 +1419,9 @@ public class ServerEventDispatch
                 aMsg.mMoveTime = aTime;
                 aMsg.mMessage = "Game.PickingAVariant";
                 aMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
-                foreach (PlrMsgData aPlayerName in aSpectators)
+                foreach (PlrMsgData aReceiver in aSpectators)
                 {
-                    SendEnqueueMessageToClient(aPlayerName.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
+                    SendEnqueueMessageToClient(aReceiver.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
                 }
             }
         }
@@ -2089,7 +2089,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         PlrMsgData[] lRecieveTonList = null;
         PlrMsgData[] lShowAllList = null;
-        short[] aReceiverList = null;
+        short[] aPlrIxList = null;
         short[] aRankList = null;
         short[] aSuiteList = null;
         if (lIter.MoveNext())
@@ -2102,7 +2102,7 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            aReceiverList = (short[])lIter.Current;
+            aPlrIxList = (short[])lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2116,7 +2116,7 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerData in lRecieveTonList)
         {
             ServerSendsShowCards aMsg = new ServerSendsShowCards();
-            aMsg.mPlrIx = aReceiverList;
+            aMsg.mPlrIx = aPlrIxList;
             aMsg.mRanks = aRankList;
             aMsg.mSuite = aSuiteList;
             aMsg.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
@@ -2126,7 +2126,7 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerData in lShowAllList)
         {
             ServerSendsShowCards aMsg = new ServerSendsShowCards();
-            aMsg.mPlrIx = aReceiverList;
+            aMsg.mPlrIx = aPlrIxList;
             aMsg.mRanks = aRankList;
             aMsg.mSuite = aSuiteList;
             aMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
@@ -2145,7 +2145,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         Player[] lReceiverList = null;
         PlrMsgData[] aShownAll = null;
-        short lSendersPlrIx = -1;
+        short lWinnerPlrIx = -1;
         short lHandType = -1;
         long lWinCash = -1;
         short[] lSuits = null;
@@ -2165,7 +2165,7 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            lSendersPlrIx = (short)lIter.Current;
+            lWinnerPlrIx = (short)lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2202,13 +2202,13 @@ public class ServerEventDispatch
             if (aPlayerData.mIsInitialized == false || aPlayerData.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             ServerSendsWinners aMsg = new ServerSendsWinners();
-            aMsg.mPlrIx = lSendersPlrIx;
+            aMsg.mPlrIx = lWinnerPlrIx;
             aMsg.mSuite = lSuits;
             aMsg.mRanks = lRanks;
             aMsg.mHandType = lHandType;
             aMsg.mWinCash = lWinCash;
             aMsg.mGameCash = aGameCash;
-            aMsg.mName = lReceiverList[lSendersPlrIx].mDisplayName;
+            aMsg.mName = lReceiverList[lWinnerPlrIx].mDisplayName;
             aMsg.mJokerSubs = jokerSubstitute;
             aMsg.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
             SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
@@ -2220,13 +2220,13 @@ public class ServerEventDispatch
             if (aPlayerData.mPlayerID == null || aPlayerData.mPlayerID == string.Empty || aPlayerData.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             ServerSendsWinners aMsg = new ServerSendsWinners();
-            aMsg.mPlrIx = lSendersPlrIx;
+            aMsg.mPlrIx = lWinnerPlrIx;
             aMsg.mSuite = lSuits;
             aMsg.mRanks = lRanks;
             aMsg.mHandType = lHandType;
             aMsg.mWinCash = lWinCash;
             aMsg.mGameCash = aGameCash;
-            aMsg.mName = lReceiverList[lSendersPlrIx].mDisplayName;
+            aMsg.mName = lReceiverList[lWinnerPlrIx].mDisplayName;
             aMsg.mJokerSubs = jokerSubstitute;
             aMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
             SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
@@ -2242,7 +2242,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         PlrMsgData[] lReceiverList = null;
         PlrMsgData[] aSpectatorList = null;
-        short[] lSendersPlrIx = new short[1];
+        short[] lPlrIxs = new short[1];
         Player[] aPlayerList = null;
         if (lIter.MoveNext())
         {
@@ -2254,17 +2254,17 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            lSendersPlrIx = (short[])lIter.Current;
+            lPlrIxs = (short[])lIter.Current;
         }
         if (lIter.MoveNext())
         {
             aPlayerList = (Player[])lIter.Current;
         }
 
-        short[] playerStates = new short[lSendersPlrIx.Length];
-        for (int i = 0; i < lSendersPlrIx.Length; i++)
+        short[] playerStates = new short[lPlrIxs.Length];
+        for (int i = 0; i < lPlrIxs.Length; i++)
         {
-            playerStates[i] = aPlayerList[lSendersPlrIx[i]].mStateInGame;
+            playerStates[i] = aPlayerList[lPlrIxs[i]].mStateInGame;
         }
 
         foreach (PlrMsgData aPlayerData in lReceiverList)
@@ -2272,7 +2272,7 @@ public class ServerEventDispatch
             if (aPlayerData.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsNewGameStart aMsg = new ServerSendsNewGameStart();
-                aMsg.mPlrIx = lSendersPlrIx;
+                aMsg.mPlrIx = lPlrIxs;
                 aMsg.mPlayerStates = playerStates;
                 aMsg.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
@@ -2287,7 +2287,7 @@ public class ServerEventDispatch
         }
 
         ServerSendsNewGameStart aSpecMsg = new ServerSendsNewGameStart();
-        aSpecMsg.mPlrIx = lSendersPlrIx;
+        aSpecMsg.mPlrIx = lPlrIxs;
         aSpecMsg.mPlayerStates = playerStates;
         aSpecMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
         foreach (PlrMsgData aPlayerData in aSpectatorList)
@@ -2332,7 +2332,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         PlrMsgData[] aReceiverList = null;
         PlrMsgData[] aSpectatorList = null;
-        int aUniquePlrId = -1;
+        int aPlrIx = -1;
         float aMoveTime = -1.0f;
         short[] aData = { -1 };
         if (lIter.MoveNext())
@@ -2345,7 +2345,7 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            aUniquePlrId = (int)lIter.Current;
+            aPlrIx = (int)lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2360,14 +2360,14 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerID in aReceiverList)
         {
             ServerSendsMovingPlrId aMsg = new ServerSendsMovingPlrId();
-            aMsg.mPlrIx = aUniquePlrId;
+            aMsg.mPlrIx = aPlrIx;
             aMsg.mMoveTime = aMoveTime;
             aMsg.mMsgNumber = GetMessageIndex(aPlayerID.mPlayerID);
             aMsg.mData = aData;
             SendEnqueueMessageToClient(aPlayerID.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
         }
         ServerSendsMovingPlrId aSpctMsg = new ServerSendsMovingPlrId();
-        aSpctMsg.mPlrIx = aUniquePlrId;
+        aSpctMsg.mPlrIx = aPlrIx;
         aSpctMsg.mMoveTime = aMoveTime;
         aSpctMsg.mData = aData;
         aSpctMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
@@ -3430,7 +3430,7 @@ public class ServerEventDispatch
     /// </summary>
     private void SendPlayerTip(ServerEvent pEvent)
     {
-        string aReceiverPlayerID = string.Empty;
+        string aTipperPlayerID = string.Empty;
         short aTippedPlrIx = -1;
         long aTipAmount = -1;
         PlrMsgData[] aReceiverList = null;
@@ -3438,7 +3438,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         if (lIter.MoveNext())
         {
-            aReceiverPlayerID = (string)lIter.Current;
+            aTipperPlayerID = (string)lIter.Current;
         }
         if (lIter.MoveNext())
         {

@@ -240,7 +240,7 @@ public class DBManager
     mModified = true;
   }
 
-  public void UpdateData(string pDataKey, IDBStorable pSmanData)
+  public void UpdateData(string pDataKey, IDBStorable pDataHolder)
   {
     GenLog.Assert(mDbAdaptor != null);
     GenLog.Assert(mDbAdaptor.IsInitialized());
@@ -254,8 +254,8 @@ public class DBManager
 
     List<string> lTableColsList = new List<string>();
     List<string> lTableDataList = new List<string>();
-    pSmanData.GetList(lTableColsList, lTableDataList, false);
-    mDbAdaptor.UpdateRecord(pSmanData.GetTableName(), pSmanData.GetPrimaryKey(), pDataKey, lTableColsList, lTableDataList);
+    pDataHolder.GetList(lTableColsList, lTableDataList, false);
+    mDbAdaptor.UpdateRecord(pDataHolder.GetTableName(), pDataHolder.GetPrimaryKey(), pDataKey, lTableColsList, lTableDataList);
 
     mModified = true;
     mSaveTimer = AutoSaveTimeInterval;

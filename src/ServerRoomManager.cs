@@ -354,18 +354,18 @@ public class ServerRoomManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// mNoOfPlayersInRoom is the new headcount. For an existing room, pRoom.mPlayersInRoom must
+	/// pNoOfPlayersInRoom is the new headcount. For an existing room, pRoom.mPlayersInRoom must
 	/// still hold the old headcount when this is called, because it locates the list to remove the
 	/// room from. It has to be updated only after this call.
 	/// </summary>
 	public void AddRoom(
 		Room pRoom,
-		int mNoOfPlayersInRoom,
+		int pNoOfPlayersInRoom,
 		bool pNewRoom)
 	{
 		int lRoomSzIndex = MpRoomSizes.RoomSizeToIndex(pRoom.mRoomSize);
 		RoomBase[] lRoomBases = GetRoomBases(pRoom.mRoomType, pRoom.mBetLevel, pRoom.mPlaySpeed, lRoomSzIndex);
-		if (lRoomBases == null || mNoOfPlayersInRoom < 0 || mNoOfPlayersInRoom >= lRoomBases.Length)
+		if (lRoomBases == null || pNoOfPlayersInRoom < 0 || pNoOfPlayersInRoom >= lRoomBases.Length)
 		{
 			GenLog.LogError("ServerRoomManager: AddRoom(): Error: Room {0} does not fit the room tables!", pRoom.mID);
 			return;
@@ -379,7 +379,7 @@ public class ServerRoomManager : MonoBehaviour
 			// Remove from old list
 			lRemRoom.mRooms.Remove(pRoom);
 		}
-		RoomBase lAddRoom = lRoomBases[mNoOfPlayersInRoom];
+		RoomBase lAddRoom = lRoomBases[pNoOfPlayersInRoom];
 
 		// Insert into new list
 		lAddRoom.mRooms.AddLast(pRoom);

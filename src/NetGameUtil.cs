@@ -61,7 +61,7 @@ public static class NetGameUtil
     /// <param name="pUserIDSalt">P user identifier salt.</param>
     public static PlrAuthData PlrAuthDataCreate(MpokerMsg.ClientAuthInfoEmailPWD pAuthMsg, string pUserIDSalt)
     {
-        PlrAuthData pP = new PlrAuthData
+        PlrAuthData aAuthData = new PlrAuthData
         {
             mPlayerID = PlayerIDCreate(pAuthMsg.mEmail, pUserIDSalt),
             mPlayerType = Player.HUMANPLAYER,
@@ -73,7 +73,7 @@ public static class NetGameUtil
 			status = "active"
         };
 
-        return pP;
+        return aAuthData;
     }
 
     /// <summary>
@@ -91,29 +91,29 @@ public static class NetGameUtil
             return null;
         }
 
-        PlrAuthData pP = new PlrAuthData();
+        PlrAuthData aAuthData = new PlrAuthData();
 
-        pP.mPlayerID = PlayerIDCreate(pAuthMsg.mThirdPartyID, pUserIDSalt);
-        pP.mPlayerType = Player.HUMANPLAYER;
-        pP.mMachineUUID = pAuthMsg.mMachineUUID;
-        pP.mMachineData = pAuthMsg.mMachineInfo;
-        pP.mLastLoginTime = System.DateTime.Now;
-		pP.status = "active";
+        aAuthData.mPlayerID = PlayerIDCreate(pAuthMsg.mThirdPartyID, pUserIDSalt);
+        aAuthData.mPlayerType = Player.HUMANPLAYER;
+        aAuthData.mMachineUUID = pAuthMsg.mMachineUUID;
+        aAuthData.mMachineData = pAuthMsg.mMachineInfo;
+        aAuthData.mLastLoginTime = System.DateTime.Now;
+		aAuthData.status = "active";
 
         if (pAuthType == PlrAuthType.PlrAuthByFBID)
         {
-            pP.mFBID = pAuthMsg.mThirdPartyID;
+            aAuthData.mFBID = pAuthMsg.mThirdPartyID;
         }
         else if (pAuthType == PlrAuthType.PlrAuthByName)
         {
-            pP.name = pAuthMsg.mThirdPartyID;
+            aAuthData.name = pAuthMsg.mThirdPartyID;
         }
         else if (pAuthType == PlrAuthType.PlrAuthByWeChatID)
         {
-            pP.mWeChatID = pAuthMsg.mThirdPartyID;
+            aAuthData.mWeChatID = pAuthMsg.mThirdPartyID;
         }
 
-        return pP;
+        return aAuthData;
     }
 
     public static string DumpToString(PlrAuthData pPlayerAuthData)

@@ -3462,14 +3462,14 @@ public class ServerEventDispatch
 
         foreach (PlrMsgData aReceiverID in aReceiverList)
         {
-            GenMiscVec tempMsg = new GenMiscVec();
-            tempMsg.mShorts = lRecv.mShorts;
-            tempMsg.mInts = lRecv.mInts;
-            tempMsg.mLongs = lRecv.mLongs;
-            tempMsg.mFloats = lRecv.mFloats;
-            tempMsg.mStrings = lRecv.mStrings;
-            tempMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
-            SendEnqueueMessageToClient(aReceiverID.mPlayerID, pEvent.mID, tempMsg, tempMsg.mMsgNumber, true);
+            GenMiscVec lRecvLocal = new GenMiscVec();
+            lRecvLocal.mShorts = lRecv.mShorts;
+            lRecvLocal.mInts = lRecv.mInts;
+            lRecvLocal.mLongs = lRecv.mLongs;
+            lRecvLocal.mFloats = lRecv.mFloats;
+            lRecvLocal.mStrings = lRecv.mStrings;
+            lRecvLocal.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
+            SendEnqueueMessageToClient(aReceiverID.mPlayerID, pEvent.mID, lRecvLocal, lRecvLocal.mMsgNumber, true);
         }
     }
 }

@@ -231,11 +231,11 @@ public class NetGameRoom : MonoBehaviour
     }
   }
 
-  public void EnqueueMessage(System.Object pMsg, int pMsgType, string mPlayerID)
+  public void EnqueueMessage(System.Object pMsg, int pMsgType, string pPlayerID)
   {
     lock (mMsgQueueLock)
     {
-      mMessageQueue.Enqueue(new RoomMsgQueue(mPlayerID, pMsgType, pMsg));
+      mMessageQueue.Enqueue(new RoomMsgQueue(pPlayerID, pMsgType, pMsg));
     }
   }
 

@@ -97,47 +97,47 @@ public class ServerRoomManager : MonoBehaviour
 	{
 		GenLog.Assert(pBetLevelStart >= 0, "pBetLevelStart >= 0");
 		GenLog.Assert(pBetLevelEnd >= pBetLevelStart, "pBetLevelEnd >= pBetLevelStart");
-		int mRTindex=0;
-		int mRoomSzIndex;
-		int[] mRTArr=new int[pRTypes.Length];
-		for (int mS1=0;mS1<pRTypes.Length;mS1++)
+		int lRTIndex=0;
+		int lRoomSzIndex;
+		int[] lRTArr=new int[pRTypes.Length];
+		for (int lInd=0;lInd<pRTypes.Length;lInd++)
 		{
-			mRTArr [mS1] = pRTypes [mS1];
+			lRTArr [lInd] = pRTypes [lInd];
 		}
-		mRoomSzIndex = MpRoomSizes.RoomSizeToIndex(pRoomSize);
-		// There is one entry per room type and bet level, filled in that order through mRTindex;
+		lRoomSzIndex = MpRoomSizes.RoomSizeToIndex(pRoomSize);
+		// There is one entry per room type and bet level, filled in that order through lRTIndex;
 		// for 2 types and levels 1 to 3 that gives 6 entries.
-		RoomStats[] lRoomStats = new RoomStats[mRTArr.Length * ((pBetLevelEnd - pBetLevelStart) + 1)];
-		for (int lRT = 0; lRT < mRTArr.Length; lRT++)
+		RoomStats[] lRoomStats = new RoomStats[lRTArr.Length * ((pBetLevelEnd - pBetLevelStart) + 1)];
+		for (int lRT = 0; lRT < lRTArr.Length; lRT++)
 		{
 			for (int lBetLevel = pBetLevelStart; lBetLevel <= pBetLevelEnd; lBetLevel++)
 			{
 				bool lRoomFound = false;
-				RoomBase[] lRoomBase = GetRoomBases(mRTArr[lRT], lBetLevel, MpPlayingSpeed.MPPS01_Normal, mRoomSzIndex);
+				RoomBase[] lRoomBase = GetRoomBases(lRTArr[lRT], lBetLevel, MpPlayingSpeed.MPPS01_Normal, lRoomSzIndex);
 				for (int lRoom = 0; lRoomBase != null && lRoom < lRoomBase.Length; lRoom++)
 				{
 					RoomBase lBase = lRoomBase[lRoom];
 					if (lBase.mRooms.Count > 0)
 					{
-						lRoomStats[mRTindex].mNoOfActiveRooms += (short)lBase.mRooms.Count;
+						lRoomStats[lRTIndex].mNoOfActiveRooms += (short)lBase.mRooms.Count;
 						// lRoom is the headcount slot, so this adds the players of every room in
 						// that slot; for 3 rooms of 4 players it adds 12.
-						lRoomStats[mRTindex].mCurPlr += (short)(lRoom * lBase.mRooms.Count);
-						lRoomStats[mRTindex].mBetLvl = (short)lBetLevel;
-						lRoomStats[mRTindex].mMaxPlr += (short)(pRoomSize * lBase.mRooms.Count);
-						lRoomStats[mRTindex].mRoomType = (short)mRTArr[lRT];
+						lRoomStats[lRTIndex].mCurPlr += (short)(lRoom * lBase.mRooms.Count);
+						lRoomStats[lRTIndex].mBetLvl = (short)lBetLevel;
+						lRoomStats[lRTIndex].mMaxPlr += (short)(pRoomSize * lBase.mRooms.Count);
+						lRoomStats[lRTIndex].mRoomType = (short)lRTArr[lRT];
 						lRoomFound = true;
 					}
 				}
 				if (!lRoomFound)
 				{
-					lRoomStats[mRTindex].mCurPlr = 0;
-					lRoomStats[mRTindex].mBetLvl = (short)lBetLevel;
-					lRoomStats[mRTindex].mMaxPlr = pRoomSize;
-					lRoomStats[mRTindex].mRoomType = (short)mRTArr[lRT];
-					lRoomStats[mRTindex].mNoOfActiveRooms = 0;
+					lRoomStats[lRTIndex].mCurPlr = 0;
+					lRoomStats[lRTIndex].mBetLvl = (short)lBetLevel;
+					lRoomStats[lRTIndex].mMaxPlr = pRoomSize;
+					lRoomStats[lRTIndex].mRoomType = (short)lRTArr[lRT];
+					lRoomStats[lRTIndex].mNoOfActiveRooms = 0;
 				}
-				mRTindex++;
+				lRTIndex++;
 			}
 		}
 		return lRoomStats;

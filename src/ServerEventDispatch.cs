@@ -2087,14 +2087,14 @@ public class ServerEventDispatch
     private void SendShowCards(ServerEvent pEvent)
     {
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
-        PlrMsgData[] lRecieveTonList = null;
+        PlrMsgData[] lReceiverList = null;
         PlrMsgData[] lShowAllList = null;
         short[] aPlrIxList = null;
         short[] aRankList = null;
         short[] aSuiteList = null;
         if (lIter.MoveNext())
         {
-            lRecieveTonList = (PlrMsgData[])lIter.Current;
+            lReceiverList = (PlrMsgData[])lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2113,7 +2113,7 @@ public class ServerEventDispatch
             aSuiteList = (short[])lIter.Current;
         }
 
-        foreach (PlrMsgData aPlayerData in lRecieveTonList)
+        foreach (PlrMsgData aPlayerData in lReceiverList)
         {
             ServerSendsShowCards aMsg = new ServerSendsShowCards();
             aMsg.mPlrIx = aPlrIxList;

@@ -109,78 +109,78 @@ public class NetGameRoom : MonoBehaviour
     mRoom = pRoom;
 
     mGameEngine = null;
-    MPGameTypes gam1Type = MPGameTypes.GT01_Texas_Holdem;
-    if (pRoom.mRoomType < (int)MpRoomTypes.MPRT05_StepPyramid)
+    MPGameTypes gameType = MPGameTypes.GT01_Texas_Holdem;
+    if (pRoom.mRoomType < MpRoomTypes.MPRT05_StepPyramid)
     {
-      gam1Type += pRoom.mRoomType;
+      gameType += pRoom.mRoomType;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT05_StepPyramid)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
     {
-      gam1Type = MPGameTypes.GT05_StepPyramid;
+      gameType = MPGameTypes.GT05_StepPyramid;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT07_OFCP || pRoom.mRoomType == (int)MpRoomTypes.MPRT09_OFCPVariation)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT07_OFCP || pRoom.mRoomType == MpRoomTypes.MPRT09_OFCPVariation)
     {
-      gam1Type = MPGameTypes.GT20_OFCP;
+      gameType = MPGameTypes.GT20_OFCP;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT08_OFCPPineapple)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT08_OFCPPineapple)
     {
-      gam1Type = MPGameTypes.GT20_OFCPPineApple;
+      gameType = MPGameTypes.GT20_OFCPPineApple;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT10_RoyalTeenPatti)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
-      gam1Type = MPGameTypes.GT30_Royal;
+      gameType = MPGameTypes.GT30_Royal;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT11_Muflis)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT11_Muflis)
     {
-      gam1Type = MPGameTypes.GT31_Muflis;
+      gameType = MPGameTypes.GT31_Muflis;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT12_Fix_Alter)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT12_Fix_Alter)
     {
-      gam1Type = MPGameTypes.GT32_Fix_Alter;
+      gameType = MPGameTypes.GT32_Fix_Alter;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT13_1Assume)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT13_1Assume)
     {
-      gam1Type = MPGameTypes.GT33_1Assume;
+      gameType = MPGameTypes.GT33_1Assume;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT14_1Discard)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT14_1Discard)
     {
-      gam1Type = MPGameTypes.GT34_1Discard;
+      gameType = MPGameTypes.GT34_1Discard;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT15_Litti)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT15_Litti)
     {
-      gam1Type = MPGameTypes.GT35_LittiJoker;
+      gameType = MPGameTypes.GT35_LittiJoker;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT16_CloseTo)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT16_CloseTo)
     {
-      gam1Type = MPGameTypes.GT36_CloseTo;
+      gameType = MPGameTypes.GT36_CloseTo;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT17_FixedJoker)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT17_FixedJoker)
     {
-      gam1Type = MPGameTypes.GT37_FixedJoker;
+      gameType = MPGameTypes.GT37_FixedJoker;
     }
-    else if (pRoom.mRoomType == (int)MpRoomTypes.MPRT18_FoldingJokers)
+    else if (pRoom.mRoomType == MpRoomTypes.MPRT18_FoldingJokers)
     {
-      gam1Type = MPGameTypes.GT38_FoldingJokers;
+      gameType = MPGameTypes.GT38_FoldingJokers;
     }
-    else if( pRoom.mRoomType == (int)MpRoomTypes.MPRT30_VariationTeenPatti)
+    else if( pRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
     {
-      gam1Type = MPGameTypes.GT30_Royal;
+      gameType = MPGameTypes.GT30_Royal;
     }
 
-    if (pRoom.mRoomType <= (int)MpRoomTypes.MPRT05_StepPyramid)
+    if (pRoom.mRoomType <= MpRoomTypes.MPRT05_StepPyramid)
     {
       mGameEngine = new TexasVariantsEngine();
-      mGameEngine.Init(pRoom, gam1Type);
+      mGameEngine.Init(pRoom, gameType);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
-    else if (pRoom.mRoomType >= (int)MpRoomTypes.MPRT10_RoyalTeenPatti)
+    else if (pRoom.mRoomType >= MpRoomTypes.MPRT10_RoyalTeenPatti)
     {
       mGameEngine = new TeenPattiEngine();
-      mGameEngine.Init(pRoom, gam1Type);
+      mGameEngine.Init(pRoom, gameType);
       mGameEngine.AddMessageSender(this.SendMessage);
     }
 
-    mMaxBotNum = 1 + (int)UtilRNG.Rand(1, mMaxBotNum - 1);
+    mMaxBotNum = 1 + UtilRNG.Rand(1, mMaxBotNum - 1);
   }
 
   public bool AddPlayer(NetGameServer.AuthenticatedPlayer pPlayer, PlrGameData pGameData, MpokerMsg.ClientRequestsRoom pMatchRequest, MPMatchDataExtra pMatchData)
@@ -196,9 +196,7 @@ public class NetGameRoom : MonoBehaviour
     matchData.mFirstTimeRefill = -1;
     matchData.mRefilCash = pBotData.mCashTotal/10;
     
-    bool isSuccess = mGameEngine.AddPlayer(pBotData.mIDStr, pBotData.mCashTotal, 0, pBotData.mDisplayName, pBotData.mIDNum, pBotData.mPlayerType, true, true, matchData);
-
-    return isSuccess;
+    return mGameEngine.AddPlayer(pBotData.mIDStr, pBotData.mCashTotal, 0, pBotData.mDisplayName, pBotData.mIDNum, pBotData.mPlayerType, true, true, matchData);
   }
 
   public void PlayerDisconnected(string pPlayerID)
@@ -233,11 +231,11 @@ public class NetGameRoom : MonoBehaviour
     }
   }
 
-  public void EnqueueMessage(System.Object pMsg, int pMsgType, string mPlayerID)
+  public void EnqueueMessage(System.Object pMsg, int pMsgType, string pPlayerID)
   {
     lock (mMsgQueueLock)
     {
-      mMessageQueue.Enqueue(new RoomMsgQueue(mPlayerID, pMsgType, pMsg));
+      mMessageQueue.Enqueue(new RoomMsgQueue(pPlayerID, pMsgType, pMsg));
     }
   }
 
@@ -389,14 +387,14 @@ public class NetGameRoom : MonoBehaviour
       return;
     }
 
-    int botCount = 0;
+    int humanCount = 0;
     foreach (Player p in mRoom.mPlayers)
     {
       if (p.mPlayerType == Player.HUMANPLAYER)
-        ++botCount;
+        ++humanCount;
     }
     //Room with only bots
-    if (botCount == 0)
+    if (humanCount == 0)
     {
       if (mRoom.mPlayersInRoom > 0)
       {
@@ -422,7 +420,7 @@ public class NetGameRoom : MonoBehaviour
     //!If more than 4 players only allow bot to be removed
     //!if not all players are human.
     else if (mRoom.mPlayersInRoom > 4
-        && botCount < mRoom.mPlayersInRoom)
+        && humanCount < mRoom.mPlayersInRoom)
     {
       SendMessage(NetworkMessageIDs.SERVERMSG_REMOVEBOT, -1);
     }
@@ -435,11 +433,11 @@ public class NetGameRoom : MonoBehaviour
     {
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = NetworkMessageIDs.SERVERMSG_SENDBLINDINFO;
-      int newDealerIx = (int)pObjData;
+      int newPlayerIx = (int)pObjData;
 
       pEvent.mParams.AddLast(mRoom.mPlayers);
       pEvent.mParams.AddLast(mRoom.mObservers);
-      pEvent.mParams.AddLast(newDealerIx);
+      pEvent.mParams.AddLast(newPlayerIx);
       pEvent.mParams.AddLast(true);
 
       mEvManager.AddEvent(pEvent);
@@ -448,14 +446,14 @@ public class NetGameRoom : MonoBehaviour
     {
       ServerEvent pEvent = new ServerEvent();
       short[] newPlayerOrder = null;
-      int newDealerIx = -1;
+      int playerIx = -1;
       if (pObjData is short[])
       {
         newPlayerOrder = (short[])pObjData;
       }
       else
       {
-        newDealerIx = (int)pObjData;
+        playerIx = (int)pObjData;
       }
 
       pEvent.mID = NetworkMessageIDs.SERVERMSG_PLAYERPOS;
@@ -463,9 +461,9 @@ public class NetGameRoom : MonoBehaviour
       pEvent.mParams.AddLast(mRoom.mPlayers);
       pEvent.mParams.AddLast(mRoom.mObservers.ToArray());
 
-      if (newDealerIx >= 0)
+      if (playerIx >= 0)
       {
-        pEvent.mParams.AddLast((short)newDealerIx);
+        pEvent.mParams.AddLast((short)playerIx);
       }
       else if (newPlayerOrder != null)
       {
@@ -481,30 +479,30 @@ public class NetGameRoom : MonoBehaviour
 
       short[] variationTypes = null;
 
-      if (mRoom.mRoomType == (int)MpRoomTypes.MPRT05_StepPyramid)
+      if (mRoom.mRoomType == MpRoomTypes.MPRT05_StepPyramid)
       {
         variationTypes = new short[5];
         int v = 0;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT01_TexasHoldem;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT02_FourCardOmaha;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT03_OmahaHiLo;
+        variationTypes[v++] = MpRoomTypes.MPRT01_TexasHoldem;
+        variationTypes[v++] = MpRoomTypes.MPRT02_FourCardOmaha;
+        variationTypes[v++] = MpRoomTypes.MPRT03_OmahaHiLo;
 
-        variationTypes[v++] = (short)MpRoomTypes.MPRT030_MoreIrish;
-        variationTypes[v++] = (short)MpRoomTypes.MPRT01_TexasCrazyPineApple;
+        variationTypes[v++] = MpRoomTypes.MPRT030_MoreIrish;
+        variationTypes[v++] = MpRoomTypes.MPRT01_TexasCrazyPineApple;
       }
-      else if (mRoom.mRoomType == (int)MpRoomTypes.MPRT30_VariationTeenPatti)
+      else if (mRoom.mRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
       {
         variationTypes = new short[9];
         int v = 0;
-        variationTypes[v++] = 9;
-        variationTypes[v++] = 10;
-        variationTypes[v++] = 11;
-        variationTypes[v++] = 12;
-        variationTypes[v++] = 13;
-        variationTypes[v++] = 14;
-        variationTypes[v++] = 15;
-        variationTypes[v++] = 16;
-        variationTypes[v++] = 17;
+        variationTypes[v++] = (short)MPGameTypes.GT30_Royal;
+        variationTypes[v++] = (short)MPGameTypes.GT31_Muflis;
+        variationTypes[v++] = (short)MPGameTypes.GT32_Fix_Alter;
+        variationTypes[v++] = (short)MPGameTypes.GT33_1Assume;
+        variationTypes[v++] = (short)MPGameTypes.GT34_1Discard;
+        variationTypes[v++] = (short)MPGameTypes.GT35_LittiJoker;
+        variationTypes[v++] = (short)MPGameTypes.GT36_CloseTo;
+        variationTypes[v++] = (short)MPGameTypes.GT37_FixedJoker;
+        variationTypes[v++] = (short)MPGameTypes.GT38_FoldingJokers;
       }
 
       GenLog.Assert(variationTypes != null);
@@ -597,11 +595,11 @@ public class NetGameRoom : MonoBehaviour
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_SHOWBUTTONS)
     {
-      int pButtonSet = (int)pObjData;
+      int pDealerIx = (int)pObjData;
       ServerEvent pEvent = new ServerEvent(pMsgType);
 
       pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, string.Empty).ToArray());
-      pEvent.mParams.AddLast(pButtonSet);
+      pEvent.mParams.AddLast(pDealerIx);
 
       mEvManager.AddEvent(pEvent);
     }
@@ -652,25 +650,25 @@ public class NetGameRoom : MonoBehaviour
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDCOMMCARDREQUEST)
     {
       object[] pair = (object[])pObjData;
-      short[] pTypes = (short[])pair[0];
+      short[] pMoverIxs = (short[])pair[0];
 
 
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = pMsgType;
       pEvent.mParams.AddLast(mRoom.mPlayers);
-      pEvent.mParams.AddLast(pTypes);
+      pEvent.mParams.AddLast(pMoverIxs);
       pEvent.mParams.AddLast((long)pair[1]);
       mEvManager.AddEvent(pEvent);
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDCARDREQUEST)
     {
       object[] pair = (object[])pObjData;
-      short pType = (short)pair[0];
+      short pMoverIx = (short)pair[0];
 
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = pMsgType;
       pEvent.mParams.AddLast(mRoom.mPlayers);
-      pEvent.mParams.AddLast(pType);
+      pEvent.mParams.AddLast(pMoverIx);
       pEvent.mParams.AddLast((long)pair[1]);
       mEvManager.AddEvent(pEvent);
     }
@@ -708,20 +706,20 @@ public class NetGameRoom : MonoBehaviour
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDBESTCARDSREQUEST)
     {
-      MpPlayingCard[] pBestHand = (MpPlayingCard[])pObjData;
+      MpPlayingCard[] pCommCards = (MpPlayingCard[])pObjData;
 
       ServerEvent pEvent = new ServerEvent();
       pEvent.mID = pMsgType;
       pEvent.mParams.AddLast(mRoom.mPlayers);
-      pEvent.mParams.AddLast(pBestHand);
+      pEvent.mParams.AddLast(pCommCards);
       mEvManager.AddEvent(pEvent);
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_SENDMINRAISE)
     {
-      ulong pMinRaiseAmt = (ulong)pObjData;
+      ulong pPotCash = (ulong)pObjData;
 
       ServerEvent pEvent = new ServerEvent(pMsgType, mRoom.mPlayers);
-      pEvent.mParams.AddLast(pMinRaiseAmt);
+      pEvent.mParams.AddLast(pPotCash);
       mEvManager.AddEvent(pEvent);
     }
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_ADDPLAYERCARDS)
@@ -1033,15 +1031,15 @@ public class NetGameRoom : MonoBehaviour
     {
       object[] pData = (object[])pObjData;
 
-      short plrIx1 = (short)pData[0];
-      short plrIx2 = (short)pData[1];
+      short gameType = (short)pData[0];
+      short dealerIx = (short)pData[1];
       object[] pVar = (object[])pData[2];
 
-      ServerEvent pEvent = new ServerEvent(pMsgType, plrIx1);
-      pEvent.mParams.AddLast(plrIx2);
+      ServerEvent pEvent = new ServerEvent(pMsgType, gameType);
+      pEvent.mParams.AddLast(dealerIx);
       pEvent.mParams.AddLast(pVar);
-      pEvent.mParams.AddLast(new PlrMsgData(mRoom.mPlayers[plrIx2].mPlayerID, mRoom.mPlayers[plrIx2].mPlayerType));
-      pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, mRoom.mPlayers[plrIx2].mPlayerID).ToArray());
+      pEvent.mParams.AddLast(new PlrMsgData(mRoom.mPlayers[dealerIx].mPlayerID, mRoom.mPlayers[dealerIx].mPlayerType));
+      pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, mRoom.mPlayers[dealerIx].mPlayerID).ToArray());
 
       mEvManager.AddEvent(pEvent);
 
@@ -1050,12 +1048,12 @@ public class NetGameRoom : MonoBehaviour
     {
       object[] pData = (object[])pObjData;
 
-      short plrIx1 = (short)pData[0];
-      short plrIx2 = (short)pData[1];
+      short gameType = (short)pData[0];
+      short dealerIx = (short)pData[1];
       object[] pVar = (object[])pData[2];
 
-      ServerEvent pEvent = new ServerEvent(pMsgType, plrIx1);
-      pEvent.mParams.AddLast(plrIx2);
+      ServerEvent pEvent = new ServerEvent(pMsgType, gameType);
+      pEvent.mParams.AddLast(dealerIx);
       pEvent.mParams.AddLast(pVar);
       pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, string.Empty).ToArray());
 
@@ -1064,13 +1062,13 @@ public class NetGameRoom : MonoBehaviour
     else if (pMsgType == NetworkMessageIDs.SERVERMSG_REMOVECOMMUNITYCARDSONCE)
     {
       object[] pData = (object[])pObjData;
-      string pName = (string)pData[0];
-      short pCardType = (short)pData[1];
-      long pDelay = (long)pData[2];
+      string pPlayerID = (string)pData[0];
+      short pPlrIx = (short)pData[1];
+      long pTipAmount = (long)pData[2];
 
-      ServerEvent pEvent = new ServerEvent(pMsgType, pName);
-      pEvent.mParams.AddLast(pCardType);
-      pEvent.mParams.AddLast(pDelay);
+      ServerEvent pEvent = new ServerEvent(pMsgType, pPlayerID);
+      pEvent.mParams.AddLast(pPlrIx);
+      pEvent.mParams.AddLast(pTipAmount);
       pEvent.mParams.AddLast(GetRecipientPlayerIDs(true, false, string.Empty).ToArray());
 
       mEvManager.AddEvent(pEvent);
@@ -1258,16 +1256,16 @@ public class NetGameRoom : MonoBehaviour
       {
         string playerID = string.Empty;
         short pMoveType = -1;
-        long tmp = -1;
+        long betValue = -1;
         if (paramIter.MoveNext()) { playerID = (string)paramIter.Current; }
         if (paramIter.MoveNext()) { pMoveType = (short)(paramIter.Current); }
-        if (paramIter.MoveNext()) { tmp = (long)(paramIter.Current); }
+        if (paramIter.MoveNext()) { betValue = (long)(paramIter.Current); }
 
         for (int i = 0; i < mRoom.mPlayers.Length; ++i)
         {
           if (playerID == mRoom.mPlayers[i].mPlayerID)
           {
-            mGameEngine.HandleMove(pMoveType, tmp, i, false);
+            mGameEngine.HandleMove(pMoveType, betValue, i, false);
             break;
           }
         }

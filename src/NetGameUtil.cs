@@ -14,8 +14,7 @@ public static class NetGameUtil
     /// </summary>
     public static string PlayerIDCreate(string pString, string pSalt)
     {
-        string fixedLength = GenMiscHelpers.Md5(pString);
-        return fixedLength.Substring(0, 8);
+        return GenMiscHelpers.Md5(pString).Substring(0, 8);
     }
 
     const int PasswordHashIterations = 100000;
@@ -62,10 +61,10 @@ public static class NetGameUtil
     /// <param name="pUserIDSalt">P user identifier salt.</param>
     public static PlrAuthData PlrAuthDataCreate(MpokerMsg.ClientAuthInfoEmailPWD pAuthMsg, string pUserIDSalt)
     {
-        PlrAuthData pP = new PlrAuthData
+        PlrAuthData aAuthData = new PlrAuthData
         {
             mPlayerID = PlayerIDCreate(pAuthMsg.mEmail, pUserIDSalt),
-            mPlayerType = 0,
+            mPlayerType = Player.HUMANPLAYER,
             mEmail = pAuthMsg.mEmail,
             mPasswordHash = PasswordHashCreate(pAuthMsg.mPassword),
             mMachineUUID = pAuthMsg.mMachineUUID,
@@ -74,7 +73,7 @@ public static class NetGameUtil
 			status = "active"
         };
 
-        return pP;
+        return aAuthData;
     }
 
     /// <summary>
@@ -92,29 +91,29 @@ public static class NetGameUtil
             return null;
         }
 
-        PlrAuthData pP = new PlrAuthData();
+        PlrAuthData aAuthData = new PlrAuthData();
 
-        pP.mPlayerID = PlayerIDCreate(pAuthMsg.mThirdPartyID, pUserIDSalt);
-        pP.mPlayerType = 0;
-        pP.mMachineUUID = pAuthMsg.mMachineUUID;
-        pP.mMachineData = pAuthMsg.mMachineInfo;
-        pP.mLastLoginTime = System.DateTime.Now;
-		pP.status = "active";
+        aAuthData.mPlayerID = PlayerIDCreate(pAuthMsg.mThirdPartyID, pUserIDSalt);
+        aAuthData.mPlayerType = Player.HUMANPLAYER;
+        aAuthData.mMachineUUID = pAuthMsg.mMachineUUID;
+        aAuthData.mMachineData = pAuthMsg.mMachineInfo;
+        aAuthData.mLastLoginTime = System.DateTime.Now;
+		aAuthData.status = "active";
 
         if (pAuthType == PlrAuthType.PlrAuthByFBID)
         {
-            pP.mFBID = pAuthMsg.mThirdPartyID;
+            aAuthData.mFBID = pAuthMsg.mThirdPartyID;
         }
         else if (pAuthType == PlrAuthType.PlrAuthByName)
         {
-            pP.name = pAuthMsg.mThirdPartyID;
+            aAuthData.name = pAuthMsg.mThirdPartyID;
         }
         else if (pAuthType == PlrAuthType.PlrAuthByWeChatID)
         {
-            pP.mWeChatID = pAuthMsg.mThirdPartyID;
+            aAuthData.mWeChatID = pAuthMsg.mThirdPartyID;
         }
 
-        return pP;
+        return aAuthData;
     }
 
     public static string DumpToString(PlrAuthData pPlayerAuthData)
@@ -148,12 +147,10 @@ public static class NetGameUtil
 
     public static string DumpToString(PokerEvalResult pResult)
     {
-        string dumpString = string.Format("Hand Type: {0}, Score {2}, Cards{1}",
+        return string.Format("Hand Type: {0}, Score {2}, Cards{1}",
             MpPokerHandRank5.ToString(pResult.mHandType),
             DumpToString(pResult.mBestHand),
             pResult.mHandScore);
-
-        return dumpString;
     }
 
     public static string DumpToString(MpSidePot pSidePot)
@@ -166,35 +163,28 @@ public static class NetGameUtil
 
         whom += "]";
 
-        string dumpString = string.Format("NumPlayers: {4}, mTotalPotAcc: {0}, mPotAccuMinusRake: {1}, mPotRake: {2}, Players {3}",
+        return string.Format("NumPlayers: {4}, mTotalPotAcc: {0}, mPotAccuMinusRake: {1}, mPotRake: {2}, Players {3}",
             pSidePot.mTotalPotAcc,
             pSidePot.mPotAccuMinusRake,
             pSidePot.mPotRake,
             whom, pSidePot.mPlrs.Count);
-
-        return dumpString;
     }
 
     public static string DumpToString(MpokerMsg.ClientRequestsRoom pRequest)
     {
-        string reqString = string.Format("RoomType: {0}, Bet Rank: {1}, BuyIn: {2}, TableSize: {3}, Player Name: {4}, Autorebuy {5}, Play Speed {6}, Msg No. {7}"
+        return string.Format("RoomType: {0}, Bet Rank: {1}, BuyIn: {2}, TableSize: {3}, Player Name: {4}, Autorebuy {5}, Play Speed {6}, Msg No. {7}"
             , pRequest.mRoomType, pRequest.mBetRank, pRequest.mBuyInSelected, pRequest.mTableSize, pRequest.mName, pRequest.mAutoReBuy, pRequest.mPlaySpeed, pRequest.mMsgNumber);
-
-        return reqString;
     }
 
     public static string DumpToString(RoomConfig.RoomConfigData pRconfig)
     {
-        string reqString = string.Format("RoomConfig: BetLevel: {0}, MinBet: {1}, RoomID {2}, Password [{3}], BlindRoundType {4}, Seen Round Type {5}"
+        return string.Format("RoomConfig: BetLevel: {0}, MinBet: {1}, RoomID {2}, Password [{3}], BlindRoundType {4}, Seen Round Type {5}"
             , pRconfig.mBetLevel, pRconfig.mMinBet, pRconfig.mRoomID, pRconfig.mPassword, pRconfig.mTpBlindRoundMode, pRconfig.mSeenRoundMode);
-
-        return reqString;
     }
 
     public static string DumpToString(MpPlayingCard pCard)
     {
-        string cardStr = mSuites[pCard.mSuite] + " " + mRanks[pCard.mVal];
-        return cardStr;
+        return mSuites[pCard.mSuite] + " " + mRanks[pCard.mVal];
     }
 
     public static string[] mSuites = new string[] { "<>", "SP", "CL", "<3" };
@@ -533,8 +523,7 @@ public static class NetGameUtil
 
     public static string GetGameVariationStringID(MPGameTypes pGameVariation)
     {
-        int pGameInt = (int)pGameVariation;
-        return string.Format("Game.Variant{0}", pGameInt);
+        return string.Format("Game.Variant{0}", (int)pGameVariation);
     }
 
     public static string GetGameVariationString(int pGameVariation)
@@ -603,13 +592,13 @@ public static class NetGameUtil
 
             if (stats.Key < (short)MPGameTypes.GT30_Royal)
             {
-                pPlrGameStats.mWon += (short)stats.Value.mWins;
-                pPlrGameStats.mLost += (short)stats.Value.mLosses;
-                pPlrGameStats.mChosen += (short)stats.Value.mChosen;
+                pPlrGameStats.mWon += stats.Value.mWins;
+                pPlrGameStats.mLost += stats.Value.mLosses;
+                pPlrGameStats.mChosen += stats.Value.mChosen;
                 PlrGameData.PlrGameStats pNewPlrGameStats = new PlrGameData.PlrGameStats();
-                pGameData.mWins += (short)stats.Value.mWins;
-                pGameData.mLosses += (short)stats.Value.mLosses;
-                pGameData.mTotalPlayed += (short)stats.Value.mPlayed;
+                pGameData.mWins += stats.Value.mWins;
+                pGameData.mLosses += stats.Value.mLosses;
+                pGameData.mTotalPlayed += stats.Value.mPlayed;
                 // Saved after each hand and on leave: only what came since the last save is added.
                 stats.Value.mWins = stats.Value.mLosses = stats.Value.mPlayed = stats.Value.mChosen = 0;
                 pNewPlrGameStats.mWon = pPlrGameStats.mWon;
@@ -629,7 +618,7 @@ public static class NetGameUtil
 
                 if (pGameData.mBestHandInt < stats.Value.mBestHandType)
                 {
-                    pGameData.mBestHandInt = (int)stats.Value.mBestHandType;
+                    pGameData.mBestHandInt = stats.Value.mBestHandType;
                 }
 
                 if (stats.Value.mBiggestCashWin > pGameData.mBiggestWin)
@@ -682,12 +671,10 @@ public static class NetGameUtil
     {
         if (pRData != null)
         {
-            string ratholeStringJson = JsonUtility.ToJson(new RatholeDataToJson()
+            return JsonUtility.ToJson(new RatholeDataToJson()
             {
                 mRatholeDataArr = pRData.ToArray()
             }, true);
-
-            return ratholeStringJson;
         }
 
         return JsonUtility.ToJson(new RatholeData()
@@ -783,12 +770,10 @@ public static class NetGameUtil
     {
         if (pTPData != null)
         {
-            string gameStatsStringJson = JsonUtility.ToJson(new PlayerStatsDataToJson()
+            return JsonUtility.ToJson(new PlayerStatsDataToJson()
             {
                 mPlayerStatsDataArr = pTPData.ToArray()
             }, true);
-
-            return gameStatsStringJson;
         }
 
         return JsonUtility.ToJson(new PlayerGameTypeStats()
@@ -864,7 +849,7 @@ public static class NetGameUtil
 
     public static bool IsTeenPattiVariants(short pRoomType)
     {
-        if (pRoomType >= (short)MpRoomTypes.MPRT10_RoyalTeenPatti && pRoomType <= (short)MpRoomTypes.MPRT30_VariationTeenPatti)
+        if (pRoomType >= MpRoomTypes.MPRT10_RoyalTeenPatti && pRoomType <= MpRoomTypes.MPRT30_VariationTeenPatti)
         {
             return true;
         }
@@ -874,14 +859,14 @@ public static class NetGameUtil
 
     public static bool IsTexasHoldemVariants(short pRoomType)
     {
-        if (pRoomType == (short)MpRoomTypes.MPRT01_TexasHoldem 
-            || pRoomType == (short)MpRoomTypes.MPRT02_FourCardOmaha 
-            || pRoomType == (short)MpRoomTypes.MPRT030_MoreIrish
-            || pRoomType == (short)MpRoomTypes.MPRT03_OmahaHiLo
-            || pRoomType == (short)MpRoomTypes.MPRT04_KingsPlay
-            || pRoomType == (short)MpRoomTypes.MPRT05_StepPyramid
-            || pRoomType == (short)MpRoomTypes.MPRT06_Variation_Poker
-            || pRoomType == (short)MpRoomTypes.MPRT01_TexasCrazyPineApple)
+        if (pRoomType == MpRoomTypes.MPRT01_TexasHoldem 
+            || pRoomType == MpRoomTypes.MPRT02_FourCardOmaha 
+            || pRoomType == MpRoomTypes.MPRT030_MoreIrish
+            || pRoomType == MpRoomTypes.MPRT03_OmahaHiLo
+            || pRoomType == MpRoomTypes.MPRT04_KingsPlay
+            || pRoomType == MpRoomTypes.MPRT05_StepPyramid
+            || pRoomType == MpRoomTypes.MPRT06_Variation_Poker
+            || pRoomType == MpRoomTypes.MPRT01_TexasCrazyPineApple)
         {
             return true;
         }
@@ -891,7 +876,7 @@ public static class NetGameUtil
 
     public static bool IsOFCPVariants(short pRoomType)
     {
-        if (pRoomType == (short)MpRoomTypes.MPRT07_OFCP)
+        if (pRoomType == MpRoomTypes.MPRT07_OFCP)
         {
             return true;
         }
@@ -902,27 +887,27 @@ public static class NetGameUtil
 
     public static int RoomtypeToGameVariant(short pRoomType)
     {
-        if (pRoomType < (short)MpRoomTypes.MPRT06_Variation_Poker)
+        if (pRoomType < MpRoomTypes.MPRT06_Variation_Poker)
         {
             return pRoomType;
         }
-        else if (pRoomType == (short)MpRoomTypes.MPRT06_Variation_Poker)
+        else if (pRoomType == MpRoomTypes.MPRT06_Variation_Poker)
         {
             return (short)MPGameTypes.GT01_Texas_Holdem;
         }
-        else if (pRoomType < (short)MpRoomTypes.MPRT07_OFCP)
+        else if (pRoomType < MpRoomTypes.MPRT07_OFCP)
         {
-            return (short)(MPGameTypes.GT20_OFCP + (pRoomType - (short)MpRoomTypes.MPRT07_OFCP));
+            return (short)(MPGameTypes.GT20_OFCP + (pRoomType - MpRoomTypes.MPRT07_OFCP));
         }
-        else if (pRoomType == (short)MpRoomTypes.MPRT07_OFCP)
+        else if (pRoomType == MpRoomTypes.MPRT07_OFCP)
         {
             return (short)MPGameTypes.GT20_OFCP;
         }
-        else if (pRoomType <= (short)MpRoomTypes.MPRT18_FoldingJokers)
+        else if (pRoomType <= MpRoomTypes.MPRT18_FoldingJokers)
         {
-            return (short)(MPGameTypes.GT30_Royal + (pRoomType - (short)MpRoomTypes.MPRT10_RoyalTeenPatti));
+            return (short)(MPGameTypes.GT30_Royal + (pRoomType - MpRoomTypes.MPRT10_RoyalTeenPatti));
         }
-        else if (pRoomType == (short)MpRoomTypes.MPRT30_VariationTeenPatti)
+        else if (pRoomType == MpRoomTypes.MPRT30_VariationTeenPatti)
         {
             return (short)MPGameTypes.GT30_Royal;
         }

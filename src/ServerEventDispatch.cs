@@ -1116,7 +1116,7 @@ public class ServerEventDispatch
 
         // Only a human receiver gets the opponent list. A bot in that seat gets only the per-round
         // part below.
-        if (aPlayerData[aCurPlayer].mPlayerType == 0 /*human */)
+        if (aPlayerData[aCurPlayer].mPlayerType == Player.HUMANPLAYER)
         {
             if (lPlayerCount > 0)
             {
@@ -1128,7 +1128,7 @@ public class ServerEventDispatch
                 aMsg.mPlayingStatus = new short[lPlayerCount];
 
                 aRefPlyaerCount = 0;
-                int aMsgIx = 0;
+                int aSeatIx = 0;
                 foreach (Player aPlayer in aPlayerData)
                 {
                     if ((aPlayer.mIsInitialized == true) && (aPlayer.mPlayerID != aPlayerID))
@@ -1136,11 +1136,11 @@ public class ServerEventDispatch
                         // mIx holds each opponent's seat index, not its position in the packed
                         // arrays. Example: opponents in seats 0 and 3 give mIx {0, 3} at array
                         // positions 0 and 1.
-                        aMsg.mIx[aRefPlyaerCount] = (short)aMsgIx;
+                        aMsg.mIx[aRefPlyaerCount] = (short)aSeatIx;
                         aMsg.mPlayingStatus[aRefPlyaerCount] = aPlayer.mStateInGame;
                         // Humans' names and pictures come from their authenticated session, and
                         // their cash from the seat. For bots all three come from BotManager.
-                        if (aPlayer.mPlayerType == 0 /* human */)
+                        if (aPlayer.mPlayerType == Player.HUMANPLAYER)
                         {
                             NetGameServer.AuthenticatedPlayer aPlrData = mServer.GetAuthPlayer(aPlayer.mPlayerID);
                             aMsg.mName[aRefPlyaerCount] = aPlrData.mName;
@@ -1156,7 +1156,7 @@ public class ServerEventDispatch
                         }
                         ++aRefPlyaerCount;
                     }
-                    ++aMsgIx;
+                    ++aSeatIx;
                 }
             }
             else
@@ -1191,7 +1191,7 @@ public class ServerEventDispatch
             {
                 lPerRoundInfo.mIx = new short[] { (short)aCurPlayer };
                 lPerRoundInfo.mPlayingStatus = new short[] { aPlayer.mStateInGame };
-                if (aPlayerData[aCurPlayer].mPlayerType == 0 /*human */)
+                if (aPlayerData[aCurPlayer].mPlayerType == Player.HUMANPLAYER)
                 {
                     NetGameServer.AuthenticatedPlayer aPlrData = mServer.GetAuthPlayer(aPlayer.mPlayerID);
                     lPerRoundInfo.mName = new string[] { aPlrData.mName };
@@ -1212,7 +1212,7 @@ public class ServerEventDispatch
             {
                 if (aRefPlayer.mIsInitialized == true &&
                     aRefPlayer.mPlayerID != aPlayerID &&
-                    aRefPlayer.mPlayerType == 0)
+                    aRefPlayer.mPlayerType == Player.HUMANPLAYER)
                 {
                     ServerSendsOpponentData lPerRoundInfoOther = new ServerSendsOpponentData();
                     // The arrays are shared across these copies, not cloned. Changing one copy's
@@ -1306,7 +1306,7 @@ public class ServerEventDispatch
         // are sent a message only when initialized.
         foreach (Player aPlayer in aPlayerData)
         {
-            if (aPlayer.mPlayerType == 1 /*bot*/)
+            if (aPlayer.mPlayerType == Player.COMPUTERPLAYER)
             {
                 ServerEvent aAddEvent = new ServerEvent(InternalMsgIDs.MsgNoticeServerProtocol, ServerEventIDs.ServerSendsPerRoundData);
                 aAddEvent.mParams.AddLast(aPlayer.mPlayerID);
@@ -1380,7 +1380,7 @@ public class ServerEventDispatch
         GenLog.Assert(aOtherRecieverIDs != null);
         GenLog.Assert(aGameOptions != null);
 
-        if (aRecieverID.mPlayerType == 0 /* human */)
+        if (aRecieverID.mPlayerType == Player.HUMANPLAYER)
         {
             ServerSendClientGamePickRequest aMsg = new ServerSendClientGamePickRequest();
             aMsg.mGameOptions = aGameOptions;
@@ -1401,14 +1401,14 @@ public class ServerEventDispatch
         {
             // Seated players each get a numbered wait message with the picker's seat and time.
             // Spectators share one message with the broadcast number.
-            foreach (PlrMsgData aPlayerName in aOtherRecieverIDs)
+            foreach (PlrMsgData aReceiver in aOtherRecieverIDs)
             {
                 ServerSendsWaitMsg aMsg = new ServerSendsWaitMsg();
                 aMsg.mPlrIx = aPlrIndex;
                 aMsg.mMoveTime = aTime;
                 aMsg.mMessage = "Game.PickingAVariant";
-                aMsg.mMsgNumber = GetMessageIndex(aPlayerName.mPlayerID);
-                SendEnqueueMessageToClient(aPlayerName.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
+                aMsg.mMsgNumber = GetMessageIndex(aReceiver.mPlayerID);
+                SendEnqueueMessageToClient(aReceiver.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
             }
 
             if (aSpectators != null
@@ -1419,9 +1419,9 @@ public class ServerEventDispatch
                 aMsg.mMoveTime = aTime;
                 aMsg.mMessage = "Game.PickingAVariant";
                 aMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
-                foreach (PlrMsgData aPlayerName in aSpectators)
+                foreach (PlrMsgData aReceiver in aSpectators)
                 {
-                    SendEnqueueMessageToClient(aPlayerName.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
+                    SendEnqueueMessageToClient(aReceiver.mPlayerID, ServerEventIDs.ServerSendsWaitMess, aMsg, aMsg.mMsgNumber, true);
                 }
             }
         }
@@ -1492,7 +1492,7 @@ public class ServerEventDispatch
                 lMessage.mSuite[0] = -1;
             }
 
-            if (aPlayerData.mPlayerType == 0)
+            if (aPlayerData.mPlayerType == Player.HUMANPLAYER)
             {
                 lMessage.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerData.mPlayerID, ServerEventIDs.ServerSendsGameDataTexasRoundStart, lMessage, lMessage.mMsgNumber, true);
@@ -1613,7 +1613,7 @@ public class ServerEventDispatch
             aMoveData = (TPAllowedMoveData)lIter.Current;
         }
 
-        if (aReceiverID.mPlayerType == 0)
+        if (aReceiverID.mPlayerType == Player.HUMANPLAYER)
         {
             ServerSendsMoveDataTeenPatti lMessage = new ServerSendsMoveDataTeenPatti();
             lMessage.mMoveTime = aMoveData.mMoveTime;
@@ -1707,7 +1707,7 @@ public class ServerEventDispatch
                 // The message is built before this check, but only initialized seats get anything.
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1736,7 +1736,7 @@ public class ServerEventDispatch
                 lMsg.mPotCash = aPotCash;
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1773,7 +1773,7 @@ public class ServerEventDispatch
             aMoveData = (MpAllowedMoveData)lIter.Current;
         }
 
-        if (aReceiverID.mPlayerType == 0)
+        if (aReceiverID.mPlayerType == Player.HUMANPLAYER)
         {
             ServerSendsMoveDataTexas lMessage = new ServerSendsMoveDataTexas();
             lMessage.mMoveTime = aMoveData.mMoveTime;
@@ -1851,7 +1851,7 @@ public class ServerEventDispatch
                 lMsg.mMoverId = aMoverList;
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1877,7 +1877,7 @@ public class ServerEventDispatch
                 lMsg.mMoverId = aMoverList[0];
                 if (aPlayers[i].mIsInitialized == false)
                     continue;
-                if (aPlayers[i].mPlayerType == 0)
+                if (aPlayers[i].mPlayerType == Player.HUMANPLAYER)
                 {
                     lMsg.mMsgNumber = GetMessageIndex(aPlayers[i].mPlayerID);
                     SendEnqueueMessageToClient(aPlayers[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -1932,7 +1932,7 @@ public class ServerEventDispatch
         {
             if (aPlayer.mIsInitialized == false)
                 continue;
-            if (aPlayer.mPlayerType == 0)
+            if (aPlayer.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsCommunityCards lMsg = new ServerSendsCommunityCards();
                 lMsg.mSuite = aSuites;
@@ -1973,7 +1973,7 @@ public class ServerEventDispatch
         {
             if (aPlayer.mIsInitialized == false)
                 continue;
-            if (aPlayer.mPlayerType == 0 /* human */)
+            if (aPlayer.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsBettingRoundDone lMessage = new ServerSendsBettingRoundDone();
                 lMessage.mPotCash = aPotCash;
@@ -2012,7 +2012,7 @@ public class ServerEventDispatch
         {
             if (aPlayer.mIsInitialized == false)
                 continue;
-            if (aPlayer.mPlayerType == 0)
+            if (aPlayer.mPlayerType == Player.HUMANPLAYER)
                 // human 
             {
                 ServerSendsBettingRoundDone lMessage = new ServerSendsBettingRoundDone();
@@ -2087,14 +2087,14 @@ public class ServerEventDispatch
     private void SendShowCards(ServerEvent pEvent)
     {
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
-        PlrMsgData[] lRecieveTonList = null;
+        PlrMsgData[] lReceiverList = null;
         PlrMsgData[] lShowAllList = null;
-        short[] aReceiverList = null;
+        short[] aPlrIxList = null;
         short[] aRankList = null;
         short[] aSuiteList = null;
         if (lIter.MoveNext())
         {
-            lRecieveTonList = (PlrMsgData[])lIter.Current;
+            lReceiverList = (PlrMsgData[])lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2102,7 +2102,7 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            aReceiverList = (short[])lIter.Current;
+            aPlrIxList = (short[])lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2113,10 +2113,10 @@ public class ServerEventDispatch
             aSuiteList = (short[])lIter.Current;
         }
 
-        foreach (PlrMsgData aPlayerData in lRecieveTonList)
+        foreach (PlrMsgData aPlayerData in lReceiverList)
         {
             ServerSendsShowCards aMsg = new ServerSendsShowCards();
-            aMsg.mPlrIx = aReceiverList;
+            aMsg.mPlrIx = aPlrIxList;
             aMsg.mRanks = aRankList;
             aMsg.mSuite = aSuiteList;
             aMsg.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
@@ -2126,7 +2126,7 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerData in lShowAllList)
         {
             ServerSendsShowCards aMsg = new ServerSendsShowCards();
-            aMsg.mPlrIx = aReceiverList;
+            aMsg.mPlrIx = aPlrIxList;
             aMsg.mRanks = aRankList;
             aMsg.mSuite = aSuiteList;
             aMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
@@ -2145,7 +2145,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         Player[] lReceiverList = null;
         PlrMsgData[] aShownAll = null;
-        short lSendersPlrIx = -1;
+        short lWinnerPlrIx = -1;
         short lHandType = -1;
         long lWinCash = -1;
         short[] lSuits = null;
@@ -2165,7 +2165,7 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            lSendersPlrIx = (short)lIter.Current;
+            lWinnerPlrIx = (short)lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2189,28 +2189,26 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            object temp = lIter.Current;
-            jokerSubstitute = (int[])(temp);
+            jokerSubstitute = (int[])lIter.Current;
             if (lIter.MoveNext())
             {
-                temp = lIter.Current;
-                jokerCards = (MpPlayingCard[])(temp);
+                jokerCards = (MpPlayingCard[])lIter.Current;
             }
         }
         foreach (Player aPlayerData in lReceiverList)
         {
             // Only initialized human seats get this message. Bots (type 1) are skipped and are not
             // sent an event.
-            if (aPlayerData.mIsInitialized == false || aPlayerData.mPlayerType == 1)
+            if (aPlayerData.mIsInitialized == false || aPlayerData.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             ServerSendsWinners aMsg = new ServerSendsWinners();
-            aMsg.mPlrIx = lSendersPlrIx;
+            aMsg.mPlrIx = lWinnerPlrIx;
             aMsg.mSuite = lSuits;
             aMsg.mRanks = lRanks;
             aMsg.mHandType = lHandType;
             aMsg.mWinCash = lWinCash;
             aMsg.mGameCash = aGameCash;
-            aMsg.mName = lReceiverList[lSendersPlrIx].mDisplayName;
+            aMsg.mName = lReceiverList[lWinnerPlrIx].mDisplayName;
             aMsg.mJokerSubs = jokerSubstitute;
             aMsg.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
             SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
@@ -2219,16 +2217,16 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerData in aShownAll)
         {
             // Spectators with no id, or bot spectators, are skipped.
-            if (aPlayerData.mPlayerID == null || aPlayerData.mPlayerID == string.Empty || aPlayerData.mPlayerType == 1)
+            if (aPlayerData.mPlayerID == null || aPlayerData.mPlayerID == string.Empty || aPlayerData.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             ServerSendsWinners aMsg = new ServerSendsWinners();
-            aMsg.mPlrIx = lSendersPlrIx;
+            aMsg.mPlrIx = lWinnerPlrIx;
             aMsg.mSuite = lSuits;
             aMsg.mRanks = lRanks;
             aMsg.mHandType = lHandType;
             aMsg.mWinCash = lWinCash;
             aMsg.mGameCash = aGameCash;
-            aMsg.mName = lReceiverList[lSendersPlrIx].mDisplayName;
+            aMsg.mName = lReceiverList[lWinnerPlrIx].mDisplayName;
             aMsg.mJokerSubs = jokerSubstitute;
             aMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
             SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
@@ -2244,7 +2242,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         PlrMsgData[] lReceiverList = null;
         PlrMsgData[] aSpectatorList = null;
-        short[] lSendersPlrIx = new short[1];
+        short[] lPlrIxs = new short[1];
         Player[] aPlayerList = null;
         if (lIter.MoveNext())
         {
@@ -2256,25 +2254,25 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            lSendersPlrIx = (short[])lIter.Current;
+            lPlrIxs = (short[])lIter.Current;
         }
         if (lIter.MoveNext())
         {
             aPlayerList = (Player[])lIter.Current;
         }
 
-        short[] playerStates = new short[lSendersPlrIx.Length];
-        for (int i = 0; i < lSendersPlrIx.Length; i++)
+        short[] playerStates = new short[lPlrIxs.Length];
+        for (int i = 0; i < lPlrIxs.Length; i++)
         {
-            playerStates[i] = aPlayerList[lSendersPlrIx[i]].mStateInGame;
+            playerStates[i] = aPlayerList[lPlrIxs[i]].mStateInGame;
         }
 
         foreach (PlrMsgData aPlayerData in lReceiverList)
         {
-            if (aPlayerData.mPlayerType == 0 /* human */)
+            if (aPlayerData.mPlayerType == Player.HUMANPLAYER)
             {
                 ServerSendsNewGameStart aMsg = new ServerSendsNewGameStart();
-                aMsg.mPlrIx = lSendersPlrIx;
+                aMsg.mPlrIx = lPlrIxs;
                 aMsg.mPlayerStates = playerStates;
                 aMsg.mMsgNumber = GetMessageIndex(aPlayerData.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
@@ -2289,7 +2287,7 @@ public class ServerEventDispatch
         }
 
         ServerSendsNewGameStart aSpecMsg = new ServerSendsNewGameStart();
-        aSpecMsg.mPlrIx = lSendersPlrIx;
+        aSpecMsg.mPlrIx = lPlrIxs;
         aSpecMsg.mPlayerStates = playerStates;
         aSpecMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
         foreach (PlrMsgData aPlayerData in aSpectatorList)
@@ -2334,7 +2332,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         PlrMsgData[] aReceiverList = null;
         PlrMsgData[] aSpectatorList = null;
-        int aUniquePlrId = -1;
+        int aPlrIx = -1;
         float aMoveTime = -1.0f;
         short[] aData = { -1 };
         if (lIter.MoveNext())
@@ -2347,7 +2345,7 @@ public class ServerEventDispatch
         }
         if (lIter.MoveNext())
         {
-            aUniquePlrId = (int)lIter.Current;
+            aPlrIx = (int)lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -2362,14 +2360,14 @@ public class ServerEventDispatch
         foreach (PlrMsgData aPlayerID in aReceiverList)
         {
             ServerSendsMovingPlrId aMsg = new ServerSendsMovingPlrId();
-            aMsg.mPlrIx = aUniquePlrId;
+            aMsg.mPlrIx = aPlrIx;
             aMsg.mMoveTime = aMoveTime;
             aMsg.mMsgNumber = GetMessageIndex(aPlayerID.mPlayerID);
             aMsg.mData = aData;
             SendEnqueueMessageToClient(aPlayerID.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
         }
         ServerSendsMovingPlrId aSpctMsg = new ServerSendsMovingPlrId();
-        aSpctMsg.mPlrIx = aUniquePlrId;
+        aSpctMsg.mPlrIx = aPlrIx;
         aSpctMsg.mMoveTime = aMoveTime;
         aSpctMsg.mData = aData;
         aSpctMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
@@ -2426,7 +2424,7 @@ public class ServerEventDispatch
             }
             lMsg.mSuite = aSuites;
             lMsg.mRanks = aRanks;
-            if (aPlayerInGame.mPlayerType == 0)
+            if (aPlayerInGame.mPlayerType == Player.HUMANPLAYER)
             {
                 lMsg.mMsgNumber = GetMessageIndex(aPlayerInGame.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerInGame.mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -2505,7 +2503,7 @@ public class ServerEventDispatch
             }
             lMsg.mShortVec1 = aSuites;
             lMsg.mShortVec2 = aRanks;
-            if (aPlayerInGame.mPlayerType == 0)
+            if (aPlayerInGame.mPlayerType == Player.HUMANPLAYER)
             {
                 lMsg.mMsgNumber = GetMessageIndex(aPlayerInGame.mPlayerID);
                 SendEnqueueMessageToClient(aPlayerInGame.mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -2557,7 +2555,7 @@ public class ServerEventDispatch
         lTxtSpecMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
         foreach (PlrMsgData aSpectatorData in aSpectatorList)
         {
-            if (aSpectatorData.mPlayerType == 0 /* Human*/)
+            if (aSpectatorData.mPlayerType == Player.HUMANPLAYER)
             {
                 SendEnqueueMessageToClient(aSpectatorData.mPlayerID, pEvent.mID, lTxtSpecMsg, lTxtSpecMsg.mMsgNumber, true);
             }
@@ -2590,7 +2588,7 @@ public class ServerEventDispatch
             lMsg.mBetMax = lReceiverDataList[i].mMaxCash;
             lMsg.mBetMin = lReceiverDataList[i].mMinCash;
             lMsg.mTotalCash = lReceiverDataList[i].mTotalCash;
-            if (lReceiverDataList[i].mPlayerType == 0)
+            if (lReceiverDataList[i].mPlayerType == Player.HUMANPLAYER)
             {
                 lMsg.mMsgNumber = GetMessageIndex(lReceiverDataList[i].mPlayerID);
                 SendEnqueueMessageToClient(lReceiverDataList[i].mPlayerID, pEvent.mID, lMsg, lMsg.mMsgNumber, true);
@@ -2746,11 +2744,10 @@ public class ServerEventDispatch
             aTimer = (float)lIter.Current;
         }
 
-        string[] lTxtMsg = aTxtLst;
         foreach (PlrMsgData aPlayerData in aReceiverList)
         {
             GenText aMsg = new GenText();
-            aMsg.mText = lTxtMsg;
+            aMsg.mText = aTxtLst;
             aMsg.mSender = aSender;
             aMsg.mSenderName = aSenderName;
             aMsg.mTimer = aTimer;
@@ -2758,7 +2755,7 @@ public class ServerEventDispatch
             SendEnqueueMessageToClient(aPlayerData.mPlayerID, pEvent.mID, aMsg, aMsg.mMsgNumber, true);
         }
         GenText aMsgSpect = new GenText();
-        aMsgSpect.mText = lTxtMsg;
+        aMsgSpect.mText = aTxtLst;
         aMsgSpect.mSender = aSender;
         aMsgSpect.mSenderName = aSenderName;
         aMsgSpect.mTimer = aTimer;
@@ -2809,7 +2806,7 @@ public class ServerEventDispatch
             aPlrPosition = (int)lIter.Current;
         }
 
-        if (aPlayer.mPlayerType == 0 /* human */)
+        if (aPlayer.mPlayerType == Player.HUMANPLAYER)
         {
             aRecv.mStrings[0] = aPlayer.mDisplayName;
             aRecv.mStrings[1] = aPlayer.mPlayerID;
@@ -2889,7 +2886,7 @@ public class ServerEventDispatch
         }
         foreach (Player lPlayer in aPlayerList)
         {
-            if (lPlayer.mIsInitialized == false || lPlayer.mPlayerType == 1/* bot */)
+            if (lPlayer.mIsInitialized == false || lPlayer.mPlayerType == Player.COMPUTERPLAYER)
                 continue;
             mServer.UpdatePlayerData(lPlayer);
         }
@@ -3433,7 +3430,7 @@ public class ServerEventDispatch
     /// </summary>
     private void SendPlayerTip(ServerEvent pEvent)
     {
-        string aReceiverPlayerID = string.Empty;
+        string aTipperPlayerID = string.Empty;
         short aTippedPlrIx = -1;
         long aTipAmount = -1;
         PlrMsgData[] aReceiverList = null;
@@ -3441,7 +3438,7 @@ public class ServerEventDispatch
         IEnumerator lIter = pEvent.mParams.GetEnumerator();
         if (lIter.MoveNext())
         {
-            aReceiverPlayerID = (string)lIter.Current;
+            aTipperPlayerID = (string)lIter.Current;
         }
         if (lIter.MoveNext())
         {
@@ -3465,14 +3462,14 @@ public class ServerEventDispatch
 
         foreach (PlrMsgData aReceiverID in aReceiverList)
         {
-            GenMiscVec tempMsg = new GenMiscVec();
-            tempMsg.mShorts = lRecv.mShorts;
-            tempMsg.mInts = lRecv.mInts;
-            tempMsg.mLongs = lRecv.mLongs;
-            tempMsg.mFloats = lRecv.mFloats;
-            tempMsg.mStrings = lRecv.mStrings;
-            tempMsg.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
-            SendEnqueueMessageToClient(aReceiverID.mPlayerID, pEvent.mID, tempMsg, tempMsg.mMsgNumber, true);
+            GenMiscVec lRecvLocal = new GenMiscVec();
+            lRecvLocal.mShorts = lRecv.mShorts;
+            lRecvLocal.mInts = lRecv.mInts;
+            lRecvLocal.mLongs = lRecv.mLongs;
+            lRecvLocal.mFloats = lRecv.mFloats;
+            lRecvLocal.mStrings = lRecv.mStrings;
+            lRecvLocal.mMsgNumber = InternalMsgIDs.MsgBroadCastID;
+            SendEnqueueMessageToClient(aReceiverID.mPlayerID, pEvent.mID, lRecvLocal, lRecvLocal.mMsgNumber, true);
         }
     }
 }

@@ -27,11 +27,11 @@ public static class NetMessageUtil
     /// </summary>
     public static ServerEvent CreateServerEvent(NetworkMessage pMsg)
     {
-        if (pMsg.msgType == 155)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendOppData)
             return NetMessageUtil.HandleOpponentDataReceived(pMsg);
-        if (pMsg.msgType == 156)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendPerRoundData)
             return NetMessageUtil.HandlePerRoundDataReceived(pMsg);
-        if (pMsg.msgType == 157)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendPickGameType)
         {
             MpokerMsg.ServerSendClientGamePickRequest aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendClientGamePickRequest>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -51,17 +51,17 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mPickTime);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 158)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendRoundDataTexas)
             return NetMessageUtil.HandleTexasRoundDataReceived(pMsg);
         // Both the single-move type (162) and the multiple-move type (161) go to one handler. It
         // branches on the type again to pick the payload layout.
-        if (pMsg.msgType == 162 || pMsg.msgType == 161)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendSingleMoveTexas || pMsg.msgType == NetworkMessageIDs.ServerSendMultipleMovesTexas)
             return NetMessageUtil.HandleTexasHoldemMovesFromServer(pMsg);
-        if (pMsg.msgType == 160)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendStartMove)
             return NetMessageUtil.StartMove(pMsg);
-        if (pMsg.msgType == 159)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendDealCards)
             return NetMessageUtil.StartDealingCards(pMsg);
-        if (pMsg.msgType == 180)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendRatholeData)
         {
             MpokerMsg.GenIntData aMsg = pMsg.ReadMessage<MpokerMsg.GenIntData>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -72,7 +72,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mVal);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 181)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsMessageString)
         {
             MpokerMsg.ServerSendsMessageString aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsMessageString>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -86,21 +86,21 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mStatusCode);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 163)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsCommunityCards)
             return GetCommunityCards(pMsg);
-        else if (pMsg.msgType == 164)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsBettingRoundDone)
             return BettingRoundEnd(pMsg);
-        else if (pMsg.msgType == 165)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsShowCards)
             return ShowTheCardsTexas(pMsg);
-        else if (pMsg.msgType == 166)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsWinners)
             return ShowWinner(pMsg);
-        else if (pMsg.msgType == 167)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsNewGameStart)
             return NewGameStart(pMsg);
-        else if (pMsg.msgType == 199)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPlayerLeftRoom)
             return PlayerLeftRoom(pMsg);
-        else if (pMsg.msgType == 198)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPlayerStandsUP)
             return PlayerBecomesObserver(pMsg);
-        else if (pMsg.msgType == 168 || pMsg.msgType == 172 || pMsg.msgType == 174)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsStopMove || pMsg.msgType == NetworkMessageIDs.ServerSendsStopWait || pMsg.msgType == NetworkMessageIDs.ServerSendsVariationText)
         {
             MpokerMsg.GenIntData aMsg = pMsg.ReadMessage<MpokerMsg.GenIntData>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -111,7 +111,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mVal);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 178)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsRoomStats)
         {
             GenLog.LogDebug("CreateServerEvent(): Room Stats Recieved");
             MpokerMsg.ServerSendsRoomStats aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsRoomStats>();
@@ -129,7 +129,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mNoOfActiveRooms);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 169)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsMovingPlrId)
         {
             MpokerMsg.ServerSendsMovingPlrId aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsMovingPlrId>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -142,7 +142,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mData);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 170)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPickCardsToDrop)
         {
             MpokerMsg.ServerSendsDropCardData aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsDropCardData>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -169,7 +169,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mPlrs);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 171)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsWaitMsg)
         {
             MpokerMsg.ServerSendsWaitMsg aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsWaitMsg>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -182,7 +182,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mMessage);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 173)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsCardsToDrop)
         {
             MpokerMsg.GenDualShortVec aMsg = pMsg.ReadMessage<MpokerMsg.GenDualShortVec>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -202,7 +202,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, lCards);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 175)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsChatText)
         {
             MpokerMsg.GenText aMsg = pMsg.ReadMessage<MpokerMsg.GenText>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -216,7 +216,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mTimer);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 306)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsSideShowMessage)
         {
             MpokerMsg.GenStringVec aMsg = pMsg.ReadMessage<MpokerMsg.GenStringVec>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -229,7 +229,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mTimer);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 176)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsRebuyOptions)
         {
             MpokerMsg.ServerSendsRebuyOptions aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsRebuyOptions>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -242,7 +242,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mTotalCash);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 182)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendRoomConfig)
         {
             MpokerMsg.RoomConfigData aMsg = pMsg.ReadMessage<MpokerMsg.RoomConfigData>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -260,7 +260,7 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mBuyInMinxs);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 177)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPlayerPlayStats1)
         {
             MpokerMsg.GenMiscVec aMsg = pMsg.ReadMessage<MpokerMsg.GenMiscVec>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -276,7 +276,7 @@ public static class NetMessageUtil
             return lServerEvent;
 
         }
-        else if (pMsg.msgType == 179)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPassChanged)
         {
             MpokerMsg.ServerSendsPassChanged aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsPassChanged>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -287,7 +287,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mIsPassChangeSuccess);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 183)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsTableOptions)
         {
             MpokerMsg.ServerSendsTableOptions aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsTableOptions>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -300,7 +300,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 186)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPrivateTableOptions)
         {
             MpokerMsg.ServerSendsTableOptions aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsTableOptions>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -311,7 +311,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 184)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsTPGameStats)
         {
             MpokerMsg.ServerSendsTPGameStats aMsg = pMsg.ReadMessage<MpokerMsg.ServerSendsTPGameStats>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -322,7 +322,7 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 185)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPlayerConnectedStatus)
         {
             MpokerMsg.GenShortVec aMsg = pMsg.ReadMessage<MpokerMsg.GenShortVec>();
             GenLog.Assert(aMsg != null, "aMsg != null");
@@ -333,22 +333,22 @@ public static class NetMessageUtil
             ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mShortVec);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 187)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsGameOptionsRequest)
         {
             // This branch reads the same general vector layout as 188 and 189, but through its own
             // handler. Both handlers put the shorts first and then ints, longs, floats and
             // strings. Type 177 orders its fields differently: ints first, with shorts last.
             return NetMessageUtil.HandleGameOptionsRequestFromServer(pMsg);
         }
-        else if (pMsg.msgType == 188)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsGameOptionsInfo)
         {
             return NetMessageUtil.HandleGenMiscVec(pMsg);
         }
-        else if (pMsg.msgType == 189)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsDealerTip)
         {
             return NetMessageUtil.HandleGenMiscVec(pMsg);			
         }
-        else if (pMsg.msgType == 200)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsAck)
         {
             // This carries message numbers the server reports as received, and it is handed to the
             // ack store. It produces no event, and control falls through to the final return null.
@@ -356,15 +356,15 @@ public static class NetMessageUtil
             GenLog.Assert(aMsg != null, "aMsg != null");
             ClientMessageSender.AckReceivedStore(aMsg.mShortVec);
         }
-        else if (pMsg.msgType == 300)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsStartMoveTeenPatti)
         {
             return StartMoveTeenPatti(pMsg);
         }
-        else if (pMsg.msgType == 304)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPlayerSeenCards)
         {
             return HandlePlayerSeenStatusMsg(pMsg);
         }
-        else if (pMsg.msgType == 308)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsBlindRoundsEnded)
         {
             MpokerMsg.GenIntData aMsg = pMsg.ReadMessage<MpokerMsg.GenIntData>();
             bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(aMsg.mMsgNumber);
@@ -377,15 +377,15 @@ public static class NetMessageUtil
             lServerEvent.mParams.AddLast(aMsg.mVal);
             return lServerEvent;
         }
-        else if (pMsg.msgType == 302 || pMsg.msgType == 301)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsSingleMoveTeenPatti || pMsg.msgType == NetworkMessageIDs.ServerSendsMultipleMovesTeenPatti)
         {
             return HandleTeenPattiMovesFromServer(pMsg);
         }
-        else if (pMsg.msgType == 303)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsBootAmountCollected)
         {
             return BootAmountCollect(pMsg);
         }
-        else if (pMsg.msgType == 307)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsFoldPlayer)
         {
             return PlayerFolded(pMsg);
         }
@@ -486,7 +486,7 @@ public static class NetMessageUtil
         short[] lMoverIds = null;
         short[] lBetTypes = null;
         long[] lBetCashes = null;
-        if (pMsg.msgType == 162)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendSingleMoveTexas)
         {
             var lMsg1 = pMsg.ReadMessage<MpokerMsg.ServerSendsMoveSingle>();
             GenLog.Assert(lMsg1 != null, "aMsg != null");
@@ -505,7 +505,7 @@ public static class NetMessageUtil
                 { lMsg1.mBetCash };
 
         }
-        else if (pMsg.msgType == 161)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendMultipleMovesTexas)
         {
             var lMsg2 = pMsg.ReadMessage<MpokerMsg.ServerSendsMovesMultiple>();
             GenLog.Assert(lMsg2 != null, "aMsg != null");
@@ -581,7 +581,7 @@ public static class NetMessageUtil
         // The value -1 stays only if the type is neither 301 nor 302. The dispatcher passes only
         // those two types here, so it is always overwritten.
         long lPotCash = -1;
-        if (pMsg.msgType == 302)
+        if (pMsg.msgType == NetworkMessageIDs.ServerSendsSingleMoveTeenPatti)
         {
             var lMsg1 = pMsg.ReadMessage<MpokerMsg.ServerSendsMoveSingle>();
             GenLog.Assert(lMsg1 != null, "aMsg != null");
@@ -599,7 +599,7 @@ public static class NetMessageUtil
             lPotCash = lMsg1.mPotCash;
 
         }
-        else if (pMsg.msgType == 301)
+        else if (pMsg.msgType == NetworkMessageIDs.ServerSendsMultipleMovesTeenPatti)
         {
             var lMsg2 = pMsg.ReadMessage<MpokerMsg.ServerSendsMovesMultiple>();
             GenLog.Assert(lMsg2 != null, "aMsg != null");

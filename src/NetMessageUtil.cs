@@ -69,8 +69,7 @@ public static class NetMessageUtil
             ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mVal);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg.mVal);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsMessageString)
         {
@@ -108,8 +107,7 @@ public static class NetMessageUtil
             ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mVal);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg.mVal);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsRoomStats)
         {
@@ -199,8 +197,7 @@ public static class NetMessageUtil
                 lCards[lCardIx].mVal = aMsg.mShortVec2[lCardIx];
                 lCards[lCardIx].CalcBits();
             }
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, lCards);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, lCards);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsChatText)
         {
@@ -284,8 +281,7 @@ public static class NetMessageUtil
             ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mIsPassChangeSuccess);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg.mIsPassChangeSuccess);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsTableOptions)
         {
@@ -297,8 +293,7 @@ public static class NetMessageUtil
                 return null;
             // Types 183 and 186 read the same table-options payload. They differ only in the event
             // type passed on.
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPrivateTableOptions)
         {
@@ -308,8 +303,7 @@ public static class NetMessageUtil
             ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsTPGameStats)
         {
@@ -319,8 +313,7 @@ public static class NetMessageUtil
             ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsPlayerConnectedStatus)
         {
@@ -330,8 +323,7 @@ public static class NetMessageUtil
             ClientMessageSender.TryAddMessageNoToAck(aMsg.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            ServerEvent lServerEvent = new ServerEvent(pMsg.msgType, aMsg.mShortVec);
-            return lServerEvent;
+            return new ServerEvent(pMsg.msgType, aMsg.mShortVec);
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsGameOptionsRequest)
         {
@@ -471,8 +463,7 @@ public static class NetMessageUtil
                 lPlayIParam.mCards[lIx] = new MpPlayingCard(lMsg.mSuite[lIx], lMsg.mCardNum[lIx]);
             }
         }
-        var lServerEvent = CreateEvent(pMsg);
-        return lServerEvent;
+        return CreateEvent(pMsg);
     }
 
     /// <summary>
@@ -770,8 +761,7 @@ public static class NetMessageUtil
         ClientMessageSender.TryAddMessageNoToAck(lMsg.mMsgNumber);
         if (!lShouldProcess)
             return null;
-        var lServerEvent = new ServerEvent(pMsg.msgType, lMsg.mVal);
-        return lServerEvent;
+        return new ServerEvent(pMsg.msgType, lMsg.mVal);
     }
 
     static ServerEvent PlayerBecomesObserver(NetworkMessage pMsg)
@@ -784,8 +774,7 @@ public static class NetMessageUtil
         {
             return null;
         }
-        var lServerEvent = new ServerEvent(pMsg.msgType, lMsg.mVal);
-        return lServerEvent;
+        return new ServerEvent(pMsg.msgType, lMsg.mVal);
     }
 
 

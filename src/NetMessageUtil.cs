@@ -479,36 +479,36 @@ public static class NetMessageUtil
         long[] lBetCashes = null;
         if (pMsg.msgType == NetworkMessageIDs.ServerSendSingleMoveTexas)
         {
-            var lMsg1 = pMsg.ReadMessage<MpokerMsg.ServerSendsMoveSingle>();
-            GenLog.Assert(lMsg1 != null, "aMsg != null");
-            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMsg1.mMsgNumber);
-            ClientMessageSender.TryAddMessageNoToAck(lMsg1.mMsgNumber);
+            var lMoveSingle = pMsg.ReadMessage<MpokerMsg.ServerSendsMoveSingle>();
+            GenLog.Assert(lMoveSingle != null, "aMsg != null");
+            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMoveSingle.mMsgNumber);
+            ClientMessageSender.TryAddMessageNoToAck(lMoveSingle.mMsgNumber);
             if (!lShouldProcess)
                 return null;
 
             // The single move is wrapped in one-element arrays, so readers can handle one move and
             // many moves the same way.
             lMoverIds = new[]
-                { lMsg1.mMoverId};
+                { lMoveSingle.mMoverId};
             lBetTypes = new[]
-                { lMsg1.mBetType};
+                { lMoveSingle.mBetType};
             lBetCashes = new[]
-                { lMsg1.mBetCash };
+                { lMoveSingle.mBetCash };
 
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendMultipleMovesTexas)
         {
-            var lMsg2 = pMsg.ReadMessage<MpokerMsg.ServerSendsMovesMultiple>();
-            GenLog.Assert(lMsg2 != null, "aMsg != null");
-            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMsg2.mMsgNumber);
-            ClientMessageSender.TryAddMessageNoToAck(lMsg2.mMsgNumber);
+            var lMovesMultiple = pMsg.ReadMessage<MpokerMsg.ServerSendsMovesMultiple>();
+            GenLog.Assert(lMovesMultiple != null, "aMsg != null");
+            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMovesMultiple.mMsgNumber);
+            ClientMessageSender.TryAddMessageNoToAck(lMovesMultiple.mMsgNumber);
             if (!lShouldProcess)
                 return null;
             // These are taken as sent, with each index describing one move. Readers expect the
             // three arrays to be the same length.
-            lMoverIds = lMsg2.mMoverId;
-            lBetTypes = lMsg2.mBetType;
-            lBetCashes = lMsg2.mBetCash;
+            lMoverIds = lMovesMultiple.mMoverId;
+            lBetTypes = lMovesMultiple.mBetType;
+            lBetCashes = lMovesMultiple.mBetCash;
         }
         lEvent.mParams.AddLast(lMoverIds);
         lEvent.mParams.AddLast(lBetTypes);
@@ -574,34 +574,34 @@ public static class NetMessageUtil
         long lPotCash = -1;
         if (pMsg.msgType == NetworkMessageIDs.ServerSendsSingleMoveTeenPatti)
         {
-            var lMsg1 = pMsg.ReadMessage<MpokerMsg.ServerSendsMoveSingle>();
-            GenLog.Assert(lMsg1 != null, "aMsg != null");
-            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMsg1.mMsgNumber);
-            ClientMessageSender.TryAddMessageNoToAck(lMsg1.mMsgNumber);
+            var lMoveSingle = pMsg.ReadMessage<MpokerMsg.ServerSendsMoveSingle>();
+            GenLog.Assert(lMoveSingle != null, "aMsg != null");
+            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMoveSingle.mMsgNumber);
+            ClientMessageSender.TryAddMessageNoToAck(lMoveSingle.mMsgNumber);
             if (!lShouldProcess)
                 return null;
 
             lMoverIds = new[]
-                { lMsg1.mMoverId};
+                { lMoveSingle.mMoverId};
             lBetTypes = new[]
-                { lMsg1.mBetType};
+                { lMoveSingle.mBetType};
             lBetCashes = new[]
-                { lMsg1.mBetCash };
-            lPotCash = lMsg1.mPotCash;
+                { lMoveSingle.mBetCash };
+            lPotCash = lMoveSingle.mPotCash;
 
         }
         else if (pMsg.msgType == NetworkMessageIDs.ServerSendsMultipleMovesTeenPatti)
         {
-            var lMsg2 = pMsg.ReadMessage<MpokerMsg.ServerSendsMovesMultiple>();
-            GenLog.Assert(lMsg2 != null, "aMsg != null");
-            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMsg2.mMsgNumber);
-            ClientMessageSender.TryAddMessageNoToAck(lMsg2.mMsgNumber);
+            var lMovesMultiple = pMsg.ReadMessage<MpokerMsg.ServerSendsMovesMultiple>();
+            GenLog.Assert(lMovesMultiple != null, "aMsg != null");
+            bool lShouldProcess = ClientMessageSender.ShouldProcessMessage(lMovesMultiple.mMsgNumber);
+            ClientMessageSender.TryAddMessageNoToAck(lMovesMultiple.mMsgNumber);
             if (!lShouldProcess)
                 return null;
-            lMoverIds = lMsg2.mMoverId;
-            lBetTypes = lMsg2.mBetType;
-            lBetCashes = lMsg2.mBetCash;
-            lPotCash = lMsg2.mPotCash;
+            lMoverIds = lMovesMultiple.mMoverId;
+            lBetTypes = lMovesMultiple.mBetType;
+            lBetCashes = lMovesMultiple.mBetCash;
+            lPotCash = lMovesMultiple.mPotCash;
         }
         lEvent.mParams.AddLast(lMoverIds);
         lEvent.mParams.AddLast(lBetTypes);

@@ -113,7 +113,7 @@ public class ClientMessageSender : MonoBehaviour
    public static bool SendMessageReliable( short pMsgID, MessageBase pMsg, short pMsgNo, bool pNewMessage )
    {
       bool lAddToDelayedList = pNewMessage;
-      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, 0 ) )
+      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, InternalMsgIDs.MsgChannelReliable ) )
       {
          // Only new numbered messages are kept after a successful send. Unnumbered ones that were
          // sent are done.
@@ -144,7 +144,7 @@ public class ClientMessageSender : MonoBehaviour
    public static bool SendMessageUnReliable( short pMsgID, MessageBase pMsg, short pMsgNo, bool pNewMessage )
    {
       bool lAddToDelayedList = pNewMessage;
-      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, 1 ) )
+      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, InternalMsgIDs.MsgChannelUnreliable ) )
       {
          if( pMsgNo >= 0 && lAddToDelayedList )
             mMessagesAwaitingAck.Add( pMsgNo, new DelayedMessages( pMsgID, pMsg, pMsgNo, true ) );

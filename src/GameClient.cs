@@ -378,7 +378,7 @@ public class GameClient : MonoBehaviour
 			GenLog.LogWarning("{0}: {1} not sent: not connected", GetType().Name, NetworkMessageIDs.ToStr(pMsgID));
 			return;
 		}
-		mClient.SendByChannel(pMsgID, pMsg, 0);
+		mClient.SendByChannel(pMsgID, pMsg, InternalMsgIDs.MsgChannelReliable);
 	}
 
 	/// <summary>

@@ -760,22 +760,22 @@ public class ClientMessageSender : MonoBehaviour
    {
       GenLog.Assert(IsInitialized(), "SendTipToDealer(): ClientMessageSender.IsInitialized()");
 
-      MpokerMsg.GenMiscVec mesaj = new MpokerMsg.GenMiscVec();
-      mesaj.mShorts = new short[1];
-      mesaj.mInts = new int[1];
+      MpokerMsg.GenMiscVec lData = new MpokerMsg.GenMiscVec();
+      lData.mShorts = new short[1];
+      lData.mInts = new int[1];
       // Only mLongs[0] carries data, the tip amount. The other arrays are filled with default
       // single entries.
-      mesaj.mLongs = new long[] { pTipVal };
-      mesaj.mFloats = new float[1];
-      mesaj.mStrings = new string[] { string.Empty };
-      mesaj.mToken = mSessionToken;
+      lData.mLongs = new long[] { pTipVal };
+      lData.mFloats = new float[1];
+      lData.mStrings = new string[] { string.Empty };
+      lData.mToken = mSessionToken;
 
-      mesaj.mMsgNumber = GetNextMessageIndex();
+      lData.mMsgNumber = GetNextMessageIndex();
 
       const short lMsgID = NetworkMessageIDs.CL_REQ_TIP_TO_DEALER;
       try
       {
-         SendMessageUnReliable(lMsgID, mesaj, mesaj.mMsgNumber, true);
+         SendMessageUnReliable(lMsgID, lData, lData.mMsgNumber, true);
       }
       catch (Exception e)
       {

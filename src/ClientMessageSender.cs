@@ -679,7 +679,7 @@ public class ClientMessageSender : MonoBehaviour
       }
    }
 
-   public static void RequestTableOptions( long pBetLevel, short pRoomType, short pMaxPlayers, short pRoomID, string aPwd )
+   public static void RequestTableOptions( long pBetLevel, short pRoomType, short pMaxPlayers, short pRoomID, string pPwd )
    {
       GenLog.Assert( IsInitialized(), "ClientMessageSender.IsIntialized()" );
 
@@ -691,7 +691,7 @@ public class ClientMessageSender : MonoBehaviour
       lConfig.mRoomType = new short[] { pRoomType };
       lConfig.mPlayerSize = new short[] { pMaxPlayers };
       lConfig.mRoomIDs = new short[] { pRoomID };
-      lConfig.mPwds = new string[] { aPwd };
+      lConfig.mPwds = new string[] { pPwd };
       lConfig.mToken = mSessionToken;
 
       const short lMsgID = NetworkMessageIDs.CLIENT_QUERY_TABLE_OPTIONS;
@@ -705,7 +705,7 @@ public class ClientMessageSender : MonoBehaviour
       }
    }
 
-   public static void RequestTableOptionsPrivate( short pRoomType, short pMaxPlayers, short pRoomID, string aPwd )
+   public static void RequestTableOptionsPrivate( short pRoomType, short pMaxPlayers, short pRoomID, string pPwd )
    {
       GenLog.Assert( IsInitialized(), "ClientMessageSender.IsIntialized()" );
 
@@ -715,7 +715,7 @@ public class ClientMessageSender : MonoBehaviour
       lConfig.mRoomType = new short[] { pRoomType };
       lConfig.mPlayerSize = new short[] { pMaxPlayers };
       lConfig.mRoomIDs = new short[] { pRoomID };
-      lConfig.mPwds = new string[] { aPwd };
+      lConfig.mPwds = new string[] { pPwd };
       lConfig.mToken = mSessionToken;
 
       const short lMsgID = NetworkMessageIDs.CLIENT_QUERY_PRIVATE_TABLE_OPTIONS;

@@ -149,7 +149,7 @@ internal static class PlayWinTextFromHand
     if (!string.IsNullOrEmpty(pWinStr))
     {
       string lWinStrLower = pWinStr.ToLower();
-      if (pHandType == 33)
+      if (pHandType == TPHandRanks.CloseTo)
       {
         return pWinStr;
       }

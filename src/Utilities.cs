@@ -101,7 +101,7 @@ internal static class PlayWinTextFromHand
           {
             // Each card that has a later equal card stores its value, in card order. lValList
             // holds only two values.
-            lValList[(int)lCount++] = pWinCards[outer].mVal;
+            lValList[lCount++] = pWinCards[outer].mVal;
             break;
           }
         }

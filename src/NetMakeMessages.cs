@@ -12,38 +12,38 @@ public class NetMakeMessages
 
     private MpokerMsg.GenMessageJson CreateMesssage(System.Collections.IDictionary pDict, string pCryptoKey)
 	{
-        MpokerMsg.GenMessageJson pMsgWrapper = new MpokerMsg.GenMessageJson();
+        MpokerMsg.GenMessageJson aMsgWrapper = new MpokerMsg.GenMessageJson();
 
         try
         {
-            pMsgWrapper.mData = Json.Serialize(pDict);
+            aMsgWrapper.mData = Json.Serialize(pDict);
         }
         catch (Exception e)
         {
             GenLog.LogError("CreateMesssage(): Exception Triggered: " + e);
-            pMsgWrapper = null;
+            aMsgWrapper = null;
             return null;
         }
 
-		return pMsgWrapper;
+		return aMsgWrapper;
     }
 
     private Dictionary<string, object> ParseMessageJson(NetworkMessage pMessage, string pCryptoKey)
 	{
 
-        MpokerMsg.GenMessageJson pMsgWrapper = pMessage.ReadMessage<MpokerMsg.GenMessageJson>();
+        MpokerMsg.GenMessageJson aMsgWrapper = pMessage.ReadMessage<MpokerMsg.GenMessageJson>();
 
-        Dictionary<string, object> pDict = null;
+        Dictionary<string, object> aDict = null;
         try
         {
-            pDict = Json.Deserialize(pMsgWrapper.mData) as Dictionary<string, object>;
+            aDict = Json.Deserialize(aMsgWrapper.mData) as Dictionary<string, object>;
         }
         catch (Exception e)
         {
             GenLog.LogError("CreateMesssage(): Exception Triggered: " + e);
-            return pDict;
+            return aDict;
         }
 
-        return pDict;
+        return aDict;
     }
 }

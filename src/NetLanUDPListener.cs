@@ -9,7 +9,7 @@ using System.Text;
 /// </summary>
 public class NetLanUDPListener
 {
-    public string pText{ get; private set; }
+    public string mText{ get; private set; }
     private UdpClient mClient;
 
                                                                                     private NetLanUDPDataRecived onDataReceived;
@@ -17,12 +17,12 @@ public class NetLanUDPListener
 
     public NetLanUDPListener()
     {
-        pText=string.Empty;
+        mText=string.Empty;
     }
 
     public NetLanUDPListener(int pPortListen)
     {
-        pText=string.Empty;
+        mText=string.Empty;
         mPortListen=pPortListen;
     }
 
@@ -93,11 +93,11 @@ public class NetLanUDPListener
             return;
         }
 
-        pText = Encoding.UTF8.GetString(_bData);
-        GenLog.Log("Client: ReceiveData(): " + pText);
+        mText = Encoding.UTF8.GetString(_bData);
+        GenLog.Log("Client: ReceiveData(): " + mText);
 
         // A null handler or a false result ends listening.
-        if(onDataReceived!=null && onDataReceived(pText))
+        if(onDataReceived!=null && onDataReceived(mText))
         {
             Listen();
         }

@@ -104,7 +104,7 @@ public class ClientTests : IDisposable
 		return null;
 	}
 
-	/// <summary>C1-C3: no stored token leads to 01Login; registration lands in 02Game_select; the next
+	/// <summary>No stored token leads to 01Login; registration lands in 02Game_select; the next
 	/// start logs in by itself with the stored token; a wrong password shows the reason.</summary>
 	[Fact]
 	public void EmailRegistrationThenTokenLogInOnTheNextStartAndAWrongPassword()
@@ -132,7 +132,7 @@ public class ClientTests : IDisposable
 		Assert.Equal(string.Empty, GenLocalDataCache.GetGenericData().mAccessToken);
 	}
 
-	/// <summary>S21 on the client: with no server address set, the one the server announces.</summary>
+	/// <summary>With no server address set, the client takes the one the server announces.</summary>
 	[Fact]
 	public void NoServerAddressTakesTheLanAnnounce()
 	{
@@ -154,7 +154,7 @@ public class ClientTests : IDisposable
 		}
 	}
 
-	/// <summary>C4: the guest button logs the device in; the same device gets the same player.</summary>
+	/// <summary>The guest button logs the device in; the same device gets the same player.</summary>
 	[Fact]
 	public void DeviceLogInGivesTheSamePlayerTwice()
 	{
@@ -173,7 +173,7 @@ public class ClientTests : IDisposable
 		}
 	}
 
-	/// <summary>S5 on the client: a dropped connection comes back by token and the numbering goes
+	/// <summary>A dropped connection comes back by token and the numbering goes
 	/// on: requests made after it are numbered on and answered.</summary>
 	[Fact]
 	public void AReconnectKeepsTheAckedNumbering()
@@ -225,7 +225,7 @@ public class ClientTests : IDisposable
 		Assert.Equal(0, aConfigs);
 	}
 
-	/// <summary>C18: at a table, stand up (800 → 198, the seat freed) and leave (799) through
+	/// <summary>At a table, stand up (800 → 198, the seat freed) and leave (799) through
 	/// GameUIMain; leaving returns to the family's lobby and takes the player out of the room.</summary>
 	[Fact]
 	public void StandUpAndLeaveTheTableBackToTheLobby()

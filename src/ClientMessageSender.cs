@@ -113,7 +113,7 @@ public class ClientMessageSender : MonoBehaviour
    public static bool SendMessageReliable( short pMsgID, MessageBase pMsg, short pMsgNo, bool pNewMessage )
    {
       bool lAddToDelayedList = pNewMessage;
-      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, 0 ) )
+      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, InternalMsgIDs.MsgChannelReliable ) )
       {
          // Only new numbered messages are kept after a successful send. Unnumbered ones that were
          // sent are done.
@@ -144,7 +144,7 @@ public class ClientMessageSender : MonoBehaviour
    public static bool SendMessageUnReliable( short pMsgID, MessageBase pMsg, short pMsgNo, bool pNewMessage )
    {
       bool lAddToDelayedList = pNewMessage;
-      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, 1 ) )
+      if( mClient.isConnected && mClient.SendByChannel( pMsgID, pMsg, InternalMsgIDs.MsgChannelUnreliable ) )
       {
          if( pMsgNo >= 0 && lAddToDelayedList )
             mMessagesAwaitingAck.Add( pMsgNo, new DelayedMessages( pMsgID, pMsg, pMsgNo, true ) );
@@ -679,7 +679,7 @@ public class ClientMessageSender : MonoBehaviour
       }
    }
 
-   public static void RequestTableOptions( long pBetLevel, short pRoomType, short pMaxPlayers, short pRoomID, string aPwd )
+   public static void RequestTableOptions( long pBetLevel, short pRoomType, short pMaxPlayers, short pRoomID, string pPwd )
    {
       GenLog.Assert( IsInitialized(), "ClientMessageSender.IsIntialized()" );
 
@@ -691,7 +691,7 @@ public class ClientMessageSender : MonoBehaviour
       lConfig.mRoomType = new short[] { pRoomType };
       lConfig.mPlayerSize = new short[] { pMaxPlayers };
       lConfig.mRoomIDs = new short[] { pRoomID };
-      lConfig.mPwds = new string[] { aPwd };
+      lConfig.mPwds = new string[] { pPwd };
       lConfig.mToken = mSessionToken;
 
       const short lMsgID = NetworkMessageIDs.CLIENT_QUERY_TABLE_OPTIONS;
@@ -705,7 +705,7 @@ public class ClientMessageSender : MonoBehaviour
       }
    }
 
-   public static void RequestTableOptionsPrivate( short pRoomType, short pMaxPlayers, short pRoomID, string aPwd )
+   public static void RequestTableOptionsPrivate( short pRoomType, short pMaxPlayers, short pRoomID, string pPwd )
    {
       GenLog.Assert( IsInitialized(), "ClientMessageSender.IsIntialized()" );
 
@@ -715,7 +715,7 @@ public class ClientMessageSender : MonoBehaviour
       lConfig.mRoomType = new short[] { pRoomType };
       lConfig.mPlayerSize = new short[] { pMaxPlayers };
       lConfig.mRoomIDs = new short[] { pRoomID };
-      lConfig.mPwds = new string[] { aPwd };
+      lConfig.mPwds = new string[] { pPwd };
       lConfig.mToken = mSessionToken;
 
       const short lMsgID = NetworkMessageIDs.CLIENT_QUERY_PRIVATE_TABLE_OPTIONS;
@@ -760,22 +760,22 @@ public class ClientMessageSender : MonoBehaviour
    {
       GenLog.Assert(IsInitialized(), "SendTipToDealer(): ClientMessageSender.IsInitialized()");
 
-      MpokerMsg.GenMiscVec mesaj = new MpokerMsg.GenMiscVec();
-      mesaj.mShorts = new short[1];
-      mesaj.mInts = new int[1];
+      MpokerMsg.GenMiscVec lData = new MpokerMsg.GenMiscVec();
+      lData.mShorts = new short[1];
+      lData.mInts = new int[1];
       // Only mLongs[0] carries data, the tip amount. The other arrays are filled with default
       // single entries.
-      mesaj.mLongs = new long[] { pTipVal };
-      mesaj.mFloats = new float[1];
-      mesaj.mStrings = new string[] { string.Empty };
-      mesaj.mToken = mSessionToken;
+      lData.mLongs = new long[] { pTipVal };
+      lData.mFloats = new float[1];
+      lData.mStrings = new string[] { string.Empty };
+      lData.mToken = mSessionToken;
 
-      mesaj.mMsgNumber = GetNextMessageIndex();
+      lData.mMsgNumber = GetNextMessageIndex();
 
       const short lMsgID = NetworkMessageIDs.CL_REQ_TIP_TO_DEALER;
       try
       {
-         SendMessageUnReliable(lMsgID, mesaj, mesaj.mMsgNumber, true);
+         SendMessageUnReliable(lMsgID, lData, lData.mMsgNumber, true);
       }
       catch (Exception e)
       {

@@ -123,7 +123,7 @@ public class LobbyTests : IDisposable
 		return aTexts;
 	}
 
-	/// <summary>C6, C15: 02Game_select's profile, and as the family lobby opens its header (753 → 152,
+	/// <summary>02Game_select's profile, and as the family lobby opens its header (753 → 152,
 	/// the player as MariaDB holds him) and profile, show the player in the language file's words.</summary>
 	[Fact]
 	public void LobbyHeaderShowsThePlayer()
@@ -142,7 +142,7 @@ public class LobbyTests : IDisposable
 		Assert.Matches("^Player[0-9]+$", Text("TexasLobbyUI/Header/Text_Name"));
 	}
 
-	/// <summary>C7: the family buttons open the lobbies; each room row shows its config (182) and
+	/// <summary>The family buttons open the lobbies; each room row shows its config (182) and
 	/// occupancy (178); a stake with no config row is closed.</summary>
 	[Fact]
 	public void LobbiesShowStakesAndOccupancy()
@@ -166,7 +166,7 @@ public class LobbyTests : IDisposable
 		Assert.Equal("400::10", Rows("TeenPattiLobbyUI/RoyalRooms/Container", "Text_Table_Size")[1]);
 	}
 
-	/// <summary>C8, S16: a room button opens the buy-in dialog with the room's options (680 → 183),
+	/// <summary>A room button opens the buy-in dialog with the room's options (680 → 183),
 	/// its least no lower than what the player left the stake with (676 → 180); the slider sets the
 	/// buy-in, and play asks for a seat (754), loads the table and seats the player with it.</summary>
 	[Fact]
@@ -194,7 +194,7 @@ public class LobbyTests : IDisposable
 		Assert.Equal(3, GenLocalDataCache.GetPlayerData().mPlayerBetSettings[MpRoomTypes.MPRT01_TexasHoldem].mBetRank);
 	}
 
-	/// <summary>C9 (and a Teen Patti room through MainUIManagerTP): a wrong password shows the
+	/// <summary>The private-table search (and a Teen Patti room through MainUIManagerTP): a wrong password shows the
 	/// not-found message, the right one opens the buy-in dialog, and play seats the player.</summary>
 	[Fact]
 	public void PrivateTableFoundByPasswordOrNot()
@@ -228,7 +228,7 @@ public class LobbyTests : IDisposable
 		WaitFor(() => Text("PlayUI/Seats/Player/Cash") == "2K", "seated with the maximum");
 	}
 
-	/// <summary>C15: the profile's password change (656 → 179), a mismatch refused; name and avatar.</summary>
+	/// <summary>The profile's password change (656 → 179), a mismatch refused; name and avatar.</summary>
 	[Fact]
 	public void ProfileChangesPasswordNameAndAvatar()
 	{
@@ -252,7 +252,7 @@ public class LobbyTests : IDisposable
 		Assert.Equal("profile_pics_3", Find("GameSelectUI/Profile/ProfileImage").GetComponent<Image>().overrideSprite.name);
 	}
 
-	/// <summary>C16: the leaderboard, pals, gifts and buy pages fill their rows.</summary>
+	/// <summary>The leaderboard, pals, gifts and buy pages fill their rows.</summary>
 	[Fact]
 	public void PagesFillTheirRows()
 	{
@@ -272,7 +272,7 @@ public class LobbyTests : IDisposable
 		Assert.EndsWith("% Extra!", Rows("GameSelectUI/Buy/Container", "Text_Info")[0]);
 	}
 
-	/// <summary>C5, C17: disclaimer, settings pages, auto-refill, mute, and log-out to 00Logo with the token cleared.</summary>
+	/// <summary>Disclaimer, settings pages, auto-refill, mute, and log-out to 00Logo with the token cleared.</summary>
 	[Fact]
 	public void SettingsDisclaimerMuteAndLogout()
 	{

@@ -13,7 +13,7 @@ public class DisclaimerScript : MonoBehaviour
     public string HeadingKey;
     public string TextKey;
 
-    private string aGameVersion;
+    private string mDisclaimerKey;
 
     public GameObject LangManagerObj;
 
@@ -23,10 +23,10 @@ public class DisclaimerScript : MonoBehaviour
         PlayerData pd = GenLocalDataCache.GetPlayerData();
         // The key includes player ID and major.minor version, so a new version or another player
         // starts a fresh count.
-        aGameVersion = "Diclaimer_" + pd.mPlayerID + "_v" + GameClient.mInstance.mMajorVersion + "." + GameClient.mInstance.mMinorVersion;
+        mDisclaimerKey = "Diclaimer_" + pd.mPlayerID + "_v" + GameClient.mInstance.mMajorVersion + "." + GameClient.mInstance.mMinorVersion;
         // Shown while mShowDisclaimer holds (a log-out clears it) and this player has not accepted
         // this version.
-        if (!GameClient.mInstance.mShowDisclaimer || PlayerPrefs.GetInt(aGameVersion, 0) > 0)
+        if (!GameClient.mInstance.mShowDisclaimer || PlayerPrefs.GetInt(mDisclaimerKey, 0) > 0)
         {
             Object.Destroy(this.gameObject);
             return;
@@ -49,6 +49,6 @@ public class DisclaimerScript : MonoBehaviour
 
         // Increments rather than sets, so the stored value counts how many times this version's
         // disclaimer was accepted.
-        PlayerPrefs.SetInt(aGameVersion, PlayerPrefs.GetInt(aGameVersion, 0) + 1);
+        PlayerPrefs.SetInt(mDisclaimerKey, PlayerPrefs.GetInt(mDisclaimerKey, 0) + 1);
     }
 }

@@ -151,7 +151,7 @@ public class MainUISettingsHandler : MonoBehaviour
                 }
 
                 // Play Animation for Next Tutorial
-                GameObject pNextTutName = null;
+                GameObject pNextTutPanel = null;
                 // Element 0 of each help array is the parent whose "TutorialState" holds the
                 // current page; page N is shown by panel N + 1, so page 0 maps to index 1.
                 Animator pTutParentHandle = pTutPanels[0].GetComponent<Animator>();
@@ -159,9 +159,9 @@ public class MainUISettingsHandler : MonoBehaviour
                 // arrays need at least 4 and 6 elements for the highest page to be in range.
                 int pTutState = pTutParentHandle.GetInteger("TutorialState") + 1;
 
-                pNextTutName = pTutPanels[pTutState];
+                pNextTutPanel = pTutPanels[pTutState];
 
-                Animator pTutHandle = pNextTutName.GetComponent<Animator>();
+                Animator pTutHandle = pNextTutPanel.GetComponent<Animator>();
                 pTutHandle.SetInteger("StartAnim", 1);
 
                 // Clear the rest

@@ -399,22 +399,22 @@ public class MainUIStatUpdater : MonoBehaviour
     private void ReceivedRoomStats(ServerEvent pEvent)
     {
         short[] pRoomType = null;
-        short[] pTotalPlyrInARoom = null;
-        short[] pRoomPlayerMax = null;
+        short[] pPlyrMax = null;
+        short[] pPlyrInRoom = null;
         short[] pNumRoomInfo = null;
-        short[] pRoomID = null;
+        short[] pBetLvl = null;
         
 
         System.Collections.IEnumerator serverEvtEnm = pEvent.mParams.GetEnumerator();
-        // Stats replies are read by position in this order: max players, players in room, room
-        // type, room ID, number of rooms. The labels below print the first two as "(max/in room)".
+        // Stats replies are read by position in this order: players in room, max players, room
+        // type, bet level, number of rooms. The labels below print the first two as "(in room/max)".
         if (serverEvtEnm.MoveNext())
         {
-            pRoomPlayerMax = (short[])serverEvtEnm.Current;
+            pPlyrInRoom = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
-            pTotalPlyrInARoom = (short[])serverEvtEnm.Current;
+            pPlyrMax = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -422,7 +422,7 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pRoomID = (short[])serverEvtEnm.Current;
+            pBetLvl = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -454,31 +454,31 @@ public class MainUIStatUpdater : MonoBehaviour
         int[] pTmpRoomTypes = new int[3];
 
 
-        if (pRoomID != null)
+        if (pBetLvl != null)
         {
-            // Values are written only when the room ID count matches the button count, so index i
+            // Values are written only when the bet level count matches the button count, so index i
             // lines up with the 7, 2, 5 ordering built above.
-            if (pRoomID.Length == pAllTablesButtns.Count)
+            if (pBetLvl.Length == pAllTablesButtns.Count)
             {
                 for (int i = 0; i < pAllTablesButtns.Count; ++i)
                 {
                     GameObject pButton = pAllTablesButtns[i];
-                    pButton.transform.Find("Text_Players").GetComponent<Text>().text = string.Format("({0}/{1})", pRoomPlayerMax[i], pTotalPlyrInARoom[i]);
+                    pButton.transform.Find("Text_Players").GetComponent<Text>().text = string.Format("({0}/{1})", pPlyrInRoom[i], pPlyrMax[i]);
                     pButton.transform.Find("Text_ActiveRooms").GetComponent<Text>().text = string.Format("{0}: {1}", "Rooms", pNumRoomInfo[i]);
                     if (pRoomType[i] == MpRoomTypes.MPRT01_TexasHoldem)
                     {
                         if(pAllTablesRoomIds[i] == 0)
                         {
-                            pTmpRoomTypes[0] += pRoomPlayerMax[i];
+                            pTmpRoomTypes[0] += pPlyrInRoom[i];
                         }
                         else
                         {
-                            pTmpRoomTypes[1] += pRoomPlayerMax[i];
+                            pTmpRoomTypes[1] += pPlyrInRoom[i];
                         }
                     }
                     else
                     {
-                        pTmpRoomTypes[2] += pRoomPlayerMax[i];
+                        pTmpRoomTypes[2] += pPlyrInRoom[i];
                     }
                 }
             }

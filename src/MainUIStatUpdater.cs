@@ -192,8 +192,8 @@ public class MainUIStatUpdater : MonoBehaviour
         PlayerDisplayName.text = pPlayerData.mPlayerName;
 
         // The rank number is added to the key, for example rank 3 looks up "GAME.PlayerRank3".
-        string pPlayerRank = "GAME.PlayerRank" + pPlayerData.mPlayerRank;
-        pPlayerData.mPlayerRankStr = mLangMan.GetTextValue(pPlayerRank);
+        string pPlayerRankKey = "GAME.PlayerRank" + pPlayerData.mPlayerRank;
+        pPlayerData.mPlayerRankStr = mLangMan.GetTextValue(pPlayerRankKey);
         TextRank.GetComponent<Text>().text = pPlayerData.mPlayerRankStr;
 
         TextARA.GetComponent<Text>().text = GenMiscHelpers.FormatMoney(pPlayerData.mPlayerCashAra, true, 1000000) + " " + mLangMan.GetTextValue("GAME.Ara");
@@ -440,18 +440,18 @@ public class MainUIStatUpdater : MonoBehaviour
                     continue;
 
                 pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[pPlyrTotals[p]]);
-                RoomDataForMatch[] mRoomData = mRoomsOnServer[i].mRoomData[pPlyrTotals[p]];
-                int[] roomids = new int[mRoomData.Length];
-                for (int j = 0; j < mRoomData.Length; j++)
+                RoomDataForMatch[] rooms = mRoomsOnServer[i].mRoomData[pPlyrTotals[p]];
+                int[] roomids = new int[rooms.Length];
+                for (int j = 0; j < rooms.Length; j++)
                 {
-                    roomids[j] = mRoomData[j].mRoomID;
+                    roomids[j] = rooms[j].mRoomID;
                 }
                 pAllTablesRoomIds.AddRange(roomids);
             }
         }
         // Player totals in three groups: Texas Hold'em tables with room ID 0, other Texas Hold'em
         // tables, and all other game types. RoomPlrsOnline may have at most 3 entries.
-        int[] pTmpRoomTypes = new int[3];
+        int[] pPlrsOnline = new int[3];
 
 
         if (pBetLvl != null)
@@ -469,16 +469,16 @@ public class MainUIStatUpdater : MonoBehaviour
                     {
                         if(pAllTablesRoomIds[i] == 0)
                         {
-                            pTmpRoomTypes[0] += pPlyrInRoom[i];
+                            pPlrsOnline[0] += pPlyrInRoom[i];
                         }
                         else
                         {
-                            pTmpRoomTypes[1] += pPlyrInRoom[i];
+                            pPlrsOnline[1] += pPlyrInRoom[i];
                         }
                     }
                     else
                     {
-                        pTmpRoomTypes[2] += pPlyrInRoom[i];
+                        pPlrsOnline[2] += pPlyrInRoom[i];
                     }
                 }
             }
@@ -491,8 +491,8 @@ public class MainUIStatUpdater : MonoBehaviour
         int Ttl = 0;
         for (int i = 0; i < RoomPlrsOnline.Length; i++)
         {
-            Ttl += pTmpRoomTypes[i];
-            RoomPlrsOnline[i].text = string.Format("{0}: {1}", mLangMan.GetTextValue("UI.Players"), pTmpRoomTypes[i]);
+            Ttl += pPlrsOnline[i];
+            RoomPlrsOnline[i].text = string.Format("{0}: {1}", mLangMan.GetTextValue("UI.Players"), pPlrsOnline[i]);
         }
 
         // The config request is sent only after the first stats reply, because it needs the tables

@@ -256,16 +256,16 @@ public class MainUIStatUpdater : MonoBehaviour
     private void RoomConfigReceived(ServerEvent pEvent)
     {
         byte[] pState = null;
-        float[] pScripts = null;
+        float[] pRakes = null;
         short[] pPlyrMax = null;
-        short[] pPlyrCount = null;
-        ulong[] pLockUIMask = null;
-        long[] pTotalBets = null;
-        short[] pBetMultiplier = null;
+        short[] pBlindMins = null;
+        ulong[] pPotMax = null;
+        long[] pMaxBuyIns = null;
+        short[] pBuyInMinXs = null;
 
-        // Reply values are read by position in this order: state, scripts, max players, player
-        // count, the same slot as max players again, lock mask, total bets, multiplier. A value
-        // that is missing stays null.
+        // Reply values are read by position in this order: state, rakes, rake max, blind min,
+        // blind rounds (into pPlyrMax again, over the rake max), pot max, max buy-ins, min buy-in
+        // multiple. A value that is missing stays null.
         System.Collections.IEnumerator serverEvtEnm = pEvent.mParams.GetEnumerator();
         if (serverEvtEnm.MoveNext())
         {
@@ -273,7 +273,7 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pScripts = (float[])serverEvtEnm.Current;
+            pRakes = (float[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -281,7 +281,7 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pPlyrCount = (short[])serverEvtEnm.Current;
+            pBlindMins = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -289,29 +289,29 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pLockUIMask = (ulong[])serverEvtEnm.Current;
+            pPotMax = (ulong[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
-            pTotalBets = (long[])serverEvtEnm.Current;
+            pMaxBuyIns = (long[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
-            pBetMultiplier = (short[])serverEvtEnm.Current;
+            pBuyInMinXs = (short[])serverEvtEnm.Current;
         }
 
         // pLength is worked out but not used afterwards; the loop below is bounded by the button
         // count.
-        int pLength = pScripts.Length;
+        int pLength = pRakes.Length;
         if (pLength > 0)
         {
             pLength = pPlyrMax.Length;
         }
 
-        pLength = pTotalBets.Length;
-        if (pLockUIMask.Length > pLength)
+        pLength = pMaxBuyIns.Length;
+        if (pPotMax.Length > pLength)
         {
-            pLength = pLockUIMask.Length;
+            pLength = pPotMax.Length;
         }
 
         var pAllTablesButtns = new List<GameObject>();
@@ -346,10 +346,11 @@ public class MainUIStatUpdater : MonoBehaviour
                         pTableCtrl.alpha = 1.0f;
                     }
 
-                    // The label shows count times multiplier, then count, for example 6 and 50
-                    // give "300::6". A long is used so the product cannot overflow.
-                    long pBetAmt = (long)pPlyrCount[i] * (long)pBetMultiplier[i];
-                    pAllTablesButtns[i].transform.Find("Text_Table_Size").GetComponent<Text>().text = string.Format("{0}::{1}", pBetAmt, pPlyrCount[i]);
+                    // The label shows the minimum buy-in (blind min times the min buy-in multiple),
+                    // then the blind min, for example 6 and 50 give "300::6". A long is used so the
+                    // product cannot overflow.
+                    long pMinBuyIn = (long)pBlindMins[i] * (long)pBuyInMinXs[i];
+                    pAllTablesButtns[i].transform.Find("Text_Table_Size").GetComponent<Text>().text = string.Format("{0}::{1}", pMinBuyIn, pBlindMins[i]);
                 }
             }
         }

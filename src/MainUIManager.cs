@@ -17,7 +17,7 @@ public class MainUIManager : MonoBehaviour
 	/// The stakes (bet levels) the room buttons offer and the table size.
 	/// </summary>
 	public int[] BetLevels;
-	public int RoomSize = 7;
+	public int RoomSize = MpRoomSizes.MPRS02_Seven;
 
 	private bool mIsDataShown;
 	private RoomDataForMatch mRoom;

@@ -127,11 +127,11 @@ public class MainUIPrivateTables : MonoBehaviour
             OkButton.interactable   = false;
             aOkButtonTimer          = 1.0f;
             mMatchData.mBetLevel	= -1;
-            mMatchData.mRoomID		= 2;
+            mMatchData.mRoomID		= MpRoomIDs.ID_PRIVATE;
             // Dropdown indices map to fixed values; adding a dropdown option without extending
             // these arrays throws on selection.
-            mMatchData.mRoomSize	= new int[] { 7, 2 }[RoomSize.value];
-            mMatchData.mRoomType	= new int[] { 11, 40 }[GameType.value];
+            mMatchData.mRoomSize	= new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two }[RoomSize.value];
+            mMatchData.mRoomType	= new int[] { MpRoomTypes.MPRT10_RoyalTeenPatti, MpRoomTypes.MPRT30_VariationTeenPatti }[GameType.value];
             mMatchData.mPassword	= Password.text;
             // Values are narrowed to short for the request message.
             ClientMessageSender.RequestTableOptionsPrivate ((short)mMatchData.mRoomType, (short)mMatchData.mRoomSize, (short)mMatchData.mRoomID, mMatchData.mPassword);

@@ -223,7 +223,7 @@ public class MainUIStatUpdater : MonoBehaviour
             // Tables are always listed in the order 7, 2, 5 seats. The config and stats replies
             // are matched to buttons by position, so ReceivedRoomStats and RoomConfigReceived must
             // use this same order.
-            int[] pPlyrTotals = new int[] { 7, 2, 5 };
+            int[] pPlyrTotals = new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two, MpRoomSizes.MPRS01_Five };
             for (int p = 0; p < pPlyrTotals.Length; p++)
             {
                 if (!mRoomsOnServer[i].mRoomData.ContainsKey(pPlyrTotals[p]))
@@ -317,12 +317,12 @@ public class MainUIStatUpdater : MonoBehaviour
         var pAllTablesButtns = new List<GameObject>();
         for (int i = 0; i < mRoomsOnServer.Length; i++)
         {
-            if (mRoomsOnServer[i].mRoomData.ContainsKey(7))
-                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[7]);
-            if (mRoomsOnServer[i].mRoomData.ContainsKey(2))
-                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[2]);
-            if (mRoomsOnServer[i].mRoomData.ContainsKey(5))
-                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[5]);
+            if (mRoomsOnServer[i].mRoomData.ContainsKey(MpRoomSizes.MPRS02_Seven))
+                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[MpRoomSizes.MPRS02_Seven]);
+            if (mRoomsOnServer[i].mRoomData.ContainsKey(MpRoomSizes.MPRS01_Two))
+                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[MpRoomSizes.MPRS01_Two]);
+            if (mRoomsOnServer[i].mRoomData.ContainsKey(MpRoomSizes.MPRS01_Five))
+                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[MpRoomSizes.MPRS01_Five]);
         }
 
 
@@ -376,7 +376,7 @@ public class MainUIStatUpdater : MonoBehaviour
 
         for (int i = 0; i < mRoomsOnServer.Length; i++)
         {
-            int[] pPlyrTotals = new int[] { 7, 2, 5 };
+            int[] pPlyrTotals = new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two, MpRoomSizes.MPRS01_Five };
             for(int p = 0; p < pPlyrTotals.Length; p++)
             {
                 if (!mRoomsOnServer[i].mRoomData.ContainsKey(pPlyrTotals[p]))
@@ -434,7 +434,7 @@ public class MainUIStatUpdater : MonoBehaviour
         var pAllTablesRoomIds = new List<int>();
         for (int i = 0; i < mRoomsOnServer.Length; i++)
         {
-            int[] pPlyrTotals = new int[] { 7, 2, 5 };
+            int[] pPlyrTotals = new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two, MpRoomSizes.MPRS01_Five };
             for (int p = 0; p < pPlyrTotals.Length; p++)
             {
                 if (!mRoomsOnServer[i].mRoomData.ContainsKey(pPlyrTotals[p]))

@@ -194,7 +194,7 @@ public class MainUITableOptions: MonoBehaviour
 		
 		Button playerBtn = transform.Find("Panel_Normal/Panel_PlayerNum/Btn_PlayerNum").GetComponent<Button>();
 		// special, as seats are actually automatically allocated
-		if (mTableType == 7)
+		if (mTableType == MpRoomTypes.MPRT06_Variation_Poker)
 		{
 			playerBtn.interactable = false;
 		}

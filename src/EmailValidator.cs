@@ -21,8 +21,6 @@ public class EmailValidator : MonoBehaviour {
     /// </summary>
     public static bool IsEmailValid(string pEmailStr)
     {
-        bool isEmail = Regex.IsMatch(pEmailStr, mEmailRegEXPattern);
-
-        return isEmail;
+        return Regex.IsMatch(pEmailStr, mEmailRegEXPattern);
     }
 }

@@ -162,7 +162,7 @@ public class MainUIProfileDlg : MonoBehaviour
                 GenLog.Log("{0}: Logging Out of guest account.", GetType().Name);
             }
             aData.mAccessToken			= string.Empty;
-            aData.mPrevLoginType		= (int)-1;
+            aData.mPrevLoginType		= -1;
             aData.mPrevLoginID			= string.Empty;
             GenLocalDataCache.SaveGenericData();
 

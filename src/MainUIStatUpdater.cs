@@ -200,9 +200,7 @@ public class MainUIStatUpdater : MonoBehaviour
 
         TextMoney.GetComponent<Text>().text = GenMiscHelpers.FormatMoney(pPlayerData.mPlayerCashDollars, true, 100000000) + " P Coins";
 
-        string pTmpStr = pGenericData.mNumConcurrentPlayers + " " + mLangMan.GetTextValue("GAME.PlayersOnline");
-
-        TextPlayersOnline.GetComponent<Text>().text = pTmpStr;
+        TextPlayersOnline.GetComponent<Text>().text = pGenericData.mNumConcurrentPlayers + " " + mLangMan.GetTextValue("GAME.PlayersOnline");
 
         TextFriendsOnline.GetComponent<Text>().text = pGenericData.mNumFriendsOnline.ToString();
     }

@@ -51,7 +51,7 @@ public class MainUITableOptions: MonoBehaviour
 
 	public void SetTableType(short pTable)
 	{
-		mTableType = System.Convert.ToInt16(pTable);
+		mTableType = pTable;
 	}
 
 	/// <summary>

@@ -37,8 +37,8 @@ public class MainUIGiftHandler : MonoBehaviour {
 	/// How many generated players are still to be made after UpdateGiftData; each goes to one of
 	/// the three queues.
 	/// </summary>
-	private int mTmpInvites;
-	private float mTmpInviteAddCounter;
+	private int mTmpItems;
+	private float mTmpItemAddCounter;
 	
 	/// <summary>
 	/// The format strings stay null until first used, so each is looked up only once.
@@ -57,7 +57,7 @@ public class MainUIGiftHandler : MonoBehaviour {
 		mReceiveGiftItemCounter = 0;
 		mSendGiftItemCounter = 0;
 		mInviteItemCounter = 0;
-		mTmpInvites = 0;
+		mTmpItems = 0;
 	}
 
 	void Update () 
@@ -84,13 +84,13 @@ public class MainUIGiftHandler : MonoBehaviour {
 		
 		// Generation is paced apart from display. With 20 to 49 players made every 0.1 to 0.3 s,
 		// the queues fill more slowly than the 0.1 s display tick drains them.
-		if(mTmpInvites > 0)
+		if(mTmpItems > 0)
 		{
-			mTmpInviteAddCounter -= Time.deltaTime;
-			if(mTmpInviteAddCounter <= 0)
+			mTmpItemAddCounter -= Time.deltaTime;
+			if(mTmpItemAddCounter <= 0)
 			{
-				mTmpInvites --;
-				mTmpInviteAddCounter = Random.Range(0.1f,0.3f);
+				mTmpItems --;
+				mTmpItemAddCounter = Random.Range(0.1f,0.3f);
 				AddGiftDataRandom();
 			}
 		}
@@ -117,8 +117,8 @@ public class MainUIGiftHandler : MonoBehaviour {
 		}
 		
 		// The upper bound of an int Random.Range is exclusive, so this gives 20 to 49 players.
-		mTmpInvites = Random.Range(20,50);
-		mTmpInviteAddCounter = Random.Range(0.1f,0.3f);
+		mTmpItems = Random.Range(20,50);
+		mTmpItemAddCounter = Random.Range(0.1f,0.3f);
 		mReceiveGiftItemCounter = 0;
 		mSendGiftItemCounter = 0;
 		mInviteItemCounter = 0;

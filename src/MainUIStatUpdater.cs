@@ -192,17 +192,15 @@ public class MainUIStatUpdater : MonoBehaviour
         PlayerDisplayName.text = pPlayerData.mPlayerName;
 
         // The rank number is added to the key, for example rank 3 looks up "GAME.PlayerRank3".
-        string pPlayerRank = "GAME.PlayerRank" + pPlayerData.mPlayerRank;
-        pPlayerData.mPlayerRankStr = mLangMan.GetTextValue(pPlayerRank);
+        string pPlayerRankKey = "GAME.PlayerRank" + pPlayerData.mPlayerRank;
+        pPlayerData.mPlayerRankStr = mLangMan.GetTextValue(pPlayerRankKey);
         TextRank.GetComponent<Text>().text = pPlayerData.mPlayerRankStr;
 
         TextARA.GetComponent<Text>().text = GenMiscHelpers.FormatMoney(pPlayerData.mPlayerCashAra, true, 1000000) + " " + mLangMan.GetTextValue("GAME.Ara");
 
         TextMoney.GetComponent<Text>().text = GenMiscHelpers.FormatMoney(pPlayerData.mPlayerCashDollars, true, 100000000) + " P Coins";
 
-        string pTmpStr = pGenericData.mNumConcurrentPlayers + " " + mLangMan.GetTextValue("GAME.PlayersOnline");
-
-        TextPlayersOnline.GetComponent<Text>().text = pTmpStr;
+        TextPlayersOnline.GetComponent<Text>().text = pGenericData.mNumConcurrentPlayers + " " + mLangMan.GetTextValue("GAME.PlayersOnline");
 
         TextFriendsOnline.GetComponent<Text>().text = pGenericData.mNumFriendsOnline.ToString();
     }
@@ -223,7 +221,7 @@ public class MainUIStatUpdater : MonoBehaviour
             // Tables are always listed in the order 7, 2, 5 seats. The config and stats replies
             // are matched to buttons by position, so ReceivedRoomStats and RoomConfigReceived must
             // use this same order.
-            int[] pPlyrTotals = new int[] { 7, 2, 5 };
+            int[] pPlyrTotals = new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two, MpRoomSizes.MPRS01_Five };
             for (int p = 0; p < pPlyrTotals.Length; p++)
             {
                 if (!mRoomsOnServer[i].mRoomData.ContainsKey(pPlyrTotals[p]))
@@ -256,16 +254,16 @@ public class MainUIStatUpdater : MonoBehaviour
     private void RoomConfigReceived(ServerEvent pEvent)
     {
         byte[] pState = null;
-        float[] pScripts = null;
+        float[] pRakes = null;
         short[] pPlyrMax = null;
-        short[] pPlyrCount = null;
-        ulong[] pLockUIMask = null;
-        long[] pTotalBets = null;
-        short[] pBetMultiplier = null;
+        short[] pBlindMins = null;
+        ulong[] pPotMax = null;
+        long[] pMaxBuyIns = null;
+        short[] pBuyInMinXs = null;
 
-        // Reply values are read by position in this order: state, scripts, max players, player
-        // count, the same slot as max players again, lock mask, total bets, multiplier. A value
-        // that is missing stays null.
+        // Reply values are read by position in this order: state, rakes, rake max, blind min,
+        // blind rounds (into pPlyrMax again, over the rake max), pot max, max buy-ins, min buy-in
+        // multiple. A value that is missing stays null.
         System.Collections.IEnumerator serverEvtEnm = pEvent.mParams.GetEnumerator();
         if (serverEvtEnm.MoveNext())
         {
@@ -273,7 +271,7 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pScripts = (float[])serverEvtEnm.Current;
+            pRakes = (float[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -281,7 +279,7 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pPlyrCount = (short[])serverEvtEnm.Current;
+            pBlindMins = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -289,40 +287,40 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pLockUIMask = (ulong[])serverEvtEnm.Current;
+            pPotMax = (ulong[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
-            pTotalBets = (long[])serverEvtEnm.Current;
+            pMaxBuyIns = (long[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
-            pBetMultiplier = (short[])serverEvtEnm.Current;
+            pBuyInMinXs = (short[])serverEvtEnm.Current;
         }
 
         // pLength is worked out but not used afterwards; the loop below is bounded by the button
         // count.
-        int pLength = pScripts.Length;
+        int pLength = pRakes.Length;
         if (pLength > 0)
         {
             pLength = pPlyrMax.Length;
         }
 
-        pLength = pTotalBets.Length;
-        if (pLockUIMask.Length > pLength)
+        pLength = pMaxBuyIns.Length;
+        if (pPotMax.Length > pLength)
         {
-            pLength = pLockUIMask.Length;
+            pLength = pPotMax.Length;
         }
 
         var pAllTablesButtns = new List<GameObject>();
         for (int i = 0; i < mRoomsOnServer.Length; i++)
         {
-            if (mRoomsOnServer[i].mRoomData.ContainsKey(7))
-                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[7]);
-            if (mRoomsOnServer[i].mRoomData.ContainsKey(2))
-                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[2]);
-            if (mRoomsOnServer[i].mRoomData.ContainsKey(5))
-                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[5]);
+            if (mRoomsOnServer[i].mRoomData.ContainsKey(MpRoomSizes.MPRS02_Seven))
+                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[MpRoomSizes.MPRS02_Seven]);
+            if (mRoomsOnServer[i].mRoomData.ContainsKey(MpRoomSizes.MPRS01_Two))
+                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[MpRoomSizes.MPRS01_Two]);
+            if (mRoomsOnServer[i].mRoomData.ContainsKey(MpRoomSizes.MPRS01_Five))
+                pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[MpRoomSizes.MPRS01_Five]);
         }
 
 
@@ -346,10 +344,11 @@ public class MainUIStatUpdater : MonoBehaviour
                         pTableCtrl.alpha = 1.0f;
                     }
 
-                    // The label shows count times multiplier, then count, for example 6 and 50
-                    // give "300::6". A long is used so the product cannot overflow.
-                    long pBetAmt = (long)pPlyrCount[i] * (long)pBetMultiplier[i];
-                    pAllTablesButtns[i].transform.Find("Text_Table_Size").GetComponent<Text>().text = string.Format("{0}::{1}", pBetAmt, pPlyrCount[i]);
+                    // The label shows the minimum buy-in (blind min times the min buy-in multiple),
+                    // then the blind min, for example 6 and 50 give "300::6". A long is used so the
+                    // product cannot overflow.
+                    long pMinBuyIn = (long)pBlindMins[i] * (long)pBuyInMinXs[i];
+                    pAllTablesButtns[i].transform.Find("Text_Table_Size").GetComponent<Text>().text = string.Format("{0}::{1}", pMinBuyIn, pBlindMins[i]);
                 }
             }
         }
@@ -375,7 +374,7 @@ public class MainUIStatUpdater : MonoBehaviour
 
         for (int i = 0; i < mRoomsOnServer.Length; i++)
         {
-            int[] pPlyrTotals = new int[] { 7, 2, 5 };
+            int[] pPlyrTotals = new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two, MpRoomSizes.MPRS01_Five };
             for(int p = 0; p < pPlyrTotals.Length; p++)
             {
                 if (!mRoomsOnServer[i].mRoomData.ContainsKey(pPlyrTotals[p]))
@@ -399,22 +398,22 @@ public class MainUIStatUpdater : MonoBehaviour
     private void ReceivedRoomStats(ServerEvent pEvent)
     {
         short[] pRoomType = null;
-        short[] pTotalPlyrInARoom = null;
-        short[] pRoomPlayerMax = null;
+        short[] pPlyrMax = null;
+        short[] pPlyrInRoom = null;
         short[] pNumRoomInfo = null;
-        short[] pRoomID = null;
+        short[] pBetLvl = null;
         
 
         System.Collections.IEnumerator serverEvtEnm = pEvent.mParams.GetEnumerator();
-        // Stats replies are read by position in this order: max players, players in room, room
-        // type, room ID, number of rooms. The labels below print the first two as "(max/in room)".
+        // Stats replies are read by position in this order: players in room, max players, room
+        // type, bet level, number of rooms. The labels below print the first two as "(in room/max)".
         if (serverEvtEnm.MoveNext())
         {
-            pRoomPlayerMax = (short[])serverEvtEnm.Current;
+            pPlyrInRoom = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
-            pTotalPlyrInARoom = (short[])serverEvtEnm.Current;
+            pPlyrMax = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -422,7 +421,7 @@ public class MainUIStatUpdater : MonoBehaviour
         }
         if (serverEvtEnm.MoveNext())
         {
-            pRoomID = (short[])serverEvtEnm.Current;
+            pBetLvl = (short[])serverEvtEnm.Current;
         }
         if (serverEvtEnm.MoveNext())
         {
@@ -433,52 +432,52 @@ public class MainUIStatUpdater : MonoBehaviour
         var pAllTablesRoomIds = new List<int>();
         for (int i = 0; i < mRoomsOnServer.Length; i++)
         {
-            int[] pPlyrTotals = new int[] { 7, 2, 5 };
+            int[] pPlyrTotals = new int[] { MpRoomSizes.MPRS02_Seven, MpRoomSizes.MPRS01_Two, MpRoomSizes.MPRS01_Five };
             for (int p = 0; p < pPlyrTotals.Length; p++)
             {
                 if (!mRoomsOnServer[i].mRoomData.ContainsKey(pPlyrTotals[p]))
                     continue;
 
                 pAllTablesButtns.AddRange(mRoomsOnServer[i].mRoomButtons[pPlyrTotals[p]]);
-                RoomDataForMatch[] mRoomData = mRoomsOnServer[i].mRoomData[pPlyrTotals[p]];
-                int[] roomids = new int[mRoomData.Length];
-                for (int j = 0; j < mRoomData.Length; j++)
+                RoomDataForMatch[] rooms = mRoomsOnServer[i].mRoomData[pPlyrTotals[p]];
+                int[] roomids = new int[rooms.Length];
+                for (int j = 0; j < rooms.Length; j++)
                 {
-                    roomids[j] = mRoomData[j].mRoomID;
+                    roomids[j] = rooms[j].mRoomID;
                 }
                 pAllTablesRoomIds.AddRange(roomids);
             }
         }
         // Player totals in three groups: Texas Hold'em tables with room ID 0, other Texas Hold'em
         // tables, and all other game types. RoomPlrsOnline may have at most 3 entries.
-        int[] pTmpRoomTypes = new int[3];
+        int[] pPlrsOnline = new int[3];
 
 
-        if (pRoomID != null)
+        if (pBetLvl != null)
         {
-            // Values are written only when the room ID count matches the button count, so index i
+            // Values are written only when the bet level count matches the button count, so index i
             // lines up with the 7, 2, 5 ordering built above.
-            if (pRoomID.Length == pAllTablesButtns.Count)
+            if (pBetLvl.Length == pAllTablesButtns.Count)
             {
                 for (int i = 0; i < pAllTablesButtns.Count; ++i)
                 {
                     GameObject pButton = pAllTablesButtns[i];
-                    pButton.transform.Find("Text_Players").GetComponent<Text>().text = string.Format("({0}/{1})", pRoomPlayerMax[i], pTotalPlyrInARoom[i]);
+                    pButton.transform.Find("Text_Players").GetComponent<Text>().text = string.Format("({0}/{1})", pPlyrInRoom[i], pPlyrMax[i]);
                     pButton.transform.Find("Text_ActiveRooms").GetComponent<Text>().text = string.Format("{0}: {1}", "Rooms", pNumRoomInfo[i]);
                     if (pRoomType[i] == MpRoomTypes.MPRT01_TexasHoldem)
                     {
                         if(pAllTablesRoomIds[i] == 0)
                         {
-                            pTmpRoomTypes[0] += pRoomPlayerMax[i];
+                            pPlrsOnline[0] += pPlyrInRoom[i];
                         }
                         else
                         {
-                            pTmpRoomTypes[1] += pRoomPlayerMax[i];
+                            pPlrsOnline[1] += pPlyrInRoom[i];
                         }
                     }
                     else
                     {
-                        pTmpRoomTypes[2] += pRoomPlayerMax[i];
+                        pPlrsOnline[2] += pPlyrInRoom[i];
                     }
                 }
             }
@@ -491,8 +490,8 @@ public class MainUIStatUpdater : MonoBehaviour
         int Ttl = 0;
         for (int i = 0; i < RoomPlrsOnline.Length; i++)
         {
-            Ttl += pTmpRoomTypes[i];
-            RoomPlrsOnline[i].text = string.Format("{0}: {1}", mLangMan.GetTextValue("UI.Players"), pTmpRoomTypes[i]);
+            Ttl += pPlrsOnline[i];
+            RoomPlrsOnline[i].text = string.Format("{0}: {1}", mLangMan.GetTextValue("UI.Players"), pPlrsOnline[i]);
         }
 
         // The config request is sent only after the first stats reply, because it needs the tables

@@ -355,8 +355,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
         string radId = "UI.Raise";
         string callId = "UI.Call";
         string checkID = "UI.CheckOrCall";
-        String betTempStr = String.Empty;
-        String callTempStr = String.Empty;
+        String callLabelStr = String.Empty;
+        String raiseLabelStr = String.Empty;
 
         // When check is allowed, slot 1 becomes Check and slot 0 shows Bet. A pending call is then
         // moved to slot 0 as All In, or as Call when no raise is possible.
@@ -414,8 +414,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
                 }
             }
 
-             betTempStr = this.mLangManager.GetTextValue(callId);
-             callTempStr = this.mLangManager.GetTextValue(radId);
+             callLabelStr = this.mLangManager.GetTextValue(callId);
+             raiseLabelStr = this.mLangManager.GetTextValue(radId);
         }
         else
         {
@@ -458,8 +458,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
                 }
             }
 
-             betTempStr = this.mLangManager.GetTextValue(callId);
-             callTempStr = this.mLangManager.GetTextValue(radId);
+             callLabelStr = this.mLangManager.GetTextValue(callId);
+             raiseLabelStr = this.mLangManager.GetTextValue(radId);
         }
 
 
@@ -467,7 +467,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
 
         // checkID is a format string with two slots, filled here with the current call and raise
         // label texts.
-        this.BigWinTextHandler.ShowWinText(String.Format(this.mLangManager.GetTextValue(checkID), betTempStr, callTempStr), String.Empty, pMoveData.mMoveTime, 0.1f);
+        this.BigWinTextHandler.ShowWinText(String.Format(this.mLangManager.GetTextValue(checkID), callLabelStr, raiseLabelStr), String.Empty, pMoveData.mMoveTime, 0.1f);
 
         this.PlaybuttonUI.Enable(0.3f, enable, this.mPlayButtonMode, label);
         this.PlayerPanel.GetComponent<PlayPlayerPortrait>().ShowMoveTimer(pMoveData.mMoveTime);

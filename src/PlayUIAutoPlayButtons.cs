@@ -9,7 +9,7 @@ public class PlayUIAutoPlayButtons : MonoBehaviour
 {
 	public const int mIxCall = 0;
 	public const int mIxCheckFold = 1;
-	public const int mIxFold = 2;
+	public const int mIxCheck = 2;
 
 	public GameObject[] Toggles;
 

@@ -87,7 +87,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
                 int toggledItem = this.AutoPlayHandler.GetMove();
 
                 //Check / Call toggle
-                if (toggledItem == 0)
+                if (toggledItem == PlayUIAutoPlayButtons.mIxCall)
                 {
                     // Reset first so that, if neither check nor call is allowed, no move is sent
                     // this frame.
@@ -118,7 +118,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
                     }
                 }
                 //Check toggle
-                else if (toggledItem == 2)
+                else if (toggledItem == PlayUIAutoPlayButtons.mIxCheck)
                 {
                     // If check is not allowed, this toggle leaves any earlier selection unchanged.
                     foreach (short move in this.mMoveData.mAllowedMoves)
@@ -131,7 +131,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
                     }
                 }
                 //Check / Fold toggle
-                else if (toggledItem == 1)
+                else if (toggledItem == PlayUIAutoPlayButtons.mIxCheckFold)
                 {
                     // Fold is the fallback, and a free check replaces it whenever the server
                     // allows one.

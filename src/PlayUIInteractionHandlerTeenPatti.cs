@@ -85,7 +85,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 
                 // Auto-play 0 bets the minimum raise, but only when it is positive. Otherwise
                 // nothing is sent.
-                if (pressedAutoPlayButton == 0)
+                if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxCall)
                 {
                     if (mMoveData.mMinimumRaise > 0)
                     {
@@ -94,13 +94,13 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                         mMove = 1;
                     }
                 }
-                else if (pressedAutoPlayButton == 2)
+                else if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxFold)
                 {
                     mMove = 3;
                     mMoveIsMade = true;
                     mCashMove = 0;
                 }
-                else if (pressedAutoPlayButton == 1)
+                else if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxRaise)
                 {
                     if (this.mMoveData.mMaxRaise > 0)
                     {

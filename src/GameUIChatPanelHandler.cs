@@ -108,7 +108,7 @@ public class GameUIChatPanelHandler : MonoBehaviour
 
     private void SendChatText(string pText)
     {
-        ClientMessageSender.SendTextMessage(759, pText, -1.0f);
+        ClientMessageSender.SendTextMessage(NetworkMessageIDs.ClientSendsChatText, pText, -1.0f);
     }
 
     

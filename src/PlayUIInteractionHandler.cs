@@ -487,7 +487,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
     public void OnVariationPick(short pVarID)
     {
         // The code is 757, the server's message id for a variation pick.
-        ClientMessageSender.SendIntMessage(757, pVarID);
+        ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsVariationPick, pVarID);
     }
 
     public void OnPlayerProfileClicked(int pID)

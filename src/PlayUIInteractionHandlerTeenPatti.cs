@@ -209,7 +209,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         }
         else if (this.mPlayButtonMode[pMoveId] == PlayUIPlayButtons.mIxSeeCards)
         {
-            ClientMessageSender.SendIntMessage(901, 1);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsPlayerCardSeen, 1);
         }
         else if (this.mPlayButtonMode[pMoveId] == PlayUIPlayButtons.mIxSideshow)
         {
@@ -221,8 +221,8 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
             this.mRaiseButtonPressed = false;
             this.HidePlayUI();
             this.PlayerPanel.GetComponent<PlayPlayerPortrait>().HideMoveTimer();
-            ClientMessageSender.SendIntMessage(901, 1);
-            ClientMessageSender.SendIntMessage(902, 0);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsPlayerCardSeen, 1);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientRequestsSideShow, 0);
         }
         else
         {
@@ -371,12 +371,12 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         if (pAccepted)
         {
             GenLog.Log("Sideshow Accepted");
-            ClientMessageSender.SendIntMessage(903, 1);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsSideShowResult, 1);
         }
         else
         {
             GenLog.Log("Sideshow Declined");
-            ClientMessageSender.SendIntMessage(903, 0);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsSideShowResult, 0);
         }
     }
     public void OnDealerClicked()

@@ -68,11 +68,11 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         // Slot index to server move code. Bet is 1, See Cards 5, Sideshow 2, Show 4 and Fold 3,
         // which matches the slot mapping in StartMoveTimerTeenPatti.
         this.mMoveTranslateTable = new short[5];
-        this.mMoveTranslateTable[0] = 1;
-        this.mMoveTranslateTable[1] = 5;
-        this.mMoveTranslateTable[2] = 2;
-        this.mMoveTranslateTable[3] = 4;
-        this.mMoveTranslateTable[4] = 3;
+        this.mMoveTranslateTable[0] = TPBetType.TPBT_BET;
+        this.mMoveTranslateTable[1] = TPBetType.TPBT_SEECARDS;
+        this.mMoveTranslateTable[2] = TPBetType.TPBT_SIDESHOW;
+        this.mMoveTranslateTable[3] = TPBetType.TPBT_SHOW;
+        this.mMoveTranslateTable[4] = TPBetType.TPBT_PACK;
     }
 
     void Update()
@@ -91,12 +91,12 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                     {
                         mMoveIsMade = true;
                         mCashMove = mMoveData.mMinimumRaise;
-                        mMove = 1;
+                        mMove = TPBetType.TPBT_BET;
                     }
                 }
                 else if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxFold)
                 {
-                    mMove = 3;
+                    mMove = TPBetType.TPBT_PACK;
                     mMoveIsMade = true;
                     mCashMove = 0;
                 }
@@ -116,7 +116,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                         {
                             mCashMove = mMoveData.mMaxRaise;
                         }
-                        mMove = 1;
+                        mMove = TPBetType.TPBT_BET;
                     }
                 }
 
@@ -129,7 +129,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                 mMove = this.mMoveTranslateTable[mSelectedAutoMove];
                 // Only a bet reads the slider. Other moves keep the mCashMove already set, such as
                 // the show amount or 0.
-                if (this.mMove == 1)
+                if (this.mMove == TPBetType.TPBT_BET)
                 {
                     this.mCashMove = this.BetSlider.GetBetValue();
                 }
@@ -280,32 +280,32 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 
         foreach (short movId in pMoveData.mAllowedMoves)
         {
-            if (movId == 1)
+            if (movId == TPBetType.TPBT_BET)
             {
                 this.PlaybuttonUI.ChangeButtonLabel(0, this.mLangManager.GetTextValue("UI.TeenPatti.BetCAPS"));
                 this.PlaybuttonUI.ButtonEnable(0, true);
                 buttonIds[0] = -1;
                 continue;
             }
-            else if (movId == 4)
+            else if (movId == TPBetType.TPBT_SHOW)
             {
                 this.PlaybuttonUI.ButtonEnable(3, true);
                 buttonIds[3] = -1;
                 continue;
             }
-            else if (movId == 2)
+            else if (movId == TPBetType.TPBT_SIDESHOW)
             {
                 this.PlaybuttonUI.ButtonEnable(2, true);
                 buttonIds[2] = -1;
                 continue;
             }
-            else if (movId == 3)
+            else if (movId == TPBetType.TPBT_PACK)
             {
                 this.PlaybuttonUI.ButtonEnable(4, true);
                 buttonIds[4] = -1;
                 continue;
             }
-            else if (movId == 5)
+            else if (movId == TPBetType.TPBT_SEECARDS)
             {
                 this.PlaybuttonUI.ButtonEnable(1, true);
                 buttonIds[1] = -1;

@@ -108,11 +108,11 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 
                         // Player status 0 uses the seen maximum and status 1 the blind maximum.
                         // Any other status keeps the previous mCashMove.
-                        if (mMoveData.mPlayerStatus == 0)
+                        if (mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_SEEN)
                         {
                             mCashMove = mMoveData.mMaxRaiseSeen;
                         }
-                        else if (mMoveData.mPlayerStatus == 1)
+                        else if (mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_BLIND)
                         {
                             mCashMove = mMoveData.mMaxRaise;
                         }
@@ -176,7 +176,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                 this.BetSlider.ToggleVisibility(true);
 
                 long incr = 10L;
-                if (this.mMoveData.mPlayerStatus == 1)
+                if (this.mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_BLIND)
                 {
                     // Step is 10, dropping to 1 when the range is narrower than 10. For example, a
                     // range of 20..25 gives a step of 1.
@@ -186,7 +186,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                     }
                     this.BetSlider.SetupSlider(this.mMoveData.mMinimumRaise, this.mMoveData.mMinimumRaise, this.mMoveData.mMaxRaise, incr);
                 }
-                else if (this.mMoveData.mPlayerStatus == 0)
+                else if (this.mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_SEEN)
                 {
                     if (this.mMoveData.mMaxRaiseSeen - this.mMoveData.mMinimumRaiseSeen < incr)
                     {

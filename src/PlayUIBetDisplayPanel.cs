@@ -120,11 +120,11 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 			}
 			// Types 1 and 6 replace the amount with a localization key and hand it to
 			// LangObjectNamer to translate.
-			if(pBetType == 1 || pBetType == 6){
-				if(pBetType == 1){
+			if(pBetType == MpBetType.MPBT_Check || pBetType == MpBetType.MPBT_Fold){
+				if(pBetType == MpBetType.MPBT_Check){
 					text.text = "Game.Check";
 				}
-				else if(pBetType == 6){
+				else if(pBetType == MpBetType.MPBT_Fold){
 					text.text = "Game.Folded";
 				}
 				LangObjectNamer loComp = go.AddComponent<LangObjectNamer>();
@@ -159,11 +159,11 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 			else{
 				text.text = betStr;
 			}
-			if(pBetType == 1 || pBetType == 6){
-				if(pBetType == 1){
+			if(pBetType == MpBetType.MPBT_Check || pBetType == MpBetType.MPBT_Fold){
+				if(pBetType == MpBetType.MPBT_Check){
 					text.text = "Game.Check";
 				}
-				else if(pBetType == 6){
+				else if(pBetType == MpBetType.MPBT_Fold){
 					text.text = "Game.Folded";
 				}
 				LangObjectNamer loComp = go.AddComponent<LangObjectNamer>();
@@ -232,7 +232,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 				text.text = betStr;
 			}
 			// Teen Patti variant: only type 3 swaps in a localization key.
-			if(pBetType == 3){
+			if(pBetType == TPBetType.TPBT_PACK){
 				text.text = "UI.TeenPatti.Pack";
 				LangObjectNamer loComp = go.AddComponent<LangObjectNamer>();
 				// Now give it the target LangObjectNamer key

@@ -121,7 +121,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 		Enable(TpJokerMultiCG, false);
 		Enable(TpFoldingJokerCG, false);
 
-		if (pGameType == 11)
+		if (pGameType == (short)MPGameTypes.GT32_Fix_Alter)
 		{
 			Enable(TpFixAlterCG, true);
 
@@ -148,7 +148,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			TpFixAlterCardDisplayOnShowDropdown.AddOptions(dropDownList);
 			TpFixAlterCardDisplayOnShowDropdown.value = 1;
 		}
-		else if (pGameType == 14)
+		else if (pGameType == (short)MPGameTypes.GT35_LittiJoker)
 		{
 			Enable(TpLittiCG, true);
 
@@ -176,7 +176,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			TpLittiCardDisplayOnShowDropdown.value = 1;
 
 		}
-		else if (pGameType == 15)
+		else if (pGameType == (short)MPGameTypes.GT36_CloseTo)
 		{
 			Enable(TpCloseToCG, true);
 
@@ -201,7 +201,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			TpCloseToDropdown2.value = PlayerPrefs.GetInt("TpCloseToDropdown2", 0);
 			TpCloseToDropdown3.value = PlayerPrefs.GetInt("TpCloseToDropdown3", 0);
 		}
-		else if (pGameType == 16)
+		else if (pGameType == (short)MPGameTypes.GT37_FixedJoker)
 		{
 			Enable(TpJokerMultiCG, true);
 
@@ -240,7 +240,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			TpJokerMultiDropdown4.value = PlayerPrefs.GetInt("TpJokerMultiDropdown4", 5);
 			
 		}
-		else if (pGameType == 17)
+		else if (pGameType == (short)MPGameTypes.GT38_FoldingJokers)
 		{
 			Enable(TpFoldingJokerCG, true);
 			
@@ -260,7 +260,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 
 	public void OnOkClicked()
 	{
-		if (mGameType == 11)
+		if (mGameType == (short)MPGameTypes.GT32_Fix_Alter)
 		{
 			long[] lLongs = new long[2];
 			// The chosen option's text is parsed back to a number, so option texts must stay
@@ -277,7 +277,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			mTimer = 0;
 			Hide();
 		}
-		else if (mGameType == 14)
+		else if (mGameType == (short)MPGameTypes.GT35_LittiJoker)
 		{
 			long[] lLongs = new long[1];
 			lLongs[0] = System.Convert.ToInt64(TpLittiCard1Dropdown.options[TpLittiCard1Dropdown.value].text);
@@ -291,7 +291,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			Hide();
 			PlayerPrefs.SetInt("TpLittiCard1Dropdown", TpLittiCard1Dropdown.value);
 		}
-		else if (mGameType == 15)
+		else if (mGameType == (short)MPGameTypes.GT36_CloseTo)
 		{
 			// Digits combine as hundreds, tens and units, e.g. 7, 2, 5 gives 725; the initial 700
 			// is overwritten.
@@ -311,7 +311,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			PlayerPrefs.SetInt("TpCloseToDropdown2", TpCloseToDropdown2.value);
 			PlayerPrefs.SetInt("TpCloseToDropdown3", TpCloseToDropdown3.value);
 		}
-		else if (mGameType == 16)
+		else if (mGameType == (short)MPGameTypes.GT37_FixedJoker)
 		{
 			// One amount per joker: index 0 sends one value, index 2 sends three.
 			long[] lLongs = new long[TpJokerMultiDropdown1.value + 1];
@@ -342,7 +342,7 @@ public class PlayUIVariationOptionsChooser : MonoBehaviour {
 			PlayerPrefs.SetInt("TpJokerMultiDropdown3", TpJokerMultiDropdown3.value);
 			PlayerPrefs.SetInt("TpJokerMultiDropdown4", TpJokerMultiDropdown4.value);
 		}
-		else if (mGameType == 17)
+		else if (mGameType == (short)MPGameTypes.GT38_FoldingJokers)
 		{
 			long[] lLongs = new long[1];
 			lLongs[0] = System.Convert.ToInt64(TpFoldingJokerDD1.options[TpFoldingJokerDD1.value].text);

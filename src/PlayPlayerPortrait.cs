@@ -182,7 +182,7 @@ public class PlayPlayerPortrait : MonoBehaviour
   {
     foreach (Animator animator in mCardAnimators)
     {
-      animator.SetInteger("CardState", 0);
+      animator.SetInteger("CardState", (int)IcAnimState.IC_ANIM_OFF);
     }
 
     foreach (GameObject emblem in CardsHeld)

@@ -342,7 +342,7 @@ public class PlayUIInitUI : MonoBehaviour
 			lOpp.ShowCards();
 			// Dealt as many as the own seat; all the slots when it is not dealt in.
 			for (int i = mOwnCards != null ? mOwnCards.Length : lOpp.CardsHeld.Length; i < lOpp.CardsHeld.Length; i++)
-				lOpp.CardsHeld[i].GetComponent<Animator>().SetInteger("CardState", 0);
+				lOpp.CardsHeld[i].GetComponent<Animator>().SetInteger("CardState", (int)IcAnimState.IC_ANIM_OFF);
 			aTargets.Add(lOpp.gameObject);
 		}
 		if (aTargets.Count > 0)

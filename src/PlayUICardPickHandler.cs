@@ -214,7 +214,7 @@ public class PlayUICardPickHandler : MonoBehaviour
         foreach (var cards in pCards)   {
             foreach (var card in cards)
             {
-                GameObject cardObj  = (GameObject)Instantiate(CommunityCardPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+                GameObject cardObj  = Instantiate(CommunityCardPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
                 cardObj.GetComponent<Image>().sprite = GenMiscHelpers.GetCardSprite(card, false);
 
                 cardObj.transform.SetParent(CommunityCardParent.transform);
@@ -246,7 +246,7 @@ public class PlayUICardPickHandler : MonoBehaviour
         for (int i = 0; i < pCards.Length; i++)
         {
             Sprite cardSprite  = GenMiscHelpers.GetCardSprite(pCards[i], false);
-            GameObject cardObj = (GameObject)Instantiate(CardsPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
+            GameObject cardObj = Instantiate(CardsPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity);
             cardObj.transform.SetParent(CardsBase.transform);
             cardObj.transform.localScale = new Vector3(baseScale.x, baseScale.y, baseScale.z);
 
@@ -274,7 +274,7 @@ public class PlayUICardPickHandler : MonoBehaviour
 
     public void ShowInfoDialog(string pStringID)
     {
-        GameObject dlgObj    = (GameObject)Instantiate(InfoDialog, CanvasObj.transform.position, Quaternion.identity);
+        GameObject dlgObj    = Instantiate(InfoDialog, CanvasObj.transform.position, Quaternion.identity);
         // The parent is set after Instantiate, so the dialog keeps its world position at the
         // canvas origin.
         dlgObj.transform.parent = CanvasObj.transform;

@@ -165,7 +165,7 @@ public class PlayUIDealerHandler : MonoBehaviour
     private void DealACard(ref CardDealData pCardDealData)
     {
         GenLog.Assert(pCardDealData.mTarget != null);
-        GameObject cardObj = (GameObject)Instantiate(CardPrefab, this.mStartPos, Quaternion.identity);
+        GameObject cardObj = Instantiate(CardPrefab, this.mStartPos, Quaternion.identity);
         cardObj.transform.SetParent(pCardDealData.mTarget.transform, true);
         cardObj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 

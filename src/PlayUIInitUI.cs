@@ -365,7 +365,7 @@ public class PlayUIInitUI : MonoBehaviour
 			SetCash(aSeat, mSeatCash[aSeat] - pCash[i] + mSeatBets[aSeat]);
 			mSeatBets[aSeat] = IsTeenPatti() ? 0 : pCash[i];
 
-			GameObject aPanelObj = (GameObject)Instantiate(BetPanelPrefab, aSeatObj.transform.position, Quaternion.identity);
+			GameObject aPanelObj = Instantiate(BetPanelPrefab, aSeatObj.transform.position, Quaternion.identity);
 			aPanelObj.transform.SetParent(aSeatObj.transform, false);
 			PlayUIBetDisplayPanel aPanel = aPanelObj.GetComponent<PlayUIBetDisplayPanel>();
 			bool aFolded;

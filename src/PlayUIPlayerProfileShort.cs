@@ -157,7 +157,7 @@ public class PlayUIPlayerProfileShort : MonoBehaviour
             // update the UI with received info
             PlayerName.text = ss[0];
             // sl[0] is the money shown, formatted with a threshold argument of 1000000.
-            PlayerMoney.text = GenMiscHelpers.FormatMoney((long)sl[0], true, 1000000);
+            PlayerMoney.text = GenMiscHelpers.FormatMoney(sl[0], true, 1000000);
             // Also stores the ID so that a later Add Friend click sends it to the server.
             PlayerID.text = mThePlayerID = ss[1];
             int thePlayerStatsIndex = si[0];

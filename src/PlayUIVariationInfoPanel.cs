@@ -107,7 +107,7 @@ public class PlayUIVariationInfoPanel : MonoBehaviour {
 		{
 			return;
 		}
-		mAnimInfoObj = (GameObject)GameObject.Instantiate(AnimInfoPrefab, new Vector3(0, 0, 0), Quaternion.identity);
+		mAnimInfoObj = GameObject.Instantiate(AnimInfoPrefab, new Vector3(0, 0, 0), Quaternion.identity);
 		// Parent to this object first so the anchors below place it relative to this panel's
 		// bottom-right corner, then reparent keeping world position so it is drawn under
 		// PositionParent.

@@ -131,16 +131,15 @@ public class PlayUIPlayButtons : MonoBehaviour
         }
         else
         {
-            // Despite the name, this is true when any button is enabled, so the error logs only
-            // when every flag is false.
-            bool allDisabled = false;
+            // True when any button is enabled, so the error logs only when every flag is false.
+            bool anyEnabled = false;
 
             foreach (bool b in pEnableVec)
             {
-                allDisabled = allDisabled || b;
+                anyEnabled = anyEnabled || b;
             }
 
-            if (allDisabled == false)
+            if (anyEnabled == false)
             {
                 GenLog.LogError("{0} Enable(): ALL BUTTONS ARE DISABLED!", this.GetType().FullName);
             }

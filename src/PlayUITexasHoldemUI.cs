@@ -264,21 +264,21 @@ public class PlayUITexasHoldemUI : MonoBehaviour
     public void ShowCardBacks(short[] pCardBacks)
     {
         // list up the images per deal packet
-        List<Image[]> A = new List<Image[]>();
-        A.Add(mSprDeal1);
-        A.Add(mSprDeal2);
-        A.Add(mSprDeal3);
+        List<Image[]> dealImages = new List<Image[]>();
+        dealImages.Add(mSprDeal1);
+        dealImages.Add(mSprDeal2);
+        dealImages.Add(mSprDeal3);
 
         // list up the animators per deal packet
-        List<Animator[]> B = new List<Animator[]>();
-        B.Add(mAnimatorDeal1);
-        B.Add(mAnimatorDeal2);
-        B.Add(mAnimatorDeal3);
+        List<Animator[]> dealAnimators = new List<Animator[]>();
+        dealAnimators.Add(mAnimatorDeal1);
+        dealAnimators.Add(mAnimatorDeal2);
+        dealAnimators.Add(mAnimatorDeal3);
 
-        for (int i = 0; i < pCardBacks.Length && i < A.Count; i++)
+        for (int i = 0; i < pCardBacks.Length && i < dealImages.Count; i++)
         {
-            Image[] images = A[i];
-            Animator[] animators = B[i];
+            Image[] images = dealImages[i];
+            Animator[] animators = dealAnimators[i];
             for (int j = 0; j < pCardBacks[i] && j < images.Length; j++)
             {
                 images[j].sprite = CardBack;

@@ -69,11 +69,11 @@ public class PlayUIRebuyDialog : MonoBehaviour
 
         ReBuy.isOn = false;
 
-        LangObjectNamer LangMngr = TextCashBalance.gameObject.GetComponent<LangObjectNamer>();
+        LangObjectNamer balanceNamer = TextCashBalance.gameObject.GetComponent<LangObjectNamer>();
         // Fills the balance into the localized label text, e.g. "{0}: " plus the formatted
         // balance.
-        LangMngr.FormatString = "{0}: " + GenMiscHelpers.FormatMoney(pCashBalance, true, 1000000);
-        LangMngr.UpdateText();
+        balanceNamer.FormatString = "{0}: " + GenMiscHelpers.FormatMoney(pCashBalance, true, 1000000);
+        balanceNamer.UpdateText();
 
         ShowDialog();
     }

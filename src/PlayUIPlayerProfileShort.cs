@@ -160,10 +160,10 @@ public class PlayUIPlayerProfileShort : MonoBehaviour
             PlayerMoney.text = GenMiscHelpers.FormatMoney(sl[0], true, 1000000);
             // Also stores the ID so that a later Add Friend click sends it to the server.
             PlayerID.text = mThePlayerID = ss[1];
-            int thePlayerStatsIndex = si[0];
+            int thePlayerRankIndex = si[0];
             // Rank index is capped at 6, so a rank of 9 reads the "GAME.PlayerRank6" key.
-            if(thePlayerStatsIndex > 6) thePlayerStatsIndex = 6; //no more than Superhero
-            PlayerRank.text = mLangManager.GetTextValue("GAME.PlayerRank" + thePlayerStatsIndex.ToString());
+            if(thePlayerRankIndex > 6) thePlayerRankIndex = 6; //no more than Superhero
+            PlayerRank.text = mLangManager.GetTextValue("GAME.PlayerRank" + thePlayerRankIndex.ToString());
             PlayerStats[0].text = si[1].ToString(); // handsplayed
             PlayerStats[1].text = si[2].ToString(); // handswon
             // The ratio comes as a fraction, 0.4567 shows as "45.7".

@@ -11,7 +11,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 	CanvasGroup mCanvasGrp;
 	int mState;
 	float mTimer;
-	float aDalpha;
+	float mDalpha;
 	bool mTimerSetup;
 	
 	// Use this for initialization
@@ -22,7 +22,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 		// as the timer ends.
 		if(!mTimerSetup){
 			mTimer = 0.3f;
-			aDalpha = 1f/0.3f;
+			mDalpha = 1f/0.3f;
 		}
 	}
 	
@@ -31,7 +31,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 	{
 		if(mState == 0){
 			mTimer -= Time.deltaTime;
-			mCanvasGrp.alpha += aDalpha*Time.deltaTime;
+			mCanvasGrp.alpha += mDalpha*Time.deltaTime;
 			if(mTimer <= 0){
 				mState = 1;
 			}
@@ -45,7 +45,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 				// Final fade lasts 0.1 s from the current alpha; e.g. alpha 0.8 gives a rate of 8
 				// per second. Destroy waits 0.01 s longer so the fade can finish.
 				mTimer = 0.1f;
-				aDalpha = mCanvasGrp.alpha/mTimer;
+				mDalpha = mCanvasGrp.alpha/mTimer;
 				UnityEngine.Object.Destroy(this.gameObject, mTimer + 0.01f);
 				mState = 99;
 			}
@@ -55,7 +55,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 			// After state 3 ends, state 2 counts down a timer that is already at or below zero, so
 			// removal starts on the next frame.
 			if(mCanvasGrp.alpha < 1f){
-				mCanvasGrp.alpha += aDalpha*Time.deltaTime;
+				mCanvasGrp.alpha += mDalpha*Time.deltaTime;
 			}
 			if(mCanvasGrp.alpha > 1f){
 				mCanvasGrp.alpha = 1f;
@@ -66,7 +66,7 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 		}
 		else if(mState == 99){
 			mTimer -= Time.deltaTime;
-			mCanvasGrp.alpha -= aDalpha*Time.deltaTime;
+			mCanvasGrp.alpha -= mDalpha*Time.deltaTime;
 			if(mCanvasGrp.alpha < 0){
 				mCanvasGrp.alpha = 0;
 			}
@@ -185,11 +185,11 @@ public class PlayUIBetDisplayPanel : MonoBehaviour
 		
 		IcObjectMoverTransform mover = this.gameObject.AddComponent<IcObjectMoverTransform>();
 		// Moves from the position under the new parent to the target's origin. The fade-in ends
-		// 0.1 s before the move; aDalpha 10/3 fills alpha in 0.3 s.
+		// 0.1 s before the move; mDalpha 10/3 fills alpha in 0.3 s.
 		mover.StartMove(rectTrans.anchoredPosition, new Vector2(0f,0f), pTimer, IcObjectMoverTransform.MovementMode.MM_Deccel);
 		mTimer = pTimer - 0.1f;
 		mState = 3;
-		aDalpha = 10f/3f;
+		mDalpha = 10f/3f;
 		mTimerSetup = true;
 	}
 

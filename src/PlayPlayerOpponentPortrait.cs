@@ -196,9 +196,9 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
     }
 
     // Clears the final-hand slots, not the held cards.
-    foreach (GameObject emblem in CardsDisplay)
+    foreach (GameObject cardObj in CardsDisplay)
     {
-      emblem.GetComponent<PlayUICard>().HideAll();
+      cardObj.GetComponent<PlayUICard>().HideAll();
     }
   }
 

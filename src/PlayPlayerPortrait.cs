@@ -185,9 +185,9 @@ public class PlayPlayerPortrait : MonoBehaviour
       animator.SetInteger("CardState", (int)IcAnimState.IC_ANIM_OFF);
     }
 
-    foreach (GameObject emblem in CardsHeld)
+    foreach (GameObject cardObj in CardsHeld)
     {
-      emblem.GetComponent<PlayUICard>().HideAll();
+      cardObj.GetComponent<PlayUICard>().HideAll();
     }
 
     // Resetting the count and hand makes ShowCards do nothing until new cards arrive.

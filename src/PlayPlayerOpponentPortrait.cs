@@ -389,8 +389,8 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
   //--| Function to add a speech bubble, always call before StartShowingChat |--
   public void AddSpeechBubble()
   {
-    Vector3 orivec = ChatPrefab.GetComponent<Transform>().localScale;
-    Vector3 orivec2 = ChatPrefab.GetComponent<Transform>().Find("Text_Chat").localScale;
+    Vector3 chatScale = ChatPrefab.GetComponent<Transform>().localScale;
+    Vector3 chatTextScale = ChatPrefab.GetComponent<Transform>().Find("Text_Chat").localScale;
 
     // The starting position is replaced by ChatOffset just below.
     GameObject chat = Instantiate(ChatPrefab, new Vector3(0, -30, 0), Quaternion.identity);
@@ -398,8 +398,8 @@ public class PlayPlayerOpponentPortrait : MonoBehaviour
 
     RectTransform trans = chat.GetComponent<RectTransform>();
     trans.anchoredPosition = ChatOffset;
-    chat.transform.localScale = new Vector3(orivec.x, orivec.y * ChatLocalScaleY, orivec.z);
-    chat.transform.Find("Text_Chat").transform.localScale = new Vector3(orivec2.x, orivec2.y * ChatLocalScaleY, orivec2.z);
+    chat.transform.localScale = new Vector3(chatScale.x, chatScale.y * ChatLocalScaleY, chatScale.z);
+    chat.transform.Find("Text_Chat").transform.localScale = new Vector3(chatTextScale.x, chatTextScale.y * ChatLocalScaleY, chatTextScale.z);
 
     // Optionally moved onto the main canvas, when one is set, 40 units lower and keeping its world
     // position.

@@ -410,8 +410,8 @@ public class PlayPlayerPortrait : MonoBehaviour
   //--| Function to add a speech bubble, always call before StartShowingChat |--
   public void AddSpeechBubble()
   {
-    Vector3 orivec = ChatPrefab.GetComponent<Transform>().localScale;
-    Vector3 orivec2 = ChatPrefab.GetComponent<Transform>().Find("Text_Chat").localScale;
+    Vector3 chatScale = ChatPrefab.GetComponent<Transform>().localScale;
+    Vector3 chatTextScale = ChatPrefab.GetComponent<Transform>().Find("Text_Chat").localScale;
 
     GameObject chat = Instantiate(ChatPrefab, new Vector3(0,0,0), Quaternion.identity);
     chat.transform.SetParent (gameObject.transform, false);
@@ -420,8 +420,8 @@ public class PlayPlayerPortrait : MonoBehaviour
     trans.anchoredPosition = ChatOffset;
     // Scales the prefab's Y by ChatLocalScaleY and leaves X and Z, for both the bubble and its
     // text.
-    chat.transform.localScale = new Vector3(orivec.x,orivec.y*ChatLocalScaleY,orivec.z);
-    chat.transform.Find("Text_Chat").transform.localScale = new Vector3(orivec2.x,orivec2.y*ChatLocalScaleY,orivec2.z);
+    chat.transform.localScale = new Vector3(chatScale.x,chatScale.y*ChatLocalScaleY,chatScale.z);
+    chat.transform.Find("Text_Chat").transform.localScale = new Vector3(chatTextScale.x,chatTextScale.y*ChatLocalScaleY,chatTextScale.z);
 
     //--| Parent the chat so it will move in unity's 2D UI coord sys ...
     chat.transform.SetParent(gameObject.transform.parent, true);

@@ -258,8 +258,7 @@ public class PlayPlayerPortrait : MonoBehaviour
     {
       if (cardIndex < pCards.Length)
       {
-        Sprite sprite = GenMiscHelpers.GetCardSprite(pCards[cardIndex], false);
-        cardObjImg.sprite = sprite;
+        cardObjImg.sprite = GenMiscHelpers.GetCardSprite(pCards[cardIndex], false);
         cardIndex++;
       }
       else

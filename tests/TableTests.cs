@@ -56,7 +56,7 @@ public class TableTests : IDisposable
 	{
 		SceneManager.LoadScene(pScene);
 		Tick(2);
-		Event(155, pOwnSeat, new short[] { (short)pOppSeat }, new string[] { pName }, new string[] { "" }, new long[] { 500 }, new short[] { 1 });
+		Event(NetworkMessageIDs.ServerSendOppData, pOwnSeat, new short[] { (short)pOppSeat }, new string[] { pName }, new string[] { "" }, new long[] { 500 }, new short[] { 1 });
 	}
 
 	void Event(int pID, params object[] pParams)
@@ -91,25 +91,25 @@ public class TableTests : IDisposable
 		ServerPlayParam aRound = GenLocalDataCache.GetPlayParamServer();
 		aRound.mCards = Cards(0, 12, 1, 12);
 		aRound.mGameCash = 400;
-		Event(158);
+		Event(NetworkMessageIDs.ServerSendRoundDataTexas);
 		Assert.Equal("400", Text("PlayUI/Seats/Player/Cash"));
 		Assert.Equal("cards_12", Get<Image>("PlayUI/Seats/Player/Cards/Card0").sprite.name);
 		Assert.Equal(1, Get<Animator>("PlayUI/Seats/Player/Cards/Card1").GetInteger("CardState"));
 		// Bob sat down after the hand began: no cards; Cy plays: as many as the own seat.
-		Event(155, 2, new short[] { 4 }, new string[] { "Cy" }, new string[] { "" }, new long[] { 500 }, new short[] { 4 });
-		Event(159, 2);
+		Event(NetworkMessageIDs.ServerSendOppData, 2, new short[] { 4 }, new string[] { "Cy" }, new string[] { "" }, new long[] { 500 }, new short[] { 4 });
+		Event(NetworkMessageIDs.ServerSendDealCards, 2);
 		Assert.Equal(0, Get<Animator>("PlayUI/Seats/Opponent1/Cards/Card0").GetInteger("CardState"));
 		Assert.Equal(1, Get<Animator>("PlayUI/Seats/Opponent2/Cards/Card1").GetInteger("CardState"));
 		Assert.Equal(0, Get<Animator>("PlayUI/Seats/Opponent2/Cards/Card2").GetInteger("CardState"));
 
-		Event(163, (object)Cards(2, 0, 3, 5, 0, 9));
+		Event(NetworkMessageIDs.ServerSendsCommunityCards, (object)Cards(2, 0, 3, 5, 0, 9));
 		Assert.Equal("cards_26", Get<Image>("PlayUI/Community/Deal1/Card0").sprite.name);
 		Assert.Equal((int)MpCardState.communityShow, Get<Animator>("PlayUI/Community/Deal1/Card0").GetInteger("CardState"));
-		Event(164, 60L);
+		Event(NetworkMessageIDs.ServerSendsBettingRoundDone, 60L);
 		Assert.Equal("60", Text("PlayUI/Pot/Text"));
 
 		// Call: button 1 sends a call of the call value.
-		Event(160, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 10.0f, 20L, 500L, 40L, 20L, 500L);
+		Event(NetworkMessageIDs.ServerSendStartMove, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 10.0f, 20L, 500L, 40L, 20L, 500L);
 		Assert.Contains("20", Text("PlayUI/PlayButtons/Button1/Label"));
 		Get<PlayUIInteractionHandler>("PlayUI/Interaction").OnPlayButtonPress(1);
 		Tick();
@@ -118,7 +118,7 @@ public class TableTests : IDisposable
 		Assert.Equal(20L, aMove.mBetValue);
 
 		// Raise: the first press opens the slider, the second sends its value.
-		Event(160, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 10.0f, 20L, 500L, 40L, 20L, 500L);
+		Event(NetworkMessageIDs.ServerSendStartMove, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 10.0f, 20L, 500L, 40L, 20L, 500L);
 		PlayUIInteractionHandler aHandler = Get<PlayUIInteractionHandler>("PlayUI/Interaction");
 		aHandler.OnPlayButtonPress(0);
 		Assert.Equal(Lang("UI.Confirm"), Text("PlayUI/PlayButtons/Button0/Label"));
@@ -132,10 +132,10 @@ public class TableTests : IDisposable
 		Assert.Equal("42", Text("PlayUI/BetSlider/Value"));
 
 		// An opponent's move puts its bet by the seat; the winner is named with the hand.
-		Event(162, new short[] { 3 }, new short[] { MpBetType.MPBT_Call }, new long[] { 42L });
+		Event(NetworkMessageIDs.ServerSendSingleMoveTexas, new short[] { 3 }, new short[] { MpBetType.MPBT_Call }, new long[] { 42L });
 		Assert.Equal("42", Text("PlayUI/Seats/Opponent1/BetPanel(Clone)/Panel_BG/Text_ChipAmount"));
 		Assert.Equal("458", Text("PlayUI/Seats/Opponent1/Cash"));
-		Event(166, (short)3, MpPokerHandRank5.OnePair, 144L, Cards(0, 9, 3, 9), "Bob", 644L, new int[] { -1 });
+		Event(NetworkMessageIDs.ServerSendsWinners, (short)3, MpPokerHandRank5.OnePair, 144L, Cards(0, 9, 3, 9), "Bob", 644L, new int[] { -1 });
 		Tick(12);
 		Assert.Equal("Bob", Text("PlayUI/WinText/Name"));
 		Assert.Equal(Lang(MpPokerHandRank5.ToString(MpPokerHandRank5.OnePair)), Text("PlayUI/WinText/Hand"));
@@ -148,7 +148,7 @@ public class TableTests : IDisposable
 	{
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
 		Get<Toggle>("PlayUI/AutoPlay/Toggle2").isOn = true;
-		Event(160, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 1.0f, 20L, 500L, 40L, 20L, 500L);
+		Event(NetworkMessageIDs.ServerSendStartMove, new short[] { MpBetType.MPBT_Call, MpBetType.MPBT_Raise, MpBetType.MPBT_Fold }, 1.0f, 20L, 500L, 40L, 20L, 500L);
 		Tick(30);
 		Assert.Equal(MpBetType.MPBT_Fold, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mMoveType);
 	}
@@ -158,11 +158,11 @@ public class TableTests : IDisposable
 	{
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
 		GenLocalDataCache.GetPlayParamServer().mCards = Cards(0, 12, 1, 12);
-		Event(158);
-		Event(163, (object)Cards(2, 0, 3, 5, 0, 9));
+		Event(NetworkMessageIDs.ServerSendRoundDataTexas);
+		Event(NetworkMessageIDs.ServerSendsCommunityCards, (object)Cards(2, 0, 3, 5, 0, 9));
 		// Two cards for the turn's one slot.
-		Event(163, (object)Cards(2, 12, 3, 12));
-		Event(166, (short)0, MpPokerHandRank5.Quads, 144L, Cards(0, 12, 1, 12, 2, 12, 3, 12), "Me", 644L, new int[] { -1 });
+		Event(NetworkMessageIDs.ServerSendsCommunityCards, (object)Cards(2, 12, 3, 12));
+		Event(NetworkMessageIDs.ServerSendsWinners, (short)0, MpPokerHandRank5.Quads, 144L, Cards(0, 12, 1, 12, 2, 12, 3, 12), "Me", 644L, new int[] { -1 });
 		Assert.Equal((int)IcAnimState.IC_ANIM_WIN, Get<Animator>("PlayUI/Seats/Player/Cards/Card0").GetInteger("CardState"));
 	}
 
@@ -170,7 +170,7 @@ public class TableTests : IDisposable
 	public void TeenPattiButtonsSendTheirMovesAndSideShowIsAnswered()
 	{
 		Sit(GameClient.TeenPattiTableScene, 0, 1, "Ann");
-		Event(184, new MpokerMsg.ServerSendsTPGameStats { mBlindRound = 2, mBlindRoundEndsAtPlayer = "Ann", mSeenRound = -1, mSeenRoundEndsAtPlayer = "NA", mPotMax = 1000 });
+		Event(NetworkMessageIDs.ServerSendsTPGameStats, new MpokerMsg.ServerSendsTPGameStats { mBlindRound = 2, mBlindRoundEndsAtPlayer = "Ann", mSeenRound = -1, mSeenRoundEndsAtPlayer = "NA", mPotMax = 1000 });
 		Assert.Equal("2", Text("PlayUI/RoundInfo/Blind/RoundsLeft"));
 		Assert.Equal("Ann", Text("PlayUI/RoundInfo/Blind/EndsAt"));
 
@@ -179,10 +179,10 @@ public class TableTests : IDisposable
 		// 1 Discard: four cards, played blind until seen; the table's bet is 10.
 		GenLocalDataCache.GetPlayParamServer().mCards = Cards(0, 1, 1, 2, 2, 3, 3, 4);
 		GenLocalDataCache.GetPlayParamServer().mBet = 10;
-		Event(158);
-		Event(304, 0);
+		Event(NetworkMessageIDs.ServerSendRoundDataTexas);
+		Event(NetworkMessageIDs.ServerSendsPlayerSeenCards, 0);
 		Assert.Equal("cards_43", Get<Image>("PlayUI/Seats/Player/Cards/Card3").sprite.name);
-		Event(300, aTurn);
+		Event(NetworkMessageIDs.ServerSendsStartMoveTeenPatti, aTurn);
 		Assert.False(Get<CanvasGroup>("PlayUI/PlayButtons/Button2").interactable);
 		Assert.True(Get<CanvasGroup>("PlayUI/PlayButtons/Button3").interactable);
 		PlayUIInteractionHandlerTeenPatti aHandler = Get<PlayUIInteractionHandlerTeenPatti>("PlayUI/Interaction");
@@ -192,7 +192,7 @@ public class TableTests : IDisposable
 		Assert.Equal(TPBetType.TPBT_SHOW, aMove.mMoveType);
 		Assert.Equal(2L, aMove.mBetValue);
 
-		Event(300, aTurn);
+		Event(NetworkMessageIDs.ServerSendsStartMoveTeenPatti, aTurn);
 		aHandler.OnPlayButtonPress(1);
 		Assert.Equal(1, Sent<MpokerMsg.GenIntData>(NetworkMessageIDs.ClientSendsPlayerCardSeen).mVal);
 		aHandler.OnPlayButtonPress(4);
@@ -200,17 +200,17 @@ public class TableTests : IDisposable
 		Assert.Equal(TPBetType.TPBT_PACK, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mMoveType);
 
 		// Slider opened, then a side show asked: the next turn's chaal opens the slider anew, at this turn's (seen) range.
-		Event(300, aTurn);
+		Event(NetworkMessageIDs.ServerSendsStartMoveTeenPatti, aTurn);
 		aHandler.OnPlayButtonPress(0);
 		aHandler.OnPlayButtonPress(2);
 		aTurn[8] = (short)0;
-		Event(300, aTurn);
+		Event(NetworkMessageIDs.ServerSendsStartMoveTeenPatti, aTurn);
 		aHandler.OnPlayButtonPress(0);
 		aHandler.OnPlayButtonPress(0);
 		Tick();
 		Assert.Equal(4L, Sent<MpokerMsg.ClientMove>(NetworkMessageIDs.ClientSendsMoveTexas).mBetValue);
 
-		Event(306, new string[] { "Ann" }, (short)0, 5.0f);
+		Event(NetworkMessageIDs.ServerSendsSideShowMessage, new string[] { "Ann" }, (short)0, 5.0f);
 		Assert.StartsWith("Ann", Text("PlayUI/SideShow/Text"));
 		Assert.Equal(1.0f, Get<CanvasGroup>("PlayUI/SideShow").alpha);
 		aHandler.OnSideShowAcceptedOrDeclined(true);
@@ -221,12 +221,12 @@ public class TableTests : IDisposable
 		Assert.Equal("10", Text("PlayUI/DealerTip/Tip"));
 		aHandler.OnPlayerTipsDealer();
 		Assert.Equal(10L, Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsTipsDealer).mLongs[0]);
-		Event(189, new short[] { 0 }, new int[1], new long[] { 10L }, new float[1], new string[1]);
+		Event(NetworkMessageIDs.ServerSendsDealerTip, new short[] { 0 }, new int[1], new long[] { 10L }, new float[1], new string[1]);
 		Tick(12);
 		Assert.NotEqual(string.Empty, Text("PlayUI/Dealer/Bubble/Text_Chat"));
 
 		// The dealer's variant options (187): Litti's opening value, sent back on OK.
-		Event(187, new short[] { (short)MPGameTypes.GT35_LittiJoker, 0, 1 }, new int[] { -1 }, new long[] { 2000L, 0L }, new float[] { 10.0f, 0.0f }, new string[] { "" });
+		Event(NetworkMessageIDs.ServerSendsGameOptionsRequest, new short[] { (short)MPGameTypes.GT35_LittiJoker, 0, 1 }, new int[] { -1 }, new long[] { 2000L, 0L }, new float[] { 10.0f, 0.0f }, new string[] { "" });
 		Assert.Equal(1.0f, Get<CanvasGroup>("PlayUI/VariationOptions/Litti").alpha);
 		Get<PlayUIVariationOptionsChooser>("PlayUI/VariationOptions").OnOkClicked();
 		MpokerMsg.GenMiscVec aOptions = Sent<MpokerMsg.GenMiscVec>(NetworkMessageIDs.ClientSendsGameOptions);
@@ -239,7 +239,7 @@ public class TableTests : IDisposable
 	{
 		Sit(GameClient.TeenPattiTableScene, 0, 1, "Ann");
 		// Blind: chaal 10 to 100 in steps of 10, doubled after steps 3 and 6: 10, 20, 30, 40, 60, 80, 100.
-		Event(300, new short[] { TPBetType.TPBT_BET, TPBetType.TPBT_PACK }, 10.0f, 100L, 10L, 10L, 400L, 200L, 20L, (short)1, 20L);
+		Event(NetworkMessageIDs.ServerSendsStartMoveTeenPatti, new short[] { TPBetType.TPBT_BET, TPBetType.TPBT_PACK }, 10.0f, 100L, 10L, 10L, 400L, 200L, 20L, (short)1, 20L);
 		PlayUIInteractionHandlerTeenPatti aHandler = Get<PlayUIInteractionHandlerTeenPatti>("PlayUI/Interaction");
 		aHandler.OnPlayButtonPress(0);
 		Get<Slider>("PlayUI/BetSlider/Slider").value = 4;
@@ -254,7 +254,7 @@ public class TableTests : IDisposable
 	public void TexasDealersChoiceAndCardDropPicksAreSent()
 	{
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
-		Event(157, new short[] { (short)MPGameTypes.GT01_Texas_Holdem, (short)MPGameTypes.GT05_StepPyramid }, 5.0f);
+		Event(NetworkMessageIDs.ServerSendPickGameType, new short[] { (short)MPGameTypes.GT01_Texas_Holdem, (short)MPGameTypes.GT05_StepPyramid }, 5.0f);
 		Tick();
 		Toggle[] aItems = Find("PlayUI/VariationChooser/List").GetComponentsInChildren<Toggle>();
 		Assert.Equal(2, aItems.Length);
@@ -262,7 +262,7 @@ public class TableTests : IDisposable
 		Get<PlayUIVariationChooser>("PlayUI/VariationChooser").OnOkClicked();
 		Assert.Equal((int)MPGameTypes.GT05_StepPyramid, Sent<MpokerMsg.GenIntData>(NetworkMessageIDs.ClientSendsVariationPick).mVal);
 
-		Event(170, Cards(0, 1, 1, 2, 2, 3), 1, 5.0f, new short[] { 0, 1 });
+		Event(NetworkMessageIDs.ServerSendsPickCardsToDrop, Cards(0, 1, 1, 2, 2, 3), 1, 5.0f, new short[] { 0, 1 });
 		PlayUICardPickHandler aPick = Get<PlayUICardPickHandler>("PlayUI/CardPick");
 		aPick.OnClick(2);
 		aPick.OnOk();
@@ -276,11 +276,11 @@ public class TableTests : IDisposable
 	{
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
 		short[] aVariants = { (short)MPGameTypes.GT01_Texas_Holdem, (short)MPGameTypes.GT05_StepPyramid };
-		Event(157, aVariants, 5.0f);
+		Event(NetworkMessageIDs.ServerSendPickGameType, aVariants, 5.0f);
 		Tick();
 		Get<PlayUIVariationInfoPanel>("PlayUI/VariationChooser/List/Variation(Clone)#1").ToggleVariationInfo(1);
 		Assert.NotNull(Find("PlayUI/VariationChooser/VariationInfo(Clone)"));
-		Event(157, aVariants, 5.0f);
+		Event(NetworkMessageIDs.ServerSendPickGameType, aVariants, 5.0f);
 		Tick(2);
 		Assert.Null(Find("PlayUI/VariationChooser/VariationInfo(Clone)"));
 	}
@@ -289,7 +289,7 @@ public class TableTests : IDisposable
 	public void CardDropUnselectLeavesNoGapAndOkSendsOnce()
 	{
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
-		Event(170, Cards(0, 1, 1, 2, 2, 3, 3, 4), 3, 1.0f, new short[] { 0, 1 });
+		Event(NetworkMessageIDs.ServerSendsPickCardsToDrop, Cards(0, 1, 1, 2, 2, 3, 3, 4), 3, 1.0f, new short[] { 0, 1 });
 		PlayUICardPickHandler aPick = Get<PlayUICardPickHandler>("PlayUI/CardPick");
 		aPick.OnClick(0);
 		aPick.OnClick(1);
@@ -309,7 +309,7 @@ public class TableTests : IDisposable
 		Find("NetworkClient").GetComponent<GameClient>().mRefillButtonShow = false;
 		Sit(GameClient.TexasTableScene, 0, 1, "Bob");
 		Assert.False(Find("PlayUI/Refill").activeInHierarchy);
-		Event(176, 200L, 400L, 10000L);
+		Event(NetworkMessageIDs.ServerSendsRebuyOptions, 200L, 400L, 10000L);
 		Assert.Equal("200", Text("PlayUI/Rebuy/Min"));
 		Assert.Equal("400", Text("PlayUI/Rebuy/Max"));
 		Assert.EndsWith(": 10,000", Text("PlayUI/Rebuy/Balance"));
@@ -328,7 +328,7 @@ public class TableTests : IDisposable
 		Assert.Equal("hello", Sent<MpokerMsg.GenText>(NetworkMessageIDs.ClientSendsChatText).mText[0]);
 		Assert.Contains("hello", Text("PlayUI/Chat/Log"));
 
-		Event(175, new string[] { "hi" }, 1, "Ann", 5.0f);
+		Event(NetworkMessageIDs.ServerSendsChatText, new string[] { "hi" }, 1, "Ann", 5.0f);
 		Assert.Contains("Ann: hi", Text("PlayUI/Chat/Log"));
 		Assert.Equal("hi", Text("PlayUI/Seats/Opponent1/ChatBubble(Clone)/Text_Chat"));
 		EngineLoop.Tap();
@@ -344,7 +344,7 @@ public class TableTests : IDisposable
 		aProfile.OnShowDialog(1);
 		Assert.Equal(1, Sent<MpokerMsg.GenIntData>(NetworkMessageIDs.ClientRequestsPlayerPlayStats).mVal);
 
-		Event(177, new int[] { 2, 10, 4, 1 }, new long[] { 5000L, 700L }, new float[] { 0.4f }, new string[] { "Bob", "id42" }, new short[] { 0 });
+		Event(NetworkMessageIDs.ServerSendsPlayerPlayStats1, new int[] { 2, 10, 4, 1 }, new long[] { 5000L, 700L }, new float[] { 0.4f }, new string[] { "Bob", "id42" }, new short[] { 0 });
 		Assert.Equal("Bob", Text("PlayUI/ProfileShort/Name"));
 		Assert.Equal("id42", Text("PlayUI/ProfileShort/ID"));
 		Assert.Equal("10", Text("PlayUI/ProfileShort/HandsPlayed"));

@@ -87,7 +87,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
                 int toggledItem = this.AutoPlayHandler.GetMove();
 
                 //Check / Call toggle
-                if (toggledItem == 0)
+                if (toggledItem == PlayUIAutoPlayButtons.mIxCall)
                 {
                     // Reset first so that, if neither check nor call is allowed, no move is sent
                     // this frame.
@@ -118,7 +118,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
                     }
                 }
                 //Check toggle
-                else if (toggledItem == 2)
+                else if (toggledItem == PlayUIAutoPlayButtons.mIxCheck)
                 {
                     // If check is not allowed, this toggle leaves any earlier selection unchanged.
                     foreach (short move in this.mMoveData.mAllowedMoves)
@@ -131,7 +131,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
                     }
                 }
                 //Check / Fold toggle
-                else if (toggledItem == 1)
+                else if (toggledItem == PlayUIAutoPlayButtons.mIxCheckFold)
                 {
                     // Fold is the fallback, and a free check replaces it whenever the server
                     // allows one.
@@ -355,8 +355,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
         string radId = "UI.Raise";
         string callId = "UI.Call";
         string checkID = "UI.CheckOrCall";
-        String betTempStr = String.Empty;
-        String callTempStr = String.Empty;
+        String callLabelStr = String.Empty;
+        String raiseLabelStr = String.Empty;
 
         // When check is allowed, slot 1 becomes Check and slot 0 shows Bet. A pending call is then
         // moved to slot 0 as All In, or as Call when no raise is possible.
@@ -414,8 +414,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
                 }
             }
 
-             betTempStr = this.mLangManager.GetTextValue(callId);
-             callTempStr = this.mLangManager.GetTextValue(radId);
+             callLabelStr = this.mLangManager.GetTextValue(callId);
+             raiseLabelStr = this.mLangManager.GetTextValue(radId);
         }
         else
         {
@@ -458,8 +458,8 @@ public class PlayUIInteractionHandler : MonoBehaviour
                 }
             }
 
-             betTempStr = this.mLangManager.GetTextValue(callId);
-             callTempStr = this.mLangManager.GetTextValue(radId);
+             callLabelStr = this.mLangManager.GetTextValue(callId);
+             raiseLabelStr = this.mLangManager.GetTextValue(radId);
         }
 
 
@@ -467,7 +467,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
 
         // checkID is a format string with two slots, filled here with the current call and raise
         // label texts.
-        this.BigWinTextHandler.ShowWinText(String.Format(this.mLangManager.GetTextValue(checkID), betTempStr, callTempStr), String.Empty, pMoveData.mMoveTime, 0.1f);
+        this.BigWinTextHandler.ShowWinText(String.Format(this.mLangManager.GetTextValue(checkID), callLabelStr, raiseLabelStr), String.Empty, pMoveData.mMoveTime, 0.1f);
 
         this.PlaybuttonUI.Enable(0.3f, enable, this.mPlayButtonMode, label);
         this.PlayerPanel.GetComponent<PlayPlayerPortrait>().ShowMoveTimer(pMoveData.mMoveTime);
@@ -487,7 +487,7 @@ public class PlayUIInteractionHandler : MonoBehaviour
     public void OnVariationPick(short pVarID)
     {
         // The code is 757, the server's message id for a variation pick.
-        ClientMessageSender.SendIntMessage(757, pVarID);
+        ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsVariationPick, pVarID);
     }
 
     public void OnPlayerProfileClicked(int pID)

@@ -68,11 +68,11 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         // Slot index to server move code. Bet is 1, See Cards 5, Sideshow 2, Show 4 and Fold 3,
         // which matches the slot mapping in StartMoveTimerTeenPatti.
         this.mMoveTranslateTable = new short[5];
-        this.mMoveTranslateTable[0] = 1;
-        this.mMoveTranslateTable[1] = 5;
-        this.mMoveTranslateTable[2] = 2;
-        this.mMoveTranslateTable[3] = 4;
-        this.mMoveTranslateTable[4] = 3;
+        this.mMoveTranslateTable[0] = TPBetType.TPBT_BET;
+        this.mMoveTranslateTable[1] = TPBetType.TPBT_SEECARDS;
+        this.mMoveTranslateTable[2] = TPBetType.TPBT_SIDESHOW;
+        this.mMoveTranslateTable[3] = TPBetType.TPBT_SHOW;
+        this.mMoveTranslateTable[4] = TPBetType.TPBT_PACK;
     }
 
     void Update()
@@ -85,22 +85,22 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 
                 // Auto-play 0 bets the minimum raise, but only when it is positive. Otherwise
                 // nothing is sent.
-                if (pressedAutoPlayButton == 0)
+                if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxCall)
                 {
                     if (mMoveData.mMinimumRaise > 0)
                     {
                         mMoveIsMade = true;
                         mCashMove = mMoveData.mMinimumRaise;
-                        mMove = 1;
+                        mMove = TPBetType.TPBT_BET;
                     }
                 }
-                else if (pressedAutoPlayButton == 2)
+                else if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxFold)
                 {
-                    mMove = 3;
+                    mMove = TPBetType.TPBT_PACK;
                     mMoveIsMade = true;
                     mCashMove = 0;
                 }
-                else if (pressedAutoPlayButton == 1)
+                else if (pressedAutoPlayButton == PlayUIAutoPlayButtonsTP.mIxRaise)
                 {
                     if (this.mMoveData.mMaxRaise > 0)
                     {
@@ -108,15 +108,15 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 
                         // Player status 0 uses the seen maximum and status 1 the blind maximum.
                         // Any other status keeps the previous mCashMove.
-                        if (mMoveData.mPlayerStatus == 0)
+                        if (mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_SEEN)
                         {
                             mCashMove = mMoveData.mMaxRaiseSeen;
                         }
-                        else if (mMoveData.mPlayerStatus == 1)
+                        else if (mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_BLIND)
                         {
                             mCashMove = mMoveData.mMaxRaise;
                         }
-                        mMove = 1;
+                        mMove = TPBetType.TPBT_BET;
                     }
                 }
 
@@ -129,7 +129,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                 mMove = this.mMoveTranslateTable[mSelectedAutoMove];
                 // Only a bet reads the slider. Other moves keep the mCashMove already set, such as
                 // the show amount or 0.
-                if (this.mMove == 1)
+                if (this.mMove == TPBetType.TPBT_BET)
                 {
                     this.mCashMove = this.BetSlider.GetBetValue();
                 }
@@ -176,7 +176,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                 this.BetSlider.ToggleVisibility(true);
 
                 long incr = 10L;
-                if (this.mMoveData.mPlayerStatus == 1)
+                if (this.mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_BLIND)
                 {
                     // Step is 10, dropping to 1 when the range is narrower than 10. For example, a
                     // range of 20..25 gives a step of 1.
@@ -186,7 +186,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
                     }
                     this.BetSlider.SetupSlider(this.mMoveData.mMinimumRaise, this.mMoveData.mMinimumRaise, this.mMoveData.mMaxRaise, incr);
                 }
-                else if (this.mMoveData.mPlayerStatus == 0)
+                else if (this.mMoveData.mPlayerStatus == TPPlayerStatus.TPBT_SEEN)
                 {
                     if (this.mMoveData.mMaxRaiseSeen - this.mMoveData.mMinimumRaiseSeen < incr)
                     {
@@ -209,7 +209,7 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         }
         else if (this.mPlayButtonMode[pMoveId] == PlayUIPlayButtons.mIxSeeCards)
         {
-            ClientMessageSender.SendIntMessage(901, 1);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsPlayerCardSeen, 1);
         }
         else if (this.mPlayButtonMode[pMoveId] == PlayUIPlayButtons.mIxSideshow)
         {
@@ -221,8 +221,8 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
             this.mRaiseButtonPressed = false;
             this.HidePlayUI();
             this.PlayerPanel.GetComponent<PlayPlayerPortrait>().HideMoveTimer();
-            ClientMessageSender.SendIntMessage(901, 1);
-            ClientMessageSender.SendIntMessage(902, 0);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsPlayerCardSeen, 1);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientRequestsSideShow, 0);
         }
         else
         {
@@ -280,32 +280,32 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
 
         foreach (short movId in pMoveData.mAllowedMoves)
         {
-            if (movId == 1)
+            if (movId == TPBetType.TPBT_BET)
             {
                 this.PlaybuttonUI.ChangeButtonLabel(0, this.mLangManager.GetTextValue("UI.TeenPatti.BetCAPS"));
                 this.PlaybuttonUI.ButtonEnable(0, true);
                 buttonIds[0] = -1;
                 continue;
             }
-            else if (movId == 4)
+            else if (movId == TPBetType.TPBT_SHOW)
             {
                 this.PlaybuttonUI.ButtonEnable(3, true);
                 buttonIds[3] = -1;
                 continue;
             }
-            else if (movId == 2)
+            else if (movId == TPBetType.TPBT_SIDESHOW)
             {
                 this.PlaybuttonUI.ButtonEnable(2, true);
                 buttonIds[2] = -1;
                 continue;
             }
-            else if (movId == 3)
+            else if (movId == TPBetType.TPBT_PACK)
             {
                 this.PlaybuttonUI.ButtonEnable(4, true);
                 buttonIds[4] = -1;
                 continue;
             }
-            else if (movId == 5)
+            else if (movId == TPBetType.TPBT_SEECARDS)
             {
                 this.PlaybuttonUI.ButtonEnable(1, true);
                 buttonIds[1] = -1;
@@ -371,12 +371,12 @@ public class PlayUIInteractionHandlerTeenPatti : MonoBehaviour
         if (pAccepted)
         {
             GenLog.Log("Sideshow Accepted");
-            ClientMessageSender.SendIntMessage(903, 1);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsSideShowResult, 1);
         }
         else
         {
             GenLog.Log("Sideshow Declined");
-            ClientMessageSender.SendIntMessage(903, 0);
+            ClientMessageSender.SendIntMessage(NetworkMessageIDs.ClientSendsSideShowResult, 0);
         }
     }
     public void OnDealerClicked()

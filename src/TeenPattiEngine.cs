@@ -675,6 +675,7 @@ public class TeenPattiEngine : IGameEngine
                 lData[1] = (long)mGameState.mTotalPotCash;
 
                 mMessageSender(MPEventID.MsgServerHandValueAdjustment, lData);
+                mMessageSender(MPEventID.MsgServerWaitBeforeDeal, (int)lSSTarget.mIx);
                 SendTextToPlayers("UI.Tp.LostTheSideshow", -1, new string[] { lLosingPlayer.mDisplayName }, 5.0f, 2);
                 mState = MpGamePlayState.MPGPS_CheckBettingRoundEnded;
             }

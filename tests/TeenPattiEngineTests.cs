@@ -289,6 +289,9 @@ public class TeenPattiEngineTests
 		Assert.Equal(pAccept, !lT.mE.PlayerIsAPotContender(lAsker));
 		if (pAccept)
 		{
+			// The target's move, sent again once the side show is resolved, is followed by its cash (the client takes the move's bet off).
+			int lResent = lT.mSent.FindLastIndex(m => m.Key == MPEventID.MsgServerHandValueAdjustment && (short)((object[])m.Value)[0] == lTarget);
+			Assert.Contains(lT.mSent.Skip(lResent), m => m.Key == MPEventID.MsgServerWaitBeforeDeal && m.Value is int && (int)m.Value == lTarget);
 			// The asker lost the side show and packed; the target shows against the third and wins.
 			lT.Move(lThird, TPBetType.TPBT_SHOW, lT.mE.mAllowedMoves.mMinimumRaiseSeen);
 			List<MpPotWinner> lWinners = lT.Finish();
